@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A MonoBehaviour with no members or callbacks.
+/// </summary>
+public class MatchTargetCurveCreatorByAnimator : MonoBehaviour
+{
+	
+}

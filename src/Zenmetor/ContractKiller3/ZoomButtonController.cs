@@ -1,0 +1,31 @@
+using UnityEngine;
+
+namespace Zenmetor.ContractKiller3
+{
+	public class ZoomButtonController : MonoBehaviour, MessagePlayerWeaponChangeStarted.ISubscriber
+	{
+		public void Awake()
+		{
+			GameMessenger.Get<MessagePlayerWeaponChangeStarted>().Subscribe(this);
+		}
+
+		public void OnDestroy()
+		{
+			GameMessenger.Get<MessagePlayerWeaponChangeStarted>().Unsubscribe(this);
+		}
+
+		/// <summary>
+		/// The button shows only for scoped weapons; during a tutorial its TutorialElement must
+		/// also be visible.
+		/// </summary>
+		public void OnPlayerWeaponChangeStarted(PlayerWeapon newWeapon)
+		{
+			bool b = newWeapon != null && newWeapon.have_scope;
+			if (TutorialProps.InProgress)
+			{
+				b = b && GetComponent<TutorialElement>().Visible;
+			}
+			gameObject.SetActive(b);
+		}
+	}
+}
