@@ -15,31 +15,31 @@ public static class LangUtils
 {
 	////Invoke //////////////////////////////////////////////////////////////////////////////////////////
 
-	public static void InvokeEvent(System.Action del)
+	public static void InvokeEvent(this System.Action del)
 	{
 		if (del != null)
 			del();
 	}
 
-	public static void InvokeEvent<T>(System.Action<T> del, T param)
+	public static void InvokeEvent<T>(this System.Action<T> del, T param)
 	{
 		if (del != null)
 			del(param);
 	}
 
-	public static void InvokeEvent<T1, T2>(System.Action<T1, T2> del, T1 param1, T2 param2)
+	public static void InvokeEvent<T1, T2>(this System.Action<T1, T2> del, T1 param1, T2 param2)
 	{
 		if (del != null)
 			del(param1, param2);
 	}
 
-	public static void InvokeEvent<T1, T2, T3>(System.Action<T1, T2, T3> del, T1 param1, T2 param2, T3 param3)
+	public static void InvokeEvent<T1, T2, T3>(this System.Action<T1, T2, T3> del, T1 param1, T2 param2, T3 param3)
 	{
 		if (del != null)
 			del(param1, param2, param3);
 	}
 
-	public static void InvokeEvent<T1, T2, T3, T4>(System.Action<T1, T2, T3, T4> del, T1 param1, T2 param2, T3 param3, T4 param4)
+	public static void InvokeEvent<T1, T2, T3, T4>(this System.Action<T1, T2, T3, T4> del, T1 param1, T2 param2, T3 param3, T4 param4)
 	{
 		if (del != null)
 			del(param1, param2, param3, param4);

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using Services;
+using UnityEngine;
+
+/// <summary>
+/// The root of scene 0: creates Env's services, starts them up and drives them every frame. It
+/// is kept across level loads.
+/// </summary>
+public class Boot : MonoBehaviour
+{
+	private readonly List<Service> _services = new List<Service>();
+
+	private void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+
+		Env.flags = new EnvFlagSet();
+		Env.realTime = Add(new RealTime());
+		Env.playTime = Add(new PlayTime());
+
+		foreach (var service in _services)
+			service.StartUp();
+
+		Env.flags.Set(EnvFlags.EnvRunning);
+		Debug.Log("Boot: services started");
+	}
+
+	private T Add<T>(T service) where T : Service
+	{
+		_services.Add(service);
+		return service;
+	}
+
+	private void Update()
+	{
+		foreach (var service in _services)
+			service.Update();
+
+		// Asks for the play time to be saved; PlayTime honours it once enough play has built up.
+		Env.playTime.GetTotalTimeInGame(true);
+	}
+
+	private void OnGUI()
+	{
+		foreach (var service in _services)
+			service.DrawUnityGUI();
+	}
+
+	private void OnApplicationPause(bool pause)
+	{
+		foreach (var service in _services)
+			service.OnApplicationPause(pause);
+	}
+
+	private void OnDestroy()
+	{
+		for (int i = _services.Count - 1; i >= 0; i--)
+			_services[i].ShutDown();
+
+		Env.flags.Reset(EnvFlags.EnvRunning);
+	}
+}

@@ -1,0 +1,7 @@
+namespace Zenmetor.ContractKiller3.StateMachine
+{
+	public interface IStateMachineEventTriggerer
+	{
+		void TriggerEvent(object message);
+	}
+}

@@ -1,0 +1,14 @@
+// Namespaces that the game's files only import and never use: declared once, empty. Compiled
+// into the game's assembly (an empty namespace is not visible from another assembly).
+
+namespace MiniJSON
+{
+}
+
+namespace LZ4Sharp
+{
+}
+
+namespace Zenmetor.Device
+{
+}

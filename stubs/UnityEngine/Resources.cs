@@ -1,0 +1,109 @@
+// Part of the Unity engine stand-in: Resources.Load, which makes prefabs from script names and blank assets.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Type> scripts = new Dictionary<string, Type>();
+
+		public static Object Load(string path) => Load(path, typeof(Object));
+		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1f };
+
+		// GameObject, Object and component types get the prefab; other types a blank asset (TextAsset: the file's text, if any).
+		public static Object Load(string path, Type type)
+		{
+			if (string.IsNullOrEmpty(path) || type == null) return null;
+			string last = path.Substring(path.LastIndexOf('/') + 1);
+			bool prefab = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+			string key = (prefab ? "prefab" : type.FullName) + ":" + path;
+			Object found;
+			if (!cache.TryGetValue(key, out found) || found == null)
+			{
+				found = prefab ? BuildPrefab(last) : MakeAsset(path, last, type);
+				if (found == null) return null;
+				cache[key] = found;
+			}
+			return prefab && typeof(Component).IsAssignableFrom(type) ? ((GameObject)found).GetComponent(type) : found;
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			if (assetToUnload is GameObject || assetToUnload is Component) Debug.LogError("UnloadAsset may only be used on individual assets and can not be used on GameObject's / Components or AssetBundles");
+		}
+
+		internal static void Clear()
+		{
+			cache.Values.ToList().ForEach(Engine.DestroyNow);
+			cache.Clear();
+		}
+
+		// The script named like the path's last segment, with a blank child for each serialized component or GameObject field.
+		static GameObject BuildPrefab(string name)
+		{
+			GameObject go = new GameObject(name, true);
+			Type script = FindScript(name);
+			Component main = script == null ? null : go.AddComponent(script);
+			for (Type t = script; t != null && !Engine.IsEngineBase(t); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					Type ft = f.FieldType;
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
+					bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
+					if ((ft.IsArray || list) && f.GetValue(main) == null && typeof(Object).IsAssignableFrom(ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0]))
+					{
+						f.SetValue(main, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+					}
+					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || Engine.IsEngineBase(ft))) continue;
+					GameObject child = new GameObject(f.Name, true);
+					child.transform.SetParent(go.transform, false);
+					f.SetValue(main, ft == typeof(GameObject) ? child : (ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft)));
+				}
+			}
+			return go;
+		}
+
+		// A MonoBehaviour type of that simple name in any loaded assembly.
+		static Type FindScript(string name)
+		{
+			Type found;
+			if (scripts.TryGetValue(name, out found)) return found;
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type[] types;
+				try
+				{
+					types = a.GetTypes();
+				}
+				catch (ReflectionTypeLoadException e)
+				{
+					types = e.Types;
+				}
+				found = types.FirstOrDefault(t => t != null && t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters);
+				if (found != null) return scripts[name] = found;
+			}
+			return null;
+		}
+
+		static Object MakeAsset(string path, string name, Type type)
+		{
+			if (type == typeof(TextAsset))
+			{
+				string full = Path.Combine(Application.dataPath, "Resources", path), dir = Path.GetDirectoryName(full);
+				string file = !Directory.Exists(dir) ? null : File.Exists(full) ? full : Directory.GetFiles(dir, Path.GetFileName(full) + ".*").Where(f => !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+				return file == null ? null : new TextAsset(File.ReadAllText(file)) { bytes = File.ReadAllBytes(file), name = name };
+			}
+			if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract) return null;
+			Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+			asset.name = name;
+			return asset;
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Base of the tests that run on the engine stand-in: each starts from a clean engine, with
+	/// its own persistent data folder, and the game booted from scene 0 as the start does.
+	/// </summary>
+	public abstract class EngineTest : IDisposable
+	{
+		protected readonly string persistentDir;
+
+		protected EngineTest()
+		{
+			Engine.Reset();
+			Engine.frameDuration = 0.05f;
+			persistentDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(persistentDir);
+			Application.persistentDataPath = persistentDir;
+			Application.dataPath = Path.Combine(AppContext.BaseDirectory, "Data");
+		}
+
+		protected void BootGame()
+		{
+			Engine.AddScene("Boot", typeof(Boot));
+			Application.LoadLevel(0);
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+			Directory.Delete(persistentDir, true);
+		}
+	}
+}

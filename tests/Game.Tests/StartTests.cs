@@ -1,0 +1,45 @@
+using Services;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class StartTests : EngineTest
+	{
+		[Fact]
+		public void Boot_StartsTheServicesAndKeepsPlayTimeAcrossRuns()
+		{
+			BootGame();
+			Assert.True(Env.flags.Has(EnvFlags.EnvRunning));
+			Assert.Equal(SrvState.Running, Env.playTime.srvState);
+
+			Engine.RunFrames(240);
+			Assert.Equal(12f, Env.realTime.SinceStartup, 2);
+			Assert.Equal(0.05f, Env.realTime.Delta, 3);
+			Assert.Equal(12, Env.playTime.GetTimeInGame());
+			float saved = PlayerPrefs.GetFloat("timeInGame");
+			Assert.True(saved > 10f && saved <= 12f, "saved " + saved);
+
+			// A new run starts from the saved total; this session's time starts again at zero.
+			Engine.Reset();
+			Application.persistentDataPath = persistentDir;
+			BootGame();
+			Engine.RunFrames(20);
+			Assert.Equal(Mathf.RoundToInt(saved + 1f), Env.playTime.GetTotalTimeInGame(false));
+			Assert.Equal(1, Env.playTime.GetTimeInGame());
+		}
+
+		[Fact]
+		public void Boot_ShutsTheServicesDownWhenDestroyed()
+		{
+			BootGame();
+			Engine.RunFrames(10);
+			var playTime = Env.playTime;
+
+			Object.Destroy(Object.FindObjectOfType<Boot>().gameObject);
+			Engine.RunFrame();
+			Assert.Equal(SrvState.Stoped, playTime.srvState);
+			Assert.False(Env.flags.Has(EnvFlags.EnvRunning));
+		}
+	}
+}
