@@ -273,8 +273,16 @@ public class ActionCallUpdate : GameAction
 
     public  override void Resume()
     {
+        bool wasPaused = !_run;
         base.Resume();
         _run = true;
+        // The update loop ends once it sees the pause, so a resumed action starts it again.
+        if (wasPaused && actionState == ActionState.Started && _updateCoroutine != null)
+        {
+            _coroutine.StopCoroutine(_updateCoroutine);
+            _updateCoroutine = HandleUpdate();
+            _coroutine.StartCoroutine(_updateCoroutine);
+        }
     }
 
     public override void Start()

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Services;
 using UnityEngine;
+using Zenmetor.AOps.Coroutines;
+using Zenmetor.AOps.MainThreadCallbackPump;
 
 /// <summary>
 /// The root of scene 0: creates Env's services, starts them up and drives them every frame. It
@@ -15,6 +17,8 @@ public class Boot : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 
 		Env.flags = new EnvFlagSet();
+		Env.coroutineStarter = new CoroutineStarter();
+		Env.callbackPump = new CoroutineCallbackPump(Env.coroutineStarter);
 		Env.realTime = Add(new RealTime());
 		Env.playTime = Add(new PlayTime());
 
@@ -33,6 +37,8 @@ public class Boot : MonoBehaviour
 
 	private void Update()
 	{
+		Zenmetor.Platform.Networking.Poll();
+
 		foreach (var service in _services)
 			service.Update();
 

@@ -1,4 +1,6 @@
 using Services;
+using Zenmetor.AOps.Coroutines;
+using Zenmetor.AOps.MainThreadCallbackPump;
 
 /// <summary>
 /// The static locator of the game's services; the boot component creates them.
@@ -9,4 +11,6 @@ public static class Env
 
 	public static RealTime realTime;
 	public static PlayTime playTime;
+	public static CoroutineStarter coroutineStarter;
+	public static CoroutineCallbackPump callbackPump;
 }

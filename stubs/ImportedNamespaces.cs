@@ -12,3 +12,7 @@ namespace LZ4Sharp
 namespace Zenmetor.Device
 {
 }
+
+namespace Zenmetor.ContractKiller3.Profiling
+{
+}

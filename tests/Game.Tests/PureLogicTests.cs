@@ -113,7 +113,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { "a", null, null }, list);
 			list.Resize(1);
 			Assert.Equal(3, list.Count);
-			Assert.False(new StringSet { "A" }.Contains("a"));
+			Assert.DoesNotContain("a", new StringSet { "A" });
 		}
 
 		[Fact]

@@ -73,5 +73,17 @@ namespace Game.Tests
 			}
 			Assert.Equal(2, times);
 		}
+
+		[Fact]
+		public void Service_StateFollowsStartUpAndShutDown()
+		{
+			var compatibility = new Compatibility();
+			Assert.Equal(SrvState.Stoped, compatibility.srvState);
+			compatibility.StartUp();
+			Assert.Equal(SrvState.Running, compatibility.srvState);
+			Assert.True(compatibility.CheckDeviceCompatibility());
+			compatibility.ShutDown();
+			Assert.Equal(SrvState.Stoped, compatibility.srvState);
+		}
 	}
 }

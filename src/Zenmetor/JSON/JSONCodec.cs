@@ -1,0 +1,310 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Text;
+using System.Text.Json;
+
+namespace Zenmetor.JSON
+{
+	/// <summary>
+	/// Reflection-based JSON codec. Encode output is deterministic (members in declaration order,
+	/// dictionary keys sorted ordinally, invariant culture) and pure ASCII (other characters are \u-escaped).
+	/// </summary>
+	public static class JSONCodec
+	{
+		private const string TypeMember = "__type";
+		private const int MaxDepth = 128;
+		private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
+		private static readonly ConcurrentDictionary<Type, MemberInfo[]> MemberCache = new ConcurrentDictionary<Type, MemberInfo[]>();
+
+		/// <summary>
+		/// Encodes <paramref name="obj"/> as JSON; prettyPrint adds "\n" line breaks and two-space indentation.
+		/// </summary>
+		public static string Encode(object obj, bool prettyPrint)
+		{
+			StringBuilder sb = new StringBuilder();
+			WriteValue(sb, obj, prettyPrint, 0);
+			return sb.ToString();
+		}
+
+		/// <summary>
+		/// Decodes <paramref name="json"/> into a <typeparamref name="T"/>. A JSON object's "__type" member
+		/// names the class to create, looked up as typePrefix + name, then as the name itself.
+		/// Malformed JSON throws System.Text.Json.JsonException.
+		/// </summary>
+		public static T Decode<T>(string json, string typePrefix)
+		{
+			using (JsonDocument document = JsonDocument.Parse(json ?? throw new ArgumentNullException(nameof(json))))
+			{
+				return (T)ReadValue(document.RootElement, typeof(T), typePrefix ?? string.Empty);
+			}
+		}
+
+		private static void WriteValue(StringBuilder sb, object value, bool pretty, int depth)
+		{
+			if (depth > MaxDepth)
+			{
+				throw new InvalidOperationException("JSONCodec.Encode: the object graph is too deep (a cycle?).");
+			}
+			if (value == null)
+			{
+				sb.Append("null");
+			}
+			else if (value is string || value is char || value is Guid || value is Enum)
+			{
+				sb.Append(Quote(Convert.ToString(value, Invariant)));
+			}
+			else if (value is DateTime)
+			{
+				sb.Append(Quote(((DateTime)value).ToString("o", Invariant)));
+			}
+			else if (value is bool)
+			{
+				sb.Append((bool)value ? "true" : "false");
+			}
+			else if (value is float || value is double)
+			{
+				// NaN and the infinities have no JSON number form; they are written as strings.
+				double d = Convert.ToDouble(value, Invariant);
+				string text = ((IFormattable)value).ToString("R", Invariant);
+				sb.Append(double.IsNaN(d) || double.IsInfinity(d) ? Quote(text) : text);
+			}
+			else if (value.GetType().IsPrimitive || value is decimal)
+			{
+				sb.Append(Convert.ToString(value, Invariant));
+			}
+			else if (value is IDictionary)
+			{
+				IDictionary dictionary = (IDictionary)value;
+				IEnumerable<KeyValuePair<string, object>> entries = dictionary.Keys.Cast<object>()
+					.Select(k => new KeyValuePair<string, object>(Convert.ToString(k, Invariant), dictionary[k]));
+				WriteContainer(sb, entries.OrderBy(e => e.Key, StringComparer.Ordinal), false, pretty, depth);
+			}
+			else if (value is IEnumerable)
+			{
+				WriteContainer(sb, ((IEnumerable)value).Cast<object>().Select(v => new KeyValuePair<string, object>(null, v)), true, pretty, depth);
+			}
+			else
+			{
+				IEnumerable<KeyValuePair<string, object>> members = GetMembers(value.GetType())
+					.Where(m => m is FieldInfo || ((PropertyInfo)m).GetGetMethod() != null)
+					.Select(m => new KeyValuePair<string, object>(m.Name, m is FieldInfo ? ((FieldInfo)m).GetValue(value) : ((PropertyInfo)m).GetValue(value, null)));
+				WriteContainer(sb, members, false, pretty, depth);
+			}
+		}
+
+		private static void WriteContainer(StringBuilder sb, IEnumerable<KeyValuePair<string, object>> entries, bool isArray, bool pretty, int depth)
+		{
+			sb.Append(isArray ? '[' : '{');
+			bool empty = true;
+			foreach (KeyValuePair<string, object> entry in entries)
+			{
+				sb.Append(empty ? string.Empty : ",");
+				NewLine(sb, pretty, depth + 1);
+				if (!isArray)
+				{
+					sb.Append(Quote(entry.Key)).Append(pretty ? ": " : ":");
+				}
+				WriteValue(sb, entry.Value, pretty, depth + 1);
+				empty = false;
+			}
+			if (!empty)
+			{
+				NewLine(sb, pretty, depth);
+			}
+			sb.Append(isArray ? ']' : '}');
+		}
+
+		private static void NewLine(StringBuilder sb, bool pretty, int depth)
+		{
+			if (pretty)
+			{
+				sb.Append('\n').Append(' ', depth * 2);
+			}
+		}
+
+		private static string Quote(string s)
+		{
+			StringBuilder sb = new StringBuilder(s.Length + 2);
+			sb.Append('"');
+			foreach (char c in s)
+			{
+				int special = "\"\\\n\r\t".IndexOf(c);
+				if (special >= 0)
+				{
+					sb.Append('\\').Append("\"\\nrt"[special]);
+				}
+				else if (c < 0x20 || c > 0x7E)
+				{
+					sb.Append("\\u").Append(((int)c).ToString("x4", Invariant));
+				}
+				else
+				{
+					sb.Append(c);
+				}
+			}
+			return sb.Append('"').ToString();
+		}
+
+		// Public instance fields, then public properties without index parameters, each base class first and in
+		// declaration order, skipping [NonSerialized] / [IgnoreDataMember]; a redeclared name keeps its first
+		// position but uses the most derived member.
+		private static MemberInfo[] GetMembers(Type type)
+		{
+			return MemberCache.GetOrAdd(type, t =>
+			{
+				const BindingFlags Flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+				List<Type> chain = new List<Type>();
+				for (Type c = t; c != null && c != typeof(object); c = c.BaseType)
+				{
+					chain.Insert(0, c);
+				}
+				IEnumerable<MemberInfo> fields = chain.SelectMany(c => c.GetFields(Flags).Where(f => !f.IsDefined(typeof(NonSerializedAttribute), false)).OrderBy(f => f.MetadataToken));
+				IEnumerable<MemberInfo> properties = chain.SelectMany(c => c.GetProperties(Flags).Where(p => p.GetIndexParameters().Length == 0).OrderBy(p => p.MetadataToken));
+				return fields.Concat(properties).Where(m => !m.IsDefined(typeof(IgnoreDataMemberAttribute), true))
+					.GroupBy(m => m.Name).Select(g => g.Last()).ToArray();
+			});
+		}
+
+		private static object ReadValue(JsonElement element, Type type, string typePrefix)
+		{
+			Type target = Nullable.GetUnderlyingType(type) ?? type;
+			switch (element.ValueKind)
+			{
+				case JsonValueKind.Null:
+					return type.IsValueType && target == type ? Activator.CreateInstance(type) : null;
+				case JsonValueKind.True:
+				case JsonValueKind.False:
+					return ConvertScalar(element.GetBoolean(), target);
+				case JsonValueKind.String:
+					return ReadString(element.GetString(), target);
+				case JsonValueKind.Number:
+					return ReadNumber(element, target);
+				case JsonValueKind.Array:
+					return ReadArray(element, target, typePrefix);
+				default:
+					return ReadObject(element, target, typePrefix);
+			}
+		}
+
+		private static object ConvertScalar(object value, Type type)
+		{
+			return type.IsInstanceOfType(value) ? value : type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, Invariant);
+		}
+
+		private static object ReadString(string s, Type type)
+		{
+			return type.IsEnum ? Enum.Parse(type, s, true)
+				: type == typeof(DateTime) ? DateTime.Parse(s, Invariant, DateTimeStyles.RoundtripKind)
+				: type == typeof(Guid) ? (object)Guid.Parse(s)
+				: ConvertScalar(s, type);
+		}
+
+		// Integral numbers become long when the target is object; other numbers double.
+		private static object ReadNumber(JsonElement element, Type type)
+		{
+			long integral;
+			ulong unsigned;
+			decimal exact;
+			if (type == typeof(string) || type == typeof(float))
+			{
+				return ConvertScalar(element.GetRawText(), type);
+			}
+			if (type == typeof(decimal) && element.TryGetDecimal(out exact))
+			{
+				return exact;
+			}
+			if (type != typeof(double) && element.TryGetInt64(out integral))
+			{
+				return ConvertScalar(integral, type);
+			}
+			if (type != typeof(double) && type != typeof(object) && element.TryGetUInt64(out unsigned))
+			{
+				return ConvertScalar(unsigned, type);
+			}
+			return ConvertScalar(element.GetDouble(), type);
+		}
+
+		// Arrays, List<T> and its interfaces, or any other creatable collection with an Add(T) method.
+		private static object ReadArray(JsonElement element, Type type, string typePrefix)
+		{
+			Type itemType = type.IsArray ? type.GetElementType() : (FindGeneric(type, typeof(IEnumerable<>)) ?? typeof(IEnumerable<object>)).GetGenericArguments()[0];
+			IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+			foreach (JsonElement item in element.EnumerateArray())
+			{
+				list.Add(ReadValue(item, itemType, typePrefix));
+			}
+			if (type.IsArray)
+			{
+				Array array = Array.CreateInstance(itemType, list.Count);
+				list.CopyTo(array, 0);
+				return array;
+			}
+			if (type.IsInstanceOfType(list))
+			{
+				return list;
+			}
+			object collection = Activator.CreateInstance(type, true);
+			MethodInfo add = type.GetMethod("Add", new[] { itemType });
+			foreach (object item in list)
+			{
+				add.Invoke(collection, new[] { item });
+			}
+			return collection;
+		}
+
+		private static object ReadObject(JsonElement element, Type type, string typePrefix)
+		{
+			JsonElement typeName;
+			if (element.TryGetProperty(TypeMember, out typeName) && typeName.ValueKind == JsonValueKind.String)
+			{
+				Type named = ResolveType(typePrefix + typeName.GetString()) ?? ResolveType(typeName.GetString());
+				type = named != null && !named.IsAbstract && type.IsAssignableFrom(named) ? named : type;
+			}
+			Type dictionaryType = type == typeof(object) || type == typeof(IDictionary) ? typeof(IDictionary<string, object>) : FindGeneric(type, typeof(IDictionary<,>), typeof(IReadOnlyDictionary<,>));
+			if (dictionaryType != null)
+			{
+				Type[] args = dictionaryType.GetGenericArguments();
+				object dictionary = Activator.CreateInstance(type.IsInterface || type == typeof(object) ? typeof(Dictionary<,>).MakeGenericType(args) : type, true);
+				PropertyInfo indexer = typeof(IDictionary<,>).MakeGenericType(args).GetProperty("Item");
+				foreach (JsonProperty p in element.EnumerateObject())
+				{
+					indexer.SetValue(dictionary, ReadValue(p.Value, args[1], typePrefix), new[] { ReadString(p.Name, args[0]) });
+				}
+				return dictionary;
+			}
+			object result = Activator.CreateInstance(type, true);
+			MemberInfo[] members = GetMembers(type).Where(m => m is FieldInfo ? !((FieldInfo)m).IsInitOnly : ((PropertyInfo)m).CanWrite).ToArray();
+			foreach (JsonProperty p in element.EnumerateObject())
+			{
+				MemberInfo member = members.FirstOrDefault(m => m.Name == p.Name) ?? members.FirstOrDefault(m => string.Equals(m.Name, p.Name, StringComparison.OrdinalIgnoreCase));
+				if (member is FieldInfo)
+				{
+					((FieldInfo)member).SetValue(result, ReadValue(p.Value, ((FieldInfo)member).FieldType, typePrefix));
+				}
+				else if (member != null)
+				{
+					((PropertyInfo)member).SetValue(result, ReadValue(p.Value, ((PropertyInfo)member).PropertyType, typePrefix), null);
+				}
+			}
+			return result;
+		}
+
+		// The first of the given generic interface definitions that the type is or implements, or null.
+		private static Type FindGeneric(Type type, params Type[] definitions)
+		{
+			Type[] candidates = new[] { type }.Concat(type.GetInterfaces()).Where(c => c.IsGenericType).ToArray();
+			return definitions.Select(d => candidates.FirstOrDefault(c => c.GetGenericTypeDefinition() == d)).FirstOrDefault(c => c != null);
+		}
+
+		private static Type ResolveType(string name)
+		{
+			return string.IsNullOrEmpty(name) ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name, false)).FirstOrDefault(t => t != null);
+		}
+	}
+}
