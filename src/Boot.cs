@@ -1,6 +1,11 @@
 using System.Collections.Generic;
+using System.IO;
+using Compression;
+using Compression.LZ4Decoder;
 using Services;
 using UnityEngine;
+using Zenmetor.AOps;
+using Zenmetor.ContractKiller3;
 using Zenmetor.AOps.Coroutines;
 using Zenmetor.AOps.MainThreadCallbackPump;
 
@@ -17,16 +22,50 @@ public class Boot : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 
 		Env.flags = new EnvFlagSet();
+		Env.props = GameProperties.Load();
 		Env.coroutineStarter = new CoroutineStarter();
 		Env.callbackPump = new CoroutineCallbackPump(Env.coroutineStarter);
 		Env.realTime = Add(new RealTime());
 		Env.playTime = Add(new PlayTime());
+		Env.dlc = Add(new DLCService());
+		Env.play = Add(new Play());
 
 		foreach (var service in _services)
 			service.StartUp();
 
 		Env.flags.Set(EnvFlags.EnvRunning);
 		Debug.Log("Boot: services started");
+
+		LoadReference();
+	}
+
+	/// <summary>
+	/// Assigns the shipped reference data, then links and refreshes every record.
+	/// </summary>
+	private void LoadReference()
+	{
+		EntityValuesSetterData.Init();
+		var op = Chaining.Chain(Chaining.Chain(Env.play.AssignReference(OpenConfigData(Application.dataPath + "/Config/Data/XML/CK3/reference.bin.lz4")),
+			_ => Env.play.CacheAllReferences()), _ => Env.play.RefreshAllReferences());
+		op.finished += () =>
+		{
+			if (op.exception != null)
+				Debug.LogException(op.exception);
+			else
+				Debug.Log("Boot: reference loaded");
+		};
+	}
+
+	/// <summary>
+	/// The file as it is, or decompressed when it starts with an LZ4 header.
+	/// </summary>
+	private static Stream OpenConfigData(string filename)
+	{
+		Stream stream = File.OpenRead(filename);
+		if (LZ4Header.ReadFromStream(stream) != null)
+			stream = new DecompressionStream(stream);
+		stream.Position = 0;
+		return stream;
 	}
 
 	private T Add<T>(T service) where T : Service

@@ -1,4 +1,6 @@
+using System;
 using Services;
+using Zenmetor.ContractKiller3;
 using Zenmetor.AOps.Coroutines;
 using Zenmetor.AOps.MainThreadCallbackPump;
 
@@ -8,9 +10,17 @@ using Zenmetor.AOps.MainThreadCallbackPump;
 public static class Env
 {
 	public static EnvFlagSet flags = new EnvFlagSet();
+	public static GameProperties props;
+
+	/// <summary>
+	/// Raised when the reference data has been assigned.
+	/// </summary>
+	public static Action referenceAssigned;
 
 	public static RealTime realTime;
 	public static PlayTime playTime;
 	public static CoroutineStarter coroutineStarter;
 	public static CoroutineCallbackPump callbackPump;
+	public static Play play;
+	public static DLCService dlc;
 }

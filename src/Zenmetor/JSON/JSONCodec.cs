@@ -39,9 +39,17 @@ namespace Zenmetor.JSON
 		/// </summary>
 		public static T Decode<T>(string json, string typePrefix)
 		{
+			return (T)Decode(json, typeof(T), typePrefix);
+		}
+
+		/// <summary>
+		/// Decode for a type known only at run time.
+		/// </summary>
+		public static object Decode(string json, Type type, string typePrefix)
+		{
 			using (JsonDocument document = JsonDocument.Parse(json ?? throw new ArgumentNullException(nameof(json))))
 			{
-				return (T)ReadValue(document.RootElement, typeof(T), typePrefix ?? string.Empty);
+				return ReadValue(document.RootElement, type, typePrefix ?? string.Empty);
 			}
 		}
 
@@ -78,11 +86,16 @@ namespace Zenmetor.JSON
 			{
 				sb.Append(Convert.ToString(value, Invariant));
 			}
+			else if (StringConversion(value.GetType(), true) != null)
+			{
+				string text = KeyText(value);
+				sb.Append(text == null ? "null" : Quote(text));
+			}
 			else if (value is IDictionary)
 			{
 				IDictionary dictionary = (IDictionary)value;
 				IEnumerable<KeyValuePair<string, object>> entries = dictionary.Keys.Cast<object>()
-					.Select(k => new KeyValuePair<string, object>(Convert.ToString(k, Invariant), dictionary[k]));
+					.Select(k => new KeyValuePair<string, object>(KeyText(k), dictionary[k]));
 				WriteContainer(sb, entries.OrderBy(e => e.Key, StringComparer.Ordinal), false, pretty, depth);
 			}
 			else if (value is IEnumerable)
@@ -197,9 +210,25 @@ namespace Zenmetor.JSON
 			return type.IsInstanceOfType(value) ? value : type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, Invariant);
 		}
 
+		// A type with an implicit conversion to string (an interned string, say) is written as that string.
+		private static string KeyText(object value)
+		{
+			MethodInfo toString = StringConversion(value.GetType(), true);
+			return toString != null ? (string)toString.Invoke(null, new[] { value }) : Convert.ToString(value, Invariant);
+		}
+
+		// The type's implicit conversion to string (toString) or from string, or null.
+		private static MethodInfo StringConversion(Type type, bool toString)
+		{
+			return type.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(m => m.Name == "op_Implicit"
+				&& m.ReturnType == (toString ? typeof(string) : type) && m.GetParameters()[0].ParameterType == (toString ? type : typeof(string)));
+		}
+
 		private static object ReadString(string s, Type type)
 		{
-			return type.IsEnum ? Enum.Parse(type, s, true)
+			MethodInfo fromString = type == typeof(string) ? null : StringConversion(type, false);
+			return fromString != null ? fromString.Invoke(null, new object[] { s })
+				: type.IsEnum ? Enum.Parse(type, s, true)
 				: type == typeof(DateTime) ? DateTime.Parse(s, Invariant, DateTimeStyles.RoundtripKind)
 				: type == typeof(Guid) ? (object)Guid.Parse(s)
 				: ConvertScalar(s, type);

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using Zenmetor.StringInterning;
+
+namespace DLC
+{
+	/// <summary>
+	/// The content packs' index: which pack holds a scene, and which base packs a pack needs. A
+	/// build that ships its content without asset bundles has no packs in it.
+	/// </summary>
+	public class DLCManager
+	{
+		private readonly Dictionary<InternedString, InternedString> _sceneToPack = new Dictionary<InternedString, InternedString>();
+		private readonly Dictionary<InternedString, List<InternedString>> _basePacks = new Dictionary<InternedString, List<InternedString>>();
+
+		/// <summary>
+		/// Empty when no pack holds the scene.
+		/// </summary>
+		public InternedString GetPackIdWithScene(InternedString scene)
+		{
+			InternedString pack;
+			return _sceneToPack.TryGetValue(scene, out pack) ? pack : InternedString.Empty;
+		}
+
+		/// <summary>
+		/// Null when the pack needs no base packs.
+		/// </summary>
+		public List<InternedString> GetBasePacksForPack(InternedString pack)
+		{
+			List<InternedString> basePacks;
+			return _basePacks.TryGetValue(pack, out basePacks) ? basePacks : null;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Zenmetor.ContractKiller3.Model
+{
+	/// <summary>
+	/// Base of the weapon records.
+	/// </summary>
+	public class WeaponRef : EntityRef
+	{
+	}
+}
