@@ -27,6 +27,7 @@ public class Boot : MonoBehaviour
 		Env.callbackPump = new CoroutineCallbackPump(Env.coroutineStarter);
 		Env.realTime = Add(new RealTime());
 		Env.playTime = Add(new PlayTime());
+		Env.crittercism = Add(new Crittercism());
 		Env.dlc = Add(new DLCService());
 		Env.play = Add(new Play());
 
@@ -99,6 +100,8 @@ public class Boot : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		// The records' caches, some of them static, go with the catalogue.
+		Env.play.ResetReference();
 		for (int i = _services.Count - 1; i >= 0; i--)
 			_services[i].ShutDown();
 

@@ -23,4 +23,5 @@ public static class Env
 	public static CoroutineCallbackPump callbackPump;
 	public static Play play;
 	public static DLCService dlc;
+	public static Crittercism crittercism;
 }

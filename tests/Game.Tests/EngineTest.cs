@@ -31,6 +31,20 @@ namespace Game.Tests
 			Application.LoadLevel(0);
 		}
 
+		/// <summary>
+		/// Runs frames until the condition holds, for work that a worker thread finishes; gives up
+		/// after ten seconds.
+		/// </summary>
+		protected static void RunUntil(Func<bool> done)
+		{
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && watch.Elapsed.TotalSeconds < 10)
+			{
+				Engine.RunFrame();
+				System.Threading.Thread.Sleep(1);
+			}
+		}
+
 		public void Dispose()
 		{
 			Engine.Reset();

@@ -16,14 +16,6 @@ namespace Game.Tests
 			BootGame();
 		}
 
-		private static void RunUntil(Func<bool> done)
-		{
-			for (int i = 0; i < 200 && !done(); i++)
-			{
-				Engine.RunFrame();
-				Thread.Sleep(1);
-			}
-		}
 
 		[Fact]
 		public void AssertOperation_FinishesAtOnceAndFixesOnlyWhatFailed()

@@ -54,9 +54,7 @@ namespace Zenmetor.ContractKiller3.Model
 			}
 			else
 			{
-				// Looks up the raw field, not the overridden id checked above, so an override only
-				// affects the empty check.
-				storeItem = reference.Get<StoreItemRef>(this.storeItemId);
+				storeItem = reference.Get<StoreItemRef>(storeItemId);
 			}
 		}
 	}

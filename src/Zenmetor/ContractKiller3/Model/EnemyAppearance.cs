@@ -34,8 +34,7 @@ namespace Zenmetor.ContractKiller3.Model
 
         public override void CacheReference(IReference iReference)
         {
-            // This passes the inherited reference field, not the iReference argument.
-            base.CacheReference(reference);
+            base.CacheReference(iReference);
             MakeNullIfEmpty(ref navmesh_id);
 			MakeNullIfEmpty(ref chapter_id);
         }
