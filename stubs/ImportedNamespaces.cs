@@ -16,3 +16,15 @@ namespace Zenmetor.Device
 namespace Zenmetor.ContractKiller3.Profiling
 {
 }
+
+namespace Zenmetor.Plugins.AStory.BugReporting
+{
+}
+
+namespace Zenmetor.ContractKiller3.Game.Master
+{
+}
+
+namespace Zenmetor.ContractKiller3.Game.Instances
+{
+}

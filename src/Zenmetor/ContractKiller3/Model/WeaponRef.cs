@@ -5,5 +5,6 @@ namespace Zenmetor.ContractKiller3.Model
 	/// </summary>
 	public class WeaponRef : EntityRef
 	{
+		public long power;
 	}
 }

@@ -1,10 +1,21 @@
+using System;
+using System.Collections.Generic;
+
 namespace Zenmetor.ContractKiller3.Game.Server
 {
 	/// <summary>
-	/// The player's state, kept by the client and the server alike.
+	/// The player's state, kept by the client and the server alike and saved as JSON; version
+	/// names the format it was saved in.
 	/// </summary>
 	public class GameState
 	{
-		public TutorialData TutorialData;
+		public string version;
+		public PlayerData PlayerData = new PlayerData();
+		public Inventory Inventory = new Inventory();
+		public TutorialData TutorialData = new TutorialData();
+		public List<WatchdogItem> WatchdogItems = new List<WatchdogItem>();
+		public string ActiveMissionID;
+		public string LastPlayedMissionID;
+		public DateTime lastRequestTime;
 	}
 }

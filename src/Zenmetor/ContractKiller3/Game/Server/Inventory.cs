@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using Zenmetor.ContractKiller3.Model;
+
+namespace Zenmetor.ContractKiller3.Game.Server
+{
+	/// <summary>
+	/// What the player holds. Each item's upgrades are kept by parameter: one upgrade per item
+	/// and parameter.
+	/// </summary>
+	public class Inventory
+	{
+		/// <summary>
+		/// Item id, then parameter, then the id of the upgrade the item has for it.
+		/// </summary>
+		public Dictionary<string, Dictionary<UpgradeType, string>> upgrades = new Dictionary<string, Dictionary<UpgradeType, string>>();
+
+		/// <summary>
+		/// The upgrade ids of saves before 5.0.2, which listed every upgrade bought.
+		/// </summary>
+		public List<string> oldUpgrades = new List<string>();
+
+		public List<string> GetAllOldUpgrades()
+		{
+			return new List<string>(oldUpgrades);
+		}
+
+		public void ClearOldUpgrades()
+		{
+			oldUpgrades.Clear();
+		}
+
+		/// <summary>
+		/// Gives the item the upgrade for the parameter, in place of the one it had.
+		/// </summary>
+		public void ChangeUpgrade(string itemId, UpgradeType parameter, string upgradeId)
+		{
+			Dictionary<UpgradeType, string> itemUpgrades;
+			if (!upgrades.TryGetValue(itemId, out itemUpgrades))
+			{
+				itemUpgrades = new Dictionary<UpgradeType, string>();
+				upgrades.Add(itemId, itemUpgrades);
+			}
+			itemUpgrades[parameter] = upgradeId;
+		}
+
+		/// <summary>
+		/// Puts the lists in id order, so that two inventories holding the same compare equal.
+		/// </summary>
+		public void SortById()
+		{
+			oldUpgrades.Sort(StringComparer.Ordinal);
+		}
+	}
+}

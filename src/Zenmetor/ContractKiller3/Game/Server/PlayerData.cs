@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+
+namespace Zenmetor.ContractKiller3.Game.Server
+{
+	/// <summary>
+	/// The player's own progress: the missions completed and when the leaderboards were synced.
+	/// </summary>
+	public class PlayerData
+	{
+		public HashSet<string> CompletedMissions = new HashSet<string>();
+
+		/// <summary>
+		/// A repeatable mission's id and when it was last completed.
+		/// </summary>
+		public Dictionary<string, DateTime> CompletedRepeatableMissions = new Dictionary<string, DateTime>();
+
+		/// <summary>
+		/// The completed missions as saves before 6.0.0 hold them, in the order completed.
+		/// </summary>
+		public List<CompletedMissionData> CompletedMissions_02;
+
+		public string LastMissionCompleted;
+		public DateTime LastLeaderboardSync;
+	}
+}
