@@ -28,3 +28,7 @@ namespace Zenmetor.ContractKiller3.Game.Master
 namespace Zenmetor.ContractKiller3.Game.Instances
 {
 }
+
+namespace Zenmetor.Events
+{
+}

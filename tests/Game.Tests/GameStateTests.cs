@@ -98,6 +98,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PersonalRules_GiveTheContributionLevelThePlayersExperienceReaches()
+		{
+			var state = new GameState();
+			var personal = new ClientPersonalRules(new PlayRules(Env.play.reference, new StoreRules(), state));
+
+			Assert.Equal(1, personal.GetContributionLevel());
+			Assert.Equal(2, personal.GetNextLevel());
+			state.contribExp = 1500;
+			Assert.Equal(2, personal.GetContributionLevel());
+			Assert.Equal("contribution_level_3", (string)personal.GetNextLevelInfo().id);
+			state.contribExp = 99999;
+			Assert.Equal(3, personal.GetNextLevel());
+			Assert.Null(personal.GetContributionLevelRefByLevel(7));
+			Assert.Equal(new[] { "effect_stun", "effect_burn" }, personal.GetGameplayEffectsFromContribution());
+		}
+
+		[Fact]
 		public void ContractChecksAreOffOutsideCheatBuilds()
 		{
 			Contract.IsTrue(false, "anything");

@@ -17,5 +17,10 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public string ActiveMissionID;
 		public string LastPlayedMissionID;
 		public DateTime lastRequestTime;
+
+		/// <summary>
+		/// The experience of the player's personal contribution.
+		/// </summary>
+		public long contribExp;
 	}
 }
