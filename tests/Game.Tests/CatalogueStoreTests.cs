@@ -51,7 +51,7 @@ namespace Game.Tests
 			Assert.Equal(20, offer.Get_sale_percent());
 			Assert.Equal("LID_STORE_BADGE_SALE", offer.Get_lid_badge_text());
 			Assert.Equal(150, offer.GetSecondaryPrice());
-			Assert.Equal("gold", offer.GetSecondaryPriceCurrency());
+			Assert.Equal("hc", offer.GetSecondaryPriceCurrency());
 		}
 
 		[Fact]
@@ -61,7 +61,7 @@ namespace Game.Tests
 			Assert.Same(Get<EnergyRef>("energy_refill_large"), promo.item);
 			Assert.Equal(3, promo.Get_amount());
 
-			// Its raw data names gold for a secondary price of zero; no recipe and no visibility.
+			// Its raw data names hc for a secondary price of zero; no recipe and no visibility.
 			var scope = Get<StoreItemRef>("store_upgrade_assault_02_scope");
 			Assert.Null(scope.GetSecondaryPriceCurrency());
 			Assert.Null(scope.craftRecipe);
@@ -92,7 +92,7 @@ namespace Game.Tests
 		public void Reward_ReadsItsCurrenciesAndStoreItems_AndAnUnknownStoreItemThrows()
 		{
 			var reward = Get<RewardRef>("reward_mission_001");
-			Assert.Equal(new[] { "cash:500", "gold:5" }, reward.currencies.Select(c => c.currencyId + ":" + c.amount));
+			Assert.Equal(new[] { "sc:500", "hc:5" }, reward.currencies.Select(c => c.currencyId + ":" + c.amount));
 			Assert.Null(reward.convertedList);
 			Assert.Equal(new[] { Get<StoreItemRef>("store_energy_refill_small"), Get<StoreItemRef>("store_upgrade_assault_02_barrel") }, reward.store_items);
 			Assert.Same(reward.store_items[0], Get<StoreItemRef>("store_energy_refill_small"));
@@ -106,7 +106,7 @@ namespace Game.Tests
 		public void StartingState_IsParsedAndABadEntryKeepsWhatCameBeforeIt()
 		{
 			var state = Get<GameStateRef>("initial");
-			Assert.Equal(new[] { "cash:2000", "gold:20" }, state.currencies.Select(c => c.currencyId + ":" + c.amount));
+			Assert.Equal(new[] { "sc:2000", "hc:20" }, state.currencies.Select(c => c.currencyId + ":" + c.amount));
 			Assert.Equal(new[] { "weapon_assault_02", "weapon_sniper_01" }, state.GetWeapons());
 			Assert.Equal(new[] { "upgrade_assault_02_scope", "upgrade_assault_02_barrel" }, state.GetWeaponUpgrades()["weapon_assault_02"]);
 			Assert.Equal(new[] { "energy_refill_small", "energy_refill_large" }, state.GetConsumables());
@@ -132,7 +132,7 @@ namespace Game.Tests
 		{
 			var first = Get<TierCoefficientsRef>("tier_coeff_1");
 			Assert.Equal(new[] { "tier_coeff_1", "tier_coeff_2", "tier_coeff_3" }, Ids(TierCoefficientsRef.GetAllSorted()));
-			Assert.Equal(new[] { "cash:1", "gold:80" }, first.inflationCoefficients.Select(c => c.currencyId + ":" + c.ratio));
+			Assert.Equal(new[] { "sc:1", "hc:80" }, first.inflationCoefficients.Select(c => c.currencyId + ":" + c.ratio));
 			Assert.Equal(1.35f, Get<TierCoefficientsRef>("tier_coeff_2").Get_coeffA());
 			Assert.Equal(400f, Get<TierCoefficientsRef>("tier_coeff_3").Get_coeffB());
 

@@ -11,6 +11,11 @@ namespace Zenmetor.ContractKiller3.Game.Server
 	{
 		public string version;
 		public PlayerData PlayerData = new PlayerData();
+
+		/// <summary>
+		/// The player's balance of each currency, by currency id.
+		/// </summary>
+		public Dictionary<string, long> currencies = new Dictionary<string, long>();
 		public Inventory Inventory = new Inventory();
 		public TutorialData TutorialData = new TutorialData();
 		public List<WatchdogItem> WatchdogItems = new List<WatchdogItem>();

@@ -1,0 +1,54 @@
+using Zenmetor.ContractKiller3.Model;
+
+namespace Zenmetor.ContractKiller3.Game.Server
+{
+	/// <summary>
+	/// The player's currencies: the balances, and which currency plays which part (hard "hc",
+	/// soft "sc", third "tc").
+	/// </summary>
+	public class CurrencyRules
+	{
+		public const string HARD_CURRENCY = "hc";
+		public const string SOFT_CURRENCY = "sc";
+		public const string THIRD_CURRENCY = "tc";
+
+		private readonly PlayRules _rules;
+
+		public CurrencyRules(PlayRules rules)
+		{
+			_rules = rules;
+		}
+
+		/// <summary>
+		/// Zero for a currency the player has never had.
+		/// </summary>
+		public long GetCurrencyAmount(string currencyId)
+		{
+			long amount;
+			return _rules.gameState.currencies.TryGetValue(currencyId, out amount) ? amount : 0;
+		}
+
+		public CurrencyRef GetHCCurrency()
+		{
+			return _rules.reference.Get<CurrencyRef>(HARD_CURRENCY);
+		}
+
+		public CurrencyRef GetSCCurrency()
+		{
+			return _rules.reference.Get<CurrencyRef>(SOFT_CURRENCY);
+		}
+
+		public CurrencyRef GetTCCurrency()
+		{
+			return _rules.reference.Get<CurrencyRef>(THIRD_CURRENCY);
+		}
+
+		/// <summary>
+		/// The currency that pays for what the player lacks of another: the hard currency.
+		/// </summary>
+		public string GetDefaultConversionCurrency()
+		{
+			return HARD_CURRENCY;
+		}
+	}
+}
