@@ -25,7 +25,7 @@ public class Boot : MonoBehaviour
 		Env.props = GameProperties.Load();
 		Env.coroutineStarter = new CoroutineStarter();
 		Env.callbackPump = new CoroutineCallbackPump(Env.coroutineStarter);
-		Env.realTime = Add(new RealTime());
+		Env.realTime = Add(new Services.RealTime());
 		Env.playTime = Add(new PlayTime());
 		Env.crittercism = Add(new Crittercism());
 		Env.dlc = Add(new DLCService());

@@ -17,7 +17,7 @@ public static class Env
 	/// </summary>
 	public static Action referenceAssigned;
 
-	public static RealTime realTime;
+	public static Services.RealTime realTime;
 	public static PlayTime playTime;
 	public static CoroutineStarter coroutineStarter;
 	public static CoroutineCallbackPump callbackPump;

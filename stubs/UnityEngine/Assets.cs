@@ -31,8 +31,17 @@ namespace UnityEngine
 		public Rect rect { get; set; }
 	}
 
+	public enum FontStyle
+	{
+		Normal, Bold, Italic, BoldAndItalic
+	}
+
 	public class Font : Object
 	{
+		// Nothing is rendered: a glyph request does nothing.
+		public void RequestCharactersInTexture(string characters, int size, FontStyle style)
+		{
+		}
 	}
 
 	public class Mesh : Object
