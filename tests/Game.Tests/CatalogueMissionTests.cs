@@ -175,9 +175,9 @@ namespace Game.Tests
 		public void PlayerLevels_SortByIndexAndLinkTheirRewards()
 		{
 			var levels = PlayerLevelRef.GetAllSorted(Env.play.reference);
-			Assert.Equal(new[] { "level_player_8", "level_player_9", "level_player_10" }, Ids(levels));
-			Assert.Null(levels[0].level_reward);
-			Assert.Same(Get<RewardRef>("reward_level_9"), levels[1].level_reward);
+			Assert.Equal(new[] { "level_player_1", "level_player_2", "level_player_3", "level_player_4", "level_player_5", "level_player_6", "level_player_7", "level_player_8", "level_player_9", "level_player_10" }, Ids(levels));
+			Assert.Null(levels[7].level_reward);
+			Assert.Same(Get<RewardRef>("reward_level_9"), levels[8].level_reward);
 		}
 
 		[Fact]

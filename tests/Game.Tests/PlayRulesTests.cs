@@ -65,5 +65,58 @@ namespace Game.Tests
 			Assert.Equal(offer.GetMainPrice(), PlayRules.GetPrice(offer, offer.GetMainPriceCurrency()));
 			Assert.Equal(0, PlayRules.GetPrice(offer, "tc"));
 		}
+
+		[Fact]
+		public void GiveReward_AddsItsCurrenciesExperienceAndStoreItems()
+		{
+			_rules.GiveReward(Env.play.reference.Get<RewardRef>("reward_mission_001"), DateTime.UtcNow, EventSource.Game);
+
+			Assert.Equal(600, _rules.GetCurrencyRules().GetCurrencyAmount("sc"));
+			Assert.Equal(10, _rules.GetCurrencyRules().GetCurrencyAmount("hc"));
+			Assert.Equal(1, _rules.gameState.Inventory.GetCount("energy_refill_small"));
+			Assert.True(_rules.gameState.Inventory.HasItem("upgrade_assault_02_barrel"));
+			Assert.Equal(1, _rules.GetPlayerLevel());
+			Assert.Equal(0.4f, _rules.GetPlayerLevelPercent(), 4);
+			Assert.Equal(120, _rules.GetPlayerExpNew(1, _rules.GetPlayerLevelPercent()));
+		}
+
+		[Fact]
+		public void Experience_RaisesTheLevelAndStopsAtTheLast()
+		{
+			var data = _rules.gameState.PlayerData;
+			data.Level = 7;
+			data.LevelPercent = 0.9f;
+			Assert.Equal(4040, _rules.GetPlayerExpNew(7, 0.9f));
+			_rules.GiveReward(Env.play.reference.Get<RewardRef>("reward_mission_001"), DateTime.UtcNow, EventSource.Game);
+			Assert.Equal(8, _rules.GetPlayerLevel());
+			Assert.Equal(60f / 1300f, _rules.GetPlayerLevelPercent(), 4);
+
+			Assert.Null(_rules.GetLevelUpReward(8));
+			Assert.Equal("reward_level_9", (string)_rules.GetLevelUpReward(9).id);
+			Assert.Null(_rules.GetLevelUpReward(42));
+
+			data.Level = 10;
+			data.LevelPercent = 0f;
+			_rules.GiveReward(Env.play.reference.Get<RewardRef>("reward_mission_001"), DateTime.UtcNow, EventSource.Game);
+			Assert.Equal(10, _rules.GetPlayerLevel());
+			Assert.Equal(0f, _rules.GetPlayerLevelPercent());
+		}
+
+		[Fact]
+		public void AddStoreItem_AddsAnItemOnceAndCountsAndCurrenciesEachTime()
+		{
+			var weapon = Env.play.reference.Get<StoreItemRef>("store_weapon_assault_02");
+			Assert.True(_rules.AddStoreItem(weapon, false, true, EventSource.Store, null));
+			Assert.False(_rules.AddStoreItem(weapon, false, true, EventSource.Store, null));
+			Assert.Single(_rules.gameState.Inventory.items.FindAll(i => i == "weapon_assault_02"));
+
+			var energy = Env.play.reference.Get<StoreItemRef>("store_energy_refill_small");
+			_rules.AddStoreItem(energy, false, true, EventSource.Store, null);
+			_rules.AddStoreItem(energy, false, true, EventSource.Store, null);
+			Assert.Equal(2, _rules.gameState.Inventory.GetCount("energy_refill_small"));
+
+			_rules.AddStoreItem(Env.play.reference.Get<StoreItemRef>("store_hc_pack_small"), true, true, EventSource.Store, null);
+			Assert.Equal(105, _rules.GetCurrencyRules().GetCurrencyAmount("hc"));
+		}
 	}
 }

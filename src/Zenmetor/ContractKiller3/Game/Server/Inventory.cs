@@ -11,6 +11,32 @@ namespace Zenmetor.ContractKiller3.Game.Server
 	public class Inventory
 	{
 		/// <summary>
+		/// The ids of the items held, in the order they came.
+		/// </summary>
+		public List<string> items = new List<string>();
+
+		/// <summary>
+		/// The count of each countable item held.
+		/// </summary>
+		public Dictionary<string, int> countables = new Dictionary<string, int>();
+
+		public bool HasItem(string itemId)
+		{
+			return items.Contains(itemId);
+		}
+
+		public int GetCount(string itemId)
+		{
+			int count;
+			return countables.TryGetValue(itemId, out count) ? count : 0;
+		}
+
+		public void AddCount(string itemId, int count)
+		{
+			countables[itemId] = GetCount(itemId) + count;
+		}
+
+		/// <summary>
 		/// Item id, then parameter, then the id of the upgrade the item has for it.
 		/// </summary>
 		public Dictionary<string, Dictionary<UpgradeType, string>> upgrades = new Dictionary<string, Dictionary<UpgradeType, string>>();
@@ -49,6 +75,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// </summary>
 		public void SortById()
 		{
+			items.Sort(StringComparer.Ordinal);
 			oldUpgrades.Sort(StringComparer.Ordinal);
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Zenmetor.ContractKiller3.Model;
 
 namespace Zenmetor.ContractKiller3.Game.Server
@@ -110,6 +111,119 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			if (ratio == null)
 				throw new InvalidOperationException(string.Format("Tier {0} has no ratio for {1}", coeffs.tier_for_formula, currencyId));
 			return ratio.ratio;
+		}
+
+		#endregion
+
+		#region Player level
+
+		/// <summary>
+		/// Null when the catalogue has no such level.
+		/// </summary>
+		public static PlayerLevelRef GetPlayerLevelRef(IReference reference, int level)
+		{
+			return reference.GetAll<PlayerLevelRef>().Find(l => l.level_index == level);
+		}
+
+		public int GetPlayerLevel()
+		{
+			return gameState.PlayerData.Level;
+		}
+
+		public float GetPlayerLevelPercent()
+		{
+			return gameState.PlayerData.LevelPercent;
+		}
+
+		/// <summary>
+		/// The experience at a level and the progress through it, rounded down: with level 8 from
+		/// 4100 and level 9 from 5400, half way through level 8 is 4750. At the last level the
+		/// progress counts for nothing.
+		/// </summary>
+		public int GetPlayerExpNew(int level, float percent)
+		{
+			var current = GetPlayerLevelRef(reference, level);
+			var next = GetPlayerLevelRef(reference, level + 1);
+			if (current == null)
+				return 0;
+			if (next == null)
+				return current.level_experience;
+			return current.level_experience + (int)((next.level_experience - current.level_experience) * percent);
+		}
+
+		/// <summary>
+		/// The reward for reaching the level; null when it has none.
+		/// </summary>
+		public RewardRef GetLevelUpReward(int level)
+		{
+			var levelRef = GetPlayerLevelRef(reference, level);
+			return levelRef == null ? null : levelRef.level_reward;
+		}
+
+		/// <summary>
+		/// The player's level becomes the highest whose experience the new total reaches, and the
+		/// percent the progress toward the level after it.
+		/// </summary>
+		private void AddExperience(int xp)
+		{
+			var data = gameState.PlayerData;
+			int exp = GetPlayerExpNew(data.Level, data.LevelPercent) + xp;
+			foreach (var levelRef in PlayerLevelRef.GetAllSorted(reference))
+			{
+				if (levelRef.level_experience <= exp)
+					data.Level = levelRef.level_index;
+			}
+
+			var current = GetPlayerLevelRef(reference, data.Level);
+			var next = GetPlayerLevelRef(reference, data.Level + 1);
+			data.LevelPercent = next == null ? 0f : (float)(exp - current.level_experience) / (next.level_experience - current.level_experience);
+		}
+
+		#endregion
+
+		#region Items and rewards
+
+		/// <summary>
+		/// Gives the player what the store item holds: a currency's amount to its balance, a
+		/// countable's amount to its count, any other item to the inventory. An item already held
+		/// is not added again, unless it is one that may always be added; the result says whether
+		/// anything was added.
+		/// </summary>
+		public virtual bool AddStoreItem(StoreItemRef storeItem, bool fromIap, bool withAnalytic, EventSource eventSource, string sourceOverride)
+		{
+			var item = storeItem.item;
+			var inventory = gameState.Inventory;
+			if (item is CurrencyRef)
+			{
+				gameState.currencies[item.id] = _currencyRules.GetCurrencyAmount(item.id) + storeItem.Get_amount();
+			}
+			else if (item is ICountableRef)
+			{
+				inventory.AddCount(item.id, Math.Max(1, storeItem.Get_amount()));
+			}
+			else if (!inventory.HasItem(item.id) || item is IAlwaysAddableRef)
+			{
+				inventory.items.Add(item.id);
+			}
+			else
+			{
+				return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Gives the reward's currencies, experience and store items.
+		/// </summary>
+		public virtual void GiveReward(RewardRef reward, DateTime now, EventSource eventSource)
+		{
+			foreach (var currency in reward.currencies)
+				gameState.currencies[currency.currencyId] = _currencyRules.GetCurrencyAmount(currency.currencyId) + currency.amount;
+
+			AddExperience(reward.xp);
+
+			foreach (var storeItem in reward.store_items)
+				AddStoreItem(storeItem, false, true, eventSource, null);
 		}
 
 		#endregion

@@ -8,6 +8,13 @@ namespace Zenmetor.ContractKiller3.Game.Server
 	/// </summary>
 	public class PlayerData
 	{
+		public int Level = 1;
+
+		/// <summary>
+		/// The progress through the level toward the next, from 0 to 1.
+		/// </summary>
+		public float LevelPercent;
+
 		public HashSet<string> CompletedMissions = new HashSet<string>();
 
 		/// <summary>
