@@ -118,5 +118,25 @@ namespace Game.Tests
 			_rules.AddStoreItem(Env.play.reference.Get<StoreItemRef>("store_hc_pack_small"), true, true, EventSource.Store, null);
 			Assert.Equal(105, _rules.GetCurrencyRules().GetCurrencyAmount("hc"));
 		}
+
+		[Fact]
+		public void Traps_AreOwnedAtLevelOneAndEvolveWithTheCopiesTheirStepAsks()
+		{
+			var trap = Env.play.reference.Get<TrapRef>("trap_mine_shock");
+			var store = Env.play.reference.Get<StoreItemRef>("store_trap_mine_shock");
+			Assert.Null(_rules.GetEvolveRef(trap));
+
+			for (int i = 0; i < 4; i++)
+				_rules.AddStoreItem(store, false, true, EventSource.Store, null);
+			Assert.Equal(1, _rules.GetTrapLevel(trap));
+			Assert.Equal(3, _rules.GetTrapCount(trap));
+			Assert.Equal("evolve_trap_mine_shock_2", (string)_rules.GetEvolveRef(trap).id);
+
+			_rules.EvolveTrap(trap);
+			Assert.Equal(2, _rules.GetTrapLevel(trap));
+			Assert.Equal(0, _rules.GetTrapCount(trap));
+			Assert.Throws<InvalidOperationException>(() => _rules.EvolveTrap(trap));
+			Assert.Equal(2, _rules.GetTrapLevel(trap));
+		}
 	}
 }

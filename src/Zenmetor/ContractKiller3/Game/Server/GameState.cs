@@ -19,6 +19,11 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public Inventory Inventory = new Inventory();
 		public TutorialData TutorialData = new TutorialData();
 		public List<WatchdogItem> WatchdogItems = new List<WatchdogItem>();
+
+		/// <summary>
+		/// The level of each trap the player owns, by trap id.
+		/// </summary>
+		public Dictionary<string, int> trapLevels = new Dictionary<string, int>();
 		public string ActiveMissionID;
 		public string LastPlayedMissionID;
 		public DateTime lastRequestTime;

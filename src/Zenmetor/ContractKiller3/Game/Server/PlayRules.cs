@@ -185,7 +185,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		/// <summary>
 		/// Gives the player what the store item holds: a currency's amount to its balance, a
-		/// countable's amount to its count, any other item to the inventory. An item already held
+		/// countable's amount to its count, traps as AddTrap takes them, any other item to the
+		/// inventory. An item already held
 		/// is not added again, unless it is one that may always be added; the result says whether
 		/// anything was added.
 		/// </summary>
@@ -196,6 +197,10 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			if (item is CurrencyRef)
 			{
 				gameState.currencies[item.id] = _currencyRules.GetCurrencyAmount(item.id) + storeItem.Get_amount();
+			}
+			else if (item is TrapRef)
+			{
+				AddTrap((TrapRef)item, Math.Max(1, storeItem.Get_amount()));
 			}
 			else if (item is ICountableRef)
 			{
@@ -224,6 +229,63 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 			foreach (var storeItem in reward.store_items)
 				AddStoreItem(storeItem, false, true, eventSource, null);
+		}
+
+		#endregion
+
+		#region Traps
+
+		public int GetTrapLevel(TrapRef trapRef)
+		{
+			int level;
+			return gameState.trapLevels.TryGetValue(trapRef.id, out level) ? level : 0;
+		}
+
+		/// <summary>
+		/// The copies of the trap held toward its next evolve.
+		/// </summary>
+		public int GetTrapCount(TrapRef trapRef)
+		{
+			return gameState.Inventory.GetCount(trapRef.id);
+		}
+
+		/// <summary>
+		/// The evolve step from the trap's level to the next: the trap's evolves are listed from
+		/// level 1 up. Null for a trap not owned or past its last step.
+		/// </summary>
+		public EvolveRef GetEvolveRef(TrapRef trapRef)
+		{
+			int level = GetTrapLevel(trapRef);
+			if (level < 1 || level > trapRef.evolves.Count)
+				return null;
+			return reference.Get<EvolveRef>(trapRef.evolves[level - 1]);
+		}
+
+		/// <summary>
+		/// Raises the trap a level, using up the copies its evolve step asks for.
+		/// </summary>
+		public void EvolveTrap(TrapRef trapRef)
+		{
+			var evolveRef = GetEvolveRef(trapRef);
+			if (evolveRef == null || GetTrapCount(trapRef) < evolveRef.Get_itemsCount())
+				throw new InvalidOperationException("Trap " + trapRef.id + " cannot evolve");
+
+			gameState.Inventory.AddCount(trapRef.id, -evolveRef.Get_itemsCount());
+			gameState.trapLevels[trapRef.id] = GetTrapLevel(trapRef) + 1;
+		}
+
+		/// <summary>
+		/// The first copy of a trap makes the player its owner, at level 1; later copies are held
+		/// toward its evolves.
+		/// </summary>
+		private void AddTrap(TrapRef trapRef, int count)
+		{
+			if (GetTrapLevel(trapRef) == 0)
+			{
+				gameState.trapLevels[trapRef.id] = 1;
+				count--;
+			}
+			gameState.Inventory.AddCount(trapRef.id, count);
 		}
 
 		#endregion
