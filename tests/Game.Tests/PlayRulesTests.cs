@@ -138,5 +138,24 @@ namespace Game.Tests
 			Assert.Throws<InvalidOperationException>(() => _rules.EvolveTrap(trap));
 			Assert.Equal(2, _rules.GetTrapLevel(trap));
 		}
+
+		[Fact]
+		public void WeaponUpgrades_ReplaceByParameterAndAnEvolutionUpgradeEvolvesTheWeapon()
+		{
+			_rules.gameState.Inventory.items.Add("weapon_assault_m4");
+			_rules.AssignWeaponUpgrade("weapon_assault_m4", UpgradeType.weapon_parameter_robot_shield_damage, "upgrade_m4_damage_1");
+			_rules.AssignWeaponUpgrade("weapon_assault_m4", UpgradeType.weapon_parameter_robot_shield_damage, "upgrade_m4_damage_2");
+			Assert.False(_rules.IsWeaponEvolved("weapon_assault_m4"));
+			Assert.Equal(0, _rules.GetMaxEvolvedWeaponTier(WeaponType.Assault));
+
+			_rules.AssignWeaponUpgrade("weapon_assault_m4", UpgradeType.weapon_parameter_evolution_tier, "upgrade_m4_evolution_2");
+			Assert.True(_rules.IsWeaponEvolved("weapon_assault_m4"));
+			Assert.Equal(2, _rules.GetMaxEvolvedWeaponTier(WeaponType.Assault));
+			Assert.Equal(0, _rules.GetMaxEvolvedWeaponTier(WeaponType.Sniper));
+
+			var upgrades = InventoryUtils.GetUpgradesRef<UpgradeRef>(Env.play.reference, _rules.gameState.Inventory.GetUpgrades("weapon_assault_m4"));
+			Assert.Equal(new[] { "upgrade_m4_damage_2", "upgrade_m4_evolution_2" }, upgrades.ConvertAll(u => (string)u.id));
+			Assert.Empty(InventoryUtils.GetUpgradesRef<UpgradeRef>(Env.play.reference, null));
+		}
 	}
 }

@@ -39,7 +39,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// <summary>
 		/// Item id, then parameter, then the id of the upgrade the item has for it.
 		/// </summary>
-		public Dictionary<string, Dictionary<UpgradeType, string>> upgrades = new Dictionary<string, Dictionary<UpgradeType, string>>();
+		public Dictionary<string, UpgradesData> upgrades = new Dictionary<string, UpgradesData>();
 
 		/// <summary>
 		/// The upgrade ids of saves before 5.0.2, which listed every upgrade bought.
@@ -61,13 +61,22 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// </summary>
 		public void ChangeUpgrade(string itemId, UpgradeType parameter, string upgradeId)
 		{
-			Dictionary<UpgradeType, string> itemUpgrades;
+			UpgradesData itemUpgrades;
 			if (!upgrades.TryGetValue(itemId, out itemUpgrades))
 			{
-				itemUpgrades = new Dictionary<UpgradeType, string>();
+				itemUpgrades = new UpgradesData();
 				upgrades.Add(itemId, itemUpgrades);
 			}
 			itemUpgrades[parameter] = upgradeId;
+		}
+
+		/// <summary>
+		/// Null for an item with no upgrades.
+		/// </summary>
+		public UpgradesData GetUpgrades(string itemId)
+		{
+			UpgradesData itemUpgrades;
+			return upgrades.TryGetValue(itemId, out itemUpgrades) ? itemUpgrades : null;
 		}
 
 		/// <summary>

@@ -233,6 +233,45 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		#endregion
 
+		#region Weapon upgrades
+
+		/// <summary>
+		/// Gives the item the upgrade for the parameter, in place of the one it had.
+		/// </summary>
+		public virtual void AssignWeaponUpgrade(string item_id, UpgradeType upgradeType, string upgrade_id)
+		{
+			gameState.Inventory.ChangeUpgrade(item_id, upgradeType, upgrade_id);
+		}
+
+		/// <summary>
+		/// A weapon is evolved once it has an evolution tier upgrade.
+		/// </summary>
+		public bool IsWeaponEvolved(string weaponId)
+		{
+			var upgrades = gameState.Inventory.GetUpgrades(weaponId);
+			return upgrades != null && upgrades.ContainsKey(UpgradeType.weapon_parameter_evolution_tier);
+		}
+
+		/// <summary>
+		/// The highest evolution tier (the level of the evolution upgrade) among the player's
+		/// weapons of the type; zero when none is evolved.
+		/// </summary>
+		public virtual int GetMaxEvolvedWeaponTier(WeaponType weaponType)
+		{
+			int maxTier = 0;
+			foreach (var itemId in gameState.Inventory.items)
+			{
+				var weapon = reference.Find<PlayerWeaponRef>(itemId);
+				if (weapon == null || weapon.Get_type() != weaponType || !IsWeaponEvolved(itemId))
+					continue;
+				var evolution = reference.Get<UpgradeRef>(gameState.Inventory.GetUpgrades(itemId)[UpgradeType.weapon_parameter_evolution_tier]);
+				maxTier = Math.Max(maxTier, evolution.level);
+			}
+			return maxTier;
+		}
+
+		#endregion
+
 		#region Traps
 
 		public int GetTrapLevel(TrapRef trapRef)
