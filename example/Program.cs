@@ -14,6 +14,7 @@ public static class Program
 
 		Application.dataPath = Path.Combine(AppContext.BaseDirectory, "Data");
 		Engine.AddScene("Boot", typeof(Boot));
+		Engine.AddScene("Menu", typeof(Zenmetor.ContractKiller3.ScreensManager));
 
 		Application.LoadLevel(0);
 		Engine.RunFrames(frames);

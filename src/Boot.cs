@@ -20,6 +20,7 @@ public class Boot : MonoBehaviour
 	private void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
+		gameObject.AddComponent<UIElementManager>();
 
 		Env.flags = new EnvFlagSet();
 		Env.props = GameProperties.Load();

@@ -9,8 +9,8 @@ public class UIWidgetOverflow : UIWidget
     public UIWidget shrinkWidget;
 
     /// <summary>
-    /// With no widget assigned, the first UIWidget found in this object's hierarchy, inactive ones
-    /// included, is used.
+    /// With no widget assigned, the first UIWidget other than this one found in this object's
+    /// hierarchy, inactive ones included, is used.
     /// </summary>
     protected override void Awake()
     {
@@ -25,7 +25,7 @@ public class UIWidgetOverflow : UIWidget
 	{
 		if(go != null)
 		{
-            UIWidget[] widgets = go.GetComponentsInChildren<UIWidget>(true);
+            UIWidget[] widgets = System.Array.FindAll(go.GetComponentsInChildren<UIWidget>(true), w => w != this);
 			if(widgets.Length > 0)
 			{
                 shrinkWidget = widgets[0];
@@ -47,10 +47,10 @@ public class UIWidgetOverflow : UIWidget
 		float widthCoeff; 
 		float heightCoeff;
 
-		float parentWidth = transform.lossyScale.y * width;
+		float parentWidth = transform.lossyScale.x * width;
 		float parentHeight = transform.lossyScale.y * height;
 
-		float tempWidth = widget.transform.lossyScale.y * widget.width;
+		float tempWidth = widget.transform.lossyScale.x * widget.width;
 		float tempHeight = widget.transform.lossyScale.y * widget.height;
 
 		// Ratio of this widget's size to the target's size, e.g. 200 / 400 gives 0.5.

@@ -32,3 +32,11 @@ namespace Zenmetor.ContractKiller3.Game.Instances
 namespace Zenmetor.Events
 {
 }
+
+namespace UnityEngine.SocialPlatforms
+{
+}
+
+namespace Zenmetor.AssetBundleManager
+{
+}

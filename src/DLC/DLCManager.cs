@@ -13,6 +13,12 @@ namespace DLC
 		private readonly Dictionary<InternedString, List<InternedString>> _basePacks = new Dictionary<InternedString, List<InternedString>>();
 
 		/// <summary>
+		/// Whether the initial pack (the content needed before any other) is in place; the download
+		/// that brings it sets it.
+		/// </summary>
+		public bool InitialPackReady { get; set; }
+
+		/// <summary>
 		/// Empty when no pack holds the scene.
 		/// </summary>
 		public InternedString GetPackIdWithScene(InternedString scene)

@@ -53,6 +53,17 @@ namespace Services
 		}
 
 		/// <summary>
+		/// The look of evolved weapons: the effect record named by the catalogue's common value
+		/// "evolved_weapon_effect"; null when it names none. Play.cs declares this as well, from the id it
+		/// keeps; it goes from here once Play.cs joins the build.
+		/// </summary>
+		public PlayerWeaponEffectRef GetEvolvedWeaponEffect()
+		{
+			string effectId = reference.GetCommonValue<string>("evolved_weapon_effect", null);
+			return string.IsNullOrEmpty(effectId) ? null : reference.Find<PlayerWeaponEffectRef>(effectId);
+		}
+
+		/// <summary>
 		/// Drops the records' caches and the catalogue.
 		/// </summary>
 		public void ResetReference()

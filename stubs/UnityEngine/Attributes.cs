@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: inspector and script attributes (markers only, no behaviour).
+// Part of the Unity engine stand-in: inspector and script attributes (markers only, but for RequireComponent, which AddComponent honours).
 using System;
 
 namespace UnityEngine

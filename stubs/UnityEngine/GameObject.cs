@@ -74,6 +74,14 @@ namespace UnityEngine
 				Debug.LogError("AddComponent: can't add '" + type + "' to " + name + ".");
 				return null;
 			}
+			// The components it requires come first, as in Unity.
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+				{
+					if (t != null && GetComponent(t) == null) AddComponent(t);
+				}
+			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			MonoBehaviour mb = c as MonoBehaviour;

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -91,7 +92,7 @@ namespace UnityEngine
 			}
 		}
 
-		// References into the copied tree point at the copies; arrays and lists are copied so clones never share them.
+		// References into the copied tree point at the copies; arrays, lists and serializable objects are copied so clones never share them.
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			Object o = value as Object;
@@ -115,6 +116,17 @@ namespace UnityEngine
 				foreach (object item in list)
 				{
 					copy.Add(Remap(item, map));
+				}
+				return copy;
+			}
+			Type type = value == null ? null : value.GetType();
+			if (type != null && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System"))
+			{
+				// An instance of a [Serializable] class (not the runtime's own) is copied by value, as Unity serialises it.
+				object copy = RuntimeHelpers.GetUninitializedObject(type);
+				foreach (FieldInfo f in Fields(type))
+				{
+					f.SetValue(copy, Remap(f.GetValue(value), map));
 				}
 				return copy;
 			}

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: profiler, curves, screen, input, device facts and quality settings.
+// Part of the Unity engine stand-in: profiler, curves, screen, input, device facts, quality settings and layers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -170,5 +170,14 @@ namespace UnityEngine
 		public static float shadowDistance { get; set; } = 50f;
 		public static int GetQualityLevel() => level;
 		public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
+	}
+
+	// The project's layers: Unity's built-in ones and the game's own (names from the game's code; the numbers are the stand-in's).
+	public struct LayerMask
+	{
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "HUD", "Overlay", "Ally" };
+
+		// -1 for a name that is not a layer, as in Unity.
+		public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
 	}
 }

@@ -1,6 +1,7 @@
-// Part of the Unity engine stand-in: Resources.Load, which makes prefabs from script names and blank assets.
+// Part of the Unity engine stand-in: Resources.Load, which makes prefabs from script names and layout files, and blank assets.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -26,7 +27,7 @@ namespace UnityEngine
 			Object found;
 			if (!cache.TryGetValue(key, out found) || found == null)
 			{
-				found = prefab ? BuildPrefab(last) : MakeAsset(path, last, type);
+				found = prefab ? BuildPrefab(path, last) : MakeAsset(path, last, type);
 				if (found == null) return null;
 				cache[key] = found;
 			}
@@ -44,8 +45,9 @@ namespace UnityEngine
 			cache.Clear();
 		}
 
-		// The script named like the path's last segment, with a blank child for each serialized component or GameObject field.
-		static GameObject BuildPrefab(string name)
+		// The script named like the path's last segment, with a blank child for each serialized component or GameObject field,
+		// then what the prefab's layout file adds.
+		static GameObject BuildPrefab(string path, string name)
 		{
 			GameObject go = new GameObject(name, true);
 			Type script = FindScript(name);
@@ -67,7 +69,67 @@ namespace UnityEngine
 					f.SetValue(main, ft == typeof(GameObject) ? child : (ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft)));
 				}
 			}
+			ApplyLayout(go, main, path);
 			return go;
+		}
+
+		// The layout file Resources/<path>.prefab under the data folder, if there is one: a line "Child/Grandchild: Type Type member=value"
+		// finds or makes the object ("." is the prefab's root), adds the scripts it lacks and sets the last one's member. A value for an
+		// event list (a button's onClick) names a method of the prefab's script. Values hold no spaces; # starts a comment line.
+		static void ApplyLayout(GameObject go, Component main, string path)
+		{
+			string file = string.IsNullOrEmpty(Application.dataPath) ? null : Path.Combine(Application.dataPath, "Resources", path + ".prefab");
+			if (file == null || !File.Exists(file)) return;
+			foreach (string raw in File.ReadAllLines(file))
+			{
+				string line = raw.Trim();
+				int colon = line.IndexOf(':');
+				if (line.Length == 0 || line[0] == '#' || colon < 0) continue;
+				Transform t = go.transform;
+				foreach (string part in line.Substring(0, colon).Trim().Split('/'))
+				{
+					Transform child = part == "." ? t : t.Find(part);
+					if (child == null)
+					{
+						child = new GameObject(part, true).transform;
+						child.SetParent(t, false);
+					}
+					t = child;
+				}
+				Component target = null;
+				foreach (string token in line.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					int eq = token.IndexOf('=');
+					if (eq < 0)
+					{
+						Type type = FindScript(token);
+						if (type == null) throw new ArgumentException(file + ": no script " + token);
+						target = t.gameObject.GetComponent(type) ?? t.gameObject.AddComponent(type);
+					}
+					else
+					{
+						SetMember(target, token.Substring(0, eq), token.Substring(eq + 1), main, file);
+					}
+				}
+			}
+		}
+
+		static void SetMember(Component target, string member, string text, Component main, string file)
+		{
+			for (Type t = target == null ? null : target.GetType(); t != null; t = t.BaseType)
+			{
+				const BindingFlags flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+				FieldInfo f = t.GetField(member, flags);
+				PropertyInfo p = f == null ? t.GetProperty(member, flags) : null;
+				Type mt = f != null ? f.FieldType : (p != null && p.CanWrite ? p.PropertyType : null);
+				if (mt == null) continue;
+				object value = mt == typeof(List<EventDelegate>) ? new List<EventDelegate> { new EventDelegate((MonoBehaviour)main, text) }
+					: mt.IsEnum ? Enum.Parse(mt, text) : Convert.ChangeType(text, mt, CultureInfo.InvariantCulture);
+				if (f != null) f.SetValue(target, value);
+				else p.SetValue(target, value);
+				return;
+			}
+			throw new ArgumentException(file + ": no member " + member + " on " + (target == null ? "(no script)" : target.GetType().Name));
 		}
 
 		// A MonoBehaviour type of that simple name in any loaded assembly.

@@ -44,11 +44,11 @@ namespace Zenmetor.ContractKiller3
         {
 		    if (target != null)
             {
-			    // A new component is added. GetComponent on the next line may return this same one
-			    // or an existing one.
+			    // The target's existing animation, if any, is fetched before the new one is added, so
+			    // that it is never the new one.
+				_conflictedAnimation = target.gameObject.GetComponent<UIAnimationShaderSelflum>();
 			    _animation = target.gameObject.AddComponent<UIAnimationShaderSelflum>();
 			    _animation.revertMaterialAtTheEnd = false;
-				_conflictedAnimation = target.gameObject.GetComponent<UIAnimationShaderSelflum>();
 		    }
         }
 	}

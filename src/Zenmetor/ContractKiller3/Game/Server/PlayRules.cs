@@ -12,6 +12,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public IReference reference;
 		public StoreRules storeRules;
 		public GameState gameState;
+		public RulesConsts consts;
 
 		public PlayRules(IReference reference, StoreRules storeRules, GameState gameState)
 		{
@@ -19,6 +20,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			this.storeRules = storeRules;
 			this.gameState = gameState;
 			_currencyRules = new CurrencyRules(this);
+			consts = new RulesConsts(reference);
 		}
 
 		#region Currencies

@@ -1,0 +1,79 @@
+using UnityEngine;
+using Zenmetor.ContractKiller3;
+
+/// <summary>
+/// Loading, placing and measuring the game's objects.
+/// </summary>
+public static class Utils
+{
+	/// <summary>
+	/// A copy of the prefab at the resource path; null when there is no such prefab.
+	/// </summary>
+	public static GameObject LoadAndInstantiate(string path)
+	{
+		GameObject prefab = Resources.Load(path) as GameObject;
+		return prefab == null ? null : Instantiate(prefab);
+	}
+
+	public static GameObject Instantiate(GameObject original)
+	{
+		return (GameObject)Object.Instantiate(original);
+	}
+
+	/// <summary>
+	/// Parents the object under the transform; its local position, rotation and scale stay.
+	/// </summary>
+	public static void PlaceUnder(this GameObject go, Transform parent)
+	{
+		go.transform.SetParent(parent, false);
+	}
+
+	/// <summary>
+	/// As PlaceUnder; the object and everything below it take the parent's layer.
+	/// </summary>
+	public static void PlaceUnderAndApplyLayer(this GameObject go, Transform parent)
+	{
+		PlaceUnder(go, parent);
+		foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
+			t.gameObject.layer = parent.gameObject.layer;
+	}
+
+	/// <summary>
+	/// The first transform of that name below this one, at any depth; null when there is none.
+	/// </summary>
+	public static Transform FindChildTransform(this Transform parent, string name)
+	{
+		foreach (Transform child in parent)
+		{
+			Transform found = child.name == name ? child : child.FindChildTransform(name);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The widget's rectangle in world space.
+	/// </summary>
+	public static Rect GetWidgetRect(UIWidget widget)
+	{
+		Vector3[] corners = widget.worldCorners;
+		return new Rect(corners[0].x, corners[0].y, corners[2].x - corners[0].x, corners[2].y - corners[0].y);
+	}
+
+	/// <summary>
+	/// The screen's width in UI units.
+	/// </summary>
+	public static int GetWidth()
+	{
+		return Mathf.RoundToInt(UIUtil.ScreenWidth());
+	}
+
+	/// <summary>
+	/// The screen's height in UI units.
+	/// </summary>
+	public static int GetHeight()
+	{
+		return Mathf.RoundToInt(UIUtil.ScreenHeight());
+	}
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Zenmetor.SoundManager
+{
+	/// <summary>
+	/// A sound effect, named by its sound parameter.
+	/// </summary>
+	public interface ISoundEffect
+	{
+		void Play();
+	}
+
+	/// <summary>
+	/// The game's sounds: one effect per sound-parameter name, made when first asked for. The manager
+	/// is made on first use and kept across levels. The engine stand-in has no audio out, so an
+	/// effect's play is only counted.
+	/// </summary>
+	public class SoundManager : MonoBehaviour
+	{
+		private static SoundManager _instance;
+
+		private readonly Dictionary<string, SoundEffect> _effects = new Dictionary<string, SoundEffect>();
+
+		public static SoundManager Instance
+		{
+			get
+			{
+				if (_instance == null)
+				{
+					GameObject go = new GameObject("SoundManager");
+					DontDestroyOnLoad(go);
+					_instance = go.AddComponent<SoundManager>();
+				}
+				return _instance;
+			}
+		}
+
+		public ISoundEffect GetEffect(string paramName)
+		{
+			SoundEffect effect;
+			if (!_effects.TryGetValue(paramName, out effect))
+			{
+				effect = new SoundEffect();
+				_effects.Add(paramName, effect);
+			}
+			return effect;
+		}
+	}
+
+	public class SoundEffect : ISoundEffect
+	{
+		public int playCount { get; private set; }
+
+		public void Play()
+		{
+			playCount++;
+		}
+	}
+}

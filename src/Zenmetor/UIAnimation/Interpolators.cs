@@ -1,0 +1,28 @@
+using UnityEngine;
+
+namespace Zenmetor.UIAnimation
+{
+	/// <summary>
+	/// Easing curves over 0..1.
+	/// </summary>
+	public static class Interpolators
+	{
+		public enum EasingType
+		{
+			Linear,
+			ExponentialOut,
+		}
+
+		public static float Ease(EasingType type, float t)
+		{
+			t = Mathf.Clamp01(t);
+			switch (type)
+			{
+				case EasingType.ExponentialOut:
+					return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
+				default:
+					return t;
+			}
+		}
+	}
+}

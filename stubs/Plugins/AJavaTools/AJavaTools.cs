@@ -1,0 +1,12 @@
+// Stand-in for the AJavaTools Android plugin (native UI strings): there are no Android resources, so a string is its fallback.
+namespace AJavaTools
+{
+	public static class UI
+	{
+		// The native string resource of that name; the stand-in has none and gives the first fallback (the name without one).
+		public static string GetString(string name, string[] fallback)
+		{
+			return fallback != null && fallback.Length > 0 ? fallback[0] : name;
+		}
+	}
+}
