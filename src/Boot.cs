@@ -6,6 +6,7 @@ using Services;
 using UnityEngine;
 using Zenmetor.AOps;
 using Zenmetor.ContractKiller3;
+using Zenmetor.ContractKiller3.Game.Server;
 using Zenmetor.AOps.Coroutines;
 using Zenmetor.AOps.MainThreadCallbackPump;
 
@@ -54,7 +55,11 @@ public class Boot : MonoBehaviour
 			if (op.exception != null)
 				Debug.LogException(op.exception);
 			else
+			{
 				Debug.Log("Boot: reference loaded");
+				Env.telbeto = zenmetor.Telbeto.Telbeto.Instance;
+				Env.cgs = new GameServerClient(Env.play.reference);
+			}
 		};
 	}
 

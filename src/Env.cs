@@ -1,6 +1,7 @@
 using System;
 using Services;
 using Zenmetor.ContractKiller3;
+using Zenmetor.ContractKiller3.Game.Server;
 using Zenmetor.AOps.Coroutines;
 using Zenmetor.AOps.MainThreadCallbackPump;
 
@@ -22,6 +23,8 @@ public static class Env
 	public static CoroutineStarter coroutineStarter;
 	public static CoroutineCallbackPump callbackPump;
 	public static Play play;
+	public static GameServerClient cgs;
+	public static zenmetor.Telbeto.Telbeto telbeto;
 	public static DLCService dlc;
 	public static Crittercism crittercism;
 }

@@ -115,6 +115,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RobotRules_FindTheEvolveAfterTheRobotsLevelAndEquipThroughTheServer()
+		{
+			var state = new GameState();
+			var robots = new Zenmetor.ContractKiller3.Game.ClientRobotRules(state, Env.play.reference);
+			var guardian = Env.play.reference.Get<RobotRef>("robot_guardian");
+
+			Assert.Equal("robot_evolve_guardian_2", (string)robots.GetNxtEvolveRef(guardian).id);
+			state.Inventory.robots["robot_guardian"] = 2;
+			Assert.Null(robots.GetNxtEvolveRef(guardian));
+			Assert.Equal("robot_evolve_guardian_3", (string)Zenmetor.ContractKiller3.Game.ClientRobotRules.GetMaxEvolveRef(guardian).id);
+
+			Cmd sent = null;
+			Env.cgs.CmdSent += cmd => sent = cmd;
+			Zenmetor.ContractKiller3.Game.ClientRobotRules.Equip("robot_guardian", "slot_1");
+			Assert.Equal("robot_guardian", ((Zenmetor.ContractKiller3.PlayerAccounts.Cmd_equipRobot)sent).parameters.robotId);
+		}
+
+		[Fact]
 		public void ContractChecksAreOffOutsideCheatBuilds()
 		{
 			Contract.IsTrue(false, "anything");

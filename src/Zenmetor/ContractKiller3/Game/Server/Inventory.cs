@@ -20,6 +20,20 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// </summary>
 		public Dictionary<string, int> countables = new Dictionary<string, int>();
 
+		/// <summary>
+		/// The evolve level of each robot the player has, by robot id.
+		/// </summary>
+		public Dictionary<string, int> robots = new Dictionary<string, int>();
+
+		/// <summary>
+		/// Zero for a robot not evolved.
+		/// </summary>
+		public int GetRobotLevel(string robotId)
+		{
+			int level;
+			return robots.TryGetValue(robotId, out level) ? level : 0;
+		}
+
 		public bool HasItem(string itemId)
 		{
 			return items.Contains(itemId);
