@@ -59,8 +59,26 @@ public class Boot : MonoBehaviour
 				Debug.Log("Boot: reference loaded");
 				Env.telbeto = zenmetor.Telbeto.Telbeto.Instance;
 				Env.cgs = new GameServerClient(Env.play.reference);
+				Env.cgs.SendCmd_getState(new Cmd_getState.Request.Parameters(), StartSession);
 			}
 		};
+	}
+
+	/// <summary>
+	/// The player's state from the server, upgraded to the newest format, becomes the rules'
+	/// state; the start's flags are then set in order.
+	/// </summary>
+	private void StartSession(Cmd_getState.Response response)
+	{
+		Env.flags.Set(EnvFlags.HasValidServerTime);
+
+		var state = GameStateVersioning.ConvertToNewest(response.gameState, Env.play.reference);
+		Env.play.rules = new PlayRules(Env.play.reference, new StoreRules(), state);
+		Env.flags.Set(EnvFlags.PlayStateLoaded);
+		Env.flags.Set(EnvFlags.GameServicesStarted);
+		Env.flags.Set(EnvFlags.SessionStarted);
+		Env.flags.Set(EnvFlags.GameStarted);
+		Debug.Log("Boot: session started for " + response.playerId);
 	}
 
 	/// <summary>
