@@ -157,5 +157,37 @@ namespace Game.Tests
 			Assert.Equal(new[] { "upgrade_m4_damage_2", "upgrade_m4_evolution_2" }, upgrades.ConvertAll(u => (string)u.id));
 			Assert.Empty(InventoryUtils.GetUpgradesRef<UpgradeRef>(Env.play.reference, null));
 		}
+
+		[Fact]
+		public void DuelsAndVideoRewards_AddTheirCurrenciesPointsAndItems()
+		{
+			var energy = Env.play.reference.Get<StoreItemRef>("store_energy_refill_small");
+			_rules.FinishDuel(new RewardData { Win = true, AP = 30, ThirdCurrencyVault = 7, ThirdCurrencySupply = 3 }, false, DateTime.UtcNow, new List<StoreItemRef> { energy });
+			_rules.FinishDuel(new RewardData { Win = true, AP = 5 }, false, DateTime.UtcNow, null);
+			Assert.Equal(35, _rules.gameState.AP);
+			Assert.Equal(10, _rules.GetCurrencyRules().GetCurrencyAmount("tc"));
+			Assert.Equal(2, _rules.gameState.consecutiveWinsRegularPVP);
+			Assert.Equal(1, _rules.gameState.Inventory.GetCount("energy_refill_small"));
+			_rules.FinishDuel(new RewardData { Win = false }, false, DateTime.UtcNow, null);
+			Assert.Equal(0, _rules.gameState.consecutiveWinsRegularPVP);
+
+			_rules.gameState.doubleRewardCVAMissions.Add("mission_harbor_arrival");
+			_rules.GiveCVADoubleMissionReward("mission_harbor_arrival");
+			Assert.Equal(600, _rules.GetCurrencyRules().GetCurrencyAmount("sc"));
+			Assert.Empty(_rules.gameState.doubleRewardCVAMissions);
+
+			_rules.GiveUpsightReward("hc", 3, DateTime.UtcNow);
+			Assert.Equal(13, _rules.GetCurrencyRules().GetCurrencyAmount("hc"));
+			Assert.Equal("store_weapon_assault_02", (string)_rules.GetStoreItemOf("weapon_assault_02").id);
+		}
+
+		[Fact]
+		public void RateMe_GivesItsPrizeOnce()
+		{
+			_rules.IncentivizedRateMe();
+			_rules.IncentivizedRateMe();
+			Assert.True(_rules.gameState.RatedOrDenied);
+			Assert.Equal(15, _rules.GetCurrencyRules().GetCurrencyAmount("hc"));
+		}
 	}
 }

@@ -44,6 +44,38 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
+		/// The third currency, won into the vault in duels.
+		/// </summary>
+		public string GetVaultCurrency()
+		{
+			return THIRD_CURRENCY;
+		}
+
+		/// <summary>
+		/// The hard currency given for turning on the clan's push notifications.
+		/// </summary>
+		public string GetPushNotificationCurrency()
+		{
+			return HARD_CURRENCY;
+		}
+
+		/// <summary>
+		/// The hard currency given for rating the game.
+		/// </summary>
+		public string GetRateMeCurrency()
+		{
+			return HARD_CURRENCY;
+		}
+
+		/// <summary>
+		/// The hard currency given to subscribers.
+		/// </summary>
+		public string GetSubscribersCurrency()
+		{
+			return HARD_CURRENCY;
+		}
+
+		/// <summary>
 		/// The currency that pays for what the player lacks of another: the hard currency.
 		/// </summary>
 		public string GetDefaultConversionCurrency()

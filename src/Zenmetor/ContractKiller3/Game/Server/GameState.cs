@@ -25,6 +25,19 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// </summary>
 		public Dictionary<string, int> trapLevels = new Dictionary<string, int>();
 		public string ActiveMissionID;
+
+		/// <summary>
+		/// The event points, won in duels.
+		/// </summary>
+		public int AP;
+		public int bracketEventPoints;
+		public int consecutiveWinsRegularPVP;
+		public bool RatedOrDenied;
+
+		/// <summary>
+		/// The missions whose reward a watched video doubles, until it is given.
+		/// </summary>
+		public List<string> doubleRewardCVAMissions = new List<string>();
 		public string LastPlayedMissionID;
 		public DateTime lastRequestTime;
 

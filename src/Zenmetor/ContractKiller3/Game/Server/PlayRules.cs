@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Zenmetor.ContractKiller3.Model;
+using Zenmetor.StringInterning;
 
 namespace Zenmetor.ContractKiller3.Game.Server
 {
@@ -14,13 +15,28 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public GameState gameState;
 		public RulesConsts consts;
 
+		protected readonly IPlayRulesCallbackReceiver _callbackReceiver;
+		protected readonly PersonalRules _personalRules;
+
 		public PlayRules(IReference reference, StoreRules storeRules, GameState gameState)
+			: this(reference, storeRules, gameState, null)
+		{
+		}
+
+		public PlayRules(IReference reference, StoreRules storeRules, GameState gameState, IPlayRulesCallbackReceiver callbackReceiver)
 		{
 			this.reference = reference;
 			this.storeRules = storeRules;
 			this.gameState = gameState;
+			_callbackReceiver = callbackReceiver;
 			_currencyRules = new CurrencyRules(this);
 			consts = new RulesConsts(reference);
+			_personalRules = CreatePersonalRules();
+		}
+
+		protected virtual PersonalRules CreatePersonalRules()
+		{
+			return new PersonalRules(this);
 		}
 
 		#region Currencies
@@ -68,6 +84,11 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public long GetConvertedValue(string currencyId, TierCoefficientsRef coeffs, string convertibleCurrencyId, long amount)
 		{
 			return (long)Math.Ceiling(amount * (double)GetRatio(coeffs, currencyId) / GetRatio(coeffs, convertibleCurrencyId));
+		}
+
+		private void AddCurrency(string currencyId, long amount)
+		{
+			gameState.currencies[currencyId] = _currencyRules.GetCurrencyAmount(currencyId) + amount;
 		}
 
 		public void ConsumeCurrency(string currencyId, long price, bool withConversion)
@@ -198,7 +219,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			var inventory = gameState.Inventory;
 			if (item is CurrencyRef)
 			{
-				gameState.currencies[item.id] = _currencyRules.GetCurrencyAmount(item.id) + storeItem.Get_amount();
+				AddCurrency(item.id, storeItem.Get_amount());
 			}
 			else if (item is TrapRef)
 			{
@@ -225,12 +246,102 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public virtual void GiveReward(RewardRef reward, DateTime now, EventSource eventSource)
 		{
 			foreach (var currency in reward.currencies)
-				gameState.currencies[currency.currencyId] = _currencyRules.GetCurrencyAmount(currency.currencyId) + currency.amount;
+				AddCurrency(currency.currencyId, currency.amount);
 
 			AddExperience(reward.xp);
 
 			foreach (var storeItem in reward.store_items)
 				AddStoreItem(storeItem, false, true, eventSource, null);
+		}
+
+		/// <summary>
+		/// The store item that sells the item with the id; null when none does.
+		/// </summary>
+		public virtual StoreItemRef GetStoreItemOf(InternedString id)
+		{
+			return reference.GetAll<StoreItemRef>().Find(s => s.Get_item_id() == id);
+		}
+
+		/// <summary>
+		/// A duel's end: its event points, the third currency won into the vault and the supply,
+		/// the run of wins (which a loss ends), and the items dropped.
+		/// </summary>
+		public virtual void FinishDuel(RewardData reward, bool offerVideoAvailable, DateTime now, List<StoreItemRef> droppedStoreItems)
+		{
+			gameState.AP += (int)reward.AP;
+			AddCurrency(_currencyRules.GetVaultCurrency(), reward.ThirdCurrencyVault + reward.ThirdCurrencySupply);
+			gameState.consecutiveWinsRegularPVP = reward.Win ? gameState.consecutiveWinsRegularPVP + 1 : 0;
+			if (droppedStoreItems != null)
+				foreach (var storeItem in droppedStoreItems)
+					AddStoreItem(storeItem, false, true, EventSource.PVP, null);
+		}
+
+		/// <summary>
+		/// Gives the mission's reward currencies once more for a watched video, if the mission
+		/// allows it, and takes the mission off the list of rewards to double.
+		/// </summary>
+		public virtual void GiveCVADoubleMissionReward(string missionId)
+		{
+			gameState.doubleRewardCVAMissions.Remove(missionId);
+			var mission = reference.Find<MissionRef>(missionId);
+			if (mission == null || mission.block_cva)
+				return;
+
+			var reward = reference.Find<RewardRef>(mission.reward_id_win);
+			if (reward != null)
+				foreach (var currency in reward.currencies)
+					AddCurrency(currency.currencyId, currency.amount);
+		}
+
+		/// <summary>
+		/// An ad network's reward: a currency's bonus for the videos watched, or the item that a
+		/// video offer gives.
+		/// </summary>
+		public virtual void GiveUpsightReward(string product, int quantity, DateTime now)
+		{
+			var offer = reference.Find<EntityRef>(product);
+			if (offer is CurrencyRef)
+			{
+				AddCurrency(product, GetHCBonusesForVideoReward(quantity));
+			}
+			else if (offer is CVAOfferRef && !string.IsNullOrEmpty(((CVAOfferRef)offer).rewardItemId))
+			{
+				AddStoreItem(reference.Get<StoreItemRef>(((CVAOfferRef)offer).rewardItemId), false, true, EventSource.Game, null);
+			}
+		}
+
+		/// <summary>
+		/// The hard currency given for the videos watched: one for each.
+		/// </summary>
+		public long GetHCBonusesForVideoReward(int quantity)
+		{
+			return quantity;
+		}
+
+		public virtual void OnPushNotificationsButtonPressed(long currencyAmount)
+		{
+			AddCurrency(_currencyRules.GetPushNotificationCurrency(), currencyAmount);
+		}
+
+		/// <summary>
+		/// Rating the game gives its prize once.
+		/// </summary>
+		public virtual void IncentivizedRateMe()
+		{
+			if (consts.prizedRateMeValue > 0 && !gameState.RatedOrDenied)
+				AddCurrency(_currencyRules.GetRateMeCurrency(), consts.prizedRateMeValue);
+			gameState.RatedOrDenied = true;
+		}
+
+		public virtual void AddHCBySubs(int amount, DateTime now)
+		{
+			AddCurrency(_currencyRules.GetSubscribersCurrency(), amount);
+		}
+
+		public virtual void Cheat(Cheat cheat, DateTime now)
+		{
+			if (cheat.addCurrency.count > 0)
+				AddCurrency(cheat.addCurrency.item, cheat.addCurrency.count);
 		}
 
 		#endregion

@@ -12,9 +12,15 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// </summary>
 		public readonly string trapIconPrefab;
 
+		/// <summary>
+		/// The hard currency given once for rating the game; none when zero.
+		/// </summary>
+		public readonly long prizedRateMeValue;
+
 		public RulesConsts(IReference reference)
 		{
 			trapIconPrefab = reference.GetCommonValue<string>("trap_icon_prefab", null);
+			prizedRateMeValue = reference.GetCommonValue("prized_rate_me_value", 0L);
 		}
 	}
 }
