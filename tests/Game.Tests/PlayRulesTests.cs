@@ -189,5 +189,23 @@ namespace Game.Tests
 			Assert.True(_rules.gameState.RatedOrDenied);
 			Assert.Equal(15, _rules.GetCurrencyRules().GetCurrencyAmount("hc"));
 		}
+
+		[Fact]
+		public void StoreChecks_CanBuyWithConversionAndKnowSubscriptionsAndTimers()
+		{
+			var coeffs = _rules.GetCoeffsByTier(1);
+			Assert.True(_rules.CanBuyItem("s", "i", "i", "sc", 100, false, DateTime.UtcNow, coeffs));
+			Assert.False(_rules.CanBuyItem("s", "i", "i", "sc", 101, false, DateTime.UtcNow, coeffs));
+			Assert.True(_rules.CanBuyItem("s", "i", "i", "sc", 100 + 5 * 80, true, DateTime.UtcNow, coeffs));
+			Assert.False(_rules.CanBuyItem("s", "i", "i", "sc", 100 + 5 * 80 + 1, true, DateTime.UtcNow, coeffs));
+			Assert.False(_rules.CanBuyItem("s", "i", "i", "hc", 6, true, DateTime.UtcNow, coeffs));
+
+			Assert.True(_rules.IsSubscription(Env.play.reference.Get<IAPRef>("iap_vip_monthly")));
+			Assert.False(_rules.IsSubscription(Env.play.reference.Get<IAPRef>("iap_energy_bundle")));
+
+			_rules.gameState.WatchdogItems.Add(new WatchdogItem { Id = "store_trap_mine_shock" });
+			Assert.NotNull(_rules.GetWatchdogItem("store_trap_mine_shock"));
+			Assert.Null(_rules.GetWatchdogItem("store_weapon_assault_02"));
+		}
 	}
 }

@@ -33,6 +33,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public int bracketEventPoints;
 		public int consecutiveWinsRegularPVP;
 		public bool RatedOrDenied;
+		public EliteModeTutorialState eliteModeTutorialState;
 
 		/// <summary>
 		/// The missions whose reward a watched video doubles, until it is given.

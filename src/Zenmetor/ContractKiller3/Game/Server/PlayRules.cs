@@ -255,6 +255,49 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
+		/// Whether the player can pay the price: from the balance, or with conversion from the
+		/// conversion currency at the coefficients' ratios.
+		/// </summary>
+		public bool CanBuyItem(string storeItemId, string itemId, string upgradableItemId, string currencyId, long price, bool withConversion, DateTime now, TierCoefficientsRef coeffs)
+		{
+			long lack = GetLackOfCurrency(currencyId, price);
+			if (lack == 0)
+				return true;
+			string convertibleId = _currencyRules.GetDefaultConversionCurrency();
+			return withConversion && currencyId != convertibleId && HasEnoughCurrency(convertibleId, GetConvertedValue(currencyId, coeffs, convertibleId, lack));
+		}
+
+		public bool AddBoughtWeapon(StoreItemRef storeItem, bool withAnalytic, EventSource eventSource)
+		{
+			return AddStoreItem(storeItem, false, withAnalytic, eventSource, null);
+		}
+
+		public bool AddBoughtSupportDroneWeapon(StoreItemRef storeItem, bool withAnalytic, EventSource eventSource)
+		{
+			return AddStoreItem(storeItem, false, withAnalytic, eventSource, null);
+		}
+
+		public bool AddBoughtBodySkin(StoreItemRef storeItem, bool withAnalytic, EventSource eventSource)
+		{
+			return AddStoreItem(storeItem, false, withAnalytic, eventSource, null);
+		}
+
+		public bool AddBoughtArmor(StoreItemRef storeItem, bool withAnalytic, EventSource eventSource)
+		{
+			return AddStoreItem(storeItem, false, withAnalytic, eventSource, null);
+		}
+
+		public bool AddBoughtCountable(StoreItemRef storeItem, bool withAnalytic, EventSource eventSource)
+		{
+			return AddStoreItem(storeItem, false, withAnalytic, eventSource, null);
+		}
+
+		public bool AddBoughtBaseUnitSet(StoreItemRef storeItem)
+		{
+			return AddStoreItem(storeItem, false, true, EventSource.Store, null);
+		}
+
+		/// <summary>
 		/// The store item that sells the item with the id; null when none does.
 		/// </summary>
 		public virtual StoreItemRef GetStoreItemOf(InternedString id)
@@ -342,6 +385,36 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		{
 			if (cheat.addCurrency.count > 0)
 				AddCurrency(cheat.addCurrency.item, cheat.addCurrency.count);
+		}
+
+		#endregion
+
+		#region Progress
+
+		public void SetTutorialStep(TutorialData.Step step)
+		{
+			gameState.TutorialData.step = step;
+		}
+
+		public void SetEliteModeTutorialState(EliteModeTutorialState state)
+		{
+			gameState.eliteModeTutorialState = state;
+		}
+
+		/// <summary>
+		/// The timer on the thing with the id; null when it has none.
+		/// </summary>
+		public WatchdogItem GetWatchdogItem(string id)
+		{
+			return gameState.WatchdogItems.Find(w => w.Id == id);
+		}
+
+		/// <summary>
+		/// Whether the IAP sells a subscription: a subscription of the catalogue is sold through it.
+		/// </summary>
+		public bool IsSubscription(IAPRef iap)
+		{
+			return reference.GetAll<SubscriptionRef>().Exists(s => s.iap_ref == iap);
 		}
 
 		#endregion
