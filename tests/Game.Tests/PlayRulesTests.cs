@@ -207,5 +207,27 @@ namespace Game.Tests
 			Assert.NotNull(_rules.GetWatchdogItem("store_trap_mine_shock"));
 			Assert.Null(_rules.GetWatchdogItem("store_weapon_assault_02"));
 		}
+
+		[Fact]
+		public void FinishMission_GivesTheRewardAndCompletesAWonMission()
+		{
+			var mission = Env.play.reference.Get<MissionRef>("mission_harbor_arrival");
+			var reward = _rules.GetRewardsForMission(mission, true);
+			Assert.Equal("reward_mission_001", (string)reward.id);
+			Assert.Null(_rules.GetRewardsForMission(mission, false));
+			Assert.True(_rules.CreateRewardDataFromRewardRef(true, reward).Win);
+
+			_rules.gameState.LastPlayedMissionID = "mission_harbor_arrival";
+			_rules.gameState.ActiveMissionID = "mission_harbor_arrival";
+			_rules.FinishMission(false, true, DateTime.UtcNow, null, null);
+			Assert.Empty(_rules.gameState.PlayerData.CompletedMissions);
+			Assert.Null(_rules.gameState.ActiveMissionID);
+
+			_rules.FinishMission(true, true, DateTime.UtcNow, "reward_mission_001", null);
+			Assert.Equal(600, _rules.GetCurrencyRules().GetCurrencyAmount("sc"));
+			Assert.Contains("mission_harbor_arrival", _rules.gameState.PlayerData.CompletedMissions);
+			Assert.Equal("mission_harbor_arrival", _rules.gameState.PlayerData.LastMissionCompleted);
+			Assert.Equal(new[] { "mission_harbor_arrival" }, _rules.gameState.doubleRewardCVAMissions);
+		}
 	}
 }

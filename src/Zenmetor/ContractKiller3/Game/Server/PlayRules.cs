@@ -306,6 +306,56 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
+		/// The reward the mission gives for a win or a loss; null when it gives none.
+		/// </summary>
+		public RewardRef GetRewardsForMission(MissionRef mission, bool win)
+		{
+			return reference.Find<RewardRef>(win ? mission.reward_id_win : mission.reward_id_lose);
+		}
+
+		/// <summary>
+		/// What a reward gives, as the result dialogs show it: the outcome, its victory points and
+		/// its third currency.
+		/// </summary>
+		public RewardData CreateRewardDataFromRewardRef(bool win, RewardRef reward)
+		{
+			var data = new RewardData { Win = win };
+			if (reward != null)
+			{
+				data.VictoryPoints = reward.vp;
+				var third = reward.currencies.Find(c => c.currencyId == _currencyRules.GetVaultCurrency());
+				data.ThirdCurrencyVault = third == null ? 0 : third.amount;
+			}
+			return data;
+		}
+
+		/// <summary>
+		/// The end of the mission last played: the reward the server named, the items dropped, and
+		/// on a win the mission completed (a bot's mission is not the last completed one) and its
+		/// reward offered once more for a video when one is available.
+		/// </summary>
+		public void FinishMission(bool win, bool offerVideoAvailable, DateTime now, string rewardId, List<StoreItemRef> droppedStoreItems)
+		{
+			var reward = string.IsNullOrEmpty(rewardId) ? null : reference.Find<RewardRef>(rewardId);
+			if (reward != null)
+				GiveReward(reward, now, EventSource.Game);
+			if (droppedStoreItems != null)
+				foreach (var storeItem in droppedStoreItems)
+					AddStoreItem(storeItem, false, true, EventSource.Game, null);
+
+			var mission = reference.Find<MissionRef>(gameState.LastPlayedMissionID);
+			if (win && mission != null)
+			{
+				gameState.PlayerData.CompletedMissions.Add(mission.id);
+				if (!(mission is PVPWalledGardenBotRef))
+					gameState.PlayerData.LastMissionCompleted = mission.id;
+				if (offerVideoAvailable && !mission.block_cva && !gameState.doubleRewardCVAMissions.Contains(mission.id))
+					gameState.doubleRewardCVAMissions.Add(mission.id);
+			}
+			gameState.ActiveMissionID = null;
+		}
+
+		/// <summary>
 		/// A duel's end: its event points, the third currency won into the vault and the supply,
 		/// the run of wins (which a loss ends), and the items dropped.
 		/// </summary>
