@@ -32,6 +32,8 @@ public class Boot : MonoBehaviour
 		Env.crittercism = Add(new Crittercism());
 		Env.dlc = Add(new DLCService());
 		Env.play = Add(new Play());
+		Env.doMobVideo = Add(new DoMobVideo());
+		Add(new DoMobAds());
 
 		foreach (var service in _services)
 			service.StartUp();

@@ -27,4 +27,5 @@ public static class Env
 	public static zenmetor.Telbeto.Telbeto telbeto;
 	public static DLCService dlc;
 	public static Crittercism crittercism;
+	public static DoMobVideo doMobVideo;
 }

@@ -85,5 +85,20 @@ namespace Game.Tests
 			compatibility.ShutDown();
 			Assert.Equal(SrvState.Stoped, compatibility.srvState);
 		}
+
+		[Fact]
+		public void DoMobVideo_OffersNoVideoInThisBuild()
+		{
+			BootGame();
+			bool finished = false;
+			Env.doMobVideo.VideoFinishedAction = () => finished = true;
+			Env.doMobVideo.Open();
+			Engine.RunFrames(2);
+
+			Assert.False(Env.doMobVideo.IsEnabled());
+			Assert.False(Env.doMobVideo.offerEnabled);
+			Assert.False(Env.doMobVideo.IsVideosAvailable);
+			Assert.False(finished);
+		}
 	}
 }
