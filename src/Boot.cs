@@ -32,6 +32,9 @@ public class Boot : MonoBehaviour
 		Env.crittercism = Add(new Crittercism());
 		Env.dlc = Add(new DLCService());
 		Env.play = Add(new Play());
+		Env.player = new Player();
+		Env.fb = new Zenmetor.Facebook.FacebookClient();
+		Env.playhaven = new Zenmetor.PlayHavenInterface.PlayHaven();
 		Env.doMobVideo = Add(new DoMobVideo());
 		Add(new DoMobAds());
 
@@ -59,6 +62,9 @@ public class Boot : MonoBehaviour
 			else
 			{
 				Debug.Log("Boot: reference loaded");
+				// Upsight reads the catalogue as it starts up.
+				Env.upsight = Add(new UpsightClient());
+				Env.upsight.StartUp();
 				Env.telbeto = zenmetor.Telbeto.Telbeto.Instance;
 				Env.cgs = new GameServerClient(Env.play.reference);
 				Env.cgs.SendCmd_getState(new Cmd_getState.Request.Parameters(), StartSession);

@@ -27,5 +27,10 @@ public static class Env
 	public static zenmetor.Telbeto.Telbeto telbeto;
 	public static DLCService dlc;
 	public static Crittercism crittercism;
+	public static UpsightClient upsight;
+	public static Player player;
+	public static Zenmetor.Facebook.FacebookClient fb;
+	public static Zenmetor.PlayHavenInterface.PlayHaven playhaven;
+	public static EliteModeTutorial eliteModeTutorial;
 	public static DoMobVideo doMobVideo;
 }

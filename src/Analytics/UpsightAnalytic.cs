@@ -4,7 +4,6 @@ using Zenmetor.Facebook;
 using Zenmetor.ContractKiller3;
 using Zenmetor.ContractKiller3.Game.Server;
 using Zenmetor.ContractKiller3.Model;
-using Zenmetor.ContractKiller3.GameplayController;
 
 namespace Analytics
 {
@@ -227,10 +226,15 @@ namespace Analytics
 
 		private void UpdateLongUserAttributeIfNeeded(string attributeName, long current)
 		{
+			if (Upsight.getUserAttributesInt(attributeName) != current)
+			{
+				SetLongUserAttribute(attributeName, current);
+			}
 		}
 
 		private void IncreaseLongUserAttribute(string attributeName, long amount)
 		{
+			SetLongUserAttribute(attributeName, Upsight.getUserAttributesInt(attributeName) + amount);
 		}
 
 		private void IncreaseIntUserAttribute(string attributeName)
@@ -240,30 +244,46 @@ namespace Analytics
 
 		private void IncreaseIntUserAttribute(string attributeName, int amount)
 		{
+			SetIntUserAttribute(attributeName, Upsight.getUserAttributesInt(attributeName) + amount);
 		}
 
 		private void SetIntUserAttribute(string attributeName, int newCount)
 		{
+			Upsight.setUserAttributesInt(attributeName, newCount);
 		}
 
 		private void UpdateIntUserAttributeIfNeeded(string attributeName, int current)
 		{
+			if (Upsight.getUserAttributesInt(attributeName) != current)
+			{
+				SetIntUserAttribute(attributeName, current);
+			}
 		}
 
 		private void SetStringUserAttribute(string attributeName, string newValue)
 		{
+			Upsight.setUserAttributesString(attributeName, newValue);
 		}
 
 		private void UpdateStringUserAttributeIfNeeded(string attributeName, string current)
 		{
+			if (Upsight.getUserAttributesString(attributeName) != current)
+			{
+				SetStringUserAttribute(attributeName, current);
+			}
 		}
 
 		private void SetBoolUserAttribute(string attributeName, bool newValue)
 		{
+			Upsight.setUserAttributesBool(attributeName, newValue);
 		}
 
 		private void UpdateBoolUserAttributeIfNeeded(string attributeName, bool current)
 		{
+			if (Upsight.getUserAttributesBool(attributeName) != current)
+			{
+				SetBoolUserAttribute(attributeName, current);
+			}
 		}
 		#endregion
 		
@@ -325,7 +345,7 @@ namespace Analytics
 				if (!win)
 				{
 					// Forfeit is only reported for PvP losses.
-					properties.Add("forfeit", ObjectiveController.Objective.Result == ObjectiveResult.Forfeit);
+					properties.Add("forfeit", GameplayController.ObjectiveController.Objective.Result == ObjectiveResult.Forfeit);
 				}
 				
 				eventName = win ? "pvp.success" : "pvp.failed";
@@ -751,6 +771,7 @@ namespace Analytics
 		}
 		
 		private void RecordCustomEvent(string eventName, Dictionary<string, object> properties) {
+			Upsight.recordCustomEvent(eventName, properties);
 		}
 		
 		#endregion

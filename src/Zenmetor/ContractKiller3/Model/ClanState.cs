@@ -1,10 +1,12 @@
 namespace Zenmetor.ContractKiller3.Model
 {
 	/// <summary>
-	/// A clan's state; so far only how players join it.
+	/// A clan's state: its name and how players join it.
 	/// </summary>
 	public class ClanState
 	{
+		public string name;
+
 		public enum JoinType
 		{
 			AnyoneCanJoin,

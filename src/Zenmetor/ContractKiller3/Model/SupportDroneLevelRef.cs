@@ -7,6 +7,11 @@ namespace Zenmetor.ContractKiller3.Model
 	{
 		public int level { get; set; }
 
+		/// <summary>
+		/// The experience at which the drone reaches the level.
+		/// </summary>
+		public long xp_req;
+
 		public long power;
 	}
 }

@@ -51,6 +51,16 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
+		/// The support drone the player holds; null for none.
+		/// </summary>
+		public SupportDroneData64 supportDrone;
+
+		public SupportDroneData64 GetSupportDrone()
+		{
+			return supportDrone;
+		}
+
+		/// <summary>
 		/// Item id, then parameter, then the id of the upgrade the item has for it.
 		/// </summary>
 		public Dictionary<string, UpgradesData> upgrades = new Dictionary<string, UpgradesData>();

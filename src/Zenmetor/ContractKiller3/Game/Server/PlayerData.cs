@@ -15,6 +15,16 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// </summary>
 		public float LevelPercent;
 
+		/// <summary>
+		/// The energy the player has to play.
+		/// </summary>
+		public int EnergyBars;
+
+		/// <summary>
+		/// How many real-money packs the player has bought.
+		/// </summary>
+		public int IAPsPurchased;
+
 		public HashSet<string> CompletedMissions = new HashSet<string>();
 
 		/// <summary>

@@ -1,0 +1,86 @@
+using Zenmetor.ContractKiller3;
+using Zenmetor.ContractKiller3.Game.Server;
+using Zenmetor.ContractKiller3.Model;
+
+namespace Analytics
+{
+	/// <summary>
+	/// The figures that the analytics events report, read from the player's state and the
+	/// catalogue.
+	/// </summary>
+	public static class Calculator
+	{
+		// Recorded by the navigation and the global events as they join; until then no origin and
+		// no rank.
+		private static string _originNavigation = string.Empty;
+		private static int _globalEventRank;
+
+		public static int PlayerLevel()
+		{
+			return Env.play.rules.GetPlayerLevel();
+		}
+
+		/// <summary>
+		/// The player's rank in the last global event; 0 for none.
+		/// </summary>
+		public static int GetGlobalEventRank()
+		{
+			return _globalEventRank;
+		}
+
+		/// <summary>
+		/// The player's weapon of the type: the first of that type they hold, since the state keeps
+		/// no equipped slot yet; null when they hold none.
+		/// </summary>
+		public static PlayerWeaponDescriptor GetWeapon(WeaponType type)
+		{
+			foreach (var itemId in Env.play.rules.gameState.Inventory.items)
+			{
+				var weapon = Env.play.reference.Find<PlayerWeaponRef>(itemId);
+				if (weapon != null && weapon.Get_type() == type)
+					return Env.player.GetWeapon(itemId);
+			}
+			return null;
+		}
+
+		public static long HardCurrencyBalance()
+		{
+			return Env.play.rules.GetCurrencyRules().GetCurrencyAmount(CurrencyRules.HARD_CURRENCY);
+		}
+
+		public static long SoftCurrencyBalance()
+		{
+			return Env.play.rules.GetCurrencyRules().GetCurrencyAmount(CurrencyRules.SOFT_CURRENCY);
+		}
+
+		public static long ThirdCurrencyBalance()
+		{
+			return Env.play.rules.GetCurrencyRules().GetCurrencyAmount(CurrencyRules.THIRD_CURRENCY);
+		}
+
+		/// <summary>
+		/// The pack bought: its product id on the store.
+		/// </summary>
+		public static string IAPPack(IAPContext context)
+		{
+			return context.iap.Get_product_id();
+		}
+
+		/// <summary>
+		/// The pack's price in US dollars.
+		/// </summary>
+		public static float IAPCost(IAPContext context)
+		{
+			return context.iap.Get_default_price();
+		}
+
+		/// <summary>
+		/// Where the player came from to the screen they are on: a screen's name or a store
+		/// category's id; empty for none.
+		/// </summary>
+		public static string GetOriginNavigation()
+		{
+			return _originNavigation;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace Zenmetor.ContractKiller3
+{
+	/// <summary>
+	/// How an objective ended; None while it runs.
+	/// </summary>
+	public enum ObjectiveResult
+	{
+		None,
+		Success,
+		Failure,
+		Forfeit,
+	}
+}
