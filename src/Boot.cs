@@ -36,6 +36,14 @@ public class Boot : MonoBehaviour
 		Env.fb = new Zenmetor.Facebook.FacebookClient();
 		Env.playhaven = new Zenmetor.PlayHavenInterface.PlayHaven();
 		Env.doMobVideo = Add(new DoMobVideo());
+		Env.gameAnalytics = Add(new GameAnalytics());
+		Env.qualitySettings = Add(new QualitySettingsService());
+		Env.serverTime = Add(new ServerTime());
+		Env.netflow = Add(new NetFlow());
+		Env.clan = Add(new Clan());
+		Env.achievements = Add(new Achievements());
+		Env.store = Add(new Store());
+		Env.helpShift = new Zenmetor.HelpShift.HelpShift();
 		Add(new DoMobAds());
 
 		foreach (var service in _services)
@@ -78,10 +86,12 @@ public class Boot : MonoBehaviour
 	/// </summary>
 	private void StartSession(Cmd_getState.Response response)
 	{
+		Env.serverTime.Sync(response.serverTime);
 		Env.flags.Set(EnvFlags.HasValidServerTime);
 
 		var state = GameStateVersioning.ConvertToNewest(response.gameState, Env.play.reference);
 		Env.play.rules = new PlayRules(Env.play.reference, new StoreRules(), state);
+		Env.play.CacheStoreItems();
 		Env.flags.Set(EnvFlags.PlayStateLoaded);
 		Env.flags.Set(EnvFlags.GameServicesStarted);
 		Env.flags.Set(EnvFlags.SessionStarted);

@@ -33,4 +33,27 @@ public static class Env
 	public static Zenmetor.PlayHavenInterface.PlayHaven playhaven;
 	public static EliteModeTutorial eliteModeTutorial;
 	public static DoMobVideo doMobVideo;
+	public static GameAnalytics gameAnalytics;
+	public static QualitySettingsService qualitySettings;
+	public static ServerTime serverTime;
+	public static NetFlow netflow;
+	public static Clan clan;
+	public static Achievements achievements;
+	public static Store store;
+	public static Ids ids = new Ids();
+	public static Zenmetor.HelpShift.HelpShift helpShift;
+
+	/// <summary>
+	/// The tutorial running; null when none runs.
+	/// </summary>
+	public static Service tutorial;
+
+	/// <summary>
+	/// Brings the player's mail and leaderboards up to date, then calls onDone. The server
+	/// stand-in keeps neither, so there is nothing to fetch.
+	/// </summary>
+	public static void SyncMailLeaderboards(Action onDone)
+	{
+		LangUtils.InvokeEvent(onDone);
+	}
 }

@@ -40,3 +40,23 @@ namespace UnityEngine.SocialPlatforms
 namespace Zenmetor.AssetBundleManager
 {
 }
+
+namespace Zenmetor.AssetManagement.Authoring
+{
+}
+
+namespace Zenmetor.ContractKiller3.Analytics
+{
+}
+
+namespace Zenmetor.ContractKiller3.Displayers.NetworkPlayer
+{
+}
+
+namespace Zenmetor.ContractKiller3.Displayers.NetworkEnemy
+{
+}
+
+namespace Zenmetor.EncodingUtil
+{
+}

@@ -82,5 +82,32 @@ namespace Analytics
 		{
 			return _originNavigation;
 		}
+
+		// The opponent of the fight being reported: their rating and the victory points they end
+		// it with; and the player's reward from it, while it is reported.
+		private static int _opponentRating;
+		private static int _opponentVP;
+		private static long _playerPVP_VPReward;
+		private static RewardData _playerPVPReward;
+
+		public static int GetOpponentRating()
+		{
+			return _opponentRating;
+		}
+
+		public static void SetOpponentVP(int vp)
+		{
+			_opponentVP = vp;
+		}
+
+		public static void SetPlayerPVP_VPReward(long vp)
+		{
+			_playerPVP_VPReward = vp;
+		}
+
+		public static void SetPlayerPVPReward(RewardData reward)
+		{
+			_playerPVPReward = reward;
+		}
 	}
 }

@@ -7,6 +7,15 @@ namespace Analytics
 	/// </summary>
 	public struct IAPContext
 	{
+		/// <summary>
+		/// Where the purchase was started.
+		/// </summary>
+		public enum Origin
+		{
+			STORE,
+		}
+
 		public IAPRef iap;
+		public Origin origin;
 	}
 }

@@ -25,14 +25,5 @@ namespace Services
 		{
 			return baseDescriptor.upgrades.Sum(upgrade => upgrade.power);
 		}
-
-		/// <summary>
-		/// The player's base with every base upgrade the inventory holds. Play.cs declares this as
-		/// well, from the equipped unit set; it goes from here once Play.cs joins the build.
-		/// </summary>
-		public BaseDescriptor GetEquippedBaseDescriptor()
-		{
-			return new BaseDescriptor(InventoryUtils.GetBaseUpgrades(reference, rules.gameState.Inventory));
-		}
 	}
 }

@@ -14,10 +14,6 @@ namespace Services
 	/// </summary>
 	public partial class Play : Service
 	{
-		// Play.3.cs declares these two as well; they go from here once it joins the build.
-		public IClientRuntimeReference reference;
-		public PlayRules rules;
-
 		/// <summary>
 		/// Raises Env.referenceAssigned once the data is in; a stream that cannot be read fails
 		/// the operation and leaves the reference as it was.
@@ -50,17 +46,6 @@ namespace Services
 				if (overridable != null)
 					overridable.Refresh();
 			});
-		}
-
-		/// <summary>
-		/// The look of evolved weapons: the effect record named by the catalogue's common value
-		/// "evolved_weapon_effect"; null when it names none. Play.cs declares this as well, from the id it
-		/// keeps; it goes from here once Play.cs joins the build.
-		/// </summary>
-		public PlayerWeaponEffectRef GetEvolvedWeaponEffect()
-		{
-			string effectId = reference.GetCommonValue<string>("evolved_weapon_effect", null);
-			return string.IsNullOrEmpty(effectId) ? null : reference.Find<PlayerWeaponEffectRef>(effectId);
 		}
 
 		/// <summary>

@@ -22,7 +22,10 @@ namespace Zenmetor.ContractKiller3.PlayerAccounts
 	public class Cmd_equipRobot : Cmd<EquipRobotCmdParams, EquipRobotCmdResponse>
 	{
 	}
+}
 
+namespace Zenmetor.ContractKiller3.Game.Server
+{
 	/// <summary>
 	/// Raises a robot to its next evolve, for the price given.
 	/// </summary>

@@ -5,6 +5,7 @@ namespace Zenmetor.ContractKiller3
 	/// </summary>
 	public static class TutorialProps
 	{
+		public static bool InProgress;
 		public static bool DroneTutorialInProgress;
 		public static bool SupportDroneTutorialInProgress;
 		public static bool EliteModeTutorialInProgress;

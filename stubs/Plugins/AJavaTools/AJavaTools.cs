@@ -10,3 +10,15 @@ namespace AJavaTools
 		}
 	}
 }
+
+namespace AJavaTools
+{
+	public static class Properties
+	{
+		// The build is never the Amazon store's.
+		public static bool IsBuildAmazon()
+		{
+			return false;
+		}
+	}
+}

@@ -1,4 +1,6 @@
 // A plain stand-in for the PlayHaven ad SDK's content requests: it shows nothing and only logs and keeps what it is told.
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Zenmetor.PlayHavenInterface
@@ -13,6 +15,27 @@ namespace Zenmetor.PlayHavenInterface
 
 		public bool skipNextGameLaunch { get; private set; }
 		public int cancelledRequests { get; private set; }
+
+		// The call to make at the next OnGUI, and the mission placements asked for, in order.
+		public Action nextOnGUI { get; private set; }
+		public readonly List<string> placements = new List<string>();
+
+		public void SetNextPlayhavenOnGUI(Action call)
+		{
+			nextOnGUI = call;
+		}
+
+		public void MissionSuccess(string missionId, int count)
+		{
+			Debug.Log(Prefix + "MissionSuccess " + missionId + " " + count);
+			placements.Add("MissionSuccess " + missionId + " " + count);
+		}
+
+		public void MissionFailure(string missionId, int count)
+		{
+			Debug.Log(Prefix + "MissionFailure " + missionId + " " + count);
+			placements.Add("MissionFailure " + missionId + " " + count);
+		}
 
 		public void SkipNextGameLaunch()
 		{

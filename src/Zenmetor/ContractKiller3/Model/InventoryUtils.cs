@@ -24,6 +24,21 @@ namespace Zenmetor.ContractKiller3.Model
 		}
 
 		/// <summary>
+		/// The player's weapons of the type that the inventory holds.
+		/// </summary>
+		public static List<PlayerWeaponRef> GetListWeaponsOfType(IReference reference, Inventory inventory, WeaponType type)
+		{
+			var result = new List<PlayerWeaponRef>();
+			foreach (var itemId in inventory.items)
+			{
+				var weapon = reference.Find<PlayerWeaponRef>(itemId);
+				if (weapon != null && weapon.Get_type() == type)
+					result.Add(weapon);
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// The base upgrades the inventory holds.
 		/// </summary>
 		public static List<BaseUpgradeRef> GetBaseUpgrades(IReference reference, Inventory inventory)

@@ -12,6 +12,7 @@ namespace Zenmetor.ContractKiller3.Model
 		weapon_parameter_robot_shield_distortion,
 		weapon_parameter_robot_shield_bleed_through,
 		weapon_parameter_evolution_tier,
-		base_parameter_tier
+		base_parameter_tier,
+		base_parameter_player_health
 	}
 }

@@ -30,6 +30,10 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// The event points, won in duels.
 		/// </summary>
 		public int AP;
+		public long pvpWinPoints;
+		public List<SubscriptionState> subscriptions = new List<SubscriptionState>();
+		public DuelData ActiveDuelData = new DuelData();
+		public BragData bragData;
 		public int bracketEventPoints;
 		public int consecutiveWinsRegularPVP;
 		public bool RatedOrDenied;

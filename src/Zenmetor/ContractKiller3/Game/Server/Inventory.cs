@@ -61,6 +61,58 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
+		/// The support drone weapons held, each copy with its own inventory index.
+		/// </summary>
+		public List<SupportDroneWeaponData64> supportDroneWeapons = new List<SupportDroneWeaponData64>();
+
+		public List<SupportDroneWeaponData64> GetSupportDroneWeapons()
+		{
+			return supportDroneWeapons;
+		}
+
+		/// <summary>
+		/// Adds a copy of the weapon at the next free inventory index.
+		/// </summary>
+		public void AddSupportDroneWeapon(string weaponId)
+		{
+			int index = 0;
+			foreach (var weapon in supportDroneWeapons)
+				index = Math.Max(index, weapon.Inventory_index + 1);
+			supportDroneWeapons.Add(new SupportDroneWeaponData64 { Id = weaponId, Inventory_index = index });
+		}
+
+		/// <summary>
+		/// The state of each armor held, by id, and the one worn.
+		/// </summary>
+		public Dictionary<string, ArmorData> armors = new Dictionary<string, ArmorData>();
+		public string equippedArmor;
+
+		/// <summary>
+		/// Null for an armor not held.
+		/// </summary>
+		public ArmorData GetArmor(string armorId)
+		{
+			ArmorData armor;
+			return armorId != null && armors.TryGetValue(armorId, out armor) ? armor : null;
+		}
+
+		/// <summary>
+		/// The base's room set and the unit set it is equipped with.
+		/// </summary>
+		public string baseRoomSet;
+		public string equippedBaseUnitSet;
+
+		public string GetBaseRoomSet()
+		{
+			return baseRoomSet;
+		}
+
+		public string GetEquippedBaseUnitSet()
+		{
+			return equippedBaseUnitSet;
+		}
+
+		/// <summary>
 		/// Item id, then parameter, then the id of the upgrade the item has for it.
 		/// </summary>
 		public Dictionary<string, UpgradesData> upgrades = new Dictionary<string, UpgradesData>();

@@ -272,8 +272,12 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			return AddStoreItem(storeItem, false, withAnalytic, eventSource, null);
 		}
 
+		/// <summary>
+		/// Every copy bought is kept, each at its own inventory index.
+		/// </summary>
 		public bool AddBoughtSupportDroneWeapon(StoreItemRef storeItem, bool withAnalytic, EventSource eventSource)
 		{
+			gameState.Inventory.AddSupportDroneWeapon(storeItem.item.id);
 			return AddStoreItem(storeItem, false, withAnalytic, eventSource, null);
 		}
 
@@ -504,6 +508,109 @@ namespace Zenmetor.ContractKiller3.Game.Server
 				maxTier = Math.Max(maxTier, evolution.level);
 			}
 			return maxTier;
+		}
+
+		#endregion
+
+		#region Play's calls
+
+		/// <summary>
+		/// The armor's damage from the mission just played goes to the equipped armor; nothing
+		/// when none is equipped.
+		/// </summary>
+		public void SetArmorSufferedDamageAfterMission(float damage)
+		{
+			var armor = gameState.Inventory.GetArmor(gameState.Inventory.equippedArmor);
+			if (armor != null)
+				armor.SufferedDamage += damage;
+		}
+
+		/// <summary>
+		/// The price of fusing the items into the item: the catalogue's "fuse_price" for each copy
+		/// fused.
+		/// </summary>
+		public long GetItemsFusePriceForLevelUp(EntityRef item, int inventoryIndex, List<FuseItemData> fuseItems, string currency)
+		{
+			long count = 0;
+			foreach (var fuseItem in fuseItems)
+				count += Math.Max(1, fuseItem.count);
+			return count * reference.GetCommonValue("fuse_price", 0L);
+		}
+
+		/// <summary>
+		/// The copies fused are used up and raise the support drone weapon at the index a level
+		/// each; the result is its new level.
+		/// </summary>
+		public int FuseToItem(string itemId, int inventoryIndex, List<FuseItemData> fuseItems)
+		{
+			var weapons = gameState.Inventory.supportDroneWeapons;
+			var target = weapons.Find(w => w.Id == itemId && w.Inventory_index == inventoryIndex);
+			if (target == null)
+				throw new InvalidOperationException("No item " + itemId + " at " + inventoryIndex);
+			foreach (var fuseItem in fuseItems)
+			{
+				if (weapons.RemoveAll(w => w.Id == fuseItem.itemId && w.Inventory_index == fuseItem.inventoryIndex && w != target) == 0)
+					throw new InvalidOperationException("No item " + fuseItem.itemId + " at " + fuseItem.inventoryIndex);
+				target.Level++;
+			}
+			return target.Level;
+		}
+
+		/// <summary>
+		/// Keeps the duel's result mail and opponent for a later brag.
+		/// </summary>
+		public void SetBragData(string mailId, string opponentId, bool shared)
+		{
+			gameState.bragData = new BragData { mailId = mailId, opponentId = opponentId, shared = shared };
+		}
+
+		public RobotRules GetRobotRules()
+		{
+			return new RobotRules(this);
+		}
+
+		/// <summary>
+		/// The walled-garden bot the player meets next: the first by order not yet beaten; null
+		/// once every one is.
+		/// </summary>
+		public PVPWalledGardenBotRef GetCurrentWalledGardenBot()
+		{
+			PVPWalledGardenBotRef current = null;
+			foreach (var bot in reference.GetAll<PVPWalledGardenBotRef>())
+				if (!gameState.PlayerData.CompletedMissions.Contains(bot.id) && (current == null || bot.order < current.order))
+					current = bot;
+			return current;
+		}
+
+		/// <summary>
+		/// The PvP event's rewards whose score the player passed in going from the old score to
+		/// the new one.
+		/// </summary>
+		public List<PVPEventRewardRef> GetCurrentEventScoreReward(int oldScore, int newScore)
+		{
+			return GetEventScoreReward(EventType.PVPEvent, oldScore, newScore);
+		}
+
+		public List<PVPEventRewardRef> GetCurrentBracketEventScoreReward(int oldScore, int newScore)
+		{
+			return GetEventScoreReward(EventType.PVPBracketEvent, oldScore, newScore);
+		}
+
+		private List<PVPEventRewardRef> GetEventScoreReward(EventType eventType, int oldScore, int newScore)
+		{
+			var result = new List<PVPEventRewardRef>();
+			var pvpEvent = reference.GetAll<PVPEventRef>().Find(e => e.eventType == eventType);
+			if (pvpEvent != null)
+				result.AddRange(pvpEvent.rewards.FindAll(r => r.score > oldScore && r.score <= newScore));
+			return result;
+		}
+
+		/// <summary>
+		/// The region the store item unlocks is the player's before its time.
+		/// </summary>
+		public bool BuyEarlyUnlock(StoreItemRef storeItem)
+		{
+			return AddStoreItem(storeItem, false, true, EventSource.Store, null);
 		}
 
 		#endregion

@@ -17,8 +17,17 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// </summary>
 		public readonly long prizedRateMeValue;
 
+		/// <summary>
+		/// The weight of heavy and of energy weapons against assault and sniper weapons in PvP
+		/// matchmaking.
+		/// </summary>
+		public readonly float heavyMMMultiplayer;
+		public readonly float energyMMMultiplayer;
+
 		public RulesConsts(IReference reference)
 		{
+			heavyMMMultiplayer = reference.GetCommonValue("heavy_mm_multiplayer", 1f);
+			energyMMMultiplayer = reference.GetCommonValue("energy_mm_multiplayer", 1f);
 			trapIconPrefab = reference.GetCommonValue<string>("trap_icon_prefab", null);
 			prizedRateMeValue = reference.GetCommonValue("prized_rate_me_value", 0L);
 		}

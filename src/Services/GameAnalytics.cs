@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using Analytics;
+using UnityEngine;
+using Zenmetor.ContractKiller3.Game.Server;
+using Zenmetor.ContractKiller3.Model;
+using Zenmetor.ZenmetorAnalytic;
+
+namespace Services
+{
+	/// <summary>
+	/// The game's own analytics events: each is logged and kept in order as its name and values,
+	/// so that it can be read back.
+	/// </summary>
+	public class GameAnalytics : Service
+	{
+		/// <summary>
+		/// The tutorial's events, held back while analytics is off during play.
+		/// </summary>
+		public class Tutorial
+		{
+			public readonly List<string> queue = new List<string>();
+			private readonly GameAnalytics _owner;
+
+			public Tutorial(GameAnalytics owner)
+			{
+				_owner = owner;
+			}
+
+			public void TryProcessQueue()
+			{
+				foreach (var e in queue)
+					_owner.Record(e);
+				queue.Clear();
+			}
+		}
+
+		public readonly List<string> events = new List<string>();
+		public readonly Tutorial tutorial;
+
+		public GameAnalytics()
+		{
+			tutorial = new Tutorial(this);
+		}
+
+		private void Record(string e)
+		{
+			Debug.Log("GameAnalytics: " + e);
+			events.Add(e);
+		}
+
+		public void PROG__MISSION_ENDED(bool win, bool pvp)
+		{
+			Record("PROG__MISSION_ENDED " + win + " " + pvp);
+		}
+
+		public void ECO__EvolutionTrapItem_Step_Consume(EvolveRef evolve, StoreItemRef item, string currency, long price)
+		{
+			Record("ECO__EvolutionTrapItem_Step_Consume " + evolve.id + " " + item.id + " " + currency + " " + price);
+		}
+
+		public void ECO__EvolutionTrapItem_Step_Fuse(StoreItemRef item)
+		{
+			Record("ECO__EvolutionTrapItem_Step_Fuse " + item.id);
+		}
+
+		public void ECO__RobotEvolve(string robotId, RobotEvolveRef previousStep)
+		{
+			Record("ECO__RobotEvolve " + robotId + " " + (previousStep == null ? string.Empty : (string)previousStep.id));
+		}
+
+		public void ECO__FuseItem(EntityRef item, int inventoryIndex, List<FuseItemData> fuseItems, string currency)
+		{
+			Record("ECO__FuseItem " + item.id + " " + inventoryIndex + " " + fuseItems.Count + " " + currency);
+		}
+
+		public void SOC_FB_BRAG(Facebook.BragType type)
+		{
+			Record("SOC_FB_BRAG " + type);
+		}
+
+		public void SOC_FB_INVITE_ACCEPT(string fbId)
+		{
+			Record("SOC_FB_INVITE_ACCEPT " + fbId);
+		}
+
+		public void IAPS__PURCHASE_CLICKED(IAPContext context)
+		{
+			Record("IAPS__PURCHASE_CLICKED " + context.iap.id);
+		}
+
+		public void IAPS__PURCHASE_CANCELED(IAPContext context)
+		{
+			Record("IAPS__PURCHASE_CANCELED " + context.iap.id);
+		}
+
+		public void TrackRevenue(IAPContext context)
+		{
+			Record("TrackRevenue " + (context.iap == null ? string.Empty : (string)context.iap.id));
+		}
+	}
+}

@@ -1,0 +1,39 @@
+namespace Services
+{
+	/// <summary>
+	/// Runs the game's network operations. The auto-resolver, which settles a failed operation
+	/// without asking the player, is turned off while a purchase runs.
+	/// </summary>
+	public class NetFlow : Service
+	{
+		/// <summary>
+		/// An operation NetFlow runs.
+		/// </summary>
+		public abstract class Operation
+		{
+			public abstract void Execute();
+		}
+
+		public bool autoResolverEnabled { get; private set; }
+
+		public NetFlow()
+		{
+			autoResolverEnabled = true;
+		}
+
+		public void DisableAutoResolver()
+		{
+			autoResolverEnabled = false;
+		}
+
+		public void EnableAutoResolver()
+		{
+			autoResolverEnabled = true;
+		}
+
+		public void ExecuteOperation(Operation operation)
+		{
+			operation.Execute();
+		}
+	}
+}

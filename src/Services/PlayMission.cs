@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using Zenmetor.ContractKiller3;
+using Zenmetor.ContractKiller3.Game.Server;
+using Zenmetor.ContractKiller3.Model;
+using Zenmetor.Localization;
+using Zenmetor.StringInterning;
+
+namespace Services
+{
+	/// <summary>
+	/// Play's part for what Play.cs, Play.2.cs and Play.3.cs call and do not hold: the store-item
+	/// cache, the tier coefficients of a price, the mission and duel finishers with the session's
+	/// mission results, and the end of an IAP purchase.
+	/// </summary>
+	public partial class Play : Service
+	{
+		/// <summary>
+		/// Item id to its store item, or to a list of them when several sell it (CacheStoreItems).
+		/// </summary>
+		private Dictionary<InternedString, object> _storeItemByItemId;
+
+		private readonly EvolvedWeaponEffectId _evolvedWeaponEffect;
+
+		/// <summary>
+		/// The opponent of the last duel, as the result dialogs show it.
+		/// </summary>
+		private OpponentStatsPVP _lastDuelOpponentStats;
+
+		// The missions won and lost since the game started.
+		private int _sessionWins;
+		private int _sessionLosses;
+		private bool _lastMissionWon;
+
+		public Play()
+		{
+			_evolvedWeaponEffect = new EvolvedWeaponEffectId(this);
+		}
+
+		/// <summary>
+		/// The effect of evolved weapons: the catalogue's common value "evolved_weapon_effect".
+		/// </summary>
+		private class EvolvedWeaponEffectId
+		{
+			private readonly Play _play;
+
+			public EvolvedWeaponEffectId(Play play)
+			{
+				_play = play;
+			}
+
+			public InternedString Get()
+			{
+				return new InternedString(_play.reference.GetCommonValue<string>("evolved_weapon_effect", null));
+			}
+		}
+
+		/// <summary>
+		/// The coefficients of the item's tier when it has one; the lowest tier's otherwise.
+		/// </summary>
+		public TierCoefficientsRef GetTierCoeffForItem(StoreItemRef item)
+		{
+			return GetTierCoeffForItemFuse(item == null ? null : item.item);
+		}
+
+		public TierCoefficientsRef GetTierCoeffForItemFuse(EntityRef item)
+		{
+			var tierRef = item as ITierRef;
+			return rules.GetCoeffsByTier(tierRef == null ? 1f : tierRef.tier);
+		}
+
+		public string GetLocalizedName(StoreItemRef item)
+		{
+			return Strings.GetString(item.Get_lid());
+		}
+
+		#region Mission and duel finishers
+
+		/// <summary>
+		/// Sends the end of the mission last played; the reply is applied through the rules and
+		/// opens the result dialog. A wait is shown until the reply.
+		/// </summary>
+		public void FinishMission(bool win, bool isOfferVideoAvailable, float armorSufferedDamage)
+		{
+			DialogWait.ShowModal();
+			Env.cgs.SendCmd_finishMission(new Cmd_finishMission.Request.Parameters
+			{
+				missionId = rules.gameState.LastPlayedMissionID,
+				win = win
+			}, response => OnFinishMissionCommandComplete(response, isOfferVideoAvailable, armorSufferedDamage));
+		}
+
+		/// <summary>
+		/// Sends the end of the duel being fought; the reply is applied through the rules and
+		/// opens the result dialog.
+		/// </summary>
+		public void FinishDuel(bool win, bool isOfferVideoAvailable, float armorSufferedDamage)
+		{
+			Env.cgs.SendCmd_finishDuel(new Cmd_finishDuel.Request.Parameters
+			{
+				opponentId = rules.gameState.ActiveDuelData.opponentId,
+				win = win
+			}, response => OnFinishDuelCommandComplete(response, isOfferVideoAvailable, armorSufferedDamage));
+		}
+
+		private void UpdateMissionSessionStats(bool win)
+		{
+			_lastMissionWon = win;
+			if (win)
+				_sessionWins++;
+			else
+				_sessionLosses++;
+		}
+
+		private bool IsFirstWinMissionSession()
+		{
+			return _lastMissionWon && _sessionWins == 1;
+		}
+
+		private bool IsFirstLoseMissionSession()
+		{
+			return !_lastMissionWon && _sessionLosses == 1;
+		}
+
+		private bool IsThirdLoseMissionSession()
+		{
+			return !_lastMissionWon && _sessionLosses == 3;
+		}
+
+		#endregion
+
+		#region End of an IAP purchase
+
+		/// <summary>
+		/// Closes the purchase that PurchaseIAP opened: the wait goes and the auto-resolver is on
+		/// again.
+		/// </summary>
+		public void EndPurchaise()
+		{
+			DialogWait.HideModal();
+			Env.netflow.EnableAutoResolver();
+		}
+
+		private void OnPurchaiseDeniedByParentalControl(string itemName, bool fromVgp, Analytics.IAPContext analyticsContext, Action onEndPurchaseAction)
+		{
+			LangUtils.InvokeEvent(onEndPurchaseAction);
+			EndPurchaise();
+		}
+
+		private void OnPurchaiseTransactionFailed(int errorCode, string itemName, bool fromVgp, Analytics.IAPContext analyticsContext, Action onEndPurchaseAction)
+		{
+			LangUtils.InvokeEvent(onEndPurchaseAction);
+			EndPurchaise();
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,16 @@
+// Stand-in for the HelpShift support SDK: it sends nothing and only logs and keeps the revenue it is told of.
+using UnityEngine;
+
+namespace Zenmetor.HelpShift
+{
+	public class HelpShift
+	{
+		public float revenueInUSD { get; private set; }
+
+		public void TrackRevenueInUSD(float price)
+		{
+			Debug.Log("HelpShift: TrackRevenueInUSD " + price);
+			revenueInUSD += price;
+		}
+	}
+}
