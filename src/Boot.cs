@@ -73,6 +73,8 @@ public class Boot : MonoBehaviour
 				// Upsight reads the catalogue as it starts up.
 				Env.upsight = Add(new UpsightClient());
 				Env.upsight.StartUp();
+				Env.iaps = Add(new IAPs());
+				Env.iaps.StartUp();
 				Env.telbeto = zenmetor.Telbeto.Telbeto.Instance;
 				Env.cgs = new GameServerClient(Env.play.reference);
 				Env.cgs.SendCmd_getState(new Cmd_getState.Request.Parameters(), StartSession);

@@ -42,6 +42,8 @@ public static class Env
 	public static Store store;
 	public static Ids ids = new Ids();
 	public static Zenmetor.HelpShift.HelpShift helpShift;
+	public static IAPs iaps;
+	public static System.Collections.Generic.Dictionary<string, Zenmetor.Plugins.AInAppPurchase.ReceiptReceivedEventArgs> androidreceipt = new System.Collections.Generic.Dictionary<string, Zenmetor.Plugins.AInAppPurchase.ReceiptReceivedEventArgs>();
 
 	/// <summary>
 	/// The tutorial running; null when none runs.

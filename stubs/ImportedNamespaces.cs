@@ -60,3 +60,15 @@ namespace Zenmetor.ContractKiller3.Displayers.NetworkEnemy
 namespace Zenmetor.EncodingUtil
 {
 }
+
+namespace Zenmetor.ContractKiller3.Refs
+{
+}
+
+namespace Zenmetor.Logging
+{
+}
+
+namespace Zenmetor.ContractKiller3.Components
+{
+}

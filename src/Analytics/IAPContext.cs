@@ -17,5 +17,6 @@ namespace Analytics
 
 		public IAPRef iap;
 		public Origin origin;
+		public string transactionId;
 	}
 }

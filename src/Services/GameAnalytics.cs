@@ -93,6 +93,22 @@ namespace Services
 			Record("IAPS__PURCHASE_CANCELED " + context.iap.id);
 		}
 
+		/// <summary>
+		/// An IAP event of the given name with its value; the four detail strings may be null.
+		/// </summary>
+		public void IAPADD__CUSTOM(string eventName, string detail1, string detail2, string detail3, string detail4, int value)
+		{
+			Record(eventName + " " + value);
+		}
+
+		/// <summary>
+		/// The id the device is known by to analytics.
+		/// </summary>
+		public string GetDeviceAnalyticId()
+		{
+			return UnityEngine.SystemInfo.deviceUniqueIdentifier;
+		}
+
 		public void TrackRevenue(IAPContext context)
 		{
 			Record("TrackRevenue " + (context.iap == null ? string.Empty : (string)context.iap.id));

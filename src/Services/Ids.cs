@@ -9,5 +9,21 @@ namespace Services
 		/// The PvP leaderboard on the social service.
 		/// </summary>
 		public string leaderboardReferenceName = "pvp_win_points";
+
+		/// <summary>
+		/// The signed-in player's Telbeto id, hashed (SHA-1, lower-case hex), as the store knows
+		/// the player.
+		/// </summary>
+		public string telbetoIDHash
+		{
+			get
+			{
+				using (var sha = System.Security.Cryptography.SHA1.Create())
+				{
+					var bytes = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(zenmetor.Telbeto.Telbeto.Instance.playerInfo.playerId ?? string.Empty));
+					return System.BitConverter.ToString(bytes).Replace("-", string.Empty).ToLowerInvariant();
+				}
+			}
+		}
 	}
 }

@@ -31,9 +31,25 @@ namespace Services
 			autoResolverEnabled = true;
 		}
 
+		/// <summary>
+		/// Seconds to wait before the operation of that kind is tried again.
+		/// </summary>
+		public float GetOperationTimeout(OperationCode code)
+		{
+			return 30f;
+		}
+
 		public void ExecuteOperation(Operation operation)
 		{
 			operation.Execute();
 		}
+	}
+
+	/// <summary>
+	/// The kinds of operation that have a timeout of their own.
+	/// </summary>
+	public enum OperationCode
+	{
+		ResendRequestLater,
 	}
 }

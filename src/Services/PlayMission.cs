@@ -141,6 +141,18 @@ namespace Services
 			Env.netflow.EnableAutoResolver();
 		}
 
+		/// <summary>
+		/// Gives the player the IAP's store item, as the server has given it on validation, and
+		/// tells the subscribers.
+		/// </summary>
+		public void AddPurchaisedIAP(IAPRef iap)
+		{
+			var storeItem = reference.Find<StoreItemRef>(iap.Get_store_item_id());
+			if (storeItem != null && storeItem.item != null)
+				rules.AddStoreItem(storeItem, true, false, EventSource.Store, null);
+			GameMessenger.Get<MessageIAPPurchaised>().Send();
+		}
+
 		private void OnPurchaiseDeniedByParentalControl(string itemName, bool fromVgp, Analytics.IAPContext analyticsContext, Action onEndPurchaseAction)
 		{
 			LangUtils.InvokeEvent(onEndPurchaseAction);

@@ -2,12 +2,14 @@ using System;
 using Services;
 using Zenmetor.ContractKiller3.Game.Server;
 using Zenmetor.ContractKiller3.Model;
-using Zenmetor.IAP;
 
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
-	/// Buying an IAP from the app store: paid goes on to OnSucceed, not paid to OnCanceled.
+	/// Buying an IAP from the app store through Env.iaps (opening its store session first when it
+	/// is not open): paid goes on to OnSucceed, with the receipt's validation request passed to
+	/// OnValidationQueued as it is sent; cancelled to OnCanceled; a failed purchase, or a store
+	/// session that does not open (-1), to OnTransactionFailed.
 	/// </summary>
 	public class IAPPurchase : NetFlow.Operation
 	{
@@ -26,13 +28,42 @@ namespace Zenmetor.ContractKiller3
 
 		public override void Execute()
 		{
-			Billing.Purchase(_iap.Get_product_id(), paid =>
+			Action<Cmd> queued = null;
+			queued = cmd =>
 			{
-				if (paid)
-					LangUtils.InvokeEvent(OnSucceed);
-				else
+				if (cmd is Cmd_validateIAP || cmd is Cmd_IAPValidateGVS || cmd is Cmd_IAPValidateGSS)
+				{
+					Env.cgs.CmdSent -= queued;
+					LangUtils.InvokeEvent(OnValidationQueued, cmd);
+				}
+			};
+			Env.cgs.CmdSent += queued;
+
+			Action buy = () => Env.iaps.BuyIAP(_iap,
+				() => LangUtils.InvokeEvent(OnSucceed),
+				() =>
+				{
+					Env.cgs.CmdSent -= queued;
 					LangUtils.InvokeEvent(OnCanceled);
-			});
+				},
+				(errorCode, errorMessage) =>
+				{
+					Env.cgs.CmdSent -= queued;
+					LangUtils.InvokeEvent(OnTransactionFailed, errorCode);
+				});
+
+			if (Env.iaps.iapsState == IAPs.IAPsState.OPENED)
+			{
+				buy();
+			}
+			else
+			{
+				Env.iaps.BeginIAPs(buy, () =>
+				{
+					Env.cgs.CmdSent -= queued;
+					LangUtils.InvokeEvent(OnTransactionFailed, -1);
+				});
+			}
 		}
 	}
 }

@@ -14,6 +14,16 @@ namespace Zenmetor.ContractKiller3
 	{
 		private GameObject _icon;
 
+		/// <summary>
+		/// Whether the item's category mark is left off the icon.
+		/// </summary>
+		public bool categoryHidden { get; private set; }
+
+		public void HideCategoryOnIcon(bool hide)
+		{
+			categoryHidden = hide;
+		}
+
 		public void Init(StoreItemRef storeItem, Action<GameObject> onIconAvailable)
 		{
 			Init(storeItem.Get_icon_large_path(), storeItem.Get_icon_pack_id(), storeItem.item, onIconAvailable);

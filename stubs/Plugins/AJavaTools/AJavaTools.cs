@@ -8,6 +8,11 @@ namespace AJavaTools
 		{
 			return fallback != null && fallback.Length > 0 ? fallback[0] : name;
 		}
+
+		// The native progress spinner: there is none to stop.
+		public static void StopIndeterminateProgress()
+		{
+		}
 	}
 }
 

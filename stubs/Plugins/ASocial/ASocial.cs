@@ -49,5 +49,14 @@ namespace Zenmetor.Plugins.ASocial
 		{
 			return string.Empty;
 		}
+
+		// A purchase for Facebook's app events; nothing is sent, the purchases are kept (price, currency).
+		public static readonly System.Collections.Generic.List<string> purchases = new System.Collections.Generic.List<string>();
+
+		public static void LogPurchase(double price, string currency)
+		{
+			UnityEngine.Debug.Log("ASocial.Facebook: LogPurchase " + price + " " + currency);
+			purchases.Add(price + " " + currency);
+		}
 	}
 }

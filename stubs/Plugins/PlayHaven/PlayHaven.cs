@@ -48,5 +48,27 @@ namespace Zenmetor.PlayHavenInterface
 			Debug.Log(Prefix + "CancelRequest");
 			cancelledRequests++;
 		}
+
+		// The IAP events it is told of, in order ("IAPCanceled", "IapTracking <product> <result>").
+		public readonly List<string> iapEvents = new List<string>();
+
+		public void IAPCanceled()
+		{
+			Debug.Log(Prefix + "IAPCanceled");
+			iapEvents.Add("IAPCanceled");
+		}
+
+		public void SendIapTrackingRequest(string productId, PurchaseResult result)
+		{
+			Debug.Log(Prefix + "SendIapTrackingRequest " + productId + " " + result);
+			iapEvents.Add("IapTracking " + productId + " " + result);
+		}
+	}
+
+	public enum PurchaseResult
+	{
+		Bought,
+		Cancel,
+		Error,
 	}
 }

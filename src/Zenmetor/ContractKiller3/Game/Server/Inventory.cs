@@ -39,6 +39,14 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			return items.Contains(itemId);
 		}
 
+		/// <summary>
+		/// Body skins are held as items.
+		/// </summary>
+		public bool HasBodySkin(string bodySkinId)
+		{
+			return HasItem(bodySkinId);
+		}
+
 		public int GetCount(string itemId)
 		{
 			int count;
