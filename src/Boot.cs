@@ -92,7 +92,7 @@ public class Boot : MonoBehaviour
 		Env.flags.Set(EnvFlags.HasValidServerTime);
 
 		var state = GameStateVersioning.ConvertToNewest(response.gameState, Env.play.reference);
-		Env.play.rules = new PlayRules(Env.play.reference, new StoreRules(), state);
+		Env.play.rules = new Zenmetor.ContractKiller3.Game.ClientPlayRules(Env.play.reference, new StoreRules(), state, Env.play);
 		Env.play.CacheStoreItems();
 		Env.flags.Set(EnvFlags.PlayStateLoaded);
 		Env.flags.Set(EnvFlags.GameServicesStarted);

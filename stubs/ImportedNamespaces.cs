@@ -72,3 +72,7 @@ namespace Zenmetor.Logging
 namespace Zenmetor.ContractKiller3.Components
 {
 }
+
+namespace Zenmetor.DomainDictionary
+{
+}

@@ -113,5 +113,21 @@ namespace Services
 		{
 			Record("TrackRevenue " + (context.iap == null ? string.Empty : (string)context.iap.id));
 		}
+
+		/// <summary>
+		/// A video watched for its hard currency bonus.
+		/// </summary>
+		public void AD__AD_CONVERSION(int amount)
+		{
+			Record("AD__AD_CONVERSION " + amount);
+		}
+
+		/// <summary>
+		/// A video offer rewarded through the ad network.
+		/// </summary>
+		public void AD__AD_CONVERSION(CVAOfferRef offer, string network)
+		{
+			Record("AD__AD_CONVERSION " + offer.id + " " + network);
+		}
 	}
 }

@@ -32,7 +32,7 @@ namespace Game.Tests
 
 		private static void GiveM4WithDamage2()
 		{
-			Env.play.rules.AddStoreItem(Env.play.reference.Get<StoreItemRef>("store_weapon_assault_m4"), false, false, EventSource.Game, null);
+			Env.play.rules.AddStoreItem(Env.play.reference.Get<StoreItemRef>("store_weapon_assault_m4"), false, false, EventSource.Store, null);
 			Env.play.rules.AssignWeaponUpgrade("weapon_assault_m4", UpgradeType.weapon_parameter_robot_shield_damage, "upgrade_m4_damage_2");
 		}
 

@@ -229,5 +229,18 @@ namespace Game.Tests
 			Assert.Equal("mission_harbor_arrival", _rules.gameState.PlayerData.LastMissionCompleted);
 			Assert.Equal(new[] { "mission_harbor_arrival" }, _rules.gameState.doubleRewardCVAMissions);
 		}
+
+		[Fact]
+		public void DoubleMissionRewardOffer_IsTheFirstForTheMissionsTypeWhileItIsOffered()
+		{
+			Assert.Null(_rules.GetDoubleMissionRewardCVAOffer("mission_harbor_boss"));
+			_rules.gameState.doubleRewardCVAMissions.AddRange(new[] { "mission_harbor_boss", "mission_harbor_arrival" });
+			Assert.Equal("cva_double_reward_boss", (string)_rules.GetDoubleMissionRewardCVAOffer("mission_harbor_boss").id);
+			Assert.Equal("cva_double_reward", (string)_rules.GetDoubleMissionRewardCVAOffer("mission_harbor_arrival").id);
+
+			_rules.gameState.WatchdogItems.Add(new WatchdogItem { Id = "cva_double_reward_boss" });
+			Assert.Equal("cva_double_reward", (string)_rules.GetDoubleMissionRewardCVAOffer("mission_harbor_boss").id);
+			Assert.Null(_rules.GetDoubleMissionRewardCVAOffer(null));
+		}
 	}
 }

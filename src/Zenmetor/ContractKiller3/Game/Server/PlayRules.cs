@@ -464,6 +464,18 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
+		/// Each renewed product's subscription is held from now on.
+		/// </summary>
+		public void RefreshSubs(List<SubscriptionRenewal> renewals, DateTime now)
+		{
+			foreach (var renewal in renewals)
+			{
+				if (!gameState.subscriptions.Exists(s => s.productId == renewal.productId))
+					gameState.subscriptions.Add(new SubscriptionState { productId = renewal.productId });
+			}
+		}
+
+		/// <summary>
 		/// Whether the IAP sells a subscription: a subscription of the catalogue is sold through it.
 		/// </summary>
 		public bool IsSubscription(IAPRef iap)
@@ -603,6 +615,20 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			if (pvpEvent != null)
 				result.AddRange(pvpEvent.rewards.FindAll(r => r.score > oldScore && r.score <= newScore));
 			return result;
+		}
+
+		/// <summary>
+		/// The video offer that doubles the mission's reward: the first double reward offer for the
+		/// mission's type (one that names no type is for every type) that no timer holds back. Null
+		/// when the mission is not offered its reward doubled, or no offer fits.
+		/// </summary>
+		public CVAOfferRef GetDoubleMissionRewardCVAOffer(string missionId)
+		{
+			var mission = string.IsNullOrEmpty(missionId) ? null : reference.Find<MissionRef>(missionId);
+			if (mission == null || !gameState.doubleRewardCVAMissions.Contains(missionId))
+				return null;
+			string missionType = mission.mission_type.ToString();
+			return reference.GetAll<CVAMissionDoubleRewardRef>().Find(o => (string.IsNullOrEmpty(o.missionTypes) || o.missionTypes.Contains(missionType)) && GetWatchdogItem(o.id) == null);
 		}
 
 		/// <summary>
