@@ -7,6 +7,14 @@ using Zenmetor.ContractKiller3;
 public static class Utils
 {
 	/// <summary>
+	/// Seconds between shots for a fire rate in shots per second.
+	/// </summary>
+	public static float GetShotInterval(float rate)
+	{
+		return 1f / rate;
+	}
+
+	/// <summary>
 	/// A copy of the prefab at the resource path; null when there is no such prefab.
 	/// </summary>
 	public static GameObject LoadAndInstantiate(string path)

@@ -76,3 +76,7 @@ namespace Zenmetor.ContractKiller3.Components
 namespace Zenmetor.DomainDictionary
 {
 }
+
+namespace Zenmetor.Animations
+{
+}

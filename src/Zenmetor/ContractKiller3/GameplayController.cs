@@ -17,5 +17,10 @@ namespace Zenmetor.ContractKiller3
 		/// The mission's objective; null outside a mission.
 		/// </summary>
 		public static ObjectiveController ObjectiveController { get; set; }
+
+		/// <summary>
+		/// The player's side of the mission; null outside a mission.
+		/// </summary>
+		public static PlayerController PlayerController { get; set; }
 	}
 }

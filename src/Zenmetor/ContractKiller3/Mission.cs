@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Zenmetor.ContractKiller3.Game.Server;
 using Zenmetor.ContractKiller3.Model;
 
@@ -10,5 +11,17 @@ namespace Zenmetor.ContractKiller3
 	{
 		public MissionRef Ref;
 		public PVPBossData pvpBossData;
+
+		/// <summary>
+		/// The template each of the mission's defensive units is built from.
+		/// </summary>
+		public Dictionary<DefensiveUnitRef, DefensiveUnitTemplateRef> templateRefs = new Dictionary<DefensiveUnitRef, DefensiveUnitTemplateRef>();
+
+		public DefensiveUnitTemplateRef GetTemplateRef(DefensiveUnitRef unit)
+		{
+			DefensiveUnitTemplateRef templateRef;
+			templateRefs.TryGetValue(unit, out templateRef);
+			return templateRef;
+		}
 	}
 }

@@ -6,5 +6,10 @@ namespace Zenmetor.QualitySettingsManagement
 	public class QualityLevel
 	{
 		public bool disableRuntimeAnalytics;
+
+		/// <summary>
+		/// The chance that a hit shows its effect.
+		/// </summary>
+		public float envHitEffectPlayProbability = 1f;
 	}
 }

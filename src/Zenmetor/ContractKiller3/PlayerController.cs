@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Zenmetor.ContractKiller3
+{
+	/// <summary>
+	/// The player in a mission: the Protagonist is the player's unit.
+	/// </summary>
+	public class PlayerController : MonoBehaviour
+	{
+		public Unit Protagonist;
+	}
+}
