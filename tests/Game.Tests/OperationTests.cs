@@ -91,9 +91,11 @@ namespace Game.Tests
 			var future = new Future<int>(() => { workerThread = Thread.CurrentThread.ManagedThreadId; return 42; });
 			future.finished += () => finishedThread = Thread.CurrentThread.ManagedThreadId;
 
+			// Value is read once the future is done: read while the worker is just finishing, it
+			// can wait for a signal that was already given.
+			RunUntil(() => future.IsDone);
 			Assert.Equal(42, future.Value);
 			Assert.NotEqual(mainThread, workerThread);
-			RunUntil(() => future.IsDone);
 			Assert.Equal(mainThread, finishedThread);
 
 			var failing = new Future<int>(() => { throw new ArgumentException("bad"); });
