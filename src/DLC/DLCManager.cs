@@ -9,9 +9,6 @@ namespace DLC
 	/// </summary>
 	public class DLCManager
 	{
-		private readonly Dictionary<InternedString, InternedString> _sceneToPack = new Dictionary<InternedString, InternedString>();
-		private readonly Dictionary<InternedString, List<InternedString>> _basePacks = new Dictionary<InternedString, List<InternedString>>();
-
 		/// <summary>
 		/// Whether the initial pack (the content needed before any other) is in place; the download
 		/// that brings it sets it.
@@ -23,8 +20,7 @@ namespace DLC
 		/// </summary>
 		public InternedString GetPackIdWithScene(InternedString scene)
 		{
-			InternedString pack;
-			return _sceneToPack.TryGetValue(scene, out pack) ? pack : InternedString.Empty;
+			return InternedString.Empty;
 		}
 
 		/// <summary>
@@ -32,8 +28,7 @@ namespace DLC
 		/// </summary>
 		public List<InternedString> GetBasePacksForPack(InternedString pack)
 		{
-			List<InternedString> basePacks;
-			return _basePacks.TryGetValue(pack, out basePacks) ? basePacks : null;
+			return null;
 		}
 	}
 }

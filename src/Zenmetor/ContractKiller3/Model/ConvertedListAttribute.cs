@@ -8,11 +8,8 @@ namespace Zenmetor.ContractKiller3.Model
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public class ConvertedListAttribute : Attribute
 	{
-		public Type ItemType { get; private set; }
-
 		public ConvertedListAttribute(Type itemType)
 		{
-			ItemType = itemType;
 		}
 	}
 }
