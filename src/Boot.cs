@@ -43,6 +43,8 @@ public class Boot : MonoBehaviour
 		Env.clan = Add(new Clan());
 		Env.achievements = Add(new Achievements());
 		Env.store = Add(new Store());
+		Env.videoAds = Add(new VideoAds());
+		Env.rewardEvents = new RewardEvents();
 		Env.helpShift = new Zenmetor.HelpShift.HelpShift();
 		Add(new DoMobAds());
 

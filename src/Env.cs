@@ -43,6 +43,24 @@ public static class Env
 	public static Ids ids = new Ids();
 	public static Zenmetor.HelpShift.HelpShift helpShift;
 	public static IAPs iaps;
+	public static VideoAds videoAds;
+	public static RewardEvents rewardEvents;
+
+	/// <summary>
+	/// Set to close the open bank, or to fill it again; the bank clears each once it acts on it.
+	/// </summary>
+	public static bool isBankOpen;
+	public static bool refreshBank;
+
+	/// <summary>
+	/// Set when the player leaves for the offer wall.
+	/// </summary>
+	public static bool isOfferWallClosed;
+
+	public static bool Online
+	{
+		get { return Zenmetor.Platform.Networking.connectionStatus == Zenmetor.Platform.Networking.InternetConnectionStatus.Online; }
+	}
 	public static System.Collections.Generic.Dictionary<string, Zenmetor.Plugins.AInAppPurchase.ReceiptReceivedEventArgs> androidreceipt = new System.Collections.Generic.Dictionary<string, Zenmetor.Plugins.AInAppPurchase.ReceiptReceivedEventArgs>();
 
 	/// <summary>

@@ -23,9 +23,40 @@ public static class Utils
 		return prefab == null ? null : Instantiate(prefab);
 	}
 
+	/// <summary>
+	/// The asset at the resource path; null when there is none.
+	/// </summary>
+	public static Object Load(string path)
+	{
+		return Resources.Load(path);
+	}
+
 	public static GameObject Instantiate(GameObject original)
 	{
 		return (GameObject)Object.Instantiate(original);
+	}
+
+	/// <summary>
+	/// A copy of the loaded prefab (null in, null out).
+	/// </summary>
+	public static GameObject Instantiate(Object original)
+	{
+		return original == null ? null : Instantiate((GameObject)original);
+	}
+
+	/// <summary>
+	/// Where a world point seen by the main camera falls in the UI camera's space; dist is its
+	/// distance from the main camera, and visible whether it lies in front of the camera and
+	/// on the screen.
+	/// </summary>
+	public static Vector3 TransformCoordFromMainCameraSpace(Camera uiCamera, Vector3 worldPos, out float dist, out bool visible)
+	{
+		Camera main = Camera.main;
+		Vector3 screenPos = main.WorldToScreenPoint(worldPos);
+		dist = Vector3.Distance(main.transform.position, worldPos);
+		visible = screenPos.z > 0 && screenPos.x >= 0 && screenPos.x <= Screen.width && screenPos.y >= 0 && screenPos.y <= Screen.height;
+		screenPos.z = 0;
+		return uiCamera.ScreenToWorldPoint(screenPos);
 	}
 
 	/// <summary>

@@ -45,10 +45,6 @@ namespace Zenmetor.AssetManagement.Authoring
 {
 }
 
-namespace Zenmetor.ContractKiller3.Analytics
-{
-}
-
 namespace Zenmetor.ContractKiller3.Displayers.NetworkPlayer
 {
 }

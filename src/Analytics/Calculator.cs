@@ -83,6 +83,17 @@ namespace Analytics
 			return _originNavigation;
 		}
 
+		private static string _navigation = string.Empty;
+
+		/// <summary>
+		/// The player goes to the named screen: the screen they were on becomes the origin.
+		/// </summary>
+		public static void Navigate(string name)
+		{
+			_originNavigation = _navigation;
+			_navigation = name;
+		}
+
 		// The opponent of the fight being reported: their rating and the victory points they end
 		// it with; and the player's reward from it, while it is reported.
 		private static int _opponentRating;

@@ -94,6 +94,25 @@ namespace Services
 		}
 
 		/// <summary>
+		/// The player opens a bank; the context names no IAP yet.
+		/// </summary>
+		public void IAPS__ADD_CURRENCY_BTN_CLICKED(IAPContext context)
+		{
+			Record("IAPS__ADD_CURRENCY_BTN_CLICKED");
+		}
+
+		public void IAP_ADD_SUBSCRIPTION(IAPContext context)
+		{
+			Record("IAP_ADD_SUBSCRIPTION");
+		}
+
+		public void NAV__NAVIGATION(string name)
+		{
+			Calculator.Navigate(name);
+			Record("NAV__NAVIGATION " + name);
+		}
+
+		/// <summary>
 		/// An IAP event of the given name with its value; the four detail strings may be null.
 		/// </summary>
 		public void IAPADD__CUSTOM(string eventName, string detail1, string detail2, string detail3, string detail4, int value)

@@ -9,7 +9,6 @@ using Zenmetor.AOps;
 using Zenmetor.AssetManagement;
 using Zenmetor.AssetManagement.Authoring;
 using Zenmetor.ContractKiller3;
-using Zenmetor.ContractKiller3.Analytics;
 using Zenmetor.ContractKiller3.Facebook;
 using Zenmetor.ContractKiller3.Model;
 using Zenmetor.ContractKiller3.Game;

@@ -60,6 +60,14 @@ namespace Services
 			});
 		}
 
+		/// <summary>
+		/// The rules changed a currency's balance: its subscribers hear the new amount.
+		/// </summary>
+		public void OnCurrencyAmountChanged(string currencyId, long amount)
+		{
+			GameMessenger.Get<CurrencyAmountChangedMessage>().Send(currencyId, amount);
+		}
+
 		public bool IsSubscriptionActive(SubscriptionRef subRef)
 		{
 			return IsSubscriptionActive(subRef.iap_ref);

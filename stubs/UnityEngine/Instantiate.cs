@@ -79,9 +79,18 @@ namespace UnityEngine
 			List<FieldInfo> list = new List<FieldInfo>();
 			for (Type t = type; t != null && !Engine.IsEngineBase(t); t = t.BaseType)
 			{
-				list.AddRange(t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !typeof(Delegate).IsAssignableFrom(f.FieldType)));
+				list.AddRange(t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !typeof(Delegate).IsAssignableFrom(f.FieldType) && Serialized(f)));
 			}
 			return fieldCache[type] = list.ToArray();
+		}
+
+		// Only what Unity serialises is copied (public or [SerializeField], not [NonSerialized] or readonly, and no dictionary); any
+		// other field keeps the value the new object's initialisers gave it.
+		static bool Serialized(FieldInfo f)
+		{
+			Type t = f.FieldType;
+			return (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly
+				&& !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>));
 		}
 
 		static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)

@@ -4,6 +4,13 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public float time { get; set; }
+		public bool isPlaying { get; private set; }
+
+		public void Play()
+		{
+			isPlaying = true;
+			time = 0f;
+		}
 
 		public void Simulate(float t, bool withChildren, bool restart)
 		{

@@ -1,5 +1,6 @@
 // Part of the Unity engine stand-in: Resources.Load, which makes prefabs from script names and layout files, and blank assets.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -75,7 +76,7 @@ namespace UnityEngine
 
 		// The layout file Resources/<path>.prefab under the data folder, if there is one: a line "Child/Grandchild: Type Type member=value"
 		// finds or makes the object ("." is the prefab's root), adds the scripts it lacks and sets the last one's member. A value for an
-		// event list (a button's onClick) names a method of the prefab's script. Values hold no spaces; # starts a comment line.
+		// event list (a button's onClick) names a method of the prefab's script. A value for an object, or a list of objects, names them by path under the root, comma-separated. Values hold no spaces; # starts a comment line.
 		static void ApplyLayout(GameObject go, Component main, string path)
 		{
 			string file = string.IsNullOrEmpty(Application.dataPath) ? null : Path.Combine(Application.dataPath, "Resources", path + ".prefab");
@@ -123,13 +124,34 @@ namespace UnityEngine
 				PropertyInfo p = f == null ? t.GetProperty(member, flags) : null;
 				Type mt = f != null ? f.FieldType : (p != null && p.CanWrite ? p.PropertyType : null);
 				if (mt == null) continue;
+				Type element = mt.IsArray ? mt.GetElementType() : mt.IsGenericType && mt.GetGenericTypeDefinition() == typeof(List<>) ? mt.GetGenericArguments()[0] : null;
 				object value = mt == typeof(List<EventDelegate>) ? new List<EventDelegate> { new EventDelegate((MonoBehaviour)main, text) }
+					: element != null && (element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element)) ? References(main, text, mt, element, file)
+					: mt == typeof(GameObject) || typeof(Component).IsAssignableFrom(mt) ? References(main, text, typeof(List<>).MakeGenericType(mt), mt, file)[0]
 					: mt.IsEnum ? Enum.Parse(mt, text) : Convert.ChangeType(text, mt, CultureInfo.InvariantCulture);
 				if (f != null) f.SetValue(target, value);
 				else p.SetValue(target, value);
 				return;
 			}
 			throw new ArgumentException(file + ": no member " + member + " on " + (target == null ? "(no script)" : target.GetType().Name));
+		}
+
+		// The objects for an array or List member (or, as a one-item list, for an object member): the value names them by their paths
+		// under the prefab's root, comma-separated;
+		// each gives its component of the element type (a GameObject or Transform: the object itself).
+		static IList References(Component main, string text, Type memberType, Type element, string file)
+		{
+			IList list = memberType.IsArray ? (IList)Array.CreateInstance(element, text.Split(',').Length) : (IList)Activator.CreateInstance(memberType);
+			string[] paths = text.Split(',');
+			for (int i = 0; i < paths.Length; i++)
+			{
+				Transform t = main.transform.Find(paths[i]);
+				if (t == null) throw new ArgumentException(file + ": no child " + paths[i]);
+				object item = element == typeof(GameObject) ? t.gameObject : element == typeof(Transform) ? t : (object)t.GetComponent(element);
+				if (memberType.IsArray) list[i] = item;
+				else list.Add(item);
+			}
+			return list;
 		}
 
 		// A MonoBehaviour type of that simple name in any loaded assembly.

@@ -34,7 +34,9 @@ namespace Game.Tests
 		[Fact]
 		public void StartUp_ValidatesThePlatformsProductsWithTheirStorePrices()
 		{
-			Assert.Equal(new[] { "com.zenmetor.ck3.vip_monthly", ENERGY_BUNDLE }, Env.iaps.IAP.GetValidatedProducts().Select(p => p.productIdentifier));
+			Assert.Equal(new[] { "com.zenmetor.ck3.vip_monthly", "com.zenmetor.ck3.vip_yearly", "com.zenmetor.ck3.gold_pack_large", "com.zenmetor.ck3.gold_pack_small",
+				"com.zenmetor.ck3.gold_pack_hidden", "com.zenmetor.contractkiller3.gold_pack_1_free", "com.zenmetor.ck3.endless_unlock_1", "com.zenmetor.ck3.endless_unlock_2",
+				"com.zenmetor.ck3.endless_unlock_3", "com.zenmetor.ck3.endless_unlock_4", ENERGY_BUNDLE }, Env.iaps.IAP.GetValidatedProducts().Select(p => p.productIdentifier));
 			Assert.Equal("$1.99", Env.iaps.GetPriceOfIAP(Iap("iap_energy_bundle")));
 			Assert.Equal(1.99, Env.iaps.GetPriceValueByProductId(ENERGY_BUNDLE), 3);
 			Assert.Equal("USD", Env.iaps.GetCurrencyCodeByProductId(ENERGY_BUNDLE));

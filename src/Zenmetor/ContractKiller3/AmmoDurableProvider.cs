@@ -6,11 +6,13 @@ namespace Zenmetor.ContractKiller3
 	public class AmmoDurableProvider
 	{
 		public int ammo;
+		public readonly int capacity;
 		private readonly bool _noClip;
 
 		public AmmoDurableProvider(int clip, bool noClip)
 		{
 			ammo = clip;
+			capacity = clip;
 			_noClip = noClip;
 		}
 

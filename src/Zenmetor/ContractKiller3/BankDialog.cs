@@ -291,7 +291,7 @@ namespace Zenmetor.ContractKiller3
 				return;
 			}
 
-			Env.play.PurchaseIAP(iapRef);
+			Env.play.PurchaseIAP(iapRef, false, null);
 		}
 
 		private void OnIAPPurchaseSucceeded(IAPRef iap, IAPRewardRef rewardRef)

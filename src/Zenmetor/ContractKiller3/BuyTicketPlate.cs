@@ -46,8 +46,6 @@ public class BuyTicketPlate : MonoBehaviour
         retVal.ticketIcon.mainTexture = buttonTexture;
         StoreBuyButton buyButton = retVal.buyButton.GetComponentInChildren<StoreBuyButton>();
         retVal._buyButton = buyButton;
-        // Puts the buy button at the same depth as the icon so the two draw in the same layer.
-        retVal._buyButton.Widget.depth = retVal.ticketIcon.depth;
         retVal._ticket = ticket;
         retVal._onTicketBought = onTicketBought;
 
@@ -60,6 +58,9 @@ public class BuyTicketPlate : MonoBehaviour
         // nothing, and Init would throw.
         if (buyButton == null)
             return retVal;
+
+        // Puts the buy button at the same depth as the icon so the two draw in the same layer.
+        retVal._buyButton.Widget.depth = retVal.ticketIcon.depth;
 
         retVal.InitBuyButton();
 

@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using System.Collections.Generic;
+using ZenmetorUnity.Wrapper;
 
 
 namespace Zenmetor.ContractKiller3

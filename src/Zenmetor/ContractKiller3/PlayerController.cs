@@ -8,5 +8,6 @@ namespace Zenmetor.ContractKiller3
 	public class PlayerController : MonoBehaviour
 	{
 		public Unit Protagonist;
+		public PlayerCameraController PlayerCameraController;
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Zenmetor.ContractKiller3.Message;
 using Zenmetor.ContractKiller3.Model;
 using Zenmetor.Destructible;
 using Zenmetor.SoundManager;

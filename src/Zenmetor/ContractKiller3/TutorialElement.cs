@@ -11,6 +11,11 @@ namespace Zenmetor.ContractKiller3
 		public UIWidget sprite;
 		public UIWidget spriteRect;
 
+		/// <summary>
+		/// Whether the tutorial lets the element show.
+		/// </summary>
+		public bool Visible = true;
+
 		public UIWidget GetSprite()
 		{
 			return sprite;

@@ -20,5 +20,15 @@ namespace Zenmetor.Destructible
 			this.hitPoint = hitPoint;
 			this.impactForceFactor = impactForceFactor;
 		}
+
+		/// <summary>
+		/// A bullet that does no damage to cover.
+		/// </summary>
+		public ProjectileDamageDescription(float damage, float human_multiplier, float turrets_multiplier, float explosives_multiplier,
+		                                   bool stun, bool critical, Vector3 direction, Vector3 hitPoint,
+		                                   float impactForceFactor, RobotShieldDesc robot_shield_desc)
+			: this(damage, human_multiplier, turrets_multiplier, explosives_multiplier, 0f, stun, critical, direction, hitPoint, impactForceFactor, robot_shield_desc)
+		{
+		}
 	}
 }

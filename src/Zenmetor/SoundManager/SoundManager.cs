@@ -9,6 +9,11 @@ namespace Zenmetor.SoundManager
 	public interface ISoundEffect
 	{
 		void Play();
+
+		/// <summary>
+		/// Plays the effect at a point of the world.
+		/// </summary>
+		void Play(Vector3 position);
 	}
 
 	/// <summary>
@@ -53,6 +58,11 @@ namespace Zenmetor.SoundManager
 		public int playCount { get; private set; }
 
 		public void Play()
+		{
+			playCount++;
+		}
+
+		public void Play(Vector3 position)
 		{
 			playCount++;
 		}

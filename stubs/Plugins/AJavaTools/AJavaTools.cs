@@ -25,5 +25,23 @@ namespace AJavaTools
 		{
 			return false;
 		}
+
+		// The build is Google Play's.
+		public static bool IsBuildGoogle()
+		{
+			return true;
+		}
+	}
+}
+
+namespace AJavaTools
+{
+	public static class Internet
+	{
+		// The engine's reachability (Application.internetReachability).
+		public static UnityEngine.NetworkReachability GetNetworkReachability()
+		{
+			return UnityEngine.Application.internetReachability;
+		}
 	}
 }

@@ -129,6 +129,7 @@ namespace Zenmetor.IAP
 		void ValidateProducts(string[] productIds);
 		IIAPProduct GetValidatedProduct(string productId);
 		List<IIAPProduct> GetValidatedProducts();
+		int GetValidatedProductsCount();
 		void StartProcessing();
 		void StopProcessing();
 		void RestoreCompletedTransactions(string userHash);
@@ -177,6 +178,11 @@ namespace Zenmetor.IAP
 		public List<IIAPProduct> GetValidatedProducts()
 		{
 			return _validated;
+		}
+
+		public int GetValidatedProductsCount()
+		{
+			return _validated == null ? 0 : _validated.Count;
 		}
 
 		public void StartProcessing()

@@ -43,6 +43,22 @@ namespace Zenmetor.PlayHavenInterface
 			skipNextGameLaunch = true;
 		}
 
+		// The bank's opening and closing, counted.
+		public int bankLaunches { get; private set; }
+		public int bankCloses { get; private set; }
+
+		public void BankLaunch()
+		{
+			Debug.Log(Prefix + "BankLaunch");
+			bankLaunches++;
+		}
+
+		public void BankClose()
+		{
+			Debug.Log(Prefix + "BankClose");
+			bankCloses++;
+		}
+
 		public void CancelRequest()
 		{
 			Debug.Log(Prefix + "CancelRequest");

@@ -20,7 +20,7 @@ namespace Zenmetor.ContractKiller3.Model
 		public string lid_iap_short_name;
 		public string most_popular_text_lid;
 		public float sale_ratio;
-		public int bonus_percent;
+		public float bonus_percent;
 		public bool hidden_if_donator;
 		public List<string> visible_categories;
 
@@ -49,7 +49,7 @@ namespace Zenmetor.ContractKiller3.Model
 			return GetOverrideOrDefault(nameof(sale_ratio), sale_ratio);
 		}
 
-		public int Get_bonus_percent()
+		public float Get_bonus_percent()
 		{
 			return GetOverrideOrDefault(nameof(bonus_percent), bonus_percent);
 		}

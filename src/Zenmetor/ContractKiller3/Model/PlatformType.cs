@@ -12,6 +12,7 @@ namespace Zenmetor.ContractKiller3.Model
 		AMAZON = 1,
 		Amazon = 1,
 		PLATFORM_ANDROID_AMAZON = 1,
-		PLATFORM_IOS = 2,
+		// The bank's name for the store of every non-Amazon build.
+		PLATFORM_IOS = 0,
 	}
 }

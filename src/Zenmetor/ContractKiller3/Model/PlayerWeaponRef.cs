@@ -26,6 +26,48 @@ namespace Zenmetor.ContractKiller3.Model
 		public string shot_effect_prefab;
 		public string shell_case_sound_id;
 
+		// How the weapon fires, hits and looks in the player's hands.
+		public string icon_hud;
+		public string hud_scope;
+		public string prefab_slider;
+		public string prefab_silencer;
+		public string shoot_sound_id;
+		public string silenced_shoot_sound_id;
+		public string reload_sound_id;
+		public FireType fire_type;
+		public int clip_size;
+		public int bullets_per_shot;
+		public int bullets_in_burst;
+		public float reload_time;
+		public float bullet_speed;
+		public bool silenced;
+		public bool have_scope;
+		public float damage_value;
+		public float damage_delta;
+		public float human_multiplier;
+		public float turrets_multiplier;
+		public float explosives_multiplier;
+		public bool is_stun;
+		public float headshot_damage_multiplier;
+		public float crit_chance;
+		public float crit_damage_multiplier;
+		public float crit_cooldown;
+		public float overheat_time;
+		public float cooling_time;
+		public float dispersion_hip;
+		public float max_dispersion_hip;
+		public float dispersion_zoom;
+		public float max_dispersion_zoom;
+		public float crosshair_wander;
+		public float zooming_fov;
+		public float zooming_fov_max;
+		public float fake_zooming_fov_min_multiplier;
+		public float fake_zooming_fov_max_multiplier;
+		public float timeBeforeReloadOnScope;
+		public float delay_before_start_shooting;
+		public float charges_per_second;
+		public int max_charges;
+
 		public float robot_shield_damage;
 		public float robot_shield_critical_chance;
 		public float robot_shield_critical_damage;

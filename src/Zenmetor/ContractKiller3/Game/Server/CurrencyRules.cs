@@ -60,6 +60,14 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
+		/// The currency endless-mode tickets are sold for: the hard currency.
+		/// </summary>
+		public CurrencyRef GetEndlessModeTicketCurrency()
+		{
+			return GetHCCurrency();
+		}
+
+		/// <summary>
 		/// The hard currency given for rating the game.
 		/// </summary>
 		public string GetRateMeCurrency()

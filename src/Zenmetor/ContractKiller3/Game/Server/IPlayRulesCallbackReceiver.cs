@@ -5,5 +5,9 @@ namespace Zenmetor.ContractKiller3.Game.Server
 	/// </summary>
 	public interface IPlayRulesCallbackReceiver
 	{
+		/// <summary>
+		/// A currency's balance changed to the amount.
+		/// </summary>
+		void OnCurrencyAmountChanged(string currencyId, long amount);
 	}
 }

@@ -89,6 +89,16 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		private void AddCurrency(string currencyId, long amount)
 		{
 			gameState.currencies[currencyId] = _currencyRules.GetCurrencyAmount(currencyId) + amount;
+			OnCurrencyAmountChanged(currencyId);
+		}
+
+		/// <summary>
+		/// Tells the client, when there is one, the currency's new balance.
+		/// </summary>
+		private void OnCurrencyAmountChanged(string currencyId)
+		{
+			if (_callbackReceiver != null)
+				_callbackReceiver.OnCurrencyAmountChanged(currencyId, _currencyRules.GetCurrencyAmount(currencyId));
 		}
 
 		public void ConsumeCurrency(string currencyId, long price, bool withConversion)
@@ -111,8 +121,12 @@ namespace Zenmetor.ContractKiller3.Game.Server
 				throw new InvalidOperationException(string.Format("Not enough {0} to pay {1}", currencyId, price));
 
 			gameState.currencies[currencyId] = _currencyRules.GetCurrencyAmount(currencyId) - (price - lack);
+			OnCurrencyAmountChanged(currencyId);
 			if (converted > 0)
+			{
 				gameState.currencies[convertibleId] = _currencyRules.GetCurrencyAmount(convertibleId) - converted;
+				OnCurrencyAmountChanged(convertibleId);
+			}
 		}
 
 		/// <summary>
@@ -481,6 +495,23 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public bool IsSubscription(IAPRef iap)
 		{
 			return reference.GetAll<SubscriptionRef>().Exists(s => s.iap_ref == iap);
+		}
+
+		/// <summary>
+		/// The extra reward given with the IAP: the IAP reward of the same id; null for none.
+		/// </summary>
+		public IAPRewardRef GetIAPRewardRef(IAPRef iap)
+		{
+			return reference.Find<IAPRewardRef>(iap.id);
+		}
+
+		/// <summary>
+		/// Whether the endless mode runs fast-forward (the catalogue's endless_fast_forward), in
+		/// which tickets cost nothing.
+		/// </summary>
+		public bool IsEndlessFastForward()
+		{
+			return consts.endlessFastForward;
 		}
 
 		#endregion

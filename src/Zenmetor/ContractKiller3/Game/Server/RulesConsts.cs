@@ -24,8 +24,14 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public readonly float heavyMMMultiplayer;
 		public readonly float energyMMMultiplayer;
 
+		/// <summary>
+		/// Whether the endless mode runs fast-forward.
+		/// </summary>
+		public readonly bool endlessFastForward;
+
 		public RulesConsts(IReference reference)
 		{
+			endlessFastForward = reference.GetCommonValue("endless_fast_forward", false);
 			heavyMMMultiplayer = reference.GetCommonValue("heavy_mm_multiplayer", 1f);
 			energyMMMultiplayer = reference.GetCommonValue("energy_mm_multiplayer", 1f);
 			trapIconPrefab = reference.GetCommonValue<string>("trap_icon_prefab", null);

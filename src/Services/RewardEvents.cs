@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+
+namespace Services
+{
+	/// <summary>
+	/// The reward events running for the player: a free-advertise event per source with its
+	/// description. The server stand-in runs none.
+	/// </summary>
+	public class RewardEvents
+	{
+		private readonly Dictionary<FreeAdvertise.Source, string> _freeAdvertise = new Dictionary<FreeAdvertise.Source, string>();
+
+		/// <summary>
+		/// Whether a free-advertise event runs for the source; its description, else empty.
+		/// </summary>
+		public bool TestFreeAdvertise(FreeAdvertise.Source source, out string description)
+		{
+			if (!_freeAdvertise.TryGetValue(source, out description))
+			{
+				description = string.Empty;
+				return false;
+			}
+			return true;
+		}
+	}
+}
