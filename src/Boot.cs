@@ -40,6 +40,7 @@ public class Boot : MonoBehaviour
 		Env.qualitySettings = Add(new QualitySettingsService());
 		Env.serverTime = Add(new ServerTime());
 		Env.netflow = Add(new NetFlow());
+		Env.watchdog = Add(new Watchdog());
 		Env.clan = Add(new Clan());
 		Env.achievements = Add(new Achievements());
 		Env.store = Add(new Store());

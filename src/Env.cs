@@ -37,6 +37,7 @@ public static class Env
 	public static QualitySettingsService qualitySettings;
 	public static ServerTime serverTime;
 	public static NetFlow netflow;
+	public static Watchdog watchdog;
 	public static Clan clan;
 	public static Achievements achievements;
 	public static Store store;

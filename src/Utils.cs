@@ -24,7 +24,7 @@ public static class Utils
 	}
 
 	/// <summary>
-	/// The asset at the resource path; null when there is none.
+	/// The asset at the resource path (a prefab as it stands); null when there is none.
 	/// </summary>
 	public static Object Load(string path)
 	{

@@ -76,3 +76,15 @@ namespace Zenmetor.DomainDictionary
 namespace Zenmetor.Animations
 {
 }
+
+namespace Zenmetor.Plinq
+{
+}
+
+namespace Zenmetor.ContractKiller3.Netflow
+{
+}
+
+namespace Zenmetor.ContractKiller3.Sound
+{
+}

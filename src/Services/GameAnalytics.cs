@@ -48,6 +48,14 @@ namespace Services
 			events.Add(e);
 		}
 
+		/// <summary>
+		/// The video-ad offer shown was left unwatched.
+		/// </summary>
+		public void Clear_CVA_AD()
+		{
+			Record("Clear_CVA_AD");
+		}
+
 		public void PROG__MISSION_ENDED(bool win, bool pvp)
 		{
 			Record("PROG__MISSION_ENDED " + win + " " + pvp);

@@ -11,6 +11,12 @@ namespace Services
 		public string leaderboardReferenceName = "pvp_win_points";
 
 		/// <summary>
+		/// The server environment the build runs against; its lower-case name marks the ad zones
+		/// meant for it.
+		/// </summary>
+		public EnvName envName = EnvName.Production;
+
+		/// <summary>
 		/// The signed-in player's Telbeto id, hashed (SHA-1, lower-case hex), as the store knows
 		/// the player.
 		/// </summary>

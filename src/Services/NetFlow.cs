@@ -43,6 +43,15 @@ namespace Services
 		{
 			operation.Execute();
 		}
+
+		/// <summary>
+		/// Calls back once every operation sent is done. Each operation runs as it is executed, so
+		/// none is left queued.
+		/// </summary>
+		public void FlushOperationsQueue(System.Action onFlushed)
+		{
+			onFlushed();
+		}
 	}
 
 	/// <summary>

@@ -53,7 +53,15 @@ namespace UnityEngine
 			GameObject go = new GameObject(name, true);
 			Type script = FindScript(name);
 			Component main = script == null ? null : go.AddComponent(script);
-			for (Type t = script; t != null && !Engine.IsEngineBase(t); t = t.BaseType)
+			FillFields(go, main);
+			ApplyLayout(go, main, path);
+			return go;
+		}
+
+		// A blank child for each serialized component or GameObject field of the prefab's script; empty arrays and lists of objects.
+		static void FillFields(GameObject go, Component main)
+		{
+			for (Type t = main == null ? null : main.GetType(); t != null && !Engine.IsEngineBase(t); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
@@ -70,8 +78,6 @@ namespace UnityEngine
 					f.SetValue(main, ft == typeof(GameObject) ? child : (ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft)));
 				}
 			}
-			ApplyLayout(go, main, path);
-			return go;
 		}
 
 		// The layout file Resources/<path>.prefab under the data folder, if there is one: a line "Child/Grandchild: Type Type member=value"
@@ -81,6 +87,7 @@ namespace UnityEngine
 		{
 			string file = string.IsNullOrEmpty(Application.dataPath) ? null : Path.Combine(Application.dataPath, "Resources", path + ".prefab");
 			if (file == null || !File.Exists(file)) return;
+			layoutRoot = go.transform;
 			foreach (string raw in File.ReadAllLines(file))
 			{
 				string line = raw.Trim();
@@ -106,6 +113,12 @@ namespace UnityEngine
 						Type type = FindScript(token);
 						if (type == null) throw new ArgumentException(file + ": no script " + token);
 						target = t.gameObject.GetComponent(type) ?? t.gameObject.AddComponent(type);
+						// A script the layout gives the root of a prefab that has none by its name is the prefab's script.
+						if (main == null && t == go.transform)
+						{
+							main = target;
+							FillFields(go, main);
+						}
 					}
 					else
 					{
@@ -117,6 +130,11 @@ namespace UnityEngine
 
 		static void SetMember(Component target, string member, string text, Component main, string file)
 		{
+			if (member.Contains('.'))
+			{
+				SetPath(target, member.Split('.'), 0, text, main, file);
+				return;
+			}
 			for (Type t = target == null ? null : target.GetType(); t != null; t = t.BaseType)
 			{
 				const BindingFlags flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -126,9 +144,10 @@ namespace UnityEngine
 				if (mt == null) continue;
 				Type element = mt.IsArray ? mt.GetElementType() : mt.IsGenericType && mt.GetGenericTypeDefinition() == typeof(List<>) ? mt.GetGenericArguments()[0] : null;
 				object value = mt == typeof(List<EventDelegate>) ? new List<EventDelegate> { new EventDelegate((MonoBehaviour)main, text) }
+					: text.StartsWith("@") ? Value(mt, text, main)
 					: element != null && (element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element)) ? References(main, text, mt, element, file)
 					: mt == typeof(GameObject) || typeof(Component).IsAssignableFrom(mt) ? References(main, text, typeof(List<>).MakeGenericType(mt), mt, file)[0]
-					: mt.IsEnum ? Enum.Parse(mt, text) : Convert.ChangeType(text, mt, CultureInfo.InvariantCulture);
+					: Value(mt, text, main);
 				if (f != null) f.SetValue(target, value);
 				else p.SetValue(target, value);
 				return;
@@ -152,6 +171,46 @@ namespace UnityEngine
 				else list.Add(item);
 			}
 			return list;
+		}
+
+		// A serialized member further in: "field.index.member" reaches an element of an array or list (made when missing, a list
+		// grows to the index) or a member of a serialized class; "@Child/Path" as a value is the prefab's object at that path.
+		static void SetPath(object target, string[] path, int at, string text, Component main, string file)
+		{
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			FieldInfo f = target == null ? null : target.GetType().GetField(path[at], flags);
+			if (f == null) throw new ArgumentException(file + ": no member " + string.Join(".", path));
+			if (at == path.Length - 1)
+			{
+				f.SetValue(target, Value(f.FieldType, text, main));
+				return;
+			}
+			object holder = f.GetValue(target);
+			int index;
+			if (!int.TryParse(path[at + 1], out index))
+			{
+				SetPath(holder, path, at + 1, text, main, file);
+				return;
+			}
+			System.Collections.IList items = (System.Collections.IList)holder;
+			Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+			while (!f.FieldType.IsArray && items.Count <= index) items.Add(null);
+			if (at + 2 == path.Length) items[index] = Value(element, text, main);
+			else
+			{
+				if (items[index] == null) items[index] = Activator.CreateInstance(element);
+				SetPath(items[index], path, at + 2, text, main, file);
+			}
+		}
+
+		// The prefab whose layout is being applied, which "@Child/Path" values are found under.
+		static Transform layoutRoot;
+
+		static object Value(Type type, string text, Component main)
+		{
+			if (!text.StartsWith("@")) return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+			Transform found = text == "@." ? layoutRoot : layoutRoot.Find(text.Substring(1));
+			return type == typeof(GameObject) ? (object)found.gameObject : type == typeof(Transform) ? found : found.GetComponent(type);
 		}
 
 		// A MonoBehaviour type of that simple name in any loaded assembly.

@@ -14,7 +14,6 @@ namespace Game.Tests
 		public BankTests()
 		{
 			Billing.Reset();
-			AAds_Wrapper.Reset();
 			BootGame();
 			Engine.RunFrames(2);
 		}

@@ -18,6 +18,7 @@ namespace Game.Tests
 		protected EngineTest()
 		{
 			Engine.Reset();
+			AAds_Wrapper.Reset();
 			Engine.frameDuration = 0.05f;
 			persistentDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(persistentDir);

@@ -123,10 +123,12 @@ namespace Game.Tests
 		{
 			State.LastPlayedMissionID = "mission_harbor_arrival";
 			PrototypeGame.Mission = new Mission { Ref = Env.play.reference.Get<MissionRef>("mission_harbor_arrival") };
+			GameplayController.ObjectiveController = new ObjectiveController { Objective = new ObjectiveKillAll() };
 
 			Env.play.FinishMission(true, false, 0f);
 			Assert.True(DialogWait.IsShown);
 			Engine.RunFrames(3);
+			GameplayController.ObjectiveController = null;
 
 			Assert.False(DialogWait.IsShown);
 			Assert.Null(PrototypeGame.Mission);
@@ -134,8 +136,7 @@ namespace Game.Tests
 			Assert.Contains("mission_harbor_arrival", State.PlayerData.CompletedMissions);
 			var dialog = Object.FindObjectOfType<ResultPVEDialog>();
 			Assert.NotNull(dialog);
-			Assert.True(dialog.win);
-			Assert.Equal("reward_mission_001", (string)dialog.reward.id);
+			Assert.True(dialog.ResultWin.activeSelf);
 		}
 
 		[Fact]

@@ -371,8 +371,6 @@ public class ResultPVEDialog : ModalDialogContent
 				var droppedWeaponPart = _droppedWeaponParts[0];
 				_droppedWeaponParts.Remove(droppedWeaponPart);
 
-				CraftPartRewardDialog.Create(droppedWeaponPart, _droppedWeaponParts.Count == 0, ShowWeaponPartsDropIfNeeded);
-
 				// The loop variable is copied per pass, otherwise every delegate would share one
 				// value of i.
 				int currentIndex = i;

@@ -22,6 +22,32 @@ namespace Zenmetor.ContractKiller3
 			return _instance != null;
 		}
 
+		/// <summary>
+		/// The screen shown.
+		/// </summary>
+		public MonoBehaviour current { get; private set; }
+
+		/// <summary>
+		/// Hides the screen shown and shows the screen of the type, made under the manager the
+		/// first time: onSetup runs before it is shown, onShown once it is.
+		/// </summary>
+		public void SwitchTo<T>(System.Action<T> onSetup = null, System.Action<T> onShown = null) where T : MonoBehaviour
+		{
+			T screen = GetComponentInChildren<T>(true);
+			if (screen == null)
+			{
+				GameObject go = new GameObject(typeof(T).Name);
+				go.PlaceUnderAndApplyLayer(transform);
+				screen = go.AddComponent<T>();
+			}
+			if (current != null && current != screen)
+				current.gameObject.SetActive(false);
+			LangUtils.InvokeEvent(onSetup, screen);
+			current = screen;
+			screen.gameObject.SetActive(true);
+			LangUtils.InvokeEvent(onShown, screen);
+		}
+
 		private void Awake()
 		{
 			_instance = this;

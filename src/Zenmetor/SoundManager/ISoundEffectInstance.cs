@@ -11,4 +11,27 @@ namespace Zenmetor.SoundManager
 
 		void Stop();
 	}
+
+	/// <summary>
+	/// A copy of an effect, playing from Play until it is stopped or released.
+	/// </summary>
+	public class SoundEffectInstance : ISoundEffectInstance
+	{
+		public bool playing { get; private set; }
+
+		public void Play()
+		{
+			playing = true;
+		}
+
+		public void Stop()
+		{
+			playing = false;
+		}
+
+		public void Dispose()
+		{
+			playing = false;
+		}
+	}
 }

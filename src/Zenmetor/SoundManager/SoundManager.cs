@@ -51,6 +51,24 @@ namespace Zenmetor.SoundManager
 			}
 			return effect;
 		}
+
+		/// <summary>
+		/// A new instance of the effect, which its owner stops and releases.
+		/// </summary>
+		public ISoundEffectInstance GetEffectInstance(string paramName)
+		{
+			return new SoundEffectInstance();
+		}
+
+		/// <summary>
+		/// The time until which each kind of sound stays paused.
+		/// </summary>
+		public readonly Dictionary<AudioType, float> pausedUntil = new Dictionary<AudioType, float>();
+
+		public void PauseSoundSystem(float seconds, AudioType type)
+		{
+			pausedUntil[type] = Time.realtimeSinceStartup + seconds;
+		}
 	}
 
 	public class SoundEffect : ISoundEffect

@@ -1,5 +1,6 @@
 // Stand-in for the AAds ad plugin (global AAds_Wrapper: video ads and the offer wall; Zenmetor.Plugins.AAds.SponsorPay and
-// AAds.Tapjoy: offer walls): plain, it shows nothing; it logs and keeps what it is asked (requests) and no video is ever preloaded.
+// AAds.Tapjoy: offer walls): plain, it shows nothing; it logs and keeps what it is asked (requests); no video is ever preloaded
+// but for the zones that a test's own call puts in readyZones.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,10 +9,12 @@ public class AAds_Wrapper
 	public static readonly AAds_Wrapper Instance = new AAds_Wrapper();
 	public static bool buttonCVAPressed;
 	public static readonly List<string> requests = new List<string>();
+	public static readonly HashSet<string> readyZones = new HashSet<string>();
 
 	public static void Reset()
 	{
 		requests.Clear();
+		readyZones.Clear();
 		buttonCVAPressed = false;
 	}
 
@@ -23,7 +26,7 @@ public class AAds_Wrapper
 
 	public bool IsVideoAdPreloaded(string zoneId)
 	{
-		return false;
+		return zoneId != null && readyZones.Contains(zoneId);
 	}
 
 	public void PreloadVideoAd(string zoneId)

@@ -14,6 +14,11 @@ namespace Zenmetor.ContractKiller3.Model
 
 		public bool exclusive;
 
+		/// <summary>
+		/// The VIP level that reaches the reward.
+		/// </summary>
+		public int level;
+
 		public List<InternedString> store_item_ids;
 
 		public List<StoreItemRef> store_items { get; private set; }

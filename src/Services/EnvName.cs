@@ -1,0 +1,11 @@
+namespace Services
+{
+	/// <summary>
+	/// The server environments a build can run against.
+	/// </summary>
+	public enum EnvName
+	{
+		Production,
+		Development,
+	}
+}
