@@ -38,6 +38,7 @@ public class Boot : MonoBehaviour
 		Env.doMobVideo = Add(new DoMobVideo());
 		Env.gameAnalytics = Add(new GameAnalytics());
 		Env.qualitySettings = Add(new QualitySettingsService());
+		Env.resourcesManager = Add(new ResourcesManager());
 		Env.serverTime = Add(new ServerTime());
 		Env.netflow = Add(new NetFlow());
 		Env.watchdog = Add(new Watchdog());
@@ -102,6 +103,7 @@ public class Boot : MonoBehaviour
 		Env.flags.Set(EnvFlags.SessionStarted);
 		Env.flags.Set(EnvFlags.GameStarted);
 		Debug.Log("Boot: session started for " + response.playerId);
+		LevelLoader.LoadMenu();
 	}
 
 	/// <summary>

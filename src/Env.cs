@@ -26,6 +26,7 @@ public static class Env
 	public static GameServerClient cgs;
 	public static zenmetor.Telbeto.Telbeto telbeto;
 	public static DLCService dlc;
+	public static ResourcesManager resourcesManager;
 	public static Crittercism crittercism;
 	public static UpsightClient upsight;
 	public static Player player;

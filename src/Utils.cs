@@ -31,6 +31,28 @@ public static class Utils
 		return Resources.Load(path);
 	}
 
+	/// <summary>
+	/// The first loaded object of the type; null when there is none.
+	/// </summary>
+	public static T FindObjectOfType<T>() where T : Object
+	{
+		return Object.FindObjectOfType<T>();
+	}
+
+	/// <summary>
+	/// Puts the list in a random order (Fisher-Yates, on the engine's random numbers).
+	/// </summary>
+	public static void Shuffle<T>(System.Collections.Generic.List<T> list)
+	{
+		for (int i = list.Count - 1; i > 0; i--)
+		{
+			int j = Random.Range(0, i + 1);
+			T item = list[i];
+			list[i] = list[j];
+			list[j] = item;
+		}
+	}
+
 	public static GameObject Instantiate(GameObject original)
 	{
 		return (GameObject)Object.Instantiate(original);

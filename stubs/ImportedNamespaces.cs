@@ -41,6 +41,10 @@ namespace Zenmetor.AssetBundleManager
 {
 }
 
+namespace Zenmetor.CommandLine
+{
+}
+
 namespace Zenmetor.AssetManagement.Authoring
 {
 }

@@ -33,6 +33,7 @@ namespace UnityEngine
 		static readonly List<Pending> destroys = new List<Pending>();
 		static readonly List<Pending> loads = new List<Pending>();
 		static readonly List<KeyValuePair<string, Type>> scenes = new List<KeyValuePair<string, Type>>();
+		static readonly Dictionary<string, Action<GameObject>> sceneContents = new Dictionary<string, Action<GameObject>>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static bool inFrame, inEndOfFrame, loading;
 		const float Slack = 1E-05f;
@@ -43,7 +44,19 @@ namespace UnityEngine
 		public static void Focus(bool focused) => SendToAll("OnApplicationFocus", focused);
 		public static void Quit() => SendToAll("OnApplicationQuit", null);
 		public static void AddScene(string name, Type rootComponent) => scenes.Add(new KeyValuePair<string, Type>(name, rootComponent));
-		public static void ClearScenes() => scenes.Clear();
+
+		// A scene whose root also gets the objects that the content adds, before the root component wakes (the scene's own objects).
+		public static void AddScene(string name, Type rootComponent, Action<GameObject> content)
+		{
+			AddScene(name, rootComponent);
+			sceneContents[name] = content;
+		}
+
+		public static void ClearScenes()
+		{
+			scenes.Clear();
+			sceneContents.Clear();
+		}
 
 		public static void RunFrames(int count)
 		{
@@ -115,6 +128,7 @@ namespace UnityEngine
 			{
 				list.Clear();
 			}
+			sceneContents.Clear();
 			Resources.Clear();
 			Shader.ClearGlobals();
 			PlayerPrefs.Reload();
@@ -466,6 +480,8 @@ namespace UnityEngine
 					(Application.loadedLevel, Application.loadedLevelName) = (index, scenes[index].Key);
 				}
 				GameObject root = new GameObject(scenes[index].Key);
+				Action<GameObject> content;
+				if (sceneContents.TryGetValue(scenes[index].Key, out content)) content(root);
 				if (scenes[index].Value != null) root.AddComponent(scenes[index].Value);
 				foreach (MonoBehaviour b in kept ?? new List<MonoBehaviour>())
 				{

@@ -33,6 +33,7 @@ namespace Game.Tests
 			var camera = new GameObject("camera").AddComponent<Camera>();
 			camera.gameObject.tag = "MainCamera";
 			GameplayController.PlayerController = new GameObject("controller").AddComponent<PlayerController>();
+			Engine.RunFrame();
 			GameMessenger.Get<MessageAccuracyDataSetChanged>().Subscribe(_recorder);
 			GameMessenger.Get<MessageAmmoChanged>().Subscribe(_recorder);
 			GameMessenger.Get<MessageMissileFinishedFlight>().Subscribe(_recorder);

@@ -545,6 +545,7 @@ namespace Zenmetor.ContractKiller3
                         Destroy(setWithStandardEnemies.gameObject);
                     }
                 }
+                unvisitedRooms.Remove(room);
             }
 
         }

@@ -1,10 +1,30 @@
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
-	/// Follows the objective of the mission being played.
+	/// Follows the objective of the mission being played: once it has a result, the mission's end
+	/// (won on a success) goes to the server through Play.
 	/// </summary>
 	public class ObjectiveController
 	{
-		public Objective Objective { get; set; }
+		private Objective _objective;
+
+		public Objective Objective
+		{
+			get { return _objective; }
+			set
+			{
+				if (_objective != null)
+					_objective.resultSet -= OnObjectiveResult;
+				_objective = value;
+				if (_objective != null)
+					_objective.resultSet += OnObjectiveResult;
+			}
+		}
+
+		private void OnObjectiveResult(Objective objective)
+		{
+			objective.resultSet -= OnObjectiveResult;
+			Env.play.FinishMission(objective.Result == ObjectiveResult.Success, false, 0f);
+		}
 	}
 }

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
@@ -9,5 +11,15 @@ namespace Zenmetor.ContractKiller3
 		/// The mission being played or loaded; null outside one.
 		/// </summary>
 		public static Mission Mission;
+
+		/// <summary>
+		/// When the last level's build started, in seconds since startup.
+		/// </summary>
+		public static float LevelLoadStartTime { get; private set; }
+
+		public static void RecordLevelLoadStart()
+		{
+			LevelLoadStartTime = Time.realtimeSinceStartup;
+		}
 	}
 }

@@ -53,6 +53,14 @@ namespace Zenmetor.ContractKiller3
 			_instance = this;
 		}
 
+		/// <summary>
+		/// The menu is being left: nothing more opens on it while the next scene loads.
+		/// </summary>
+		public void OnLoadLevel()
+		{
+			_instance = null;
+		}
+
 		private void OnDestroy()
 		{
 			if (_instance == this)

@@ -43,6 +43,11 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// The missions whose reward a watched video doubles, until it is given.
 		/// </summary>
 		public List<string> doubleRewardCVAMissions = new List<string>();
+
+		/// <summary>
+		/// Whether the player has once viewed the full-energy video offer.
+		/// </summary>
+		public bool isFullEngergyCVAViewed;
 		public string LastPlayedMissionID;
 		public DateTime lastRequestTime;
 

@@ -1,0 +1,69 @@
+using System.Linq;
+using UnityEngine;
+using Zenmetor.ContractKiller3.Model;
+using Zenmetor.StringInterning;
+
+namespace Zenmetor.ContractKiller3
+{
+	/// <summary>
+	/// The root of a room scene, named after the room's id. A level loads its rooms additively;
+	/// each joins the level as it wakes and is set up with its wave set.
+	/// </summary>
+	public class Room : MonoBehaviour
+	{
+		public SS.Action_Spawn[] allSpawnActions = new SS.Action_Spawn[0];
+
+		public UnitNodes Nodes { get; private set; }
+		public RoomWaveSetRef WaveSet { get; private set; }
+		public bool IsUnique { get; private set; }
+		public Room PreviousRoom { get; private set; }
+		public Room NextRoom { get; private set; }
+		public NavigationPivot NavigationPivot { get; private set; }
+
+		public static void LoadAdditive(InternedString roomId)
+		{
+			Application.LoadLevelAdditive(roomId);
+		}
+
+		private void Awake()
+		{
+			Level.Instance.Rooms.Add(this);
+		}
+
+		/// <summary>
+		/// Takes the room's nodes and the spawn actions of the wave set's node set.
+		/// </summary>
+		public void Setup(RoomWaveSetRef waveSet)
+		{
+			WaveSet = waveSet;
+			Nodes = new UnitNodes(GetComponentsInChildren<UnitNode>());
+			UnitNodesSet nodeSet = GetComponentsInChildren<UnitNodesSet>().FirstOrDefault(s => s.name == waveSet.NodeSet);
+			allSpawnActions = nodeSet == null ? new SS.Action_Spawn[0] : nodeSet.GetComponentsInChildren<SS.Action_Spawn>();
+		}
+
+		public void Init(bool isUnique)
+		{
+			IsUnique = isUnique;
+		}
+
+		/// <summary>
+		/// This room follows the previous one.
+		/// </summary>
+		public void ConnectTo(Room previous)
+		{
+			PreviousRoom = previous;
+			previous.NextRoom = this;
+		}
+
+		public void SpawnDoors()
+		{
+			foreach (DoorSpawnPoint point in GetComponentsInChildren<DoorSpawnPoint>())
+				point.Spawn();
+		}
+
+		public void SetNavigationPivot(NavigationPivot pivot)
+		{
+			NavigationPivot = pivot;
+		}
+	}
+}

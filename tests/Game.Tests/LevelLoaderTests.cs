@@ -1,0 +1,279 @@
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Zenmetor.ContractKiller3;
+using Zenmetor.ContractKiller3.Model;
+
+namespace Game.Tests
+{
+	public class LevelLoaderTests : EngineTest
+	{
+		private class LevelLoadedCounter : LevelLoadedMessage.ISubscriber
+		{
+			public int count;
+
+			public void OnLevelLoaded()
+			{
+				count++;
+			}
+		}
+
+		private readonly LevelLoadedCounter _loaded = new LevelLoadedCounter();
+
+		public LevelLoaderTests()
+		{
+			BootGameWithAllScenes();
+			RunUntil(() => ScreensManager.Instance != null);
+			GameMessenger.Get<LevelLoadedMessage>().Subscribe(_loaded);
+		}
+
+		private static Mission NewMission(string missionId)
+		{
+			Env.play.rules.gameState.LastPlayedMissionID = missionId;
+			return PrototypeGame.Mission = new Mission { Ref = Env.play.reference.Get<MissionRef>(missionId) };
+		}
+
+		private void LoadLevel()
+		{
+			LevelLoader.Load();
+			RunUntil(() => _loaded.count == 1);
+		}
+
+		private static UnitNode Node(Room room, PlayerNode.NodeType type)
+		{
+			return room.Nodes.Get(new NodePlayerTypeSpecification(type));
+		}
+
+		[Fact]
+		public void Load_ShowsTheLoadingScreenThenLoadsTheLoaderScene()
+		{
+			NewMission("mission_harbor_arrival");
+			LevelLoader.Load();
+			Assert.True(LoadingScreen.IsShown);
+			Assert.Equal("Menu", Application.loadedLevelName);
+
+			RunUntil(() => Application.loadedLevelName == "Loader");
+			Assert.Null(ScreensManager.Instance);
+			RunUntil(() => _loaded.count == 1);
+			Assert.False(LoadingScreen.IsShown);
+		}
+
+		[Fact]
+		public void LoadMenu_GoesBackToTheMenuAndReleasesTheLevelsPacks()
+		{
+			Assert.Equal("Menu", Application.loadedLevelName);
+			NewMission("mission_harbor_arrival");
+			LoadLevel();
+			Assert.Contains("pack_mission_harbor_arrival", Env.dlc.dlc.LoadedPacks.Select(p => (string)p));
+
+			LevelLoader.LoadMenu();
+			Engine.RunFrame();
+			Assert.Equal("Menu", Application.loadedLevelName);
+			Assert.NotNull(ScreensManager.Instance);
+			Assert.Empty(Env.dlc.dlc.LoadedPacks);
+			Assert.False(GameplayController.Present);
+		}
+
+		[Fact]
+		public void LoadBoot_LoadsSceneZeroAgain()
+		{
+			LevelLoader.LoadBoot();
+			Assert.Equal(0, Application.loadedLevel);
+			Assert.Null(ScreensManager.Instance);
+		}
+
+		[Fact]
+		public void Level_IsBuiltFromTheMissionsRoomWaveSetsInTheirOrder()
+		{
+			NewMission("mission_harbor_arrival");
+			LoadLevel();
+
+			var rooms = Level.Instance.Rooms;
+			Assert.Equal(new[] { "room_harbor_dock", "room_harbor_warehouse" }, rooms.Select(r => r.name));
+			Assert.Equal(new[] { "waveset_harbor_dock_assault", "waveset_harbor_warehouse_assault" }, rooms.Select(r => (string)r.WaveSet.id));
+			Assert.All(rooms, r =>
+			{
+				Assert.True(r.IsUnique);
+				Assert.False(r.gameObject.activeSelf);
+				Assert.Equal("navmesh_harbor", r.NavigationPivot.NavMesh);
+			});
+			Assert.Same(rooms[0], rooms[1].PreviousRoom);
+			var link = Assert.Single(Node(rooms[0], PlayerNode.NodeType.Finish).Links);
+			Assert.Same(Node(rooms[1], PlayerNode.NodeType.Start), link.LinkedNode);
+			Assert.False(link.UseNavMesh);
+			Assert.Empty(Node(rooms[1], PlayerNode.NodeType.Finish).Links);
+			// Not endless: the nav mesh is released once the pivots are set.
+			Assert.Null(Navigation.LoadedNavMesh);
+			Assert.Equal("navmesh_harbor", Level.Instance.UnitsPool.NavMesh);
+			Assert.Equal("chapter_01", (string)Level.Instance.UnitsPool.ChapterId);
+			// No specialists: the standard node sets stay.
+			Assert.NotNull(rooms[0].transform.Find("dock_nodes_a_robot"));
+			Assert.NotNull(GameObject.Find("ShadowBlobs(Clone)"));
+		}
+
+		[Fact]
+		public void Level_EndlessWithATicketDropsTheUniqueRoomsAndKeepsTheNavMesh()
+		{
+			var mission = NewMission("mission_harbor_arrival");
+			mission.IsEndless = true;
+			mission.ticket = new TicketRef();
+			mission.Ref.unique_rooms_count = 1;
+			LoadLevel();
+
+			var room = Assert.Single(Level.Instance.Rooms);
+			Assert.Equal("room_harbor_warehouse", room.name);
+			Assert.False(room.IsUnique);
+			Assert.Equal(0, mission.uniqueRoomsCount);
+			Assert.Equal("navmesh_warehouse", Navigation.LoadedNavMesh);
+		}
+
+		[Fact]
+		public void Level_ARoomListedTwiceGetsItsSpecialistsNodeSetInEachCopy()
+		{
+			var mission = NewMission("mission_harbor_docks");
+			mission.Ref.room_wave_sets.Add(Env.play.reference.Get<RoomWaveSetRef>("waveset_harbor_dock_assault"));
+			mission.enemySpecialists.Add("robot_guardian", new DefensiveUnitRef());
+			LoadLevel();
+
+			Assert.Equal(2, Level.Instance.Rooms.Count);
+			Assert.All(Level.Instance.Rooms, r => Assert.Equal(new[] { "dock_nodes_a", "dock_nodes_b", "dock_nodes_b_robot" },
+				r.GetComponentsInChildren<UnitNodesSet>(true).Select(s => s.name).OrderBy(n => n)));
+		}
+
+		[Fact]
+		public void Level_FinishesOnlyOnceBothLoadedMessagesHaveArrivedInEitherOrder()
+		{
+			NewMission("mission_harbor_arrival");
+			LevelLoader.Load();
+			RunUntil(() => Object.FindObjectOfType<LevelLoader>() != null);
+			var loader = Object.FindObjectOfType<LevelLoader>();
+			Engine.RunFrame();
+
+			// Player first here; the built level sends the gameplay's message first.
+			loader.OnPlayerLoaded();
+			Engine.RunFrame();
+			Assert.True(loader);
+			Assert.True(LoadingScreen.IsShown);
+			loader.OnGameplayLoaded();
+			Engine.RunFrame();
+			Assert.False(loader);
+			Assert.False(LoadingScreen.IsShown);
+			Assert.Equal(1, _loaded.count);
+		}
+
+		/// <summary>
+		/// The frames PrepareAvailableUpsightCVA takes: one a milestone recorded and one more, or
+		/// none when the mission records none.
+		/// </summary>
+		private static int CVAFrames(Mission mission)
+		{
+			PrototypeGame.Mission = mission;
+			var loader = new GameObject("loader").AddComponent<LevelLoader>();
+			var routine = (IEnumerator)typeof(LevelLoader).GetMethod("PrepareAvailableUpsightCVA", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(loader, null);
+			int frames = 0;
+			while (routine.MoveNext())
+				frames++;
+			return frames;
+		}
+
+		[Fact]
+		public void CVA_MilestonesAreRecordedForPlainMissionsAndDuelsOnly()
+		{
+			// The all-types double reward and the short-range mission offer.
+			Assert.Equal(3, CVAFrames(NewMission("mission_harbor_arrival")));
+			// The boss's double reward as well.
+			Assert.Equal(4, CVAFrames(NewMission("mission_harbor_boss")));
+			var duel = NewMission("mission_harbor_arrival");
+			duel.pvpBossData = new Zenmetor.ContractKiller3.Game.Server.PVPBossData();
+			Assert.Equal(2, CVAFrames(duel));
+			TutorialProps.InProgress = true;
+			try
+			{
+				Assert.Equal(0, CVAFrames(duel));
+			}
+			finally
+			{
+				TutorialProps.InProgress = false;
+			}
+			var challenge = NewMission("mission_harbor_arrival");
+			challenge.IsChallenge = true;
+			Assert.Equal(0, CVAFrames(challenge));
+			var blocked = NewMission("mission_harbor_arrival");
+			blocked.Ref.block_cva = true;
+			Assert.Equal(0, CVAFrames(blocked));
+		}
+
+		[Fact]
+		public void PrepareGameplayAndLoadMusic_PutTheGameplayAndTheMusicInPlace()
+		{
+			LevelLoader.LoadMusic();
+			Assert.NotNull(GameObject.Find("EmotionMusic(Clone)"));
+
+			LevelLoader.PrepareGameplay();
+			Assert.True(GameplayController.isGameplayActive);
+			Engine.RunFrame();
+			Assert.True(Env.flags.Has(EnvFlags.GameplayRunning));
+			Assert.NotNull(GameplayController.PlayerController.Protagonist.destructible);
+		}
+
+		[Fact]
+		public void Mission_FromTheMenuEndsWithItsResultAndTheResultReachesPlay()
+		{
+			Assert.Equal("Menu", Application.loadedLevelName);
+			NewMission("mission_harbor_arrival");
+			LoadLevel();
+			Assert.True(GameplayController.isGameplayActive);
+
+			GameplayController.ObjectiveController.Objective.Result = ObjectiveResult.Success;
+			Assert.False(GameplayController.isGameplayActive);
+			Assert.True(DialogWait.IsShown);
+			RunUntil(() => PrototypeGame.Mission == null);
+			Assert.Contains("mission_harbor_arrival", Env.cgs.rules.gameState.PlayerData.CompletedMissions);
+			Assert.Contains("mission_harbor_arrival", Env.play.rules.gameState.PlayerData.CompletedMissions);
+			Assert.False(Env.flags.Has(EnvFlags.GameplayRunning));
+		}
+
+		[Fact]
+		public void SentryGunSpawnParameters_SitOnTheTurretsSpawnNode()
+		{
+			var parameters = new GameObject("turret").AddComponent<SentryGunSpawnParameters>();
+			Assert.NotNull(parameters.GetComponent<EnemySpawnNode>());
+			Assert.Equal(SentryGunSpawnParameters.MountType.Floor, parameters.mountType);
+			Assert.Equal(SentryGunSpawnParameters.BehaviourType.TargetPlayer, parameters.behaviourType);
+		}
+
+		[Fact]
+		public void UnitDistanceComparer_SortsTheFarthestUnitFirst()
+		{
+			var units = new[] { 1f, 5f, -3f }.Select(x =>
+			{
+				var unit = new GameObject("unit").AddComponent<Unit>();
+				unit.transform.position = new Vector3(x, 0f, 0f);
+				return unit;
+			}).ToList();
+			units.Sort(new UnitDistanceComparer(Vector3.zero));
+			Assert.Equal(new[] { 5f, -3f, 1f }, units.Select(u => u.transform.position.x));
+		}
+
+		[Fact]
+		public void BuffersSync_AttachesItsCameraToThePostProcessing()
+		{
+			var postProcess = new GameObject("post").AddComponent<PostProcessManager>();
+			var camera = new GameObject("camera", typeof(Camera), typeof(BuffersSync)).GetComponent<Camera>();
+			Engine.RunFrame();
+			Assert.Same(camera, Assert.Single(postProcess.Cameras));
+		}
+
+		[Fact]
+		public void StaticBatchChecker_GoesThroughEveryRendererEvenWithoutMaterials()
+		{
+			var root = new GameObject("room");
+			var renderer = new GameObject("wall", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+			renderer.transform.SetParent(root.transform, false);
+			renderer.sharedMaterials = new Material[] { null };
+			Assert.Null(Record.Exception(() => StaticBatchChecker.Check(root)));
+		}
+	}
+}
