@@ -24,6 +24,8 @@ public class Boot : MonoBehaviour
 		gameObject.AddComponent<UIElementManager>();
 
 		Env.flags = new EnvFlagSet();
+		// A restart asked for belongs to the run it was asked in.
+		Env.shouldSoftRestart = false;
 		Env.props = GameProperties.Load();
 		Env.coroutineStarter = new CoroutineStarter();
 		Env.callbackPump = new CoroutineCallbackPump(Env.coroutineStarter);
@@ -45,10 +47,16 @@ public class Boot : MonoBehaviour
 		Env.clan = Add(new Clan());
 		Env.achievements = Add(new Achievements());
 		Env.store = Add(new Store());
-		Env.videoAds = Add(new VideoAds());
 		Env.rewardEvents = new RewardEvents();
+		Env.supplyCollector = Add(new SupplyCollector());
+		Env.contextualTutorial = Add(new ContextualTutorial());
 		Env.helpShift = new Zenmetor.HelpShift.HelpShift();
 		Add(new DoMobAds());
+		Env.rateMe = Add(new RateMe());
+		Env.deepLinking = Add(new DeepLinking());
+		Env.staticData = new StaticData();
+		Env.networkWatchdog = new NetworkWatchdog();
+		Env.evolvedWeaponParametersCache = new EvolvedWeaponParametersCache();
 
 		foreach (var service in _services)
 			service.StartUp();
@@ -80,6 +88,10 @@ public class Boot : MonoBehaviour
 				Env.iaps = Add(new IAPs());
 				Env.iaps.StartUp();
 				Env.telbeto = zenmetor.Telbeto.Telbeto.Instance;
+				// These read the catalogue, and the back end's connection, as they start up.
+				Env.videoAds = Add(new VideoAds());
+				Env.videoAds.StartUp();
+				Add(new AutoRestarter()).StartUp();
 				Env.cgs = new GameServerClient(Env.play.reference);
 				Env.cgs.SendCmd_getState(new Cmd_getState.Request.Parameters(), StartSession);
 			}
@@ -99,9 +111,16 @@ public class Boot : MonoBehaviour
 		Env.play.rules = new Zenmetor.ContractKiller3.Game.ClientPlayRules(Env.play.reference, new StoreRules(), state, Env.play);
 		Env.play.CacheStoreItems();
 		Env.flags.Set(EnvFlags.PlayStateLoaded);
+		if (state.TutorialData.InProgress())
+		{
+			Env.tutorial = new Tutorial();
+			Env.tutorial.StartUp();
+			Env.tutorial.Continue();
+		}
 		Env.flags.Set(EnvFlags.GameServicesStarted);
 		Env.flags.Set(EnvFlags.SessionStarted);
 		Env.flags.Set(EnvFlags.GameStarted);
+		Env.deepLinking.StartProcessing();
 		Debug.Log("Boot: session started for " + response.playerId);
 		LevelLoader.LoadMenu();
 	}
@@ -126,10 +145,23 @@ public class Boot : MonoBehaviour
 
 	private void Update()
 	{
+		if (Env.shouldSoftRestart)
+		{
+			Env.Restart();
+			return;
+		}
+
 		Zenmetor.Platform.Networking.Poll();
 
 		foreach (var service in _services)
 			service.Update();
+		// The tutorial runs apart from the services: it shuts itself down when it has no step left.
+		if (Env.tutorial != null)
+			Env.tutorial.Update();
+
+		// A link taken is acted on once the menu's screens are there.
+		if (Env.deepLinking.HaveLink && ScreensManager.Exists())
+			Env.deepLinking.ProcessLink();
 
 		// Asks for the play time to be saved; PlayTime honours it once enough play has built up.
 		Env.playTime.GetTotalTimeInGame(true);
@@ -151,6 +183,8 @@ public class Boot : MonoBehaviour
 	{
 		// The records' caches, some of them static, go with the catalogue.
 		Env.play.ResetReference();
+		if (Env.tutorial != null)
+			Env.ShutdownTutorial();
 		for (int i = _services.Count - 1; i >= 0; i--)
 			_services[i].ShutDown();
 

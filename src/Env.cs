@@ -8,7 +8,7 @@ using Zenmetor.AOps.MainThreadCallbackPump;
 /// <summary>
 /// The static locator of the game's services; the boot component creates them.
 /// </summary>
-public static class Env
+public static partial class Env
 {
 	public static EnvFlagSet flags = new EnvFlagSet();
 	public static GameProperties props;
@@ -40,13 +40,14 @@ public static class Env
 	public static NetFlow netflow;
 	public static Watchdog watchdog;
 	public static Clan clan;
+	public static RewardEvents rewardEvents;
+	public static VideoAds videoAds;
+	public static SupplyCollector supplyCollector;
 	public static Achievements achievements;
 	public static Store store;
 	public static Ids ids = new Ids();
 	public static Zenmetor.HelpShift.HelpShift helpShift;
 	public static IAPs iaps;
-	public static VideoAds videoAds;
-	public static RewardEvents rewardEvents;
 
 	/// <summary>
 	/// Set to close the open bank, or to fill it again; the bank clears each once it acts on it.
@@ -63,12 +64,52 @@ public static class Env
 	{
 		get { return Zenmetor.Platform.Networking.connectionStatus == Zenmetor.Platform.Networking.InternetConnectionStatus.Online; }
 	}
+	public static DeepLinking deepLinking;
+	public static RateMe rateMe;
+	public static EvolvedWeaponParametersCache evolvedWeaponParametersCache;
+	public static NetworkWatchdog networkWatchdog;
+	public static StaticData staticData;
+
+	/// <summary>
+	/// Asks the start to restart the game (back to scene 0) on its next update.
+	/// </summary>
+	public static bool shouldSoftRestart;
+
+	/// <summary>
+	/// Set while a native view (a video ad) covers the game.
+	/// </summary>
+	public static bool nativeViewSemaphoreLocked;
+
+	/// <summary>
+	/// The link URL waiting for the deep linking service; empty once it has been taken.
+	/// </summary>
+	public static string deepLinkURL;
 	public static System.Collections.Generic.Dictionary<string, Zenmetor.Plugins.AInAppPurchase.ReceiptReceivedEventArgs> androidreceipt = new System.Collections.Generic.Dictionary<string, Zenmetor.Plugins.AInAppPurchase.ReceiptReceivedEventArgs>();
 
 	/// <summary>
 	/// The tutorial running; null when none runs.
 	/// </summary>
-	public static Service tutorial;
+	public static Tutorial tutorial;
+	public static ContextualTutorial contextualTutorial;
+
+	/// <summary>
+	/// Stops the tutorial once it has no step left.
+	/// </summary>
+	public static void ShutdownTutorial()
+	{
+		tutorial.ShutDown();
+		tutorial = null;
+	}
+
+	/// <summary>
+	/// Restarts the game: the start and its services go, and scene 0 loads at the frame's end.
+	/// </summary>
+	public static void Restart()
+	{
+		shouldSoftRestart = false;
+		UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<Boot>().gameObject);
+		UnityEngine.Application.LoadLevel(0);
+	}
 
 	/// <summary>
 	/// Brings the player's mail and leaderboards up to date, then calls onDone. The server

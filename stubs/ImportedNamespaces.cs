@@ -92,3 +92,29 @@ namespace Zenmetor.ContractKiller3.Netflow
 namespace Zenmetor.ContractKiller3.Sound
 {
 }
+
+namespace Zenmetor.MessageBus
+{
+}
+
+namespace Zenmetor.ContractKiller3.UI
+{
+}
+
+// StoreScreenContentRobo/Skin import DLC.AssetBundlePack from within Zenmetor.ContractKiller3,
+// where the global DLC.AssetBundlePack is a class; they use nothing from it.
+namespace Zenmetor.ContractKiller3.DLC.AssetBundlePack
+{
+}
+
+namespace Zenmetor.ContractKiller3.Custom
+{
+}
+
+namespace Zenmetor.ContractKiller3.Unity
+{
+}
+
+namespace Zenmetor.ProjectConfigs
+{
+}

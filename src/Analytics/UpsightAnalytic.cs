@@ -402,6 +402,16 @@ namespace Analytics
 			RecordCustomEvent("pvp.energy.purchase", properties);
 		}
 
+		public void ECONOMY__CONSUME_CURRENCY(CurrencyRef currency, long amount, string weaponId)
+		{
+			ECONOMY__CONSUME_CURRENCY(currency.id, amount, false, weaponId);
+		}
+
+		public void ECONOMY__CONSUME_CURRENCY(string currencyId, long amount, string weaponId)
+		{
+			ECONOMY__CONSUME_CURRENCY(currencyId, amount, false, weaponId);
+		}
+
 		public void ECONOMY__CONSUME_CURRENCY(CurrencyRef currency, long amount, bool withConversion, string itemId, bool instantUpgrade = false)
 		{
 			ECONOMY__CONSUME_CURRENCY(currency.id, amount, withConversion, itemId, instantUpgrade);

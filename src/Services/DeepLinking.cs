@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using Zenmetor.ContractKiller3.Model;
 using Zenmetor.ContractKiller3.Game.Server;
+using UnityEngine;
 
 namespace Services
 {

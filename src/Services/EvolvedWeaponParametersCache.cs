@@ -52,12 +52,12 @@ namespace Services {
 
 			Dictionary<UpgradeType, double> valuesCache = null;
 			float maxStars = 0;
-			// maxStars stays 0 when this branch runs, so on a fresh calculation the weapon's own
-			// value is never returned even if it ranks below the max tier.
+			// A fresh calculation stores the max tier, which is read back for the comparison below.
 			if (!_cache.TryGetValue(weaponType, out valuesCache) || valuesCache == null || !_maxTiers.TryGetValue(weaponType, out maxStars)) {
 				valuesCache = new Dictionary<UpgradeType, double>();
 				_cache[weaponType] = valuesCache;
 				Calculate(weaponType, valuesCache);
+				_maxTiers.TryGetValue(weaponType, out maxStars);
 			}
 
 			// With a max of 5 stars and a 3-star weapon, the weapon's own base value is used.

@@ -34,12 +34,72 @@ namespace Services
 			}
 		}
 
+		/// <summary>
+		/// The link URLs acted on.
+		/// </summary>
+		public class DeepLinking
+		{
+			private readonly GameAnalytics _owner;
+
+			public DeepLinking(GameAnalytics owner)
+			{
+				_owner = owner;
+			}
+
+			public void Process(string screen, string select)
+			{
+				_owner.Record("DEEP_LINK " + screen + " " + select);
+			}
+		}
+
+		/// <summary>
+		/// The clan officers' actions.
+		/// </summary>
+		public class ClanAnalytics
+		{
+			private readonly GameAnalytics _owner;
+
+			public ClanAnalytics(GameAnalytics owner)
+			{
+				_owner = owner;
+			}
+
+			public void MemberKickedOut()
+			{
+				_owner.Record("CLAN__MemberKickedOut");
+			}
+
+			public void InvitationToClanSent()
+			{
+				_owner.Record("CLAN__InvitationToClanSent");
+			}
+
+			public void ApplicationDeclined()
+			{
+				_owner.Record("CLAN__ApplicationDeclined");
+			}
+
+			public void Promoted(ClanMemberState.Rank rank)
+			{
+				_owner.Record("CLAN__Promoted " + rank);
+			}
+
+			public void Demoted(ClanMemberState.Rank rank)
+			{
+				_owner.Record("CLAN__Demoted " + rank);
+			}
+		}
+
 		public readonly List<string> events = new List<string>();
 		public readonly Tutorial tutorial;
+		public readonly DeepLinking deepLinking;
+		public readonly ClanAnalytics clanAnalytics;
 
 		public GameAnalytics()
 		{
 			tutorial = new Tutorial(this);
+			deepLinking = new DeepLinking(this);
+			clanAnalytics = new ClanAnalytics(this);
 		}
 
 		private void Record(string e)
@@ -54,6 +114,11 @@ namespace Services
 		public void Clear_CVA_AD()
 		{
 			Record("Clear_CVA_AD");
+		}
+
+		public void ECO__ITEM_SOURCE(StoreItemRef item, EventSource source, string detail = null, WeaponUpgradeRef upgrade = null, PlayerWeaponRef weapon = null)
+		{
+			Record("ECO__ITEM_SOURCE " + item.id + " " + source + (upgrade != null ? " " + upgrade.id + " " + weapon.id : ""));
 		}
 
 		public void PROG__MISSION_ENDED(bool win, bool pvp)
@@ -155,6 +220,22 @@ namespace Services
 		public void AD__AD_CONVERSION(CVAOfferRef offer, string network)
 		{
 			Record("AD__AD_CONVERSION " + offer.id + " " + network);
+		}
+
+		/// <summary>
+		/// A video ad shown by the partner, for the placement named.
+		/// </summary>
+		public void AD__AD_DISPLAY(AD_Partners partner, string placement)
+		{
+			Record("AD__AD_DISPLAY " + partner + " " + placement);
+		}
+
+		/// <summary>
+		/// A rewarded video watched to its end.
+		/// </summary>
+		public void RegisterEndWatchingVideo()
+		{
+			Record("AD__END_WATCHING_VIDEO");
 		}
 	}
 }

@@ -91,6 +91,31 @@ namespace Services
 		}
 
 		/// <summary>
+		/// Starts the day's next challenge against the player whose profile is shown: while the
+		/// day has challenges left it counts one, makes the player the active duel's opponent and
+		/// keeps the strongest of their equipped sniper and assault powers for the result.
+		/// </summary>
+		public void TryStartChallenge(IUserProfileData profile, zenmetor.Telbeto.PlayerInfo player, int level, long vp, float baseTier, string mailId, int clanLevel)
+		{
+			rules.UpdateChallengesDay(Env.serverTime.UtcNow, Env.serverTime.UtcNow);
+			if (rules.gameState.PlayerData.ChallengesTodayCount >= rules.consts.challengePerDay)
+				return;
+			rules.gameState.PlayerData.ChallengesTodayCount++;
+			rules.gameState.ActiveDuelData = new DuelData { opponentId = player.playerId };
+			var stats = new OpponentStatsPVP();
+			foreach (var weaponId in profile.GetEquippedWeaponsIds())
+			{
+				var weapon = reference.Find<PlayerWeaponRef>(weaponId);
+				long power = profile.GetEquippedWeaponPower(weaponId);
+				if (weapon != null && weapon.Get_type() == WeaponType.Sniper)
+					stats.sniperPower = Math.Max(stats.sniperPower, power);
+				else if (weapon != null && weapon.Get_type() == WeaponType.Assault)
+					stats.assaultPower = Math.Max(stats.assaultPower, power);
+			}
+			_lastDuelOpponentStats = stats;
+		}
+
+		/// <summary>
 		/// Sends the end of the duel being fought; the reply is applied through the rules and
 		/// opens the result dialog.
 		/// </summary>

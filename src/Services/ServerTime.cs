@@ -15,6 +15,14 @@ namespace Services
 			get { return DateTime.UtcNow + _offset; }
 		}
 
+		/// <summary>
+		/// The server's time as last synced, also while the sync is no longer taken as valid.
+		/// </summary>
+		public DateTime ApproximatelyUtcNow
+		{
+			get { return UtcNow; }
+		}
+
 		public void Sync(DateTime serverUtcNow)
 		{
 			_offset = serverUtcNow - DateTime.UtcNow;

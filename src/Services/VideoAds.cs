@@ -111,7 +111,7 @@ namespace Services
 				int value = (int)(Env.serverTime.UtcNow.Ticks / 864000000000L);
 				PlayerPrefs.SetInt("last_lat_asking", value);
 			}
-			StandardDialog.CreateOK(Strings.GetString("LID_PLEASE_TURN_OFF_LAT_TITLE"), Strings.GetString("LID_PLEASE_TURN_OFF_LAT_TEXT"));
+			StandardDialog.CreateOK(Strings.GetString("LID_PLEASE_TURN_OFF_LAT_TITLE"), Strings.GetString("LID_PLEASE_TURN_OFF_LAT_TEXT"), null);
 		}
 
 		public override void StartUp()

@@ -156,6 +156,24 @@ namespace Zenmetor.ContractKiller3.Game.Server
 	}
 
 	/// <summary>
+	/// The mail waiting for the player.
+	/// </summary>
+	public class Cmd_getMail : Cmd<Cmd_getMail.Request.Parameters, Cmd_getMail.Response>
+	{
+		public class Request
+		{
+			public class Parameters
+			{
+			}
+		}
+
+		public class Response : CmdResponse
+		{
+			public List<zenmetor.Telbeto.MailMessage> mail;
+		}
+	}
+
+	/// <summary>
 	/// The hard currency a subscription gives.
 	/// </summary>
 	public class Cmd_SubsValidate : Cmd<Cmd_SubsValidate.Request.Parameters, Cmd_SubsValidate.Response>
@@ -245,6 +263,14 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public class Response : CmdResponse
 		{
 			public string playerId;
+
+			/// <summary>
+			/// The player's clan (empty for none) and its level, the player's level and victory points.
+			/// </summary>
+			public string clanName = string.Empty;
+			public int clanLevel;
+			public int level;
+			public long vp;
 			public List<string> equippedWeaponIds = new List<string>();
 			public List<long> weaponPowers = new List<long>();
 			public List<long> weaponTechPowers = new List<long>();

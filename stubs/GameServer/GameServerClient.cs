@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Zenmetor.AOps.Coroutines;
 using Zenmetor.ContractKiller3.Model;
 using Zenmetor.ContractKiller3.PlayerAccounts;
@@ -64,8 +65,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		/// <summary>
 		/// A new player's state from the catalogue's GameStateRef "initial": its currencies, level,
-		/// weapons, body skins and base unit set as held items, weapon upgrades on their weapons
-		/// (an id that is no UpgradeRef is held as an item, as a bought one is), consumables as
+		/// weapons, body skins and base unit set as held items (the player weapons and the first skin
+		/// also equipped), weapon upgrades on their weapons (an id that is no UpgradeRef is held as an item, as a bought one is), consumables as
 		/// counts, completed missions and tutorial step.
 		/// </summary>
 		public static GameState CreateInitialState(IReference reference)
@@ -80,6 +81,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			var inventory = state.Inventory;
 			inventory.items.AddRange(initial.GetWeapons());
 			inventory.items.AddRange(initial.GetBodySkins());
+			inventory.equippedWeapons.AddRange(initial.GetWeapons().Where(w => reference.Find<PlayerWeaponRef>(w) != null));
+			inventory.equippedBodySkin = initial.GetBodySkins().FirstOrDefault();
 			if (!string.IsNullOrEmpty(initial.base_unit_set))
 				inventory.items.Add(initial.base_unit_set);
 			foreach (var weapon in initial.GetWeaponUpgrades())
@@ -224,7 +227,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		{
 			return Send(new Cmd_setTutorialStep(), parameters, callback, p =>
 			{
-				state.TutorialData.step = p.step;
+				rules.SetTutorialStep(p.step);
 				return new Cmd_setTutorialStep.Response { step = p.step };
 			});
 		}
@@ -273,6 +276,25 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
+		/// The partners' mail waiting for the player; a test posts to it as a partner would.
+		/// </summary>
+		public readonly List<zenmetor.Telbeto.MailMessage> mail = new List<zenmetor.Telbeto.MailMessage>();
+
+		/// <summary>
+		/// Hands over the waiting mail, giving its video rewards to the server's state.
+		/// </summary>
+		public Cmd_getMail SendCmd_getMail(Cmd_getMail.Request.Parameters parameters, Action<Cmd_getMail.Response> callback)
+		{
+			return Send(new Cmd_getMail(), parameters, callback, p =>
+			{
+				var response = new Cmd_getMail.Response { mail = new List<zenmetor.Telbeto.MailMessage>(mail) };
+				mail.Clear();
+				response.mail.ForEach(m => rules.GiveUpsightReward(m.product, m.quantity, DateTime.UtcNow));
+				return response;
+			});
+		}
+
+		/// <summary>
 		/// Not applied: the gifts are the client's to give.
 		/// </summary>
 		public Cmd_fbReceive SendCmd_fbReceive(Cmd_fbReceive.Request.Parameters parameters, Action<Cmd_fbReceive.Response> callback)
@@ -300,33 +322,40 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		#region Players and clans
 
 		/// <summary>
-		/// The signed-in player's stats come from the server's state: the weapons held with
-		/// their powers, the body skin, trap levels and contribution. Any other player is a stranger
-		/// with no stats.
+		/// The signed-in player's stats come from the server's state: the level, the weapons
+		/// equipped with their powers, the body skin, base, robots, drone, trap levels and
+		/// contribution; the server has no clans yet. Any other player is a stranger with no stats
+		/// but the default body skin.
 		/// </summary>
 		public Cmd_getPlayerStats SendCmd_getPlayerStats(Cmd_getPlayerStats.Request.Parameters parameters, Action<Cmd_getPlayerStats.Response> callback)
 		{
 			return Send(new Cmd_getPlayerStats(), parameters, callback, p =>
 			{
-				var response = new Cmd_getPlayerStats.Response { playerId = p.playerId };
+				var response = new Cmd_getPlayerStats.Response { playerId = p.playerId, equippedBody = _reference.GetCommonValue<string>("default_player_body_skin_id", null) };
 				if (p.playerId != Telbeto.Instance.playerInfo.playerId)
 					return response;
 				foreach (var itemId in state.Inventory.items)
 				{
 					var weapon = _reference.Find<WeaponRef>(itemId);
 					var playerWeapon = weapon as PlayerWeaponRef;
-					if (weapon != null)
+					if (weapon != null && state.Inventory.equippedWeapons.Contains(itemId))
 					{
 						var upgrades = InventoryUtils.GetUpgradesRef<UpgradeRef>(_reference, state.Inventory.GetUpgrades(itemId));
 						response.equippedWeaponIds.Add(itemId);
 						response.weaponPowers.Add(playerWeapon == null ? weapon.power : playerWeapon.GetPlayerWeaponPower(upgrades));
 						response.weaponTechPowers.Add(playerWeapon == null ? 0 : rules.IsWeaponEvolved(itemId) ? playerWeapon.GetPlayerWeaponEvolvePower(upgrades) : -playerWeapon.evolvePower);
 					}
-					else if (response.equippedBody == null && _reference.Find<PlayerBodySkinRef>(itemId) != null)
-					{
-						response.equippedBody = itemId;
-					}
 				}
+				response.level = state.PlayerData.Level;
+				response.equippedBody = state.Inventory.GetEquippedBodySkin();
+				response.equippedBaseUnitSet = state.Inventory.GetEquippedBaseUnitSet();
+				response.baseRoomSet = state.Inventory.GetBaseRoomSet();
+				response.baseUpgrades = state.Inventory.GetBaseUpgrades() ?? new UpgradesData();
+				response.robots = new Dictionary<string, int>(state.Inventory.robots);
+				if (state.Inventory.supportDrone != null)
+					response.supportDroneData[state.Inventory.supportDrone.Id] = state.Inventory.supportDrone.Xp;
+				foreach (var droneWeapon in state.Inventory.supportDroneWeapons)
+					response.supportDroneData[droneWeapon.Id] = droneWeapon.Xp;
 				response.trapLevels = new Dictionary<string, int>(state.trapLevels);
 				response.personalContributionExp = state.contribExp;
 				return response;
@@ -343,6 +372,34 @@ namespace Zenmetor.ContractKiller3.Game.Server
 				status = Cmd_acceptClanJoinRequest.Status.Success,
 				playerId = p.playerId,
 			});
+		}
+
+		/// <summary>
+		/// Not applied: the server has no clans yet; every request succeeds.
+		/// </summary>
+		public Cmd_removeFromClan SendCmd_removeFromClan(RemoveFromClanCmdParams parameters, Action<RemoveFromClanCmdResponse> callback)
+		{
+			return Send(new Cmd_removeFromClan(), parameters, callback, p => new RemoveFromClanCmdResponse
+			{
+				status = RemoveFromClanCmdResponse.Status.Success,
+				playerId = p.playerId,
+			});
+		}
+
+		/// <summary>
+		/// Not applied: the server has no clans yet; every request succeeds.
+		/// </summary>
+		public Cmd_deleteClanJoinRequest SendCmd_deleteClanJoinRequest(Cmd_deleteClanJoinRequest.Request.Parameters parameters, Action<Cmd_deleteClanJoinRequest.Response> callback)
+		{
+			return Send(new Cmd_deleteClanJoinRequest(), parameters, callback, p => new Cmd_deleteClanJoinRequest.Response { playerId = p.playerId });
+		}
+
+		/// <summary>
+		/// Not applied: the server has no clans yet; every request succeeds.
+		/// </summary>
+		public Cmd_sendClanInvite SendCmd_sendClanInvite(Cmd_sendClanInvite.Request.Parameters parameters, Action<Cmd_sendClanInvite.Response> callback)
+		{
+			return Send(new Cmd_sendClanInvite(), parameters, callback, p => new Cmd_sendClanInvite.Response { playerId = p.playerId });
 		}
 
 		/// <summary>

@@ -454,12 +454,17 @@ namespace UnityEngine
 			return index < 0 ? int.MinValue : index;
 		}
 
-		// Takes place at the end of the frame, or at once outside a frame (an asynchronous load, or one asked for during a load, waits for a frame's end).
+		// Takes place at the end of the frame, or at once outside a frame (an asynchronous load, or one asked for during a load, waits for a frame's end);
+		// as at a frame's end, the objects destroyed before it go first.
 		internal static void RequestLoad(int index, bool additive, AsyncOperation op)
 		{
 			if (index == int.MinValue) return;
 			if (index < 0 || index >= scenes.Count) Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the scene table (Engine.AddScene).");
-			else if (!inFrame && !loading && op == null) DoLoad(index, additive);
+			else if (!inFrame && !loading && op == null)
+			{
+				RunDestroys();
+				DoLoad(index, additive);
+			}
 			else loads.Add(new Pending { level = index, additive = additive, op = op });
 		}
 

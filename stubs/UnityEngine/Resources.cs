@@ -38,6 +38,8 @@ namespace UnityEngine
 		public static void UnloadAsset(Object assetToUnload)
 		{
 			if (assetToUnload is GameObject || assetToUnload is Component) Debug.LogError("UnloadAsset may only be used on individual assets and can not be used on GameObject's / Components or AssetBundles");
+			// The asset's memory goes: the next Load of its path makes it again.
+			else cache.Where(p => p.Value == assetToUnload).Select(p => p.Key).ToList().ForEach(key => cache.Remove(key));
 		}
 
 		internal static void Clear()

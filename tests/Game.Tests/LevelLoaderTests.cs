@@ -181,6 +181,7 @@ namespace Game.Tests
 		[Fact]
 		public void CVA_MilestonesAreRecordedForPlainMissionsAndDuelsOnly()
 		{
+			Env.ShutdownTutorial();
 			// The all-types double reward and the short-range mission offer.
 			Assert.Equal(3, CVAFrames(NewMission("mission_harbor_arrival")));
 			// The boss's double reward as well.

@@ -29,6 +29,7 @@ namespace Game.Tests
 		{
 			BootGame();
 			Engine.RunFrames(2);
+			Env.ShutdownTutorial();
 			CustomAndroidUtils.isMysteryBoxActive = false;
 			GameMessenger.Get<MessageGame>().Subscribe(this);
 		}
@@ -236,7 +237,7 @@ namespace Game.Tests
 			Assert.Equal("100", Text(level.Power));
 			Tap(level, "ViewEventButton");
 			Assert.True(level == null);
-			Assert.IsType<VIPEventScreen>(ScreensManager.Instance.current);
+			Assert.IsType<VIPEventScreen>(ScreensManager.Instance.GetCurrentScreen());
 
 			var started = VIPEventStartedDialog.Create(vip);
 			Assert.Equal("VIP Recruit", Text(started.Title));
@@ -254,14 +255,14 @@ namespace Game.Tests
 			Assert.Equal("store_weapon_assault_m4", (string)dialog.RewardForRank.plates.Single().item.id);
 			CustomAndroidUtils.isMysteryBoxActive = true;
 			Tap(dialog, "ClaimButton");
-			Assert.True(dialog == null && ScreensManager.Instance.current == null);
+			Assert.True(dialog == null && ScreensManager.Instance.GetCurrentScreen() == null);
 
 			CustomAndroidUtils.isMysteryBoxActive = false;
 			Tap(VIPEventRewardDialog.Create(5000, new List<StoreItemRef> { weapon[0], Item("store_energy_refill_small") }, true), "ClaimButton");
 			Tap(VIPEventRewardDialog.Create(5000, weapon, false), "ClaimButton");
-			Assert.Null(ScreensManager.Instance.current);
+			Assert.Null(ScreensManager.Instance.GetCurrentScreen());
 			Tap(VIPEventRewardDialog.Create(5000, weapon, true), "ClaimButton");
-			Assert.IsType<StoreScreen>(ScreensManager.Instance.current);
+			Assert.IsType<StoreScreen>(ScreensManager.Instance.GetCurrentScreen());
 			Assert.Equal("category_assault_rifles", (string)Env.play.GetStoreCategoryForWeaponType(WeaponType.Assault).id);
 		}
 

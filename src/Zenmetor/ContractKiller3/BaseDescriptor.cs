@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using Zenmetor.ContractKiller3.Model;
+using Zenmetor.Localization;
 
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
-	/// The player's base as it stands: the base upgrades it has.
+	/// The player's base as it stands: the base upgrades it has, and the level of its player.
 	/// </summary>
 	public class BaseDescriptor
 	{
@@ -15,6 +16,14 @@ namespace Zenmetor.ContractKiller3
 		/// </summary>
 		public readonly string roomSet = string.Empty;
 		public readonly string unitSet = string.Empty;
+
+		public readonly int level;
+
+		public BaseDescriptor(string roomSet, string unitSet, List<BaseUpgradeRef> upgrades, int level)
+			: this(roomSet, unitSet, upgrades)
+		{
+			this.level = level;
+		}
 
 		public BaseDescriptor(List<BaseUpgradeRef> upgrades)
 		{
@@ -41,6 +50,50 @@ namespace Zenmetor.ContractKiller3
 						health += upgrade.parameter_value;
 				return health;
 			}
+		}
+
+		/// <summary>
+		/// 1 plus the tier upgrade's value, as Play.GetMaxBaseTier counts it; 1 with none.
+		/// </summary>
+		public float Tier
+		{
+			get
+			{
+				float tier = 1;
+				foreach (var upgrade in upgrades)
+					if (upgrade.parameter_id == UpgradeType.base_parameter_tier)
+						tier = System.Math.Max(tier, 1 + upgrade.parameter_value);
+				return tier;
+			}
+		}
+
+		public int UpgradeTier
+		{
+			get { return (int)Tier; }
+		}
+
+		/// <summary>
+		/// What the base's upgrades add up to.
+		/// </summary>
+		public long power
+		{
+			get
+			{
+				long sum = 0;
+				foreach (var upgrade in upgrades)
+					sum += upgrade.power;
+				return sum;
+			}
+		}
+
+		public string GetBaseIconPath()
+		{
+			return "GUI/Menu/Prefabs/BaseIcons/BaseIconTier" + UpgradeTier;
+		}
+
+		public string GetLocalizedName()
+		{
+			return Strings.GetStringFormat("LID_BASE_TIER", UpgradeTier);
 		}
 
 		public long GetAdditionalUpgradePower(UpgradeRef upgrade)

@@ -4,7 +4,8 @@ namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
 	/// The body of a dialog that ModalDialog opens. Init shows it, growing from a smaller scale
-	/// unless the dialog turns that off; Destroy closes the dialog with its frame.
+	/// unless the dialog turns that off; Destroy closes the dialog with its frame,
+	/// after DestroyContent.
 	/// </summary>
 	public class ModalDialogContent : MonoBehaviour
 	{
@@ -25,8 +26,16 @@ namespace Zenmetor.ContractKiller3
 			return true;
 		}
 
+		/// <summary>
+		/// Called as the dialog closes, before it is destroyed.
+		/// </summary>
+		public virtual void DestroyContent()
+		{
+		}
+
 		public void Destroy()
 		{
+			DestroyContent();
 			ModalDialog frame = NGUITools.FindInParents<ModalDialog>(gameObject);
 			Destroy(frame != null ? frame.gameObject : gameObject);
 		}

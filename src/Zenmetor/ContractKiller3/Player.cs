@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Zenmetor.ContractKiller3.Model;
 
 namespace Zenmetor.ContractKiller3
@@ -7,6 +8,25 @@ namespace Zenmetor.ContractKiller3
 	/// </summary>
 	public class Player
 	{
+		/// <summary>
+		/// The weapons the player carries into play.
+		/// </summary>
+		public readonly List<WeaponRef> weapons = new List<WeaponRef>();
+
+		/// <summary>
+		/// A weapon already carried is not added twice.
+		/// </summary>
+		public void AddWeapon(IReference reference, WeaponRef weapon)
+		{
+			if (!weapons.Contains(weapon))
+				weapons.Add(weapon);
+		}
+
+		public void ClearWeapons()
+		{
+			weapons.Clear();
+		}
+
 		/// <summary>
 		/// The weapon with the upgrades the inventory gives it; null for one the player does not
 		/// hold.

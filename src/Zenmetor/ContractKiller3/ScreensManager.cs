@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 namespace Zenmetor.ContractKiller3
@@ -17,40 +18,51 @@ namespace Zenmetor.ContractKiller3
 			get { return _instance; }
 		}
 
+		private const string SCREENS_PATH = "GUI/Menu/Prefabs/";
+
+		private MonoBehaviour _currentScreen;
+
+		/// <summary>
+		/// False while a switch runs, or while the screens are locked.
+		/// </summary>
+		public bool IsSwitchEnabled { get; set; }
+
+		public MonoBehaviour GetCurrentScreen()
+		{
+			return _currentScreen;
+		}
+
+		/// <summary>
+		/// Puts the screen of the type (its prefab under GUI/Menu/Prefabs, named after it) in
+		/// place of the current one; onBefore gets it before it starts and onAfter after.
+		/// </summary>
+		public void SwitchTo<T>(Action<T> onBefore = null, Action<T> onAfter = null) where T : MonoBehaviour
+		{
+			IsSwitchEnabled = false;
+			if (_currentScreen != null)
+				Destroy(_currentScreen.gameObject);
+			GameObject go = Utils.LoadAndInstantiate(SCREENS_PATH + typeof(T).Name);
+			go.SetActive(false);
+			go.PlaceUnderAndApplyLayer(transform);
+			T screen = go.GetComponent<T>();
+			_currentScreen = screen;
+			if (onBefore != null)
+				onBefore(screen);
+			go.SetActive(true);
+			IsSwitchEnabled = true;
+			if (onAfter != null)
+				onAfter(screen);
+		}
+
 		public static bool Exists()
 		{
 			return _instance != null;
 		}
 
-		/// <summary>
-		/// The screen shown.
-		/// </summary>
-		public MonoBehaviour current { get; private set; }
-
-		/// <summary>
-		/// Hides the screen shown and shows the screen of the type, made under the manager the
-		/// first time: onSetup runs before it is shown, onShown once it is.
-		/// </summary>
-		public void SwitchTo<T>(System.Action<T> onSetup = null, System.Action<T> onShown = null) where T : MonoBehaviour
-		{
-			T screen = GetComponentInChildren<T>(true);
-			if (screen == null)
-			{
-				GameObject go = new GameObject(typeof(T).Name);
-				go.PlaceUnderAndApplyLayer(transform);
-				screen = go.AddComponent<T>();
-			}
-			if (current != null && current != screen)
-				current.gameObject.SetActive(false);
-			LangUtils.InvokeEvent(onSetup, screen);
-			current = screen;
-			screen.gameObject.SetActive(true);
-			LangUtils.InvokeEvent(onShown, screen);
-		}
-
 		private void Awake()
 		{
 			_instance = this;
+			IsSwitchEnabled = true;
 		}
 
 		/// <summary>

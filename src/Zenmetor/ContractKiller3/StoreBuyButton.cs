@@ -32,6 +32,11 @@ namespace Zenmetor.ContractKiller3
 			_enabledForBuying = true;
 		}
 
+		public void SetEnabled(bool enabled)
+		{
+			_enabledForBuying = enabled;
+		}
+
 		private void OnClick()
 		{
 			if (!_enabledForBuying)

@@ -5,6 +5,7 @@ using Zenmetor.UIAnimation;
 using UnityEngine;
 using Zenmetor.ContractKiller3.Game.Server;
 using Zenmetor.ContractKiller3.Model;
+using ZenmetorUnity.Wrapper;
 
 
 namespace Zenmetor.ContractKiller3
@@ -226,6 +227,7 @@ public class TopBoard : MonoBehaviour, CurrencyAmountChangedMessage.ISubscriber,
         GameMessenger.Get<MessageRobotokensVisibility>().Subscribe(this);
         GameMessenger.Get<MessageCurrencyMode>().Subscribe(this);
         GameMessenger.Get<MessageIAPPurchaised>().Subscribe(this);
+        GameMessenger.Get<MessageRewardEventsChanged>().Subscribe(this);
 
         SetHelpShiftNotification(Env.helpShift.NotificationsCount);
         Env.helpShift.onNotificationsChangeCount += SetHelpShiftNotification;

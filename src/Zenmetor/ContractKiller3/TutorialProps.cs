@@ -9,5 +9,8 @@ namespace Zenmetor.ContractKiller3
 		public static bool DroneTutorialInProgress;
 		public static bool SupportDroneTutorialInProgress;
 		public static bool EliteModeTutorialInProgress;
+		public static bool BankDisabled;
+		public static bool StoreLocked;
+		public static bool IgnoreEnergyButton;
 	}
 }

@@ -70,6 +70,27 @@ namespace Zenmetor.ContractKiller3
 			cached.Add(element);
 		}
 
+		/// <summary>
+		/// Destroys the elements kept for reuse; with destroyImmediately they go at once, else at
+		/// the frame's end.
+		/// </summary>
+		public void ClearCache(bool destroyImmediately)
+		{
+			foreach (List<UIElement> cached in _cache.Values)
+			{
+				foreach (UIElement element in cached)
+				{
+					if (element == null)
+						continue;
+					if (destroyImmediately)
+						DestroyImmediate(element.gameObject);
+					else
+						Destroy(element.gameObject);
+				}
+			}
+			_cache.Clear();
+		}
+
 		private static T Wrap<T>(GameObject go) where T : UIElement
 		{
 			T element = go.GetComponent<T>();

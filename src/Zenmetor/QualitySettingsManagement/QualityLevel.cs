@@ -18,8 +18,18 @@ namespace Zenmetor.QualitySettingsManagement
 		public bool AIDifferentAppearances = true;
 
 		/// <summary>
+		/// Whether the UI cache is cleared before a level loads, to free its memory.
+		/// </summary>
+		public bool cleanOnLevelLoad;
+
+		/// <summary>
 		/// The chance that a hit shows its effect.
 		/// </summary>
 		public float envHitEffectPlayProbability = 1f;
+
+		/// <summary>
+		/// How much of the UI animates; 0 turns the entry animations off.
+		/// </summary>
+		public int uiAnimationsLod = 1;
 	}
 }

@@ -41,6 +41,9 @@ namespace Zenmetor.SoundManager
 			}
 		}
 
+		public float VolumeMusic = 1f;
+		public float VolumeSounds = 1f;
+
 		public ISoundEffect GetEffect(string paramName)
 		{
 			SoundEffect effect;

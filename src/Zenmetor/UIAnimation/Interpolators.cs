@@ -11,6 +11,7 @@ namespace Zenmetor.UIAnimation
 		{
 			Linear,
 			ExponentialOut,
+			CircularOut,
 		}
 
 		public static float Ease(EasingType type, float t)
@@ -20,6 +21,8 @@ namespace Zenmetor.UIAnimation
 			{
 				case EasingType.ExponentialOut:
 					return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
+				case EasingType.CircularOut:
+					return Mathf.Sqrt(1f - (t - 1f) * (t - 1f));
 				default:
 					return t;
 			}

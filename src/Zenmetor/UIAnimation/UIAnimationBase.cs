@@ -43,6 +43,15 @@ namespace Zenmetor.UIAnimation
 			OnPlay();
 		}
 
+		/// <summary>
+		/// Plays from the start at once, showing the start value even while a delay runs.
+		/// </summary>
+		public void ForcePlay()
+		{
+			Play();
+			Apply(_from);
+		}
+
 		public void Pause()
 		{
 			_paused = true;

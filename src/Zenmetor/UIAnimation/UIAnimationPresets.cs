@@ -5,16 +5,16 @@ using Zenmetor.ContractKiller3;
 namespace Zenmetor.UIAnimation
 {
 	/// <summary>
-	/// Ready-made label animations: a count runs from the value the label shows to the new one over
-	/// the duration, after the delay; a label never animated shows the new value at once.
+	/// Ready-made animations: a label counting from the number it shows to a new one, and a slider
+	/// moving to a new value.
 	/// </summary>
 	public static class UIAnimationPresets
 	{
-		private const float DEFAULT_DURATION = 0.5f;
+		private const float COUNT_DURATION = 0.5f;
 
 		public static void SetCountAndAnimate(LabelLocalization label, float count, Func<float, string> format)
 		{
-			SetCountAndAnimate(label, count, 0f, DEFAULT_DURATION, format);
+			SetCountAndAnimate(label, count, 0f, COUNT_DURATION, format);
 		}
 
 		public static void SetCountAndAnimate(LabelLocalization label, float count, float duration)
@@ -29,54 +29,43 @@ namespace Zenmetor.UIAnimation
 
 		public static void SetCountAndAnimate(LabelLocalization label, float count, float delay, float duration, Func<float, string> format)
 		{
-			var animation = label.GetComponent<CountAnimation>();
-			if (animation == null)
-			{
-				animation = label.gameObject.AddComponent<CountAnimation>();
-				animation.current = count;
-			}
-			animation.Begin(label, count, delay, duration, format ?? (f => Mathf.RoundToInt(f).ToString()));
+			UIAnimationCount animation = label.gameObject.AddMissingComponent<UIAnimationCount>();
+			animation.format = format ?? (f => Mathf.RoundToInt(f).ToString());
+			animation.Setup(animation.count, count, delay, duration, Interpolators.EasingType.Linear);
+			animation.count = count;
+			animation.Play();
+		}
+
+		public static void SetValueAndAnimate(UISlider slider, float value, float delay, float duration)
+		{
+			UIAnimationSliderValue animation = slider.gameObject.AddMissingComponent<UIAnimationSliderValue>();
+			animation.Setup(slider.value, value, delay, duration, Interpolators.EasingType.Linear);
+			animation.Play();
 		}
 	}
 
 	/// <summary>
-	/// The running count of one label.
+	/// A label's number counted to the last one set.
 	/// </summary>
-	public class CountAnimation : MonoBehaviour
+	public class UIAnimationCount : UIAnimationBase
 	{
-		public float current;
+		public float count;
+		public Func<float, string> format;
 
-		private LabelLocalization _label;
-		private float _from;
-		private float _to;
-		private float _delay;
-		private float _duration;
-		private float _elapsed;
-		private Func<float, string> _format;
-
-		public void Begin(LabelLocalization label, float count, float delay, float duration, Func<float, string> format)
+		protected override void Apply(float value)
 		{
-			_label = label;
-			_from = current;
-			_to = count;
-			_delay = delay;
-			_duration = duration;
-			_elapsed = 0f;
-			_format = format;
-			Show();
+			GetComponent<LabelLocalization>().nonLocalizedText = format(value);
 		}
+	}
 
-		private void Update()
+	/// <summary>
+	/// A slider's value.
+	/// </summary>
+	public class UIAnimationSliderValue : UIAnimationBase
+	{
+		protected override void Apply(float value)
 		{
-			_elapsed += Time.deltaTime;
-			Show();
-		}
-
-		private void Show()
-		{
-			float t = _duration <= 0f ? 1f : Mathf.Clamp01((_elapsed - _delay) / _duration);
-			current = Mathf.Lerp(_from, _to, t);
-			_label.nonLocalizedText = _format(current);
+			GetComponent<UISlider>().value = value;
 		}
 	}
 }

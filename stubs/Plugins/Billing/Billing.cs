@@ -351,6 +351,15 @@ namespace ZenmetorUnity.Wrapper
 			AInAppPurchase.RaiseStoreItemsReceived(e);
 		}
 
+		/// <summary>
+		/// The purchases owned and not yet confirmed are raised again (GET_PURCHASES).
+		/// </summary>
+		public void QueryOwnedItems()
+		{
+			Debug.Log("AIAP_Wrapper: QueryOwnedItems");
+			Billing.Replay();
+		}
+
 		public void RequestPurchase(string sku)
 		{
 			Billing.Request(sku);

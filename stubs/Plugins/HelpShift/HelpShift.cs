@@ -7,6 +7,13 @@ namespace Zenmetor.HelpShift
 	{
 		public float revenueInUSD { get; private set; }
 
+		/// <summary>
+		/// The support messages not yet read: none, as nothing is received.
+		/// </summary>
+		public int NotificationsCount { get; private set; }
+
+		public event System.Action<int> onNotificationsChangeCount;
+
 		public void TrackRevenueInUSD(float price)
 		{
 			Debug.Log("HelpShift: TrackRevenueInUSD " + price);

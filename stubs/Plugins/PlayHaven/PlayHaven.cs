@@ -37,6 +37,14 @@ namespace Zenmetor.PlayHavenInterface
 			placements.Add("MissionFailure " + missionId + " " + count);
 		}
 
+		public int gameLaunches { get; private set; }
+
+		public void GameLaunch()
+		{
+			Debug.Log(Prefix + "GameLaunch");
+			gameLaunches++;
+		}
+
 		public void SkipNextGameLaunch()
 		{
 			Debug.Log(Prefix + "SkipNextGameLaunch");

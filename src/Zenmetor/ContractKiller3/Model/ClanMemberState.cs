@@ -14,5 +14,8 @@ namespace Zenmetor.ContractKiller3.Model
 
 		public string playerId;
 		public Rank rank;
+		public zenmetor.Telbeto.PlayerInfo player_info;
+		public int level;
+		public long vp;
 	}
 }

@@ -6,6 +6,7 @@ namespace Zenmetor.ContractKiller3.Model
 	public class ClanState
 	{
 		public string name;
+		public long exp;
 
 		public enum JoinType
 		{

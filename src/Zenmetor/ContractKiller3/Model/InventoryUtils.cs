@@ -39,6 +39,22 @@ namespace Zenmetor.ContractKiller3.Model
 		}
 
 		/// <summary>
+		/// The player's evolved weapon of the type (one holding an evolution tier upgrade) with the
+		/// most stars; null when none is evolved.
+		/// </summary>
+		public static PlayerWeaponRef GetMaxTierEvolvedWeaponOfType(IReference reference, WeaponType type, Inventory inventory)
+		{
+			PlayerWeaponRef result = null;
+			foreach (var weapon in GetListWeaponsOfType(reference, inventory, type))
+			{
+				var upgrades = inventory.GetUpgrades(weapon.id);
+				if (upgrades != null && upgrades.ContainsKey(UpgradeType.weapon_parameter_evolution_tier) && (result == null || weapon.stars > result.stars))
+					result = weapon;
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// The base upgrades the inventory holds.
 		/// </summary>
 		public static List<BaseUpgradeRef> GetBaseUpgrades(IReference reference, Inventory inventory)

@@ -4,13 +4,17 @@ namespace Zenmetor.ContractKiller3.Game.Server
 {
 	/// <summary>
 	/// The player's currencies: the balances, and which currency plays which part (hard "hc",
-	/// soft "sc", third "tc").
+	/// soft "sc", third "tc", fourth "fc", robotokens, and the elite nanocrystals and nanomaterials).
 	/// </summary>
 	public class CurrencyRules
 	{
 		public const string HARD_CURRENCY = "hc";
 		public const string SOFT_CURRENCY = "sc";
 		public const string THIRD_CURRENCY = "tc";
+		public const string FOURTH_CURRENCY = "fc";
+		public const string ROBOTOKENS = "robotokens";
+		public const string NANOCRYSTALS = "nanocrystals";
+		public const string NANOMATERIALS = "nanomaterials";
 
 		private readonly PlayRules _rules;
 
@@ -41,6 +45,29 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public CurrencyRef GetTCCurrency()
 		{
 			return _rules.reference.Get<CurrencyRef>(THIRD_CURRENCY);
+		}
+
+		public CurrencyRef GetFCCurrency()
+		{
+			return _rules.reference.Get<CurrencyRef>(FOURTH_CURRENCY);
+		}
+
+		public CurrencyRef GetRobotokensCurrency()
+		{
+			return _rules.reference.Get<CurrencyRef>(ROBOTOKENS);
+		}
+
+		/// <summary>
+		/// The elite currencies, paid for robots.
+		/// </summary>
+		public CurrencyRef GetNanocrystals()
+		{
+			return _rules.reference.Get<CurrencyRef>(NANOCRYSTALS);
+		}
+
+		public CurrencyRef GetNanomaterials()
+		{
+			return _rules.reference.Get<CurrencyRef>(NANOMATERIALS);
 		}
 
 		/// <summary>

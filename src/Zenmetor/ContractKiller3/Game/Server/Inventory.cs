@@ -34,6 +34,22 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			return robots.TryGetValue(robotId, out level) ? level : 0;
 		}
 
+		/// <summary>
+		/// The weapons the player goes out with, and the body skin worn.
+		/// </summary>
+		public List<string> equippedWeapons = new List<string>();
+		public string equippedBodySkin;
+
+		public List<string> GetEquippedWeaponIds()
+		{
+			return equippedWeapons;
+		}
+
+		public string GetEquippedBodySkin()
+		{
+			return equippedBodySkin;
+		}
+
 		public bool HasItem(string itemId)
 		{
 			return items.Contains(itemId);
@@ -118,6 +134,14 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public string GetEquippedBaseUnitSet()
 		{
 			return equippedBaseUnitSet;
+		}
+
+		/// <summary>
+		/// The upgrades of the equipped base unit set; null for none.
+		/// </summary>
+		public UpgradesData GetBaseUpgrades()
+		{
+			return equippedBaseUnitSet == null ? null : GetUpgrades(equippedBaseUnitSet);
 		}
 
 		/// <summary>

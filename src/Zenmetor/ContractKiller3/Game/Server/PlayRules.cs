@@ -167,6 +167,55 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			return gameState.PlayerData.Level;
 		}
 
+		/// <summary>
+		/// Once the challenge day (UTC shifted by challengeRefreshHoursOffset hours) has turned,
+		/// the new day starts with no challenges. now is the time the day is taken from;
+		/// serverNow, the server's, is when the count started.
+		/// </summary>
+		public void UpdateChallengesDay(DateTime now, DateTime serverNow)
+		{
+			DateTime day = (now + new TimeSpan(consts.challengeRefreshHoursOffset, 0, 0)).Date;
+			if (day > gameState.PlayerData.ChallengesDay)
+			{
+				gameState.PlayerData.ChallengesDay = day;
+				gameState.PlayerData.ChallengesTodayCount = 0;
+			}
+		}
+
+		/// <summary>
+		/// The level of the item for the experience: the highest of the levels of its kind whose
+		/// required experience is reached (as InventoryUtils.GetSupportDronePower); null for none.
+		/// </summary>
+		public T GetUpgradableLevelForXP<T>(EntityRef item, long xp) where T : EntityRef, IUpgradableLevelRef
+		{
+			T found = null;
+			foreach (T level in reference.GetAll<T>())
+			{
+				if (level.xp_req <= xp && (found == null || level.level > found.level))
+					found = level;
+			}
+			return found;
+		}
+
+		public int GetEnergy()
+		{
+			return gameState.PlayerData.EnergyBars;
+		}
+
+		/// <summary>
+		/// The most energy the player can hold: the catalogue's "max_energy", or "max_energy_bonus"
+		/// with the bonus.
+		/// </summary>
+		public int GetMaxEnergy()
+		{
+			return IsMaxEnergyBonus() ? reference.GetCommonValue("max_energy_bonus", 6) : reference.GetCommonValue("max_energy", 3);
+		}
+
+		public bool IsMaxEnergyBonus()
+		{
+			return gameState.PlayerData.MaxEnergyBonus;
+		}
+
 		public float GetPlayerLevelPercent()
 		{
 			return gameState.PlayerData.LevelPercent;
@@ -459,9 +508,44 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		#region Progress
 
+		/// <summary>
+		/// Reaching After_Mission_001_WithAssault gives the tutorial's assault weapon and equips it.
+		/// </summary>
 		public void SetTutorialStep(TutorialData.Step step)
 		{
 			gameState.TutorialData.step = step;
+			if (step != TutorialData.Step.After_Mission_001_WithAssault)
+				return;
+			var inventory = gameState.Inventory;
+			string weaponId = PlayRulesTutorial.GetAssaultWeaponId(reference);
+			if (!inventory.HasItem(weaponId))
+				inventory.items.Add(weaponId);
+			var equipped = GetEquippedWeaponByType(WeaponType.Assault);
+			if (equipped != null)
+				inventory.equippedWeapons.Remove(equipped.id);
+			inventory.equippedWeapons.Add(weaponId);
+		}
+
+		/// <summary>
+		/// The equipped weapon of the type; null when none is.
+		/// </summary>
+		public PlayerWeaponRef GetEquippedWeaponByType(WeaponType type)
+		{
+			foreach (var weaponId in gameState.Inventory.GetEquippedWeaponIds())
+			{
+				var weapon = reference.Find<PlayerWeaponRef>(weaponId);
+				if (weapon != null && weapon.Get_type() == type)
+					return weapon;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The store item that sells the weapon's upgrade; null when none does.
+		/// </summary>
+		public StoreItemRef GetStoreItemForWeaponUpgrade(PlayerWeaponRef weapon, WeaponUpgradeRef upgrade)
+		{
+			return GetStoreItemOf(upgrade.id);
 		}
 
 		public void SetEliteModeTutorialState(EliteModeTutorialState state)
@@ -605,6 +689,14 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public void SetBragData(string mailId, string opponentId, bool shared)
 		{
 			gameState.bragData = new BragData { mailId = mailId, opponentId = opponentId, shared = shared };
+		}
+
+		/// <summary>
+		/// The support drone weapons held; each one held goes out with the drone.
+		/// </summary>
+		public List<SupportDroneWeaponData64> GetEquippedSupportDroneWeaponsData()
+		{
+			return gameState.Inventory.GetSupportDroneWeapons();
 		}
 
 		public RobotRules GetRobotRules()

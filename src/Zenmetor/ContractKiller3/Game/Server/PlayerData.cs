@@ -21,6 +21,17 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public int EnergyBars;
 
 		/// <summary>
+		/// Whether the player has the bonus that raises the most energy they can hold.
+		/// </summary>
+		public bool MaxEnergyBonus;
+
+		/// <summary>
+		/// The challenge day (its date) and the challenges started on it.
+		/// </summary>
+		public DateTime ChallengesDay;
+		public int ChallengesTodayCount;
+
+		/// <summary>
 		/// How many real-money packs the player has bought.
 		/// </summary>
 		public int IAPsPurchased;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Zenmetor.ContractKiller3.Model;
 
 namespace Zenmetor.ContractKiller3.Game.Server
@@ -31,6 +32,14 @@ namespace Zenmetor.ContractKiller3.Game.Server
 				return null;
 			int level = _rules.gameState.Inventory.GetRobotLevel(robotId);
 			return level < robot.robotEvolves.Count ? robot.robotEvolves[level] : null;
+		}
+
+		/// <summary>
+		/// The evolve level of each robot the player has, by robot id.
+		/// </summary>
+		public Dictionary<string, int> GetEquippedRobotsLevels()
+		{
+			return new Dictionary<string, int>(_rules.gameState.Inventory.robots);
 		}
 
 		public void Evolve(string robotId, string currency, long price, bool withConversion, DateTime now)

@@ -29,6 +29,14 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// </summary>
 		public readonly bool endlessFastForward;
 
+		/// <summary>
+		/// The challenges a player may start a day; the hours after UTC midnight at which the
+		/// challenge day turns; the most members a clan holds.
+		/// </summary>
+		public readonly int challengePerDay;
+		public readonly int challengeRefreshHoursOffset;
+		public readonly int ClanMembersCountMax;
+
 		public RulesConsts(IReference reference)
 		{
 			endlessFastForward = reference.GetCommonValue("endless_fast_forward", false);
@@ -36,6 +44,9 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			energyMMMultiplayer = reference.GetCommonValue("energy_mm_multiplayer", 1f);
 			trapIconPrefab = reference.GetCommonValue<string>("trap_icon_prefab", null);
 			prizedRateMeValue = reference.GetCommonValue("prized_rate_me_value", 0L);
+			challengePerDay = reference.GetCommonValue("challenge_per_day", 0);
+			challengeRefreshHoursOffset = reference.GetCommonValue("challenge_refresh_hours_offset", 0);
+			ClanMembersCountMax = reference.GetCommonValue("clan_members_count_max", 0);
 		}
 	}
 }

@@ -9,5 +9,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public string Id;
 		public int Inventory_index;
 		public int Level;
+		public long Xp;
+		public int Count;
 	}
 }
