@@ -226,8 +226,11 @@ namespace Game.Tests
 			NewMission("mission_harbor_arrival");
 			LoadLevel();
 			Assert.True(GameplayController.isGameplayActive);
+			Engine.RunFrame();
+			Assert.NotNull(Env.contextualTutorial.GetActiveTutorial());
 
 			GameplayController.ObjectiveController.Objective.Result = ObjectiveResult.Success;
+			Assert.Null(Env.contextualTutorial.GetActiveTutorial());
 			Assert.False(GameplayController.isGameplayActive);
 			Assert.True(DialogWait.IsShown);
 			RunUntil(() => PrototypeGame.Mission == null);

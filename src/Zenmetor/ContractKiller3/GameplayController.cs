@@ -4,9 +4,10 @@ namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
 	/// The mission being played: the root of the gameplay, made when a level has been built. Its
-	/// parts are reached statically while it runs.
+	/// parts are reached statically while it runs; the in-mission hints start once the level has
+	/// loaded and its HUD is up.
 	/// </summary>
-	public class GameplayController : MonoBehaviour
+	public class GameplayController : MonoBehaviour, LevelLoadedMessage.ISubscriber
 	{
 		public PlayerController playerController;
 
@@ -40,6 +41,21 @@ namespace Zenmetor.ContractKiller3
 		{
 			PlayerController = playerController;
 			ObjectiveController = new ObjectiveController { Objective = new Objective() };
+			GameMessenger.Get<LevelLoadedMessage>().Subscribe(this);
+		}
+
+		public void OnLevelLoaded()
+		{
+			StartCoroutine(StartHints());
+		}
+
+		/// <summary>
+		/// The hints start a frame later, once the HUD made with the level has started.
+		/// </summary>
+		private System.Collections.IEnumerator StartHints()
+		{
+			yield return null;
+			Env.contextualTutorial.StartMission();
 		}
 
 		private void Start()
@@ -50,6 +66,7 @@ namespace Zenmetor.ContractKiller3
 
 		private void OnDestroy()
 		{
+			GameMessenger.Get<LevelLoadedMessage>().Unsubscribe(this);
 			if (PlayerController == playerController)
 			{
 				PlayerController = null;

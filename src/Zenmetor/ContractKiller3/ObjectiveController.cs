@@ -1,8 +1,9 @@
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
-	/// Follows the objective of the mission being played: once it has a result, the mission's end
-	/// (won on a success) goes to the server through Play.
+	/// Follows the objective of the mission being played: once it has a result, the in-mission
+	/// hints are finalised and the mission's or the duel's end (won on a success) goes to the
+	/// server through Play.
 	/// </summary>
 	public class ObjectiveController
 	{
@@ -24,7 +25,12 @@ namespace Zenmetor.ContractKiller3
 		private void OnObjectiveResult(Objective objective)
 		{
 			objective.resultSet -= OnObjectiveResult;
-			Env.play.FinishMission(objective.Result == ObjectiveResult.Success, false, 0f);
+			Env.contextualTutorial.FinishMission();
+			bool win = objective.Result == ObjectiveResult.Success;
+			if (PrototypeGame.Mission != null && PrototypeGame.Mission.IsPVP)
+				Env.play.FinishDuel(win, false, 0f);
+			else
+				Env.play.FinishMission(win, false, 0f);
 		}
 	}
 }
