@@ -196,19 +196,29 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// Not applied: the server has no fuse rule yet.
+		/// The fuse's price is taken and the copies are fused into the item.
 		/// </summary>
 		public Cmd_fuseItem SendCmd_fuseItem(Cmd_fuseItem.Request.Parameters parameters, Action<Cmd_fuseItem.Response> callback)
 		{
-			return Send(new Cmd_fuseItem(), parameters, callback, p => new Cmd_fuseItem.Response { itemId = p.itemId, itemInventoryIndex = p.itemInventoryIndex });
+			return Send(new Cmd_fuseItem(), parameters, callback, p =>
+			{
+				var item = rules.reference.Get<EntityRef>(p.itemId);
+				ConsumeCurrency(null, p.currency, rules.GetItemsFusePriceForLevelUp(item, p.itemInventoryIndex, p.items, p.currency), p.withConversion);
+				rules.FuseToItem(p.itemId, p.itemInventoryIndex, p.items);
+				return new Cmd_fuseItem.Response { itemId = p.itemId, itemInventoryIndex = p.itemInventoryIndex };
+			});
 		}
 
 		/// <summary>
-		/// Not applied: the server has no robot rules yet.
+		/// The robot evolves for the price given.
 		/// </summary>
 		public Cmd_evolveRobot SendCmd_evolveRobot(EvolveRobotCmdParams parameters, Action<EvolveRobotCmdResponse> callback)
 		{
-			return Send(new Cmd_evolveRobot(), parameters, callback, p => new EvolveRobotCmdResponse { robotId = p.robotId });
+			return Send(new Cmd_evolveRobot(), parameters, callback, p =>
+			{
+				rules.GetRobotRules().Evolve(p.robotId, p.currency, p.price, p.conversion, _now);
+				return new EvolveRobotCmdResponse { robotId = p.robotId };
+			});
 		}
 
 		/// <summary>
@@ -264,14 +274,16 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// Not applied: the server has no duel rules yet; the reward holds the outcome only.
+		/// The duel's end goes through the duel rules on the server's state; the catalogue holds no
+		/// duel rewards, so the reward holds the outcome only.
 		/// </summary>
 		public Cmd_finishDuel SendCmd_finishDuel(Cmd_finishDuel.Request.Parameters parameters, Action<Cmd_finishDuel.Response> callback)
 		{
-			return Send(new Cmd_finishDuel(), parameters, callback, p => new Cmd_finishDuel.Response
+			return Send(new Cmd_finishDuel(), parameters, callback, p =>
 			{
-				reward = new RewardData { Win = p.win },
-				mailId = "mail-" + Guid.NewGuid().ToString("N"),
+				var reward = new RewardData { Win = p.win };
+				rules.FinishDuel(reward, false, _now, null);
+				return new Cmd_finishDuel.Response { reward = reward, mailId = "mail-" + Guid.NewGuid().ToString("N") };
 			});
 		}
 

@@ -98,7 +98,7 @@ namespace Game.Tests
 			Assert.Equal(energy + 1, _rules.gameState.Inventory.GetCount("energy_refill_small"));
 			Assert.Equal("store_energy_refill_small", (string)Env.play.cvaOfferReward.id);
 			var free = Object.FindObjectOfType<CVAOfferDialog>();
-			Assert.Equal("store_energy_refill_small", free.Reward.label.text);
+			Assert.Equal("Small energy refill", free.Reward.label.text);
 			DialogTests.Tap(free, "ButtonOK");
 
 			// Any other offer's dialog waits for the menu.

@@ -33,6 +33,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Fuse_TakesAPriceByLevelAndRaisesTheDroneWeaponHereAndOnTheServer()
+		{
+			foreach (var rules in new PlayRules[] { Env.play.rules, Env.cgs.rules })
+				for (int i = 0; i < 3; i++)
+					rules.gameState.Inventory.AddSupportDroneWeapon("sdw_minigun_01");
+			long sc = Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc");
+			var copies = new List<FuseItemData> { new FuseItemData { itemId = "sdw_minigun_01", inventoryIndex = 1 }, new FuseItemData { itemId = "sdw_minigun_01", inventoryIndex = 2 } };
+			Assert.Equal(2, Env.play.FuseToItem(Env.play.reference.Get<EntityRef>("sdw_minigun_01"), 0, copies, "sc", false));
+			// 500 to level 1, then 1000 to level 2.
+			Assert.Equal(sc - 1500, Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc"));
+			RunUntil(() => _sent.OfType<Cmd_fuseItem>().Any(c => c.response != null));
+			Assert.Equal(2, Env.cgs.rules.gameState.Inventory.supportDroneWeapons.Single().Level);
+			Assert.Equal(sc - 1500, Env.cgs.rules.GetCurrencyRules().GetCurrencyAmount("sc"));
+		}
+
+		[Fact]
 		public void StoreLookup_GivesTheFirstStoreItemOfAnIdOrAllOfThem()
 		{
 			Assert.Equal("store_weapon_assault_m4", (string)Env.play.GetStoreItemFor(new Zenmetor.StringInterning.InternedString("weapon_assault_m4")).id);

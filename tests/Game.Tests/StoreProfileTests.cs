@@ -257,10 +257,13 @@ namespace Game.Tests
 			Assert.False(robo.powerBlock.activeSelf || craft.gameObject.activeSelf || buy.gameObject.activeSelf);
 			Assert.Equal("Find more parts in missions", robo.redirectLabel.nonLocalizedText);
 
+			foreach (var state in new[] { Env.play.rules.gameState, Env.cgs.rules.gameState })
+			{
+				state.Inventory.robots["robot_guardian"] = 0;
+				state.Inventory.AddCount("robot_guardian", 2);
+				state.currencies["nanocrystals"] = 700;
+			}
 			var inventory = Env.play.rules.gameState.Inventory;
-			inventory.robots["robot_guardian"] = 0;
-			inventory.AddCount("robot_guardian", 2);
-			Env.play.rules.gameState.currencies["nanocrystals"] = 700;
 			robo.Refresh();
 			Assert.True(buy.gameObject.activeSelf && craft.gameObject.activeSelf && robo.powerBlock.activeSelf);
 			Assert.False(robo.redirectButton.activeSelf || robo.lockedBlock.activeSelf);
@@ -269,6 +272,7 @@ namespace Game.Tests
 			DialogTests.Tap(buy, "MainButton");
 			RunUntil(() => refreshes > 0);
 			Assert.Equal(1, inventory.GetRobotLevel("robot_guardian"));
+			RunUntil(() => Env.cgs.rules.gameState.Inventory.GetRobotLevel("robot_guardian") == 1);
 			Assert.Equal(200, Env.play.rules.gameState.currencies["nanocrystals"]);
 			Assert.Equal("150", robo.itemPower.nonLocalizedText);
 			Assert.Equal("2/4", craft.Count.nonLocalizedText);

@@ -38,7 +38,7 @@ namespace Zenmetor.ContractKiller3
 			StoreItemRef item = type == DialogType.REWARD ? Env.play.cvaOfferReward : null;
 			dialog.Reward.gameObject.SetActive(item != null);
 			if (item != null)
-				dialog.Reward.nonLocalizedText = (string)item.id;
+				dialog.Reward.nonLocalizedText = Env.play.GetLocalizedName(item);
 
 			dialog.Init();
 			return dialog;

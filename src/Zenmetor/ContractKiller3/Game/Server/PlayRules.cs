@@ -653,15 +653,18 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// The price of fusing the items into the item: the catalogue's "fuse_price" for each copy
-		/// fused.
+		/// The price of fusing the items into the item: each copy, which raises the item a level,
+		/// costs the catalogue's "fuse_price" times the level it raises the item to, so the price is
+		/// read before the fuse.
 		/// </summary>
 		public long GetItemsFusePriceForLevelUp(EntityRef item, int inventoryIndex, List<FuseItemData> fuseItems, string currency)
 		{
-			long count = 0;
-			foreach (var fuseItem in fuseItems)
-				count += Math.Max(1, fuseItem.count);
-			return count * reference.GetCommonValue("fuse_price", 0L);
+			var target = gameState.Inventory.supportDroneWeapons.Find(w => w.Id == item.id && w.Inventory_index == inventoryIndex);
+			long level = target == null ? 0 : target.Level;
+			long price = 0;
+			for (int i = 0; i < fuseItems.Count; i++)
+				price += reference.GetCommonValue("fuse_price", 0L) * ++level;
+			return price;
 		}
 
 		/// <summary>
