@@ -78,10 +78,12 @@ namespace Services
 
 		/// <summary>
 		/// Sends the end of the mission last played; the reply is applied through the rules and
-		/// opens the result dialog. A wait is shown until the reply.
+		/// opens the result dialog. A wait is shown until the reply. Whether it was completed is
+		/// kept for the rate-me.
 		/// </summary>
 		public void FinishMission(bool win, bool isOfferVideoAvailable, float armorSufferedDamage)
 		{
+			Env.staticData.LastMissionCompleted = win;
 			DialogWait.ShowModal();
 			Env.cgs.SendCmd_finishMission(new Cmd_finishMission.Request.Parameters
 			{

@@ -236,6 +236,7 @@ namespace Game.Tests
 			RunUntil(() => PrototypeGame.Mission == null);
 			Assert.Contains("mission_harbor_arrival", Env.cgs.rules.gameState.PlayerData.CompletedMissions);
 			Assert.Contains("mission_harbor_arrival", Env.play.rules.gameState.PlayerData.CompletedMissions);
+			Assert.True(Env.staticData.LastMissionCompleted);
 			Assert.False(Env.flags.Has(EnvFlags.GameplayRunning));
 		}
 

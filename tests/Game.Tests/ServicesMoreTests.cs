@@ -300,11 +300,12 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DeepLinking_ALinkInGameplayOrWhileScreensAreLockedIsDropped()
+		public void DeepLinking_ALinkInTheTutorialInGameplayOrWhileScreensAreLockedIsDropped()
 		{
 			Start();
-			Env.ShutdownTutorial();
 			DialogTests.LoadMenu();
+			Assert.Null(Link<MonoBehaviour>("x?screen=pvp"));
+			Env.ShutdownTutorial();
 			try
 			{
 				GameplayController.ObjectiveController = new ObjectiveController { Objective = new Objective() };

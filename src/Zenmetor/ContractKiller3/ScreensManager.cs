@@ -66,6 +66,16 @@ namespace Zenmetor.ContractKiller3
 		}
 
 		/// <summary>
+		/// The menu's art, unloaded for gameplay, is loaded again; a rate-me due after the last
+		/// mission shows.
+		/// </summary>
+		private void Start()
+		{
+			StartCoroutine(Env.resourcesManager.PrepareForMenu());
+			Env.rateMe.TryToShow();
+		}
+
+		/// <summary>
 		/// The menu is being left: nothing more opens on it while the next scene loads.
 		/// </summary>
 		public void OnLoadLevel()
