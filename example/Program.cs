@@ -24,8 +24,8 @@ public static class Program
 		Application.LoadLevel(0);
 		Engine.RunFrames(frames);
 
-		Debug.Log(string.Format("Ran {0} frames ({1:0.0} s); saved play time: {2:0.0} s",
-			Time.frameCount, Time.realtimeSinceStartup, PlayerPrefs.GetFloat("timeInGame")));
+		Debug.Log(string.Format("Ran {0} frames ({1:0.0} s) to the scene {3}; saved play time: {2:0.0} s",
+			Time.frameCount, Time.realtimeSinceStartup, PlayerPrefs.GetFloat("timeInGame"), Application.loadedLevelName));
 		return 0;
 	}
 
