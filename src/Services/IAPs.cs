@@ -327,6 +327,8 @@ namespace Services
 
             IAP.onProductsValidated -= Handle_IAPProductsValidationResult;
             IAP.onProductsValidated += Handle_IAPProductsValidationResult;
+            IAP.onProductsValidationFailed -= Handle_IAPProductsValidationFailed;
+            IAP.onProductsValidationFailed += Handle_IAPProductsValidationFailed;
 
             AIAP_Wrapper.Instance.QueryStoreItems();
 		    ValidateProducts();

@@ -69,6 +69,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Bank_ShowsTheRetryPartWhenValidationFails_AndRetryFills()
+		{
+			Billing.validationFails = true;
+			Env.iaps.IAP.ValidateProducts(new string[0]);
+			var bank = OpenBank();
+			RunUntil(() => bank.RetryPart.activeSelf);
+			Assert.False(bank.LoadPart.activeSelf);
+			Assert.Empty(Shown<BankPlate>(bank.Grid));
+			Billing.validationFails = false;
+			DialogTests.Tap(bank, "RetryPart/RetryButton");
+			RunUntil(() => !bank.LoadPart.activeSelf);
+			Assert.Equal(4, Shown<BankPlate>(bank.Grid).Count);
+			Assert.False(bank.RetryPart.activeSelf);
+		}
+
+		[Fact]
 		public void Bank_TabsSwitchBetweenPacksAndSubscriptions()
 		{
 			var bank = OpenBank();

@@ -81,6 +81,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PurchaseIAP_Failed_GoesThroughTheFailureHandlerAndGrantsNothing()
+		{
+			Billing.purchaseFails = true;
+			int before = Bundles();
+			bool ended = false, succeeded = false;
+			Env.play.PurchaseIAP(Iap("iap_energy_bundle"), false, () => succeeded = true, () => ended = true);
+			Engine.RunFrames(40);
+			Assert.True(ended);
+			Assert.False(succeeded);
+			Assert.Equal(before, Bundles());
+			Assert.Empty(Validations());
+			Assert.DoesNotContain("IAPCanceled", Env.playhaven.iapEvents);
+		}
+
+		[Fact]
+		public void BeginIAPs_WhenTheStoreFailsValidation_CallsOnFailed()
+		{
+			Billing.validationFails = true;
+			Env.iaps.IAP.ValidateProducts(new[] { ENERGY_BUNDLE });
+			bool ready = false, failed = false;
+			Env.iaps.BeginIAPs(() => ready = true, () => failed = true);
+			Engine.RunFrames(5);
+			Assert.True(failed);
+			Assert.False(ready);
+			Assert.Equal(Services.IAPs.IAPsState.CLOSED, Env.iaps.iapsState);
+		}
+
+		[Fact]
 		public void AReceiptTheServerHasSeen_IsNotGrantedAgainAndIsResentLater()
 		{
 			Billing.paid = true;

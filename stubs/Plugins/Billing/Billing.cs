@@ -17,6 +17,9 @@ namespace Zenmetor.IAP
 	public static class Billing
 	{
 		public static bool paid;
+		// Set by a test: product validation fails, or a purchase fails (PurchaseFailed).
+		public static bool validationFails;
+		public static bool purchaseFails;
 
 		// Receipts paid and not yet confirmed (consumed), in order.
 		public static readonly List<Receipt> unconfirmed = new List<Receipt>();
@@ -32,6 +35,8 @@ namespace Zenmetor.IAP
 		{
 			AInAppPurchase.Reset();
 			paid = false;
+			validationFails = false;
+			purchaseFails = false;
 			_orders = 0;
 			unconfirmed.Clear();
 			requested.Clear();
@@ -92,7 +97,12 @@ namespace Zenmetor.IAP
 		public static void Request(string sku)
 		{
 			requested.Add(sku);
-			Debug.Log("Billing: RequestPurchase " + sku + (paid ? " paid" : " unpaid"));
+			Debug.Log("Billing: RequestPurchase " + sku + (purchaseFails ? " failed" : paid ? " paid" : " unpaid"));
+			if (purchaseFails)
+			{
+				AInAppPurchase.RaisePurchaseFailed(new ReceiptReceivedEventArgs(null, sku, ResponseOrigin.PURCHASE));
+				return;
+			}
 			if (!paid)
 			{
 				AInAppPurchase.RaisePurchaseCancelled(new ReceiptReceivedEventArgs(null, sku, ResponseOrigin.PURCHASE));
@@ -126,6 +136,7 @@ namespace Zenmetor.IAP
 	public interface IIAP
 	{
 		event Action<bool> onProductsValidated;
+		event Action<string, int> onProductsValidationFailed;
 		void ValidateProducts(string[] productIds);
 		IIAPProduct GetValidatedProduct(string productId);
 		List<IIAPProduct> GetValidatedProducts();
@@ -153,9 +164,22 @@ namespace Zenmetor.IAP
 		public readonly List<string> finalized = new List<string>();
 
 		public event Action<bool> onProductsValidated;
+		public event Action<string, int> onProductsValidationFailed;
 
+		/// <summary>
+		/// Validates the ids the store sells; when a test sets Billing.validationFails, nothing is
+		/// validated and onProductsValidationFailed is raised instead.
+		/// </summary>
 		public void ValidateProducts(string[] productIds)
 		{
+			if (Billing.validationFails)
+			{
+				_validated = null;
+				Debug.Log("IAPDummy: ValidateProducts failed");
+				if (onProductsValidationFailed != null)
+					onProductsValidationFailed("store unavailable", -1);
+				return;
+			}
 			var before = _validated;
 			_validated = new List<IIAPProduct>();
 			foreach (var id in productIds)
