@@ -94,8 +94,9 @@ namespace Services
 
 		/// <summary>
 		/// Starts the day's next challenge against the player whose profile is shown: while the
-		/// day has challenges left it counts one, makes the player the active duel's opponent and
-		/// keeps the strongest of their equipped sniper and assault powers for the result.
+		/// day has challenges left it counts one, makes the player the active duel's opponent,
+		/// keeps the strongest of their equipped sniper and assault powers for the result and
+		/// loads the duel on the room wave sets of the opponent's base room set.
 		/// </summary>
 		public void TryStartChallenge(IUserProfileData profile, zenmetor.Telbeto.PlayerInfo player, int level, long vp, float baseTier, string mailId, int clanLevel)
 		{
@@ -103,7 +104,7 @@ namespace Services
 			if (rules.gameState.PlayerData.ChallengesTodayCount >= rules.consts.challengePerDay)
 				return;
 			rules.gameState.PlayerData.ChallengesTodayCount++;
-			rules.gameState.ActiveDuelData = new DuelData { opponentId = player.playerId };
+			rules.gameState.ActiveDuelData = new DuelData { opponentId = player.playerId, opponentRoomSetId = profile.GetBaseRoomSetId() };
 			var stats = new OpponentStatsPVP();
 			foreach (var weaponId in profile.GetEquippedWeaponsIds())
 			{
@@ -115,6 +116,14 @@ namespace Services
 					stats.assaultPower = Math.Max(stats.assaultPower, power);
 			}
 			_lastDuelOpponentStats = stats;
+			var roomSet = reference.Get<BaseRoomSetRef>(rules.gameState.ActiveDuelData.opponentRoomSetId);
+			PrototypeGame.Mission = new Mission
+			{
+				Ref = new MissionRef { id = roomSet.id, room_wave_sets = roomSet.room_wave_set_ids.ConvertAll(waveSetId => reference.Get<RoomWaveSetRef>(waveSetId)) },
+				pvpBossData = new PVPBossData { drone_data = profile.GetDroneData() },
+				IsChallenge = true
+			};
+			LevelLoader.Load();
 		}
 
 		/// <summary>

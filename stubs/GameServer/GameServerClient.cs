@@ -337,7 +337,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// The signed-in player's stats come from the server's state: the level, the weapons
 		/// equipped with their powers, the body skin, base, robots, drone, trap levels and
 		/// contribution; the server has no clans yet. Any other player is a stranger with no stats
-		/// but the default body skin.
+		/// but the default body skin and the catalogue's first base room set.
 		/// </summary>
 		public Cmd_getPlayerStats SendCmd_getPlayerStats(Cmd_getPlayerStats.Request.Parameters parameters, Action<Cmd_getPlayerStats.Response> callback)
 		{
@@ -345,7 +345,10 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			{
 				var response = new Cmd_getPlayerStats.Response { playerId = p.playerId, equippedBody = _reference.GetCommonValue<string>("default_player_body_skin_id", null) };
 				if (p.playerId != Telbeto.Instance.playerInfo.playerId)
+				{
+					response.baseRoomSet = _reference.GetAll<BaseRoomSetRef>().Select(r => (string)r.id).FirstOrDefault();
 					return response;
+				}
 				foreach (var itemId in state.Inventory.items)
 				{
 					var weapon = _reference.Find<WeaponRef>(itemId);

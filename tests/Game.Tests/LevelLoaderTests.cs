@@ -241,6 +241,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DuelAndBotMissionEnd_RunFromTheProfilesChallengeThroughTheLevelToThePvpResult()
+		{
+			Env.ShutdownTutorial();
+			CustomAndroidUtils.isMysteryBoxActive = false;
+			var profile = PlayerProfileDialog.Create(new zenmetor.Telbeto.PlayerInfo { playerId = "player_rival" });
+			RunUntil(() => profile.UserGameStatsGO.activeSelf);
+			UICamera.Notify(profile.ChallengeButton, "OnClick", null);
+			RunUntil(() => _loaded.count == 1);
+			Assert.True(PrototypeGame.Mission.IsPVP && PrototypeGame.Mission.IsChallenge);
+			Assert.Equal("roomset_harbor", Env.play.rules.gameState.ActiveDuelData.opponentRoomSetId);
+			Assert.Equal("room_harbor_dock", Assert.Single(Level.Instance.Rooms).name);
+
+			GameplayController.ObjectiveController.Objective.Result = ObjectiveResult.Success;
+			RunUntil(() => Object.FindObjectOfType<ResultPVPDialog>() != null);
+			var duel = Object.FindObjectOfType<ResultPVPDialog>();
+			Assert.True(duel.data.isRealPvp && duel.data.reward.Win);
+			Assert.Equal("Victory", duel.Title.nonLocalizedText);
+			UICamera.Notify(duel.transform.Find("LeaveButton").gameObject, "OnClick", null);
+			RunUntil(() => duel == null);
+
+			// A bot mission's result shows the stats of the last duel's opponent.
+			NewMission("bot_garden_rookie").pvpBossData = new Zenmetor.ContractKiller3.Game.Server.PVPBossData();
+			Env.play.FinishMission(true, false, 0f);
+			RunUntil(() => Object.FindObjectOfType<ResultPVPDialog>() != null);
+			var bot = Object.FindObjectOfType<ResultPVPDialog>();
+			Assert.True(!bot.data.isRealPvp && bot.data.reward.Win);
+			Assert.Equal("15", bot.VictoryPoints.nonLocalizedText);
+			Assert.Same(duel.data.opponentStats, bot.data.opponentStats);
+			Assert.Empty(Object.FindObjectsOfType<ResultPVEDialog>());
+		}
+
+		[Fact]
 		public void SentryGunSpawnParameters_SitOnTheTurretsSpawnNode()
 		{
 			var parameters = new GameObject("turret").AddComponent<SentryGunSpawnParameters>();

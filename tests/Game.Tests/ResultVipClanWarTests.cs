@@ -116,34 +116,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DuelAndBotMissionEnd_RunFromTheServerReplyToThePvpResult()
-		{
-			// As the duel's start (Play.TryStartChallenge, not in the build yet) keeps its opponent.
-			typeof(Services.Play).GetField("_lastDuelOpponentStats", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.SetValue(Env.play, new OpponentStatsPVP { sniperPower = 900 });
-			State.ActiveDuelData.opponentId = "player_rival";
-			Play("bot_garden_rookie");
-			Env.play.FinishDuel(true, false, 0f);
-			RunUntil(() => Object.FindObjectOfType<ResultPVPDialog>() != null);
-			var duel = Object.FindObjectOfType<ResultPVPDialog>();
-			Assert.True(duel.data.isRealPvp);
-			Assert.Equal("Victory", Text(duel.Title));
-			Tap(duel, "LeaveButton");
-			Engine.RunFrames(3);
-			Assert.True(duel == null);
-			Assert.Equal(new[] { MessageGame.Type.ResultDialogClosed, MessageGame.Type.LevelFinished }, _messages);
-
-			Play("bot_garden_rookie");
-			Env.play.FinishMission(true, false, 0f);
-			RunUntil(() => Object.FindObjectOfType<ResultPVPDialog>() != null);
-			var bot = Object.FindObjectOfType<ResultPVPDialog>();
-			Assert.True(!bot.data.isRealPvp && bot.data.reward.Win);
-			Assert.Equal("15", Text(bot.VictoryPoints));
-			Assert.Equal(900, bot.data.opponentStats.sniperPower);
-			Assert.Empty(Open<ResultPVEDialog>());
-		}
-
-		[Fact]
 		public void DoubleRewardOffer_ShownWithAPreloadedVideoWatchingItSavesTheMissionElseItCountsAsDeclined()
 		{
 			AAds_Wrapper.readyZones.Add("vz_double_reward_production");
