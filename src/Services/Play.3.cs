@@ -68,6 +68,14 @@ namespace Services
 			GameMessenger.Get<CurrencyAmountChangedMessage>().Send(currencyId, amount);
 		}
 
+		/// <summary>
+		/// The rules changed the player's experience: its subscribers hear the new amount.
+		/// </summary>
+		public void OnExperienceChanged(int exp)
+		{
+			GameMessenger.Get<MessageExperienceChanged>().Send(exp);
+		}
+
 		public bool IsSubscriptionActive(SubscriptionRef subRef)
 		{
 			return IsSubscriptionActive(subRef.iap_ref);

@@ -49,10 +49,6 @@ namespace Game.Tests
 			GameMessenger.Get<MessageEnergyChanged>().Send(3);
 			Assert.Equal("Full", board.EnergyTimer.Label.nonLocalizedText);
 
-			Env.play.rules.gameState.PlayerData.Level = 4;
-			GameMessenger.Get<MessageExperienceChanged>().Send(100);
-			Assert.Equal("Level 4", board.LvlLabel.nonLocalizedText);
-
 			GameMessenger.Get<MessageCurrencyMode>().Send(MessageCurrencyMode.Mode.Elite);
 			GameMessenger.Get<MessageFourthCurrencyVisibility>().Send(true);
 			GameMessenger.Get<MessageRobotokensVisibility>().Send(true);
@@ -70,6 +66,54 @@ namespace Game.Tests
 			Env.play.rules.gameState.PlayerData.MaxEnergyBonus = false;
 			Engine.RunFrames(1210);
 			Assert.True(board.EnergyBar3.activeSelf && !board.EnergyBar6.activeSelf);
+		}
+
+		[Fact]
+		public void TopBoard_LevelFollowsAFinishedMissionsExperience()
+		{
+			var data = Env.play.rules.gameState.PlayerData;
+			data.LevelPercent = 0.8f;
+			var board = CreateTopBoard();
+			Assert.Equal("Level 1", board.LvlLabel.nonLocalizedText);
+			Assert.Equal(0.8f, board.ExpProgressBar.value, 3);
+
+			// The mission's reward (120 experience, over the 300 of level 2) comes with the
+			// server's reply.
+			Env.play.rules.gameState.LastPlayedMissionID = "mission_harbor_arrival";
+			PrototypeGame.Mission = new Mission { Ref = Env.play.reference.Get<MissionRef>("mission_harbor_arrival") };
+			GameplayController.ObjectiveController = new ObjectiveController { Objective = new ObjectiveKillAll() };
+			Env.play.FinishMission(true, false, 0f);
+			Assert.Equal("Level 1", board.LvlLabel.nonLocalizedText);
+			Engine.RunFrames(3);
+			GameplayController.ObjectiveController = null;
+			Assert.Equal("Level 2", board.LvlLabel.nonLocalizedText);
+			Assert.Equal(0.12f, board.ExpProgressBar.value, 3);
+		}
+
+		private class ExpiredItems : MessageLocalWatchdogItemExpired.ISubscriber
+		{
+			public readonly List<string> ids = new List<string>();
+
+			public void OnLocalWatchdogItemExpired(string itemId)
+			{
+				ids.Add(itemId);
+			}
+		}
+
+		[Fact]
+		public void Watchdog_ReportsAnItemOnceWhenItsTimeOnTheServersClockRunsOut()
+		{
+			var expired = new ExpiredItems();
+			GameMessenger.Get<MessageLocalWatchdogItemExpired>().Subscribe(expired);
+			var now = Env.serverTime.UtcNow;
+			Env.play.rules.gameState.WatchdogItems.Add(new WatchdogItem { Id = "chapter_2", ExpirationTime = now.AddHours(1) });
+			Engine.RunFrames(2);
+			Assert.Empty(expired.ids);
+
+			Env.serverTime.Sync(now.AddHours(2));
+			Engine.RunFrames(2);
+			GameMessenger.UnsubscribeFromAll(expired);
+			Assert.Equal(new[] { "chapter_2" }, expired.ids);
 		}
 
 		[Fact]

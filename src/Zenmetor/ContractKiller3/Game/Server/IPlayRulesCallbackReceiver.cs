@@ -9,5 +9,10 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// A currency's balance changed to the amount.
 		/// </summary>
 		void OnCurrencyAmountChanged(string currencyId, long amount);
+
+		/// <summary>
+		/// The player's experience changed to the amount.
+		/// </summary>
+		void OnExperienceChanged(int exp);
 	}
 }

@@ -263,6 +263,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			var current = GetPlayerLevelRef(reference, data.Level);
 			var next = GetPlayerLevelRef(reference, data.Level + 1);
 			data.LevelPercent = next == null ? 0f : (float)(exp - current.level_experience) / (next.level_experience - current.level_experience);
+			if (_callbackReceiver != null)
+				_callbackReceiver.OnExperienceChanged(exp);
 		}
 
 		#endregion
