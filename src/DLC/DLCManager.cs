@@ -2,14 +2,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Zenmetor.ContractKiller3.Model;
 using Zenmetor.StringInterning;
 
 namespace DLC
 {
 	/// <summary>
-	/// The content packs' index (which pack holds a scene, and which base packs a pack needs) and
-	/// the packs loaded as the engine's asset bundles. A build that ships its content without
-	/// asset bundles has no packs in its index; a pack loaded anyway gives blank content.
+	/// The content packs' index (which pack holds a scene, and which base packs a pack needs), read
+	/// from the catalogue's pack records, and the packs loaded as the engine's asset bundles. A
+	/// build that ships its content without asset bundles loads each pack as blank content.
 	/// </summary>
 	public class DLCManager
 	{
@@ -33,7 +34,8 @@ namespace DLC
 		/// </summary>
 		public InternedString GetPackIdWithScene(InternedString scene)
 		{
-			return InternedString.Empty;
+			PackRef pack = Env.play.reference.GetAll<PackRef>().Find(p => p.scene_ids != null && p.scene_ids.Contains(scene));
+			return pack == null ? InternedString.Empty : pack.id;
 		}
 
 		/// <summary>
@@ -41,7 +43,8 @@ namespace DLC
 		/// </summary>
 		public List<InternedString> GetBasePacksForPack(InternedString pack)
 		{
-			return null;
+			PackRef packRef = Env.play.reference.Find<PackRef>(pack);
+			return packRef == null ? null : packRef.base_pack_ids;
 		}
 
 		/// <summary>

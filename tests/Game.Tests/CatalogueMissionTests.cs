@@ -35,14 +35,14 @@ namespace Game.Tests
 			var harbor = Get<ChapterRef>("chapter_01");
 			Assert.Equal(new[] { "pack_chapter_harbor", "pack_drone_warehouse_scout", "pack_enemy_harbor_boss",
 				"pack_enemy_harbor_thug", "pack_enemy_warehouse_guard", "pack_mission_harbor_arrival",
-				"pack_mission_harbor_docks", "pack_mission_trial_sniper", "pack_sentry_harbor_turret" },
+				"pack_mission_harbor_docks", "pack_mission_trial_sniper", "pack_rooms_harbor", "pack_sentry_harbor_turret" },
 				harbor.packs.Select(p => (string)p).OrderBy(p => p));
 
 			// With assigned enemies only, the chapter's enemies count whatever their navmesh, and no
 			// others; guns still go by the room's navmesh.
 			var refinery = Get<ChapterRef>("chapter_02");
 			Assert.Equal(new[] { "pack_chapter_refinery", "pack_enemy_refinery_elite", "pack_mission_refinery_tower",
-				"pack_sentry_refinery_turret" }, refinery.packs.Select(p => (string)p).OrderBy(p => p));
+				"pack_rooms_refinery", "pack_sentry_refinery_turret" }, refinery.packs.Select(p => (string)p).OrderBy(p => p));
 		}
 
 		[Fact]

@@ -66,7 +66,9 @@ namespace Game.Tests
 			Assert.Equal("Menu", Application.loadedLevelName);
 			NewMission("mission_harbor_arrival");
 			LoadLevel();
-			Assert.Contains("pack_mission_harbor_arrival", Env.dlc.dlc.LoadedPacks.Select(p => (string)p));
+			// The mission's pack, the pack holding its room scenes and that pack's base pack.
+			Assert.Equal(new[] { "pack_chapter_harbor", "pack_mission_harbor_arrival", "pack_rooms_harbor" },
+				Env.dlc.dlc.LoadedPacks.Select(p => (string)p).OrderBy(p => p));
 
 			LevelLoader.LoadMenu();
 			Engine.RunFrame();
