@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Unity's part of the start: points the data path at the shipped Data folder, fills the scene
-/// table, loads scene 0 and runs the frame loop for the number of frames given.
+/// table (the menu with its top bar), loads scene 0 and runs the frame loop for the number of
+/// frames given.
 /// </summary>
 public static class Program
 {
@@ -14,7 +15,8 @@ public static class Program
 
 		Application.dataPath = Path.Combine(AppContext.BaseDirectory, "Data");
 		Engine.AddScene("Boot", typeof(Boot));
-		Engine.AddScene("Menu", typeof(Zenmetor.ContractKiller3.ScreensManager));
+		Engine.AddScene("Menu", typeof(Zenmetor.ContractKiller3.ScreensManager),
+			root => Utils.LoadAndInstantiate("GUI/Menu/Prefabs/TopBoard").PlaceUnderAndApplyLayer(root.transform));
 		Engine.AddScene("Loader", typeof(Zenmetor.ContractKiller3.LevelLoader));
 		AddRoom("room_harbor_dock", "dock_nodes_a", "dock_nodes_b");
 		AddRoom("room_harbor_warehouse", "warehouse_nodes_a", "warehouse_nodes_boss");

@@ -32,7 +32,7 @@ namespace Game.Tests
 		/// </summary>
 		internal static void LoadMenu()
 		{
-			Engine.AddScene(Env.props.SKU.Runtime.MENU_SceneName, typeof(ScreensManager));
+			AddMenu(Env.props.SKU.Runtime.MENU_SceneName);
 			Application.LoadLevel(Env.props.SKU.Runtime.MENU_SceneName);
 			Engine.RunFrame();
 		}

@@ -40,13 +40,22 @@ namespace Game.Tests
 		protected void BootGameWithAllScenes()
 		{
 			Engine.AddScene("Boot", typeof(Boot));
-			Engine.AddScene("Menu", typeof(Zenmetor.ContractKiller3.ScreensManager));
+			AddMenu("Menu");
 			Engine.AddScene("Loader", typeof(Zenmetor.ContractKiller3.LevelLoader));
 			AddRoom("room_harbor_dock", "dock_nodes_a", "dock_nodes_b");
 			AddRoom("room_harbor_warehouse", "warehouse_nodes_a", "warehouse_nodes_boss");
 			AddRoom("room_harbor_vault", "vault_nodes_a");
 			AddRoom("room_refinery_tower", "tower_nodes_a", "tower_nodes_b");
 			Application.LoadLevel(0);
+		}
+
+		/// <summary>
+		/// The menu scene as the start gives it: the screens' root, with the top bar.
+		/// </summary>
+		internal static void AddMenu(string name)
+		{
+			Engine.AddScene(name, typeof(Zenmetor.ContractKiller3.ScreensManager),
+				root => Utils.LoadAndInstantiate("GUI/Menu/Prefabs/TopBoard").PlaceUnderAndApplyLayer(root.transform));
 		}
 
 		/// <summary>

@@ -60,6 +60,38 @@ namespace Game.Tests
 			Assert.False(LoadingScreen.IsShown);
 		}
 
+		private class WeaponChangeRecorder : MessagePlayerWeaponChangeStarted.ISubscriber
+		{
+			public PlayerWeapon weapon;
+
+			public void OnPlayerWeaponChangeStarted(PlayerWeapon newWeapon)
+			{
+				weapon = newWeapon;
+			}
+		}
+
+		[Fact]
+		public void Load_ArmsTheProtagonistWithThePlayersEquippedWeaponAndTellsTheHUD()
+		{
+			var recorder = new WeaponChangeRecorder();
+			GameMessenger.Get<MessagePlayerWeaponChangeStarted>().Subscribe(recorder);
+			// Mission 1's tutorial step equips the catalogue's M4.
+			Env.play.rules.SetTutorialStep(Zenmetor.ContractKiller3.Game.Server.TutorialData.Step.After_Mission_001_WithAssault);
+			NewMission("mission_harbor_arrival");
+			LoadLevel();
+
+			var unit = Assert.IsType<PlayerUnit>(GameplayController.PlayerController.Protagonist);
+			var weapon = unit.weaponBehaviour.weapon;
+			Assert.Equal("weapon_assault_m4", weapon.name);
+			Assert.Equal(30, weapon.ammo);
+			Assert.Equal(30, weapon.ammoCapacity);
+			Assert.Equal(FireType.burst, weapon.fireType);
+			Assert.Same(unit, weapon.owner);
+			Assert.Same(GameplayController.PlayerController.transform, weapon.transform.parent);
+			Assert.Same(weapon, recorder.weapon);
+			GameMessenger.Get<MessagePlayerWeaponChangeStarted>().Unsubscribe(recorder);
+		}
+
 		[Fact]
 		public void LoadMenu_GoesBackToTheMenuAndReleasesTheLevelsPacks()
 		{

@@ -20,10 +20,32 @@ namespace Game.Tests
 
 		private static TopBoard CreateTopBoard()
 		{
-			var go = Utils.LoadAndInstantiate("GUI/Menu/Prefabs/TopBoard");
-			go.PlaceUnderAndApplyLayer(ScreensManager.Instance.transform);
 			Engine.RunFrames(20);
-			return go.GetComponent<TopBoard>();
+			return ScreensManager.Instance.GetComponentInChildren<TopBoard>();
+		}
+
+		[Fact]
+		public void TopBoard_TheBootedMenuHasItWithThePlayersSoftCurrency()
+		{
+			Engine.Reset();
+			Application.persistentDataPath = persistentDir;
+			BootGameWithAllScenes();
+			RunUntil(() => ScreensManager.Instance != null);
+			Engine.RunFrames(20);
+			var board = ScreensManager.Instance.GetComponentInChildren<TopBoard>();
+			long soft = Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc");
+			Assert.Equal(soft.ToString("n0"), board.SoftCurrencyLabel.nonLocalizedText);
+		}
+
+		[Fact]
+		public void StoreScreen_SelectingARobotShowsTheRobotPanelAndHidesTheSkinPanel()
+		{
+			ScreensManager.Instance.SwitchTo<StoreScreen>(s => StoreScreen.SetupAsDefault("category_robots"), s => s.SelectAfterUpdate("robot_guardian"));
+			var store = (StoreScreen)ScreensManager.Instance.GetCurrentScreen();
+			var robo = store.GetComponentInChildren<StoreScreenContentRobo>(true);
+			Assert.True(robo.gameObject.activeSelf);
+			Assert.Equal("Guardian", robo.itemName.nonLocalizedText);
+			Assert.False(store.GetComponentInChildren<StoreScreenContentSkin>(true).gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -73,7 +95,11 @@ namespace Game.Tests
 		{
 			var data = Env.play.rules.gameState.PlayerData;
 			data.LevelPercent = 0.8f;
-			var board = CreateTopBoard();
+			// A top bar made after the change, as the menu's own reads the level as it starts.
+			var go = Utils.LoadAndInstantiate("GUI/Menu/Prefabs/TopBoard");
+			go.PlaceUnderAndApplyLayer(ScreensManager.Instance.transform);
+			Engine.RunFrames(20);
+			var board = go.GetComponent<TopBoard>();
 			Assert.Equal("Level 1", board.LvlLabel.nonLocalizedText);
 			Assert.Equal(0.8f, board.ExpProgressBar.value, 3);
 

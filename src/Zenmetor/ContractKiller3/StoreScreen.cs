@@ -21,6 +21,15 @@ namespace Zenmetor.ContractKiller3
 
 		public StoreItemRef selectedItem { get; private set; }
 
+		/// <summary>
+		/// The screen's panels, from their prefabs, under the screen.
+		/// </summary>
+		private void Awake()
+		{
+			Utils.LoadAndInstantiate("GUI/Menu/Prefabs/StoreScreenContentRobo").PlaceUnderAndApplyLayer(transform);
+			Utils.LoadAndInstantiate("GUI/Menu/Prefabs/StoreScreenContentSkin").PlaceUnderAndApplyLayer(transform);
+		}
+
 		public static void SetupAsDefault(string categoryId)
 		{
 			displaySettings = new DisplaySettings { categoryId = categoryId, status = StoreScreenContentAbstract.Status.Default };
