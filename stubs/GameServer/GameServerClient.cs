@@ -242,12 +242,13 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			});
 		}
 
-		/// <summary>
-		/// Not applied: the server's state has no elite-mode tutorial yet.
-		/// </summary>
 		public Cmd_setEliteModeTutorialState SendCmd_setEliteModeTutorialState(Cmd_setEliteModeTutorialState.Request.Parameters parameters, Action<Cmd_setEliteModeTutorialState.Response> callback)
 		{
-			return Send(new Cmd_setEliteModeTutorialState(), parameters, callback, p => new Cmd_setEliteModeTutorialState.Response { state = p.state });
+			return Send(new Cmd_setEliteModeTutorialState(), parameters, callback, p =>
+			{
+				rules.SetEliteModeTutorialState(p.state);
+				return new Cmd_setEliteModeTutorialState.Response { state = p.state };
+			});
 		}
 
 		/// <summary>

@@ -160,6 +160,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Prices_AreTheStoresStringOrTheDefault_AndAStorePriceOffTheDefaultIsASale()
+		{
+			var items = new StoreItemsReceivedEventArgs { Status = ResponseStatus.RESULT_OK };
+			items.Items.Add(new StoreItem { Sku = "com.zenmetor.ck3.gold_pack_large", Price = "3,49 €", CurrencyCode = "EUR", PriceValue = 3.49m });
+			AInAppPurchase.RaiseStoreItemsReceived(items);
+			Assert.Equal("3,49 €", Env.iaps.GetPriceOfIAP(Iap("iap_gold_pack_large")));
+			Assert.Equal("$0.99", Env.iaps.GetPriceOfIAP(Iap("iap_gold_pack_small")));
+
+			Billing.products["com.zenmetor.ck3.gold_pack_large"] = 2.99m;
+			Env.iaps.IAP.ValidateProducts(new[] { "com.zenmetor.ck3.gold_pack_large", "com.zenmetor.ck3.gold_pack_small" });
+			Assert.Equal(2.99f, Env.iaps.GetIAPSaleState(Iap("iap_gold_pack_large")).salePrice);
+			Assert.Null(Env.iaps.GetIAPSaleState(Iap("iap_gold_pack_small")));
+		}
+
+		[Fact]
 		public void FreeAdvertiseButton_ShowsItsParameterWithOrWithoutACross_OrHides()
 		{
 			var button = new GameObject("Ad").AddComponent<FreeAdvertiseButton>();

@@ -188,5 +188,42 @@ namespace Game.Tests
 			Assert.Empty(ASocial_Wrapper.Instance.AndroidGameServices._cachedMessages);
 			Assert.Contains("SOC_FB_INVITE_ACCEPT fb-friend", Env.gameAnalytics.events);
 		}
+
+		[Fact]
+		public void ArmorRemainingHits_AreTheDurabilityLessTheWholeDamageSuffered()
+		{
+			var vest = Env.play.reference.Get<ArmorRef>("armor_kevlar_vest");
+			Assert.Equal(200, Env.play.GetArmorRemainingHits(vest));
+			State.Inventory.armors["armor_kevlar_vest"] = new ArmorData { SufferedDamage = 50.7f };
+			Assert.Equal(150, Env.play.GetArmorRemainingHits(vest));
+		}
+
+		[Fact]
+		public void PVPIsHard_WhenTheBaseHasLessHealthThanTheBestWeaponsTierAsks_OnceTheWalledGardenIsDone()
+		{
+			State.Inventory.items.AddRange(new[] { "weapon_assault_m4", "weapon_sniper_dragunov" });
+			State.Inventory.equippedBaseUnitSet = "baseunits_starter";
+			State.Inventory.ChangeUpgrade("baseunits_starter", UpgradeType.base_parameter_player_health, "upgrade_base_health_1");
+			Assert.False(Env.play.IsLongRangePVPHardForYou());
+
+			State.PlayerData.CompletedMissions.UnionWith(new[] { "bot_garden_rookie", "bot_garden_veteran" });
+			// The base gives 100 HP; tier 1 asks 100, tier 3 asks 200: the sniper's 4 stars take tier 3.
+			Assert.False(Env.play.IsShortRangePVPHardForYou());
+			Assert.True(Env.play.IsLongRangePVPHardForYou());
+			State.Inventory.items.Add("weapon_assault_ak");
+			Assert.True(Env.play.IsShortRangePVPHardForYou());
+		}
+
+		[Fact]
+		public void SetEliteModeTutorialState_IsKeptHereAndOnTheServer()
+		{
+			Env.play.SetEliteModeTutorialState(EliteModeTutorialState.Started);
+
+			Assert.Equal(EliteModeTutorialState.Started, State.eliteModeTutorialState);
+			var set = Assert.IsType<Cmd_setEliteModeTutorialState>(_sent.Single());
+			Engine.RunFrames(3);
+			Assert.True(set.response.IsOK);
+			Assert.Equal(EliteModeTutorialState.Started, Env.cgs.state.eliteModeTutorialState);
+		}
 	}
 }
