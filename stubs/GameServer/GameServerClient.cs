@@ -65,8 +65,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		/// <summary>
 		/// A new player's state from the catalogue's GameStateRef "initial": its currencies, level,
-		/// weapons, body skins and base unit set as held items (the player weapons and the first skin
-		/// also equipped), weapon upgrades on their weapons (an id that is no UpgradeRef is held as an item, as a bought one is), consumables as
+		/// weapons, body skins and base unit set as held items (the player weapons, the first skin
+		/// and the base unit set also equipped), weapon upgrades on their weapons (an id that is no UpgradeRef is held as an item, as a bought one is), consumables as
 		/// counts, completed missions and tutorial step.
 		/// </summary>
 		public static GameState CreateInitialState(IReference reference)
@@ -84,7 +84,10 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			inventory.equippedWeapons.AddRange(initial.GetWeapons().Where(w => reference.Find<PlayerWeaponRef>(w) != null));
 			inventory.equippedBodySkin = initial.GetBodySkins().FirstOrDefault();
 			if (!string.IsNullOrEmpty(initial.base_unit_set))
+			{
 				inventory.items.Add(initial.base_unit_set);
+				inventory.equippedBaseUnitSet = initial.base_unit_set;
+			}
 			foreach (var weapon in initial.GetWeaponUpgrades())
 			{
 				foreach (var upgradeId in weapon.Value)
