@@ -1,3 +1,4 @@
+// Part of the Unity engine stand-in: particle systems, which emit nothing and keep their simulated time.
 namespace UnityEngine
 {
 	// A particle system: nothing is emitted; it keeps its simulated time.
