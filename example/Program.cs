@@ -14,14 +14,7 @@ public static class Program
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
 
 		Application.dataPath = Path.Combine(AppContext.BaseDirectory, "Data");
-		Engine.AddScene("Boot", typeof(Boot));
-		Engine.AddScene("Menu", typeof(Zenmetor.ContractKiller3.ScreensManager),
-			root => Utils.LoadAndInstantiate("GUI/Menu/Prefabs/TopBoard").PlaceUnderAndApplyLayer(root.transform));
-		Engine.AddScene("Loader", typeof(Zenmetor.ContractKiller3.LevelLoader));
-		AddRoom("room_harbor_dock", "dock_nodes_a", "dock_nodes_b");
-		AddRoom("room_harbor_warehouse", "warehouse_nodes_a", "warehouse_nodes_boss");
-		AddRoom("room_harbor_vault", "vault_nodes_a");
-		AddRoom("room_refinery_tower", "tower_nodes_a", "tower_nodes_b");
+		FillSceneTable();
 
 		Application.LoadLevel(0);
 		Engine.RunFrames(frames);
@@ -29,6 +22,29 @@ public static class Program
 		Debug.Log(string.Format("Ran {0} frames ({1:0.0} s) to the scene {3}; saved play time: {2:0.0} s",
 			Time.frameCount, Time.realtimeSinceStartup, PlayerPrefs.GetFloat("timeInGame"), Application.loadedLevelName));
 		return 0;
+	}
+
+	/// <summary>
+	/// The scene table: scene 0 the boot, then the menu, the loader and the shipped missions' rooms.
+	/// </summary>
+	public static void FillSceneTable()
+	{
+		Engine.AddScene("Boot", typeof(Boot));
+		AddMenu("Menu");
+		Engine.AddScene("Loader", typeof(Zenmetor.ContractKiller3.LevelLoader));
+		AddRoom("room_harbor_dock", "dock_nodes_a", "dock_nodes_b");
+		AddRoom("room_harbor_warehouse", "warehouse_nodes_a", "warehouse_nodes_boss");
+		AddRoom("room_harbor_vault", "vault_nodes_a");
+		AddRoom("room_refinery_tower", "tower_nodes_a", "tower_nodes_b");
+	}
+
+	/// <summary>
+	/// The menu scene: the screens' root, with the top bar.
+	/// </summary>
+	public static void AddMenu(string name)
+	{
+		Engine.AddScene(name, typeof(Zenmetor.ContractKiller3.ScreensManager),
+			root => Utils.LoadAndInstantiate("GUI/Menu/Prefabs/TopBoard").PlaceUnderAndApplyLayer(root.transform));
 	}
 
 	/// <summary>

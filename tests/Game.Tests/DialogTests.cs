@@ -32,7 +32,7 @@ namespace Game.Tests
 		/// </summary>
 		internal static void LoadMenu()
 		{
-			AddMenu(Env.props.SKU.Runtime.MENU_SceneName);
+			Program.AddMenu(Env.props.SKU.Runtime.MENU_SceneName);
 			Application.LoadLevel(Env.props.SKU.Runtime.MENU_SceneName);
 			Engine.RunFrame();
 		}
