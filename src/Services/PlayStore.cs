@@ -47,21 +47,21 @@ namespace Services
 		}
 
 		/// <summary>
-		/// Wears the body skin.
+		/// Wears the body skin, then tells the server.
 		/// </summary>
 		public void EquipItem(string itemId, int inventoryIndex)
 		{
-			rules.gameState.Inventory.equippedBodySkin = itemId;
+			rules.EquipItem(itemId);
+			Env.cgs.SendCmd_equipItem(new Cmd_equipItem.Request.Parameters { itemId = itemId, inventoryIndex = inventoryIndex }, null);
 		}
 
 		/// <summary>
-		/// Makes the store item from its recipe's parts, which are used up.
+		/// Makes the store item from its recipe's parts, which are used up, then tells the server.
 		/// </summary>
 		public void CraftItem(StoreItemRef item)
 		{
-			foreach (var ingredient in item.craftRecipe.GetIngredients())
-				rules.gameState.Inventory.AddCount(ingredient.Key, -ingredient.Value);
-			rules.AddStoreItem(item, false, true, EventSource.Store, null);
+			rules.CraftItem(item);
+			Env.cgs.SendCmd_craftItem(new Cmd_craftItem.Request.Parameters { storeItemId = item.id }, null);
 		}
 
 		/// <summary>

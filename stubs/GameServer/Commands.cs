@@ -136,6 +136,35 @@ namespace Zenmetor.ContractKiller3.Game.Server
 	}
 
 	/// <summary>
+	/// Wears the item held at the inventory index.
+	/// </summary>
+	public class Cmd_equipItem : Cmd<Cmd_equipItem.Request.Parameters, CmdResponse>
+	{
+		public class Request
+		{
+			public class Parameters
+			{
+				public string itemId;
+				public int inventoryIndex;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Makes the store item from its recipe's parts.
+	/// </summary>
+	public class Cmd_craftItem : Cmd<Cmd_craftItem.Request.Parameters, CmdResponse>
+	{
+		public class Request
+		{
+			public class Parameters
+			{
+				public string storeItemId;
+			}
+		}
+	}
+
+	/// <summary>
 	/// Claims the Facebook invites' gifts; the client gives them on "OK".
 	/// </summary>
 	public class Cmd_fbReceive : Cmd<Cmd_fbReceive.Request.Parameters, Cmd_fbReceive.Response>

@@ -254,6 +254,24 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			});
 		}
 
+		public Cmd_equipItem SendCmd_equipItem(Cmd_equipItem.Request.Parameters parameters, Action<CmdResponse> callback)
+		{
+			return Send(new Cmd_equipItem(), parameters, callback, p =>
+			{
+				rules.EquipItem(p.itemId);
+				return new CmdResponse();
+			});
+		}
+
+		public Cmd_craftItem SendCmd_craftItem(Cmd_craftItem.Request.Parameters parameters, Action<CmdResponse> callback)
+		{
+			return Send(new Cmd_craftItem(), parameters, callback, p =>
+			{
+				rules.CraftItem(FindStoreItem(p.storeItemId));
+				return new CmdResponse();
+			});
+		}
+
 		/// <summary>
 		/// Gives the reward the mission holds for the outcome; a win also completes the mission.
 		/// </summary>

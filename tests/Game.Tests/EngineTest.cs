@@ -44,8 +44,8 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Runs frames until the condition holds, for work that a worker thread finishes; gives up
-		/// after ten seconds.
+		/// Runs frames until the condition holds, for work that a worker thread finishes; the test
+		/// fails when it does not hold within ten seconds.
 		/// </summary>
 		protected static void RunUntil(Func<bool> done)
 		{
@@ -55,6 +55,7 @@ namespace Game.Tests
 				Engine.RunFrame();
 				System.Threading.Thread.Sleep(1);
 			}
+			Assert.True(done(), "The condition did not hold within ten seconds.");
 		}
 
 		public void Dispose()

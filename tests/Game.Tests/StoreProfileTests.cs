@@ -382,6 +382,7 @@ namespace Game.Tests
 			Assert.True(Env.store.IsItemAvailable(stealth));
 			UICamera.Notify(buttons[0].gameObject, "OnClick", null);
 			Assert.Equal("skin_agent_stealth", inventory.GetEquippedBodySkin());
+			RunUntil(() => Env.cgs.rules.gameState.Inventory.GetEquippedBodySkin() == "skin_agent_stealth");
 			Assert.False(Env.store.IsItemAvailable(stealth));
 			Assert.Equal(500, Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc"));
 			Assert.True(skin.EquippedPlate.activeSelf && !skin.OrLabel.gameObject.activeSelf && refreshes == 1);
@@ -408,6 +409,7 @@ namespace Game.Tests
 			DialogTests.Tap(skin, "CraftButton");
 			Assert.True(inventory.HasBodySkin("skin_agent_ninja"));
 			Assert.Equal(0, inventory.GetCount("part_skin_ninja"));
+			RunUntil(() => Env.cgs.rules.gameState.Inventory.HasBodySkin("skin_agent_ninja"));
 			var store = (StoreScreen)ScreensManager.Instance.GetCurrentScreen();
 			Assert.Equal("store_skin_agent_ninja", (string)store.selectedItem.id);
 		}

@@ -556,6 +556,24 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
+		/// Wears the body skin.
+		/// </summary>
+		public void EquipItem(string itemId)
+		{
+			gameState.Inventory.equippedBodySkin = itemId;
+		}
+
+		/// <summary>
+		/// Makes the store item from its recipe's parts, which are used up.
+		/// </summary>
+		public void CraftItem(StoreItemRef item)
+		{
+			foreach (var ingredient in item.craftRecipe.GetIngredients())
+				gameState.Inventory.AddCount(ingredient.Key, -ingredient.Value);
+			AddStoreItem(item, false, true, EventSource.Store, null);
+		}
+
+		/// <summary>
 		/// The timer on the thing with the id; null when it has none.
 		/// </summary>
 		public WatchdogItem GetWatchdogItem(string id)
