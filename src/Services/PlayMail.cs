@@ -26,9 +26,22 @@ namespace Services
 			GiveVideoRewardsFrom(messages);
 		}
 
+		/// <summary>
+		/// A double-reward offer's video doubles the reward of the mission it was watched for;
+		/// any other offer's video gives the offer's reward.
+		/// </summary>
 		public void AddRewardFrom(IEnumerable<MailMessage> messages)
 		{
-			GiveVideoRewardsFrom(messages);
+			foreach (MailMessage message in messages)
+			{
+				if (reference.Find<Zenmetor.ContractKiller3.Model.CVAMissionDoubleRewardRef>(message.product) != null && !string.IsNullOrEmpty(doubleRewardCVAMissionId))
+				{
+					rules.GiveCVADoubleMissionReward(doubleRewardCVAMissionId);
+					doubleRewardCVAMissionId = null;
+				}
+				else
+					GiveVideoRewardsFrom(new[] { message });
+			}
 		}
 
 		private void GiveVideoRewardsFrom(IEnumerable<MailMessage> messages)

@@ -52,12 +52,6 @@ namespace UnityEngine
 			sceneContents[name] = content;
 		}
 
-		public static void ClearScenes()
-		{
-			scenes.Clear();
-			sceneContents.Clear();
-		}
-
 		public static void RunFrames(int count)
 		{
 			for (int i = 0; i < count; i++)

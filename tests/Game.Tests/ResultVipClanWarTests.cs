@@ -131,6 +131,10 @@ namespace Game.Tests
 			Tap(watched, "CVADoubleRewardButtons/WatchButton");
 			Assert.True(AAds_Wrapper.buttonCVAPressed);
 			Assert.Equal(MISSION, Env.play.doubleRewardCVAMissionId);
+			// The video's mail doubles the mission's currencies.
+			long sc = Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc");
+			GameMessenger.Get<MessageMailReceived>().Send(new[] { new zenmetor.Telbeto.MailMessage { subject = "CVAOffer", product = "cva_double_reward", quantity = 1 } });
+			Assert.Equal(sc + 500, Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc"));
 			Tap(watched, "CVADoubleRewardButtons/LeaveButton");
 			Tap(Open<MissionRewardDialog>().Single(), "ClaimButton");
 			Engine.RunFrames(3);

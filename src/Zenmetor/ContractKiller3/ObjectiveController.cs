@@ -27,10 +27,11 @@ namespace Zenmetor.ContractKiller3
 			objective.resultSet -= OnObjectiveResult;
 			Env.contextualTutorial.FinishMission();
 			bool win = objective.Result == ObjectiveResult.Success;
+			bool offerVideo = Env.videoAds.IsVideosAvailable();
 			if (PrototypeGame.Mission != null && PrototypeGame.Mission.IsPVP)
-				Env.play.FinishDuel(win, false, 0f);
+				Env.play.FinishDuel(win, offerVideo, 0f);
 			else
-				Env.play.FinishMission(win, false, 0f);
+				Env.play.FinishMission(win, offerVideo, 0f);
 		}
 	}
 }

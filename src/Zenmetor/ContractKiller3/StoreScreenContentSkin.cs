@@ -204,7 +204,7 @@ namespace Zenmetor.ContractKiller3
         {
             var bodySkinItemId = cse.item.id;
 
-            Inventory inventory = Env.play.rules.gameState.Inventory;
+            InventoryData inventory = Env.play.rules.gameState.Inventory;
             bool isOwned = inventory.HasBodySkin(bodySkinItemId);
             bool isEquipped = string.Equals(inventory.GetEquippedBodySkin(), bodySkinItemId);
 

@@ -26,7 +26,7 @@ namespace Zenmetor.ContractKiller3.Model
 		/// <summary>
 		/// The player's weapons of the type that the inventory holds.
 		/// </summary>
-		public static List<PlayerWeaponRef> GetListWeaponsOfType(IReference reference, Inventory inventory, WeaponType type)
+		public static List<PlayerWeaponRef> GetListWeaponsOfType(IReference reference, InventoryData inventory, WeaponType type)
 		{
 			var result = new List<PlayerWeaponRef>();
 			foreach (var itemId in inventory.items)
@@ -42,7 +42,7 @@ namespace Zenmetor.ContractKiller3.Model
 		/// The player's evolved weapon of the type (one holding an evolution tier upgrade) with the
 		/// most stars; null when none is evolved.
 		/// </summary>
-		public static PlayerWeaponRef GetMaxTierEvolvedWeaponOfType(IReference reference, WeaponType type, Inventory inventory)
+		public static PlayerWeaponRef GetMaxTierEvolvedWeaponOfType(IReference reference, WeaponType type, InventoryData inventory)
 		{
 			PlayerWeaponRef result = null;
 			foreach (var weapon in GetListWeaponsOfType(reference, inventory, type))
@@ -57,7 +57,7 @@ namespace Zenmetor.ContractKiller3.Model
 		/// <summary>
 		/// The base upgrades the inventory holds.
 		/// </summary>
-		public static List<BaseUpgradeRef> GetBaseUpgrades(IReference reference, Inventory inventory)
+		public static List<BaseUpgradeRef> GetBaseUpgrades(IReference reference, InventoryData inventory)
 		{
 			var result = new List<BaseUpgradeRef>();
 			foreach (var upgrades in inventory.upgrades.Values)
@@ -68,7 +68,7 @@ namespace Zenmetor.ContractKiller3.Model
 		/// <summary>
 		/// What the base upgrades the inventory holds add.
 		/// </summary>
-		public static long GetBasePower(IReference reference, Inventory inventory)
+		public static long GetBasePower(IReference reference, InventoryData inventory)
 		{
 			return GetBaseUpgrades(reference, inventory).Sum(upgrade => upgrade.power);
 		}
@@ -76,7 +76,7 @@ namespace Zenmetor.ContractKiller3.Model
 		/// <summary>
 		/// The power of the support drone the inventory holds; zero for none.
 		/// </summary>
-		public static long GetCurrentSupportDronePower(IReference reference, Inventory inventory)
+		public static long GetCurrentSupportDronePower(IReference reference, InventoryData inventory)
 		{
 			return GetSupportDronePower(reference, inventory.GetSupportDrone());
 		}

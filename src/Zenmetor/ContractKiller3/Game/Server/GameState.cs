@@ -16,7 +16,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// The player's balance of each currency, by currency id.
 		/// </summary>
 		public Dictionary<string, long> currencies = new Dictionary<string, long>();
-		public Inventory Inventory = new Inventory();
+		public InventoryData Inventory = new InventoryData();
 		public TutorialData TutorialData = new TutorialData();
 		public List<WatchdogItem> WatchdogItems = new List<WatchdogItem>();
 

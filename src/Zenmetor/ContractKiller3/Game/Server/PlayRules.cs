@@ -169,8 +169,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		/// <summary>
 		/// Once the challenge day (UTC shifted by challengeRefreshHoursOffset hours) has turned,
-		/// the new day starts with no challenges. now is the time the day is taken from;
-		/// serverNow, the server's, is when the count started.
+		/// the new day starts with no challenges; the day is taken from now.
 		/// </summary>
 		public void UpdateChallengesDay(DateTime now, DateTime serverNow)
 		{
@@ -183,8 +182,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// The level of the item for the experience: the highest of the levels of its kind whose
-		/// required experience is reached (as InventoryUtils.GetSupportDronePower); null for none.
+		/// The level for the experience: the highest of all the levels of type T whose required
+		/// experience is reached (as InventoryUtils.GetSupportDronePower); null for none.
 		/// </summary>
 		public T GetUpgradableLevelForXP<T>(EntityRef item, long xp) where T : EntityRef, IUpgradableLevelRef
 		{

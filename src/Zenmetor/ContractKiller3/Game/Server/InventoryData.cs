@@ -8,7 +8,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 	/// What the player holds. Each item's upgrades are kept by parameter: one upgrade per item
 	/// and parameter.
 	/// </summary>
-	public class Inventory
+	public class InventoryData
 	{
 		/// <summary>
 		/// The ids of the items held, in the order they came.
