@@ -42,20 +42,6 @@ public class ActionSequence : GameAction
 			current.TerminateIfRunning();
 	}
 
-	public override void Pause()
-	{
-		base.Pause();
-		if (_current != null)
-			_current.Pause();
-	}
-
-	public override void Resume()
-	{
-		base.Resume();
-		if (_current != null)
-			_current.Resume();
-	}
-
 	protected override void Release()
 	{
 		base.Release();

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using Compression;
-using Compression.LZ4Decoder;
 using Services;
 using UnityEngine;
 using Zenmetor.AOps;
@@ -73,7 +70,7 @@ public class Boot : MonoBehaviour
 	private void LoadReference()
 	{
 		EntityValuesSetterData.Init();
-		var op = Chaining.Chain(Chaining.Chain(Env.play.AssignReference(OpenConfigData(Application.dataPath + "/Config/Data/XML/CK3/reference.bin.lz4")),
+		var op = Chaining.Chain(Chaining.Chain(Env.play.AssignReference(TestReferenceLoading.GetConfigData(Application.dataPath + "/Config/Data/XML/CK3/reference.bin.lz4")),
 			_ => Env.play.CacheAllReferences()), _ => Env.play.RefreshAllReferences());
 		op.finished += () =>
 		{
@@ -123,18 +120,6 @@ public class Boot : MonoBehaviour
 		Env.deepLinking.StartProcessing();
 		Debug.Log("Boot: session started for " + response.playerId);
 		LevelLoader.LoadMenu();
-	}
-
-	/// <summary>
-	/// The file as it is, or decompressed when it starts with an LZ4 header.
-	/// </summary>
-	private static Stream OpenConfigData(string filename)
-	{
-		Stream stream = File.OpenRead(filename);
-		if (LZ4Header.ReadFromStream(stream) != null)
-			stream = new DecompressionStream(stream);
-		stream.Position = 0;
-		return stream;
 	}
 
 	private T Add<T>(T service) where T : Service

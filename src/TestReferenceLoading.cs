@@ -98,7 +98,7 @@ public class TestReferenceLoading : MonoBehaviour
 	/// Opens the file and wraps it in the LZ4 decompressor only when a header is read from it;
 	/// otherwise the raw stream is returned.
 	/// </summary>
-	private static Stream GetConfigData(string filename)
+	public static Stream GetConfigData(string filename)
 	{
 		Stream stream = File.OpenRead(filename);
 

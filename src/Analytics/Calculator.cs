@@ -10,8 +10,8 @@ namespace Analytics
 	/// </summary>
 	public static class Calculator
 	{
-		// Recorded by the navigation and the global events as they join; until then no origin and
-		// no rank.
+		// The origin is recorded by Navigate; the rank by the global events once they join, until
+		// then none.
 		private static string _originNavigation = string.Empty;
 		private static int _globalEventRank;
 
@@ -94,31 +94,26 @@ namespace Analytics
 			_navigation = name;
 		}
 
-		// The opponent of the fight being reported: their rating and the victory points they end
-		// it with; and the player's reward from it, while it is reported.
+		// The opponent of the fight being reported: their rating, which nothing records yet.
 		private static int _opponentRating;
-		private static int _opponentVP;
-		private static long _playerPVP_VPReward;
-		private static RewardData _playerPVPReward;
 
 		public static int GetOpponentRating()
 		{
 			return _opponentRating;
 		}
 
+		// The opponent's victory points and the player's reward from the fight: no event of this
+		// build reports them, so they are not kept.
 		public static void SetOpponentVP(int vp)
 		{
-			_opponentVP = vp;
 		}
 
 		public static void SetPlayerPVP_VPReward(long vp)
 		{
-			_playerPVP_VPReward = vp;
 		}
 
 		public static void SetPlayerPVPReward(RewardData reward)
 		{
-			_playerPVPReward = reward;
 		}
 	}
 }

@@ -6,12 +6,10 @@ namespace DLC
 	public class AssetBundlePack
 	{
 		/// <summary>
-		/// Where a pack stands: not on the device, coming down, or ready to load.
+		/// Where a pack stands: every pack of this build is ready to load.
 		/// </summary>
 		public enum Status
 		{
-			NotDownloaded,
-			Downloading,
 			Ready,
 		}
 	}

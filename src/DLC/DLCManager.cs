@@ -19,8 +19,8 @@ namespace DLC
 		private readonly HashSet<InternedString> _basePacks = new HashSet<InternedString>();
 
 		/// <summary>
-		/// Whether the initial pack (the content needed before any other) is in place; the download
-		/// that brings it sets it.
+		/// Whether the initial pack (the content needed before any other) is in place; this build
+		/// downloads no pack, so no download sets it.
 		/// </summary>
 		public bool InitialPackReady { get; set; }
 

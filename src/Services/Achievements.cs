@@ -11,11 +11,6 @@ namespace Services
 	{
 		private readonly List<KeyValuePair<AchievementType, string>> _pending = new List<KeyValuePair<AchievementType, string>>();
 
-		/// <summary>
-		/// The steps reported so far, in order.
-		/// </summary>
-		public readonly List<KeyValuePair<AchievementType, string>> reported = new List<KeyValuePair<AchievementType, string>>();
-
 		public void Process(AchievementType type, string value)
 		{
 			_pending.Add(new KeyValuePair<AchievementType, string>(type, value));
@@ -25,7 +20,6 @@ namespace Services
 		{
 			foreach (var step in _pending)
 				Debug.Log("Achievements: " + step.Key + " " + step.Value);
-			reported.AddRange(_pending);
 			_pending.Clear();
 		}
 	}

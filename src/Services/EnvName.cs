@@ -6,6 +6,5 @@ namespace Services
 	public enum EnvName
 	{
 		Production,
-		Development,
 	}
 }

@@ -14,23 +14,13 @@ namespace Services
 	public class GameAnalytics : Service
 	{
 		/// <summary>
-		/// The tutorial's events, held back while analytics is off during play.
+		/// The tutorial's held-back events: nothing in this build holds one back, so
+		/// TryProcessQueue has none to send.
 		/// </summary>
 		public class Tutorial
 		{
-			public readonly List<string> queue = new List<string>();
-			private readonly GameAnalytics _owner;
-
-			public Tutorial(GameAnalytics owner)
-			{
-				_owner = owner;
-			}
-
 			public void TryProcessQueue()
 			{
-				foreach (var e in queue)
-					_owner.Record(e);
-				queue.Clear();
 			}
 		}
 
@@ -97,7 +87,7 @@ namespace Services
 
 		public GameAnalytics()
 		{
-			tutorial = new Tutorial(this);
+			tutorial = new Tutorial();
 			deepLinking = new DeepLinking(this);
 			clanAnalytics = new ClanAnalytics(this);
 		}

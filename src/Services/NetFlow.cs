@@ -1,8 +1,7 @@
 namespace Services
 {
 	/// <summary>
-	/// Runs the game's network operations. The auto-resolver, which settles a failed operation
-	/// without asking the player, is turned off while a purchase runs.
+	/// Runs the game's network operations.
 	/// </summary>
 	public class NetFlow : Service
 	{
@@ -14,21 +13,16 @@ namespace Services
 			public abstract void Execute();
 		}
 
-		public bool autoResolverEnabled { get; private set; }
-
-		public NetFlow()
-		{
-			autoResolverEnabled = true;
-		}
-
+		/// <summary>
+		/// Each operation runs once as it is executed and none is settled later, so there is no
+		/// auto-resolver to turn off or on.
+		/// </summary>
 		public void DisableAutoResolver()
 		{
-			autoResolverEnabled = false;
 		}
 
 		public void EnableAutoResolver()
 		{
-			autoResolverEnabled = true;
 		}
 
 		/// <summary>

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace Services
 {
 	/// <summary>
@@ -8,19 +6,13 @@ namespace Services
 	/// </summary>
 	public class RewardEvents
 	{
-		private readonly Dictionary<FreeAdvertise.Source, string> _freeAdvertise = new Dictionary<FreeAdvertise.Source, string>();
-
 		/// <summary>
 		/// Whether a free-advertise event runs for the source; its description, else empty.
 		/// </summary>
 		public bool TestFreeAdvertise(FreeAdvertise.Source source, out string description)
 		{
-			if (!_freeAdvertise.TryGetValue(source, out description))
-			{
-				description = string.Empty;
-				return false;
-			}
-			return true;
+			description = string.Empty;
+			return false;
 		}
 	}
 }

@@ -16,8 +16,6 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		{
 			get { return GetType().Name.Replace("Cmd_", string.Empty); }
 		}
-
-		public bool IsAnswered { get; protected set; }
 	}
 
 	/// <summary>
@@ -33,7 +31,6 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		internal void Answer(TResponse answer)
 		{
 			response = answer;
-			IsAnswered = true;
 			if (OnResponse != null)
 				OnResponse(answer);
 		}

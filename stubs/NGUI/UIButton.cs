@@ -6,11 +6,9 @@ public class UIButtonColor : MonoBehaviour
 {
 	public enum State
 	{
-		Normal, Hover, Pressed, Disabled
+		Normal, Pressed, Disabled
 	}
 
-	public GameObject tweenTarget;
-	public Color hover = new Color(0.88f, 0.78f, 0.59f, 1f);
 	public Color pressed = new Color(0.72f, 0.64f, 0.48f, 1f);
 	public Color disabledColor = Color.grey;
 	Color mDefaultColor;
@@ -20,19 +18,18 @@ public class UIButtonColor : MonoBehaviour
 	public State state { get { return mState; } set { SetState(value, false); } }
 	public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
 
-	// The target widget (the tween target's, else this object's) takes the state's colour; the normal colour is the one it had first.
+	// The object's widget takes the state's colour; the normal colour is the one it had first.
 	public virtual void SetState(State state, bool instant)
 	{
 		mState = state;
-		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-		UIWidget w = go.GetComponent<UIWidget>();
+		UIWidget w = GetComponent<UIWidget>();
 		if (w == null) return;
 		if (!mHasDefault)
 		{
 			mDefaultColor = w.color;
 			mHasDefault = true;
 		}
-		w.color = state == State.Hover ? hover : (state == State.Pressed ? pressed : (state == State.Disabled ? disabledColor : mDefaultColor));
+		w.color = state == State.Pressed ? pressed : (state == State.Disabled ? disabledColor : mDefaultColor);
 	}
 
 	protected virtual void OnPress(bool isPressed)
@@ -90,13 +87,10 @@ public class UIButton : UIButtonColor
 
 public class UIToggle : MonoBehaviour
 {
-	public static UIToggle current;
-
-	public UIWidget activeSprite;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] bool mValue;
 
-	// A change shows or hides the active sprite and runs onChange.
+	// A change runs onChange.
 	public bool value
 	{
 		get
@@ -107,17 +101,7 @@ public class UIToggle : MonoBehaviour
 		{
 			if (mValue == value) return;
 			mValue = value;
-			if (activeSprite != null) activeSprite.alpha = value ? 1f : 0f;
-			UIToggle previous = current;
-			current = this;
-			try
-			{
-				EventDelegate.Execute(onChange);
-			}
-			finally
-			{
-				current = previous;
-			}
+			EventDelegate.Execute(onChange);
 		}
 	}
 

@@ -15,7 +15,6 @@ public class UILabel : UIWidget
 	public int fontSize { get { return mFontSize; } set { mFontSize = Mathf.Max(0, value); } }
 	public FontStyle fontStyle { get; set; }
 	public UIFont bitmapFont { get; set; }
-	public Font trueTypeFont { get; set; }
 	public Effect effectStyle { get; set; }
 	public Color effectColor { get; set; } = Color.black;
 	public Vector2 effectDistance { get; set; } = Vector2.one;

@@ -39,11 +39,6 @@ public class UIRoot : MonoBehaviour
 {
 	public static readonly List<UIRoot> list = new List<UIRoot>();
 
-	public int manualHeight = 1280;
-
-	public int activeHeight => manualHeight;
-	public float pixelSizeAdjustment => Screen.height <= 0 ? 1f : activeHeight / (float)Screen.height;
-
 	void OnEnable() => list.Add(this);
 	void OnDisable() => list.Remove(this);
 }

@@ -7,7 +7,6 @@ public class UIProgressBar : MonoBehaviour
 	public static UIProgressBar current;
 
 	public UIWidget foregroundWidget;
-	public UIWidget backgroundWidget;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] float mValue = 1f;
 

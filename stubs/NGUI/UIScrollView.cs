@@ -26,7 +26,6 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
-
 	void Awake() => StartPosition();
 
 	Vector3 StartPosition()

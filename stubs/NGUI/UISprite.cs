@@ -4,11 +4,9 @@ using UnityEngine;
 public class UISprite : UIWidget
 {
 	[SerializeField] string mSpriteName;
-	[SerializeField] float mFillAmount = 1f;
 
 	public UIAtlas atlas { get; set; }
 	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; MarkAsChanged(); } }
-	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
 
 	// The game's own addition to the sprite: changes the sprite; the size stays (the atlas holds no sprite sizes).
 	public void SetSpriteAndResize(string name) => spriteName = name;
@@ -41,12 +39,10 @@ public class UITexture : UIWidget
 
 public class UIAtlas : MonoBehaviour
 {
-	public Material spriteMaterial;
 }
 
 public class UIFont : MonoBehaviour
 {
 	public Font dynamicFont;
 	public UIAtlas atlas;
-	public int defaultSize = 16;
 }

@@ -5,7 +5,6 @@ public abstract class UIRect : MonoBehaviour
 {
 	public abstract float alpha { get; set; }
 	public Transform cachedTransform => transform;
-	public GameObject cachedGameObject => gameObject;
 
 	// Anchors are not laid out (there is no renderer): these keep the callers' calls harmless.
 	public virtual void ParentHasChanged()
@@ -71,14 +70,6 @@ public class UIWidget : UIRect
 	}
 
 	protected virtual void Awake()
-	{
-	}
-
-	protected virtual void OnStart()
-	{
-	}
-
-	protected virtual void Update()
 	{
 	}
 }

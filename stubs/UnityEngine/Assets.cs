@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: asset types (textures, materials, shaders, clips, text) holding plain state.
+// Part of the Unity engine stand-in: asset types (textures, fonts, materials, shaders, text) holding plain state.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -20,17 +20,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height) => (this.width, this.height) = (width, height);
 	}
 
-	public class AudioClip : Object
-	{
-		public float length { get; set; }
-	}
-
-	public class Sprite : Object
-	{
-		public Texture2D texture { get; set; }
-		public Rect rect { get; set; }
-	}
-
 	public enum FontStyle
 	{
 		Normal, Bold, Italic, BoldAndItalic
@@ -42,11 +31,6 @@ namespace UnityEngine
 		public void RequestCharactersInTexture(string characters, int size, FontStyle style)
 		{
 		}
-	}
-
-	public class Mesh : Object
-	{
-		public Bounds bounds { get; set; }
 	}
 
 	public class TextAsset : Object
@@ -79,8 +63,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
 		static readonly Dictionary<int, object> globals = new Dictionary<int, object>();
 
-		public bool isSupported => true;
-
 		// Any name gives a shader of that name, the same object each time.
 		public static Shader Find(string name)
 		{
@@ -105,12 +87,8 @@ namespace UnityEngine
 		}
 
 		static T Global<T>(int id) => globals.TryGetValue(id, out object v) && v is T ? (T)v : default(T);
-		public static void SetGlobalFloat(string name, float value) => globals[PropertyToID(name)] = value;
 		public static void SetGlobalFloat(int id, float value) => globals[id] = value;
 		public static float GetGlobalFloat(string name) => Global<float>(PropertyToID(name));
-		public static float GetGlobalFloat(int id) => Global<float>(id);
-		public static void SetGlobalVector(string name, Vector4 value) => globals[PropertyToID(name)] = value;
-		public static void SetGlobalColor(string name, Color value) => globals[PropertyToID(name)] = value;
 	}
 
 	public class Material : Object
@@ -124,14 +102,10 @@ namespace UnityEngine
 		{
 			shader = source.shader;
 			name = source.name;
-			renderQueue = source.renderQueue;
 			CopyPropertiesFromMaterial(source);
 		}
 
 		public Shader shader { get; set; }
-		public int renderQueue { get; set; } = 2000;
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public string[] shaderKeywords { get { return keywords.ToArray(); } set { keywords.Clear(); keywords.AddRange(value ?? new string[0]); } }
 
 		public void CopyPropertiesFromMaterial(Material source)
@@ -143,25 +117,13 @@ namespace UnityEngine
 			shaderKeywords = source.shaderKeywords;
 		}
 
-		public void EnableKeyword(string keyword)
-		{
-			if (!keywords.Contains(keyword)) keywords.Add(keyword);
-		}
-
-		public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-		public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
-		// True once the property has been set: there is no shader source to ask.
-		public bool HasProperty(string name) => properties.ContainsKey(Shader.PropertyToID(name));
 		public string GetTag(string tag, bool searchFallbacks, string defaultValue = "") => defaultValue;
 		T Get<T>(string name, T fallback) => properties.TryGetValue(Shader.PropertyToID(name), out object v) && v is T ? (T)v : fallback;
 		public void SetFloat(string name, float value) => properties[Shader.PropertyToID(name)] = value;
-		public void SetFloat(int id, float value) => properties[id] = value;
 		public float GetFloat(string name) => Get(name, 0f);
 		public void SetColor(string name, Color value) => properties[Shader.PropertyToID(name)] = value;
 		public Color GetColor(string name) => Get(name, Color.white);
 		public void SetVector(string name, Vector4 value) => properties[Shader.PropertyToID(name)] = value;
 		public Vector4 GetVector(string name) => Get(name, Vector4.zero);
-		public void SetTexture(string name, Texture value) => properties[Shader.PropertyToID(name)] = value;
-		public Texture GetTexture(string name) => Get<Texture>(name, null);
 	}
 }

@@ -19,11 +19,7 @@ namespace UnityEngine
 
 		public static Color white => new Color(1f, 1f, 1f);
 		public static Color black => new Color(0f, 0f, 0f);
-		public static Color clear => new Color(0f, 0f, 0f, 0f);
 		public static Color red => new Color(1f, 0f, 0f);
-		public static Color green => new Color(0f, 1f, 0f);
-		public static Color blue => new Color(0f, 0f, 1f);
-		public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f);
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 		public static Color grey => gray;
 		public static Color Lerp(Color x, Color y, float t) => Vector4.Lerp(x, y, t);

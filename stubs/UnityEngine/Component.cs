@@ -66,10 +66,6 @@ namespace UnityEngine
 		internal bool started;
 		internal bool enabledState;
 
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message) => Debug.Log(message);
-
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
 
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -87,10 +83,5 @@ namespace UnityEngine
 		public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 
 		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, 0f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-		public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-		public bool IsInvoking() => Engine.invokes.Exists(i => ReferenceEquals(i.owner, this));
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName);
 	}
 }

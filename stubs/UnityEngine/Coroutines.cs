@@ -1,5 +1,4 @@
 // Part of the Unity engine stand-in: coroutine handles and the objects a coroutine may yield.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -39,47 +38,7 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-	}
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-
-		public void Reset()
-		{
-		}
-	}
-
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) => until = Time.realtimeSinceStartup + time;
-		public override bool keepWaiting => Time.realtimeSinceStartup + 1E-05f < until;
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
-		public override bool keepWaiting => !predicate();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
-		public override bool keepWaiting => predicate();
 	}
 }

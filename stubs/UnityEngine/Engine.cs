@@ -15,7 +15,6 @@ namespace UnityEngine
 			public float at;
 			public int level;
 			public bool additive;
-			public AsyncOperation op;
 		}
 
 		internal class InvokeEntry
@@ -39,10 +38,7 @@ namespace UnityEngine
 		const float Slack = 1E-05f;
 
 		public static float frameDuration = 1f / 30f;
-		public static bool quitRequested { get; internal set; }
 		public static void Pause(bool paused) => SendToAll("OnApplicationPause", paused);
-		public static void Focus(bool focused) => SendToAll("OnApplicationFocus", focused);
-		public static void Quit() => SendToAll("OnApplicationQuit", null);
 		public static void AddScene(string name, Type rootComponent) => scenes.Add(new KeyValuePair<string, Type>(name, rootComponent));
 
 		// A scene whose root also gets the objects that the content adds, before the root component wakes (the scene's own objects).
@@ -87,18 +83,8 @@ namespace UnityEngine
 				RunDestroys();
 				foreach (Pending l in loads.ToArray())
 				{
-					if (l.op != null && !l.op.allowSceneActivation)
-					{
-						l.op.progress = 0.9f;
-						continue;
-					}
 					loads.Remove(l);
 					DoLoad(l.level, l.additive);
-					if (l.op != null)
-					{
-						l.op.progress = 1f;
-						l.op.isDone = true;
-					}
 				}
 			}
 			finally
@@ -127,7 +113,7 @@ namespace UnityEngine
 			Shader.ClearGlobals();
 			PlayerPrefs.Reload();
 			Time.Clear();
-			(frameDuration, quitRequested, Application.loadedLevel, Application.loadedLevelName) = (1f / 30f, false, 0, "");
+			(frameDuration, Application.loadedLevel, Application.loadedLevelName) = (1f / 30f, 0, "");
 		}
 
 		static void SendToAll(string message, object arg)
@@ -299,7 +285,7 @@ namespace UnityEngine
 					continue;
 				}
 				object y = top.Current;
-				if (y is IEnumerator && !(y is CustomYieldInstruction))
+				if (y is IEnumerator)
 				{
 					co.stack.Add((IEnumerator)y);
 					continue;
@@ -317,8 +303,6 @@ namespace UnityEngine
 			if (Time.frameCount < co.resumeFrame) return false;
 			if (w is WaitForSeconds) return Time.time + Slack >= co.until;
 			if (w is Coroutine) return ((Coroutine)w).done;
-			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
-			if (w is CustomYieldInstruction) return !((CustomYieldInstruction)w).keepWaiting;
 			return true;
 		}
 
@@ -438,9 +422,6 @@ namespace UnityEngine
 			invokes.RemoveAll(i => ReferenceEquals(i.owner, b));
 		}
 
-		internal static int SceneCount => scenes.Count;
-		internal static bool LoadPending => loads.Count > 0;
-
 		internal static int SceneIndex(string name)
 		{
 			int index = scenes.FindIndex(s => s.Key == name);
@@ -448,18 +429,18 @@ namespace UnityEngine
 			return index < 0 ? int.MinValue : index;
 		}
 
-		// Takes place at the end of the frame, or at once outside a frame (an asynchronous load, or one asked for during a load, waits for a frame's end);
+		// Takes place at the end of the frame, or at once outside a frame (one asked for during a load waits for a frame's end);
 		// as at a frame's end, the objects destroyed before it go first.
-		internal static void RequestLoad(int index, bool additive, AsyncOperation op)
+		internal static void RequestLoad(int index, bool additive)
 		{
 			if (index == int.MinValue) return;
 			if (index < 0 || index >= scenes.Count) Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the scene table (Engine.AddScene).");
-			else if (!inFrame && !loading && op == null)
+			else if (!inFrame && !loading)
 			{
 				RunDestroys();
 				DoLoad(index, additive);
 			}
-			else loads.Add(new Pending { level = index, additive = additive, op = op });
+			else loads.Add(new Pending { level = index, additive = additive });
 		}
 
 		static void DoLoad(int index, bool additive)

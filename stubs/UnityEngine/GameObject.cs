@@ -77,10 +77,7 @@ namespace UnityEngine
 			// The components it requires come first, as in Unity.
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-				{
-					if (t != null && GetComponent(t) == null) AddComponent(t);
-				}
+				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
@@ -163,9 +160,5 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => First(FindGameObjectsWithTag(tag));
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects().FindAll(go => go.tag == tag).ToArray();
 	}
 }

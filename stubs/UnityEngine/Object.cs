@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal bool dying;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public int GetInstanceID() => instanceId;
 
 		internal Object ShallowCopy()
 		{
@@ -42,7 +41,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t) => Engine.ScheduleDestroy(obj, t);
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
-		public static void DestroyObject(Object obj) => Destroy(obj);
 
 		// Marks the root of the object's hierarchy.
 		public static void DontDestroyOnLoad(Object target)

@@ -72,10 +72,7 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
 		public static void SetInt(string key, int value) => Change(d => d[key] = value);
 		public static void SetFloat(string key, float value) => Change(d => d[key] = value);
-		public static void SetString(string key, string value) => Change(d => d[key] = value ?? "");
 		public static bool HasKey(string key) => Get<object>(key, null) != null;
-		public static void DeleteKey(string key) => Change(d => d.Remove(key ?? ""));
-		public static void DeleteAll() => Change(d => d.Clear());
 
 		public static void Save()
 		{

@@ -103,20 +103,6 @@ namespace UnityEngine
 			return Normalize(Add(Mul(a, 1f - t), Mul(b, Dot(a, b) < 0f ? -t : t)));
 		}
 
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float d = Dot(a, b);
-			if (d < 0f)
-			{
-				b = Mul(b, -1f);
-				d = -d;
-			}
-			if (d > 0.9995f) return Lerp(a, b, t);
-			float th = (float)Math.Acos(d), sin = (float)Math.Sin(th);
-			return Add(Mul(a, (float)Math.Sin((1f - t) * th) / sin), Mul(b, (float)Math.Sin(t * th) / sin));
-		}
-
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(

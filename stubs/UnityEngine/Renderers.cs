@@ -10,8 +10,6 @@ namespace UnityEngine
 		bool instanced;
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
-		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 		public Material sharedMaterial { get { return shared.FirstOrDefault(); } set { sharedMaterials = new[] { value }.Concat(shared.Skip(1)).ToArray(); } }
 		public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])(value ?? new Material[0]).Clone(); instanced = false; } }
 		public Material material { get { return materials.FirstOrDefault(); } set { sharedMaterial = value; instanced = true; } }
@@ -41,7 +39,6 @@ namespace UnityEngine
 	{
 		public Transform[] bones { get; set; } = new Transform[0];
 		public Transform rootBone { get; set; }
-		public Mesh sharedMesh { get; set; }
 	}
 
 	public class Collider : Component
@@ -61,17 +58,10 @@ namespace UnityEngine
 	{
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float orthographicSize { get; set; } = 5f;
-		public bool orthographic { get; set; }
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public float aspect => Screen.width / (float)Screen.height;
 		public static Camera main => allCameras.FirstOrDefault(c => c.tag == "MainCamera");
 		public static Camera[] allCameras => FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
 		public Vector3 WorldToScreenPoint(Vector3 p) => p;
 		public Vector3 ScreenToWorldPoint(Vector3 p) => p;
 		public Vector3 WorldToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-		public Vector3 ViewportToWorldPoint(Vector3 p) => new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
 	}
 }

@@ -16,7 +16,7 @@ namespace UnityEngine
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1f };
+		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
 
 		// GameObject, Object and component types get the prefab; other types a blank asset (TextAsset: the file's text, if any).
 		public static Object Load(string path, Type type)

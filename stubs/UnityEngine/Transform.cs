@@ -32,14 +32,8 @@ namespace UnityEngine
 		static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
 		public Vector3 TransformPoint(Vector3 p) => rotation * Vector3.Scale(lossyScale, p) + position;
 		public Vector3 InverseTransformPoint(Vector3 p) => Divide(Quaternion.Inverse(rotation) * (p - position), lossyScale);
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public void Translate(Vector3 translation) => position += TransformDirection(translation);
 		public void Rotate(Vector3 eulerAngles) => localRotation = localRotation * Quaternion.Euler(eulerAngles);
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void LookAt(Transform target) => LookAt(target.position);
-		public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
-		public void SetParent(Transform p) => SetParent(p, true);
 
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -87,24 +81,5 @@ namespace UnityEngine
 		}
 
 		public Transform FindChild(string path) => Find(path);
-		public int GetSiblingIndex() => SiblingList()?.IndexOf(this) ?? 0;
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-		public void SetSiblingIndex(int index)
-		{
-			List<Transform> list = SiblingList();
-			if (list == null) return;
-			list.Remove(this);
-			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in children.ToArray())
-			{
-				child.SetParent(null, true);
-			}
-		}
 	}
 }

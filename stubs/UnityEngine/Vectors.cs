@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static Vector2 one => new Vector2(1f, 1f);
 		public static Vector2 up => new Vector2(0f, 1f);
 		public static Vector2 down => new Vector2(0f, -1f);
-		public static Vector2 left => new Vector2(-1f, 0f);
 		public static Vector2 right => new Vector2(1f, 0f);
 		public float sqrMagnitude => x * x + y * y;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
@@ -56,10 +55,8 @@ namespace UnityEngine
 		public static Vector3 one => new Vector3(1f, 1f, 1f);
 		public static Vector3 up => new Vector3(0f, 1f, 0f);
 		public static Vector3 down => new Vector3(0f, -1f, 0f);
-		public static Vector3 left => new Vector3(-1f, 0f, 0f);
 		public static Vector3 right => new Vector3(1f, 0f, 0f);
 		public static Vector3 forward => new Vector3(0f, 0f, 1f);
-		public static Vector3 back => new Vector3(0f, 0f, -1f);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 		public Vector3 normalized => magnitude > 1E-05f ? this / magnitude : zero;

@@ -21,7 +21,6 @@ namespace Game.Tests
 		private static string Text(Component root, string path) { return DialogTests.Text(root, path); }
 		private static string Text(LabelLocalization label) { return label.label.text; }
 		private static long HC() { return Env.play.rules.GetCurrencyRules().GetCurrencyAmount("hc"); }
-		private static IAPRef Iap(string id) { return Env.play.reference.Get<IAPRef>(id); }
 
 		private static List<T> Shown<T>(UIGrid grid) where T : Component
 		{

@@ -22,7 +22,7 @@ namespace Game.Tests
 			return Env.play.reference.Get<T>(id);
 		}
 
-		private static string[] Ids(IEnumerable<EntityRef> records)
+		internal static string[] Ids(IEnumerable<EntityRef> records)
 		{
 			return records.Select(r => (string)r.id).ToArray();
 		}

@@ -31,11 +31,6 @@ namespace Game.Tests
 			return _reference.Get<T>(id);
 		}
 
-		private static string[] Ids(IEnumerable<EntityRef> records)
-		{
-			return records.Select(r => (string)r.id).ToArray();
-		}
-
 		[Fact]
 		public void StoreOffer_IsLinkedToItsItemAndRecipeWithTheSegmentOverridesApplied()
 		{
@@ -70,8 +65,8 @@ namespace Game.Tests
 			// Every offer that sells an upgrade is linked back once, however often it refreshes.
 			var upgrade = Get<WeaponUpgradeEntityRef>("upgrade_assault_02_scope");
 			scope.Refresh();
-			Assert.Equal(new[] { "store_upgrade_assault_02_scope", "store_upgrade_assault_02_scope_bundle" }, Ids(upgrade.upgradeStoreItems));
-			Assert.Equal(new[] { "store_upgrade_assault_02_barrel" }, Ids(Get<WeaponUpgradeEntityRef>("upgrade_assault_02_barrel").upgradeStoreItems));
+			Assert.Equal(new[] { "store_upgrade_assault_02_scope", "store_upgrade_assault_02_scope_bundle" }, CatalogueMissionTests.Ids(upgrade.upgradeStoreItems));
+			Assert.Equal(new[] { "store_upgrade_assault_02_barrel" }, CatalogueMissionTests.Ids(Get<WeaponUpgradeEntityRef>("upgrade_assault_02_barrel").upgradeStoreItems));
 
 			scope.visibility = "always";
 			Assert.Throws<ArgumentException>(() => scope.Refresh());
@@ -85,7 +80,7 @@ namespace Game.Tests
 
 			// The common group holds an empty drop and a disabled one besides the energy.
 			Assert.Equal(new InternedString[] { "store_energy_refill_large" }, Get<ScoreRewardRef>("reward_score_bronze").storeItems);
-			Assert.Equal(new[] { "reward_score_bronze", "reward_score_gold" }, Ids(Get<ChaseItemsRef>("chase_weekly_01").rewards));
+			Assert.Equal(new[] { "reward_score_bronze", "reward_score_gold" }, CatalogueMissionTests.Ids(Get<ChaseItemsRef>("chase_weekly_01").rewards));
 		}
 
 		[Fact]
@@ -131,7 +126,7 @@ namespace Game.Tests
 		public void TierCoefficients_AreSortedByTierWithTheirInflationAndOverrides()
 		{
 			var first = Get<TierCoefficientsRef>("tier_coeff_1");
-			Assert.Equal(new[] { "tier_coeff_1", "tier_coeff_2", "tier_coeff_3" }, Ids(TierCoefficientsRef.GetAllSorted()));
+			Assert.Equal(new[] { "tier_coeff_1", "tier_coeff_2", "tier_coeff_3" }, CatalogueMissionTests.Ids(TierCoefficientsRef.GetAllSorted()));
 			Assert.Equal(new[] { "sc:1", "hc:80" }, first.inflationCoefficients.Select(c => c.currencyId + ":" + c.ratio));
 			Assert.Equal(1.35f, Get<TierCoefficientsRef>("tier_coeff_2").Get_coeffA());
 			Assert.Equal(400f, Get<TierCoefficientsRef>("tier_coeff_3").Get_coeffB());

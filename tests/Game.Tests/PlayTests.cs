@@ -27,7 +27,7 @@ namespace Game.Tests
 			get { return Env.play.rules.gameState; }
 		}
 
-		private static StoreItemRef StoreItem(string id)
+		internal static StoreItemRef StoreItem(string id)
 		{
 			return Env.play.reference.Get<StoreItemRef>(id);
 		}

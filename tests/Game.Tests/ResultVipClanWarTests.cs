@@ -20,7 +20,7 @@ namespace Game.Tests
 
 		private readonly List<MessageGame.Type> _messages = new List<MessageGame.Type>();
 
-		public void OnMessageGame(MessageGame.Type type)
+		void MessageGame.ISubscriber.OnMessageGame(MessageGame.Type type)
 		{
 			_messages.Add(type);
 		}
@@ -43,11 +43,6 @@ namespace Game.Tests
 		{
 			UICamera.Notify(go, "OnClick", null);
 			Engine.RunFrame();
-		}
-
-		private static void Tap(Component root, string path)
-		{
-			Tap(root.transform.Find(path).gameObject);
 		}
 
 		private static T[] Open<T>() where T : Object
@@ -79,11 +74,6 @@ namespace Game.Tests
 			return Object.FindObjectOfType<ResultPVEDialog>();
 		}
 
-		private static StoreItemRef Item(string id)
-		{
-			return Env.play.reference.Get<StoreItemRef>(id);
-		}
-
 		[Fact]
 		public void MissionEnd_RunsFromTheServerReplyThroughTheResultAndRewardDialogsToTheLevelEnd()
 		{
@@ -108,7 +98,7 @@ namespace Game.Tests
 			Tap(dialog.ClaimButton);
 			Assert.Single(Open<MissionRewardDialog>());
 
-			Tap(reward, "ClaimButton");
+			DialogTests.Tap(reward, "ClaimButton");
 			Engine.RunFrames(3);
 			Assert.True(dialog == null);
 			Assert.False(DialogWait.IsShown);
@@ -121,22 +111,22 @@ namespace Game.Tests
 			AAds_Wrapper.readyZones.Add("vz_double_reward_production");
 			var declined = FinishMission(true, true);
 			Assert.True(declined.CVADoubleRewardButtons.activeSelf && !declined.ClaimButton.activeSelf);
-			Tap(declined, "CVADoubleRewardButtons/LeaveButton");
-			Tap(Open<MissionRewardDialog>().Single(), "ClaimButton");
+			DialogTests.Tap(declined, "CVADoubleRewardButtons/LeaveButton");
+			DialogTests.Tap(Open<MissionRewardDialog>().Single(), "ClaimButton");
 			Engine.RunFrames(3);
 			Assert.Contains("Clear_CVA_AD", Env.gameAnalytics.events);
 
 			Env.gameAnalytics.events.Clear();
 			var watched = FinishMission(true, true);
-			Tap(watched, "CVADoubleRewardButtons/WatchButton");
+			DialogTests.Tap(watched, "CVADoubleRewardButtons/WatchButton");
 			Assert.True(AAds_Wrapper.buttonCVAPressed);
 			Assert.Equal(MISSION, Env.play.doubleRewardCVAMissionId);
 			// The video's mail doubles the mission's currencies.
 			long sc = Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc");
 			GameMessenger.Get<MessageMailReceived>().Send(new[] { new zenmetor.Telbeto.MailMessage { subject = "CVAOffer", product = "cva_double_reward", quantity = 1 } });
 			Assert.Equal(sc + 500, Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc"));
-			Tap(watched, "CVADoubleRewardButtons/LeaveButton");
-			Tap(Open<MissionRewardDialog>().Single(), "ClaimButton");
+			DialogTests.Tap(watched, "CVADoubleRewardButtons/LeaveButton");
+			DialogTests.Tap(Open<MissionRewardDialog>().Single(), "ClaimButton");
 			Engine.RunFrames(3);
 			Assert.True(watched == null);
 			Assert.DoesNotContain("Clear_CVA_AD", Env.gameAnalytics.events);
@@ -166,7 +156,7 @@ namespace Game.Tests
 			Assert.Equal("Loot", Text(drop.Title));
 			Assert.Equal(3, drop.Rewards.plates.Count);
 			Assert.Empty(Open<CraftPartRewardDialog>());
-			Tap(drop, "ClaimButton");
+			DialogTests.Tap(drop, "ClaimButton");
 			foreach (var label in new[] { "Next", "Claim" })
 			{
 				var part = Open<CraftPartRewardDialog>().Single();
@@ -211,7 +201,7 @@ namespace Game.Tests
 			Assert.StartsWith("01:00:", Text(level.Timer.Label));
 			Assert.True(level.WeaponBlock.activeSelf && level.Exclusive.activeSelf && !level.Amount.gameObject.activeSelf);
 			Assert.Equal("100", Text(level.Power));
-			Tap(level, "ViewEventButton");
+			DialogTests.Tap(level, "ViewEventButton");
 			Assert.True(level == null);
 			Assert.IsType<VIPEventScreen>(ScreensManager.Instance.GetCurrentScreen());
 
@@ -225,19 +215,19 @@ namespace Game.Tests
 		public void VIPRewardDialog_ClaimOpensTheStoreOnASingleWeaponUnlessTheMysteryBoxIsOpen()
 		{
 			DialogTests.LoadMenu();
-			var weapon = new List<StoreItemRef> { Item("store_weapon_assault_m4") };
+			var weapon = new List<StoreItemRef> { PlayTests.StoreItem("store_weapon_assault_m4") };
 			var dialog = VIPEventRewardDialog.Create(5000, weapon, true);
 			Assert.Equal("You have spent 5000 gold!", Text(dialog.Message));
 			Assert.Equal("store_weapon_assault_m4", (string)dialog.RewardForRank.plates.Single().item.id);
 			CustomAndroidUtils.isMysteryBoxActive = true;
-			Tap(dialog, "ClaimButton");
+			DialogTests.Tap(dialog, "ClaimButton");
 			Assert.True(dialog == null && ScreensManager.Instance.GetCurrentScreen() == null);
 
 			CustomAndroidUtils.isMysteryBoxActive = false;
-			Tap(VIPEventRewardDialog.Create(5000, new List<StoreItemRef> { weapon[0], Item("store_energy_refill_small") }, true), "ClaimButton");
-			Tap(VIPEventRewardDialog.Create(5000, weapon, false), "ClaimButton");
+			DialogTests.Tap(VIPEventRewardDialog.Create(5000, new List<StoreItemRef> { weapon[0], PlayTests.StoreItem("store_energy_refill_small") }, true), "ClaimButton");
+			DialogTests.Tap(VIPEventRewardDialog.Create(5000, weapon, false), "ClaimButton");
 			Assert.Null(ScreensManager.Instance.GetCurrentScreen());
-			Tap(VIPEventRewardDialog.Create(5000, weapon, true), "ClaimButton");
+			DialogTests.Tap(VIPEventRewardDialog.Create(5000, weapon, true), "ClaimButton");
 			Assert.IsType<StoreScreen>(ScreensManager.Instance.GetCurrentScreen());
 			Assert.Equal("category_assault_rifles", (string)Env.play.GetStoreCategoryForWeaponType(WeaponType.Assault).id);
 		}

@@ -5,36 +5,23 @@ using Zenmetor.Localization;
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
-	/// The player's base as it stands: the base upgrades it has, and the level of its player.
+	/// The player's base as it stands: the base upgrades it has.
 	/// </summary>
 	public class BaseDescriptor
 	{
 		public readonly List<BaseUpgradeRef> upgrades;
 
 		/// <summary>
-		/// The base's room set and unit set; empty when not known.
+		/// The room set, unit set and level are given by the callers; nothing reads them.
 		/// </summary>
-		public readonly string roomSet = string.Empty;
-		public readonly string unitSet = string.Empty;
-
-		public readonly int level;
-
 		public BaseDescriptor(string roomSet, string unitSet, List<BaseUpgradeRef> upgrades, int level)
 			: this(roomSet, unitSet, upgrades)
 		{
-			this.level = level;
-		}
-
-		public BaseDescriptor(List<BaseUpgradeRef> upgrades)
-		{
-			this.upgrades = upgrades;
 		}
 
 		public BaseDescriptor(string roomSet, string unitSet, List<BaseUpgradeRef> upgrades)
-			: this(upgrades)
 		{
-			this.roomSet = roomSet;
-			this.unitSet = unitSet;
+			this.upgrades = upgrades;
 		}
 
 		/// <summary>

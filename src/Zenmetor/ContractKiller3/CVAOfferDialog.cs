@@ -22,8 +22,6 @@ namespace Zenmetor.ContractKiller3
 		public LabelLocalization Reward;
 
 		[HideInInspector]
-		public CVAOfferRef offer;
-		[HideInInspector]
 		public DialogType type;
 
 		private Action _onClose;
@@ -31,7 +29,6 @@ namespace Zenmetor.ContractKiller3
 		public static CVAOfferDialog Create(CVAOfferRef offer, DialogType type, Action onClose = null)
 		{
 			CVAOfferDialog dialog = ModalDialog.CreateFrom(RESOURCE_PATH) as CVAOfferDialog;
-			dialog.offer = offer;
 			dialog.type = type;
 			dialog._onClose = onClose;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using UnityEngine;
 
 namespace Zenmetor.ContractKiller3
 {
@@ -14,18 +13,12 @@ namespace Zenmetor.ContractKiller3
 		/// </summary>
 		public static void ExecuteAfterSeconds(Action action, float seconds)
 		{
-			Env.coroutineStarter.StartCoroutine(AfterSeconds(action, seconds));
+			Env.coroutineStarter.StartCoroutine(CoroutineUtils.WaitFor(seconds, action));
 		}
 
 		public static void ExecuteAfterFrames(Action action, int frames)
 		{
 			Env.coroutineStarter.StartCoroutine(AfterFrames(action, frames));
-		}
-
-		private static IEnumerator AfterSeconds(Action action, float seconds)
-		{
-			yield return new WaitForSeconds(seconds);
-			action();
 		}
 
 		private static IEnumerator AfterFrames(Action action, int frames)

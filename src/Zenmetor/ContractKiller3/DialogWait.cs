@@ -8,21 +8,21 @@ namespace Zenmetor.ContractKiller3
 	/// </summary>
 	public static class DialogWait
 	{
-		public static int shownCount { get; private set; }
+		private static int _shownCount;
 
 		public static bool IsShown
 		{
-			get { return shownCount > 0; }
+			get { return _shownCount > 0; }
 		}
 
 		public static void ShowModal()
 		{
-			shownCount++;
+			_shownCount++;
 		}
 
 		public static void HideModal()
 		{
-			shownCount = Mathf.Max(0, shownCount - 1);
+			_shownCount = Mathf.Max(0, _shownCount - 1);
 		}
 	}
 }

@@ -20,6 +20,5 @@ namespace Zenmetor.ContractKiller3
 			_fakeMin = fakeMin;
 			_fakeMax = fakeMax;
 		}
-
 	}
 }

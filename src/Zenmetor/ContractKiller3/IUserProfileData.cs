@@ -5,7 +5,7 @@ namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
 	/// What a player's profile shows: the equipped weapons with their powers, the base, the body
-	/// skin, the support drone, traps and robots. The local player's comes from the game state,
+	/// skin, the support drone and traps. The local player's comes from the game state,
 	/// another player's from the server's getPlayerStats reply.
 	/// </summary>
 	public interface IUserProfileData
@@ -19,10 +19,8 @@ namespace Zenmetor.ContractKiller3
 		string GetBaseRoomSetId();
 		string GetEquippedBodySkinId();
 		SupportDroneData64 GetDroneData();
-		IEnumerable<SupportDroneWeaponData64> GetDroneEquippedWeapons();
 		bool GetBan();
 		long GetPersonalContributionExp();
 		int GetTrapLevel(string trapId);
-		Dictionary<string, int> GetRobots();
 	}
 }

@@ -3,16 +3,12 @@ using UnityEngine;
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
-	/// Fades the weapon model: it holds the model's renderers, taken when it is set up.
+	/// Fades the weapon model.
 	/// </summary>
 	public class PlayerWeaponTransparencyController : MonoBehaviour
 	{
-		private Renderer[] _renderers;
-
 		public void Init()
 		{
-			_renderers = GetComponentsInChildren<Renderer>(true);
 		}
-
 	}
 }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
@@ -12,14 +10,8 @@ namespace Zenmetor.ContractKiller3
 		/// </summary>
 		public static Mission Mission;
 
-		/// <summary>
-		/// When the last level's build started, in seconds since startup.
-		/// </summary>
-		public static float LevelLoadStartTime { get; private set; }
-
 		public static void RecordLevelLoadStart()
 		{
-			LevelLoadStartTime = Time.realtimeSinceStartup;
 		}
 	}
 }

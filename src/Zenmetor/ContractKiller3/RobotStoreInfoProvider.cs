@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Zenmetor.ContractKiller3.Game;
 using Zenmetor.ContractKiller3.Model;
 using Zenmetor.Localization;
 
@@ -69,7 +70,8 @@ namespace Zenmetor.ContractKiller3
 
 		public long GetItemMaxPower()
 		{
-			return _robot.robotEvolves.Count == 0 ? _robot.power : _robot.robotEvolves[_robot.robotEvolves.Count - 1].power;
+			RobotEvolveRef last = ClientRobotRules.GetMaxEvolveRef(_robot);
+			return last == null ? _robot.power : last.power;
 		}
 
 		/// <summary>

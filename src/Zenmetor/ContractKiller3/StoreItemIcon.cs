@@ -14,14 +14,8 @@ namespace Zenmetor.ContractKiller3
 	{
 		private GameObject _icon;
 
-		/// <summary>
-		/// Whether the item's category mark is left off the icon.
-		/// </summary>
-		public bool categoryHidden { get; private set; }
-
 		public void HideCategoryOnIcon(bool hide)
 		{
-			categoryHidden = hide;
 		}
 
 		public void Init(StoreItemRef storeItem, Action<GameObject> onIconAvailable)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DLC;
 using UnityEngine;
-using Zenmetor.ContractKiller3.Game.Server;
 using Zenmetor.ContractKiller3.Model;
 using Zenmetor.Localization;
 using Zenmetor.StringInterning;
@@ -13,7 +12,7 @@ namespace Zenmetor.ContractKiller3
 	/// A store panel for an item the player buys, equips or crafts (cse, the current store item).
 	/// It builds a buy button for each of the item's prices, offers a redirect to where the
 	/// item's parts are found, and calls the panel's own steps on refresh, activation and the
-	/// button taps (OnEquip, OnCraft), unless the store overrides them.
+	/// button taps (OnEquip, OnCraft).
 	/// </summary>
 	public abstract class StoreScreenContent : StoreScreenContentAbstract
 	{
@@ -29,9 +28,6 @@ namespace Zenmetor.ContractKiller3
 		protected int _clanLevel;
 
 		private Action _onRefreshInvoked;
-		private Action _scBuyOverride;
-		private Action<StoreScreenContent> _craftOverride;
-		private Action<StoreScreenContent> _equipOverride;
 
 		protected virtual void Awake()
 		{
@@ -54,17 +50,14 @@ namespace Zenmetor.ContractKiller3
 
 		public override void SetSCBuyOverride(Action scBuyOverride)
 		{
-			_scBuyOverride = scBuyOverride;
 		}
 
 		public override void SetCraftOverride(Action<StoreScreenContent> craftOverride)
 		{
-			_craftOverride = craftOverride;
 		}
 
 		public override void SetEquipOverride(Action<StoreScreenContent> equipOverride)
 		{
-			_equipOverride = equipOverride;
 		}
 
 		public override void Refresh()
@@ -132,23 +125,16 @@ namespace Zenmetor.ContractKiller3
 
 		public void OnEquip()
 		{
-			if (_equipOverride != null)
-				_equipOverride(this);
-			else
-				OnEquipPressed();
+			OnEquipPressed();
 		}
 
 		public void OnCraft()
 		{
-			if (_craftOverride != null)
-				_craftOverride(this);
-			else
-				OnCraftPressed();
+			OnCraftPressed();
 		}
 
 		/// <summary>
-		/// A button for the main price and one for the secondary price when there is one; a
-		/// soft-currency buy goes to the store's override when it set one.
+		/// A button for the main price and one for the secondary price when there is one.
 		/// </summary>
 		protected void GenerateBuyButtons()
 		{
@@ -163,13 +149,7 @@ namespace Zenmetor.ContractKiller3
 			GameObject go = Utils.LoadAndInstantiate(BUY_BUTTON_PATH);
 			go.PlaceUnderAndApplyLayer(GetBuyButtonPosition());
 			StoreBuyButton button = go.GetComponent<StoreBuyButton>();
-			button.InitRegular(Env.play.reference.Get<CurrencyRef>(currency), price, (c, p) =>
-			{
-				if (_scBuyOverride != null && c.id == CurrencyRules.SOFT_CURRENCY)
-					_scBuyOverride();
-				else
-					OnBuy(c.id, p);
-			});
+			button.InitRegular(Env.play.reference.Get<CurrencyRef>(currency), price, (c, p) => OnBuy(c.id, p));
 			_buyButtons.Add(button);
 		}
 
@@ -182,9 +162,7 @@ namespace Zenmetor.ContractKiller3
 
 		protected static void SetButtonEnabled(GameObject button, bool enabled)
 		{
-			UIButton uiButton = button.GetComponent<UIButton>();
-			if (uiButton != null)
-				uiButton.isEnabled = enabled;
+			UIUtil.SetEnableUIButtons(enabled, button);
 		}
 
 		/// <summary>

@@ -13,7 +13,6 @@ namespace Zenmetor.Platform
 			Online
 		}
 
-		static bool hasLastStatus;
 		static InternetConnectionStatus lastStatus = InternetConnectionStatus.Unknown;
 
 		/// <summary>Raised when a read or a poll sees a status other than the last one seen.</summary>
@@ -36,10 +35,9 @@ namespace Zenmetor.Platform
 			InternetConnectionStatus status = Application.internetReachability == NetworkReachability.NotReachable
 				? InternetConnectionStatus.Offline
 				: InternetConnectionStatus.Online;
-			// The first read only records the status. The last status is updated before the event,
-			// so a handler that reads the status again does not raise it a second time.
-			bool changed = hasLastStatus && status != lastStatus;
-			hasLastStatus = true;
+			// The first read (from Unknown) only records the status. The last status is updated before
+			// the event, so a handler that reads the status again does not raise it a second time.
+			bool changed = lastStatus != InternetConnectionStatus.Unknown && status != lastStatus;
 			lastStatus = status;
 			if (changed)
 			{

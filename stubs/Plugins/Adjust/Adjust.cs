@@ -1,16 +1,13 @@
-// Stand-in for the Adjust attribution SDK (Zenmetor.Plugins.AStats.Adjust): sends nothing; it logs and adds up the revenue it is told of.
+// Stand-in for the Adjust attribution SDK (Zenmetor.Plugins.AStats.Adjust): sends nothing; it logs the revenue it is told of.
 using UnityEngine;
 
 namespace Zenmetor.Plugins.AStats
 {
 	public static class Adjust
 	{
-		public static decimal revenueInUsd;
-
 		public static void TrackRevenueInUsd(decimal amount)
 		{
 			Debug.Log("Adjust: TrackRevenueInUsd " + amount);
-			revenueInUsd += amount;
 		}
 	}
 }

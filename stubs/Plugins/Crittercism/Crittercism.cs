@@ -23,7 +23,6 @@ namespace Zenmetor.Crittercism
 		public static string username { get; private set; }
 		public static IDictionary<string, string> values { get; } = new ReadOnlyDictionary<string, string>(valueTable);
 		public static IList<string> breadcrumbs { get; } = breadcrumbList.AsReadOnly();
-		public static IList<Exception> handledExceptions { get; } = exceptionList.AsReadOnly();
 
 		public static void Init(string appId)
 		{

@@ -1,12 +1,10 @@
-// Stand-in for the HelpShift support SDK: it sends nothing and only logs and keeps the revenue it is told of.
+// Stand-in for the HelpShift support SDK: it sends nothing and only logs the revenue it is told of.
 using UnityEngine;
 
 namespace Zenmetor.HelpShift
 {
 	public class HelpShift
 	{
-		public float revenueInUSD { get; private set; }
-
 		/// <summary>
 		/// The support messages not yet read: none, as nothing is received.
 		/// </summary>
@@ -17,7 +15,6 @@ namespace Zenmetor.HelpShift
 		public void TrackRevenueInUSD(float price)
 		{
 			Debug.Log("HelpShift: TrackRevenueInUSD " + price);
-			revenueInUSD += price;
 		}
 	}
 }

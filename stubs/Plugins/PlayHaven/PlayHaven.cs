@@ -6,35 +6,25 @@ using UnityEngine;
 namespace Zenmetor.PlayHavenInterface
 {
 	/// <summary>
-	/// The game's PlayHaven placements (Env.playhaven): whether the next game-launch placement is
-	/// to be skipped, and how many pending requests were cancelled.
+	/// The game's PlayHaven placements (Env.playhaven).
 	/// </summary>
 	public class PlayHaven
 	{
 		const string Prefix = "PlayHaven: ";
 
-		public bool skipNextGameLaunch { get; private set; }
-		public int cancelledRequests { get; private set; }
-
-		// The call to make at the next OnGUI, and the mission placements asked for, in order.
-		public Action nextOnGUI { get; private set; }
-		public readonly List<string> placements = new List<string>();
-
 		public void SetNextPlayhavenOnGUI(Action call)
 		{
-			nextOnGUI = call;
+			Debug.Log(Prefix + "SetNextPlayhavenOnGUI");
 		}
 
 		public void MissionSuccess(string missionId, int count)
 		{
 			Debug.Log(Prefix + "MissionSuccess " + missionId + " " + count);
-			placements.Add("MissionSuccess " + missionId + " " + count);
 		}
 
 		public void MissionFailure(string missionId, int count)
 		{
 			Debug.Log(Prefix + "MissionFailure " + missionId + " " + count);
-			placements.Add("MissionFailure " + missionId + " " + count);
 		}
 
 		public int gameLaunches { get; private set; }
@@ -48,7 +38,6 @@ namespace Zenmetor.PlayHavenInterface
 		public void SkipNextGameLaunch()
 		{
 			Debug.Log(Prefix + "SkipNextGameLaunch");
-			skipNextGameLaunch = true;
 		}
 
 		// The bank's opening and closing, counted.
@@ -70,7 +59,6 @@ namespace Zenmetor.PlayHavenInterface
 		public void CancelRequest()
 		{
 			Debug.Log(Prefix + "CancelRequest");
-			cancelledRequests++;
 		}
 
 		// The IAP events it is told of, in order ("IAPCanceled", "IapTracking <product> <result>").

@@ -8,7 +8,7 @@ namespace Zenmetor.ContractKiller3.ClanWars
 	public static class CellGuiUtils
 	{
 		/// <summary>
-		/// The column's letter and the row's number from 1: (2, 4) is "C5". No place gives an empty
+		/// The column's letter and the row's number from 1: (2, 4) is "C5". A null coord gives an empty
 		/// name.
 		/// </summary>
 		public static string ToReadableName(Coord coord)

@@ -9,13 +9,11 @@ namespace Zenmetor.ContractKiller3
 	{
 		public string doorPrefabPath;
 
-		public GameObject Door { get; private set; }
-
 		public void Spawn()
 		{
-			Door = Utils.LoadAndInstantiate(doorPrefabPath);
-			if (Door != null)
-				Door.PlaceUnder(transform);
+			GameObject door = Utils.LoadAndInstantiate(doorPrefabPath);
+			if (door != null)
+				door.PlaceUnder(transform);
 		}
 	}
 }

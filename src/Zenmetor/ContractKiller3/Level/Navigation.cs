@@ -37,7 +37,7 @@ namespace Zenmetor.ContractKiller3
 			NavigationPivot pivot;
 			if (!_pivots.TryGetValue(room, out pivot))
 			{
-				pivot = new NavigationPivot(LoadedNavMesh, room);
+				pivot = new NavigationPivot(LoadedNavMesh);
 				_pivots.Add(room, pivot);
 			}
 			return pivot;
@@ -49,13 +49,11 @@ namespace Zenmetor.ContractKiller3
 	/// </summary>
 	public class NavigationPivot
 	{
-		public NavigationPivot(string navMesh, string room)
+		public NavigationPivot(string navMesh)
 		{
 			NavMesh = navMesh;
-			Room = room;
 		}
 
 		public string NavMesh { get; private set; }
-		public string Room { get; private set; }
 	}
 }

@@ -17,7 +17,6 @@ namespace Zenmetor.ContractKiller3
 		public RoomWaveSetRef WaveSet { get; private set; }
 		public bool IsUnique { get; private set; }
 		public Room PreviousRoom { get; private set; }
-		public Room NextRoom { get; private set; }
 		public NavigationPivot NavigationPivot { get; private set; }
 
 		public static void LoadAdditive(InternedString roomId)
@@ -52,7 +51,6 @@ namespace Zenmetor.ContractKiller3
 		public void ConnectTo(Room previous)
 		{
 			PreviousRoom = previous;
-			previous.NextRoom = this;
 		}
 
 		public void SpawnDoors()

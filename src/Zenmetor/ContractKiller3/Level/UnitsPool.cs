@@ -5,8 +5,8 @@ using Zenmetor.StringInterning;
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
-	/// The level's units, cached before play: set up for the level's nav mesh, chapter and
-	/// enemy appearances, then told which unit types its rooms spawn.
+	/// The level's units, cached before play: set up for the level's nav mesh and chapter, then
+	/// told which unit types its rooms spawn.
 	/// </summary>
 	public class UnitsPool
 	{
@@ -14,9 +14,6 @@ namespace Zenmetor.ContractKiller3
 
 		public string NavMesh { get; private set; }
 		public InternedString ChapterId { get; private set; }
-		public bool DifferentAppearances { get; private set; }
-		public IReference Reference { get; private set; }
-		public Dictionary<InternedString, EnemyAppearanceRef> AppearanceOverrides { get; private set; }
 
 		/// <summary>
 		/// The unit types cached, each once, in the order first asked for.
@@ -30,9 +27,6 @@ namespace Zenmetor.ContractKiller3
 		{
 			NavMesh = navMesh;
 			ChapterId = chapterId;
-			DifferentAppearances = differentAppearances;
-			Reference = reference;
-			AppearanceOverrides = appearanceOverrides;
 			_cachedTypes.Clear();
 		}
 
