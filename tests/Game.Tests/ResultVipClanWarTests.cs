@@ -106,6 +106,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LevelUp_ItsDialogFollowsTheRewardsAndTheMissionEndsOnceItIsLeft()
+		{
+			State.PlayerData.LevelPercent = 0.8f;
+			var dialog = FinishMission(true, false);
+			Tap(dialog.ClaimButton);
+			DialogTests.Tap(Open<MissionRewardDialog>().Single(), "ClaimButton");
+			Engine.RunFrames(3);
+			Assert.DoesNotContain(MessageGame.Type.LevelFinished, _messages);
+			DialogTests.Tap(Open<LevelUpDialog>().Single(), "NextButton");
+			Engine.RunFrames(3);
+			Assert.Equal(new[] { MessageGame.Type.ResultDialogClosed, MessageGame.Type.LevelUpDialogOpened, MessageGame.Type.LevelUpDialogClosed, MessageGame.Type.LevelFinished }, _messages);
+		}
+
+		[Fact]
 		public void DoubleRewardOffer_ShownWithAPreloadedVideoWatchingItSavesTheMissionElseItCountsAsDeclined()
 		{
 			AAds_Wrapper.readyZones.Add("vz_double_reward_production");

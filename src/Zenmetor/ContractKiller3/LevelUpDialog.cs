@@ -23,5 +23,11 @@ namespace Zenmetor.ContractKiller3
 			dialog.Init();
 			return dialog;
 		}
+
+		public void OnNextTapped()
+		{
+			Destroy();
+			LangUtils.InvokeEvent(onNext);
+		}
 	}
 }

@@ -23,5 +23,11 @@ namespace Zenmetor.ContractKiller3
 			dialog.Init();
 			LangUtils.InvokeEvent(onOpen);
 		}
+
+		public void OnOKTapped()
+		{
+			Destroy();
+			LangUtils.InvokeEvent(onFinish);
+		}
 	}
 }
