@@ -78,8 +78,8 @@ namespace Services
 
 		/// <summary>
 		/// Sends the end of the mission last played; the reply is applied through the rules and
-		/// opens the result dialog. A wait is shown until the reply. Whether it was completed is
-		/// kept for the rate-me.
+		/// opens the result dialog, a refused one ends the level. A wait is shown until the reply.
+		/// Whether it was completed (a refused one was not) is kept for the rate-me.
 		/// </summary>
 		public void FinishMission(bool win, bool isOfferVideoAvailable, float armorSufferedDamage)
 		{
@@ -89,7 +89,17 @@ namespace Services
 			{
 				missionId = rules.gameState.LastPlayedMissionID,
 				win = win
-			}, response => OnFinishMissionCommandComplete(response, isOfferVideoAvailable, armorSufferedDamage));
+			}, response =>
+			{
+				if (response.IsOK)
+					OnFinishMissionCommandComplete(response, isOfferVideoAvailable, armorSufferedDamage);
+				else
+				{
+					DialogWait.HideModal();
+					Env.staticData.LastMissionCompleted = false;
+					OnFinishRefused();
+				}
+			});
 		}
 
 		/// <summary>
@@ -128,7 +138,7 @@ namespace Services
 
 		/// <summary>
 		/// Sends the end of the duel being fought; the reply is applied through the rules and
-		/// opens the result dialog.
+		/// opens the result dialog, a refused one ends the level.
 		/// </summary>
 		public void FinishDuel(bool win, bool isOfferVideoAvailable, float armorSufferedDamage)
 		{
@@ -136,7 +146,24 @@ namespace Services
 			{
 				opponentId = rules.gameState.ActiveDuelData.opponentId,
 				win = win
-			}, response => OnFinishDuelCommandComplete(response, isOfferVideoAvailable, armorSufferedDamage));
+			}, response =>
+			{
+				if (response.IsOK)
+					OnFinishDuelCommandComplete(response, isOfferVideoAvailable, armorSufferedDamage);
+				else
+					OnFinishRefused();
+			});
+		}
+
+		/// <summary>
+		/// A refused end gives nothing, as a refused claim of gifts gives nothing, and the game goes
+		/// on: the gameplay stops and the level is finished, back to the menu.
+		/// </summary>
+		private void OnFinishRefused()
+		{
+			Env.flags.Reset(EnvFlags.GameplayRunning);
+			PrototypeGame.Mission = null;
+			FinalizeMission();
 		}
 
 		private void UpdateMissionSessionStats(bool win)

@@ -296,14 +296,19 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// The duel's end goes through the duel rules on the server's state; the catalogue holds no
-		/// duel rewards, so the reward holds the outcome only.
+		/// The duel's end goes through the duel rules on the server's state. Its reward holds the
+		/// outcome and the AP of the running PvP event (the one the rules score the event's rewards
+		/// on): a loss gives its ap_lose, a win its ap_win at the run of wins before it (the last
+		/// one past the list's end); without an event, none.
 		/// </summary>
 		public Cmd_finishDuel SendCmd_finishDuel(Cmd_finishDuel.Request.Parameters parameters, Action<Cmd_finishDuel.Response> callback)
 		{
 			return Send(new Cmd_finishDuel(), parameters, callback, p =>
 			{
+				var pvpEvent = _reference.GetAll<PVPEventRef>().Find(e => e.eventType == EventType.PVPEvent);
 				var reward = new RewardData { Win = p.win };
+				if (pvpEvent != null)
+					reward.AP = p.win ? pvpEvent.ap_win[Math.Min(state.consecutiveWinsRegularPVP, pvpEvent.ap_win.Count - 1)] : pvpEvent.ap_lose;
 				rules.FinishDuel(reward, false, _now, null);
 				return new Cmd_finishDuel.Response { reward = reward, mailId = "mail-" + Guid.NewGuid().ToString("N") };
 			});

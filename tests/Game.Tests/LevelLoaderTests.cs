@@ -246,6 +246,7 @@ namespace Game.Tests
 			LevelLoader.LoadMusic();
 			Assert.NotNull(GameObject.Find("EmotionMusic(Clone)"));
 
+			NewMission("mission_harbor_arrival");
 			LevelLoader.PrepareGameplay();
 			Assert.True(GameplayController.isGameplayActive);
 			Engine.RunFrame();
@@ -254,7 +255,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Mission_FromTheMenuEndsWithItsResultAndTheResultReachesPlay()
+		public void Mission_FromTheMenuEndsWithItsResultThenGoesBackToTheMenuWithTheNewBalances()
 		{
 			Assert.Equal("Menu", Application.loadedLevelName);
 			NewMission("mission_harbor_arrival");
@@ -263,6 +264,8 @@ namespace Game.Tests
 			Engine.RunFrame();
 			Assert.NotNull(Env.contextualTutorial.GetActiveTutorial());
 
+			// The objective is of the mission's kind, as its result dialog reads it.
+			((ObjectiveKillAll)GameplayController.ObjectiveController.Objective).EnemiesKilled = 6;
 			GameplayController.ObjectiveController.Objective.Result = ObjectiveResult.Success;
 			Assert.Null(Env.contextualTutorial.GetActiveTutorial());
 			Assert.False(GameplayController.isGameplayActive);
@@ -272,6 +275,30 @@ namespace Game.Tests
 			Assert.Contains("mission_harbor_arrival", Env.play.rules.gameState.PlayerData.CompletedMissions);
 			Assert.True(Env.staticData.LastMissionCompleted);
 			Assert.False(Env.flags.Has(EnvFlags.GameplayRunning));
+
+			var result = Object.FindObjectOfType<ResultPVEDialog>();
+			Engine.RunFrames(40);
+			Assert.Equal("6", result.ValueKilled.nonLocalizedText);
+			UICamera.Notify(result.ClaimButton, "OnClick", null);
+			Engine.RunFrame();
+			UICamera.Notify(Object.FindObjectOfType<MissionRewardDialog>().transform.Find("ClaimButton").gameObject, "OnClick", null);
+			RunUntil(() => ScreensManager.Instance != null);
+			Engine.RunFrames(20);
+			Assert.False(GameplayController.Present || LoadingScreen.IsShown);
+			Assert.Equal(2500L.ToString("n0"), Object.FindObjectOfType<TopBoard>().SoftCurrencyLabel.nonLocalizedText);
+		}
+
+		[Fact]
+		public void Mission_WhoseEndTheServerRefusesGivesNothingAndGoesBackToTheMenu()
+		{
+			// No mission was played before, so the server knows none by the id the end is sent with.
+			PrototypeGame.Mission = new Mission { Ref = Env.play.reference.Get<MissionRef>("mission_harbor_arrival") };
+			LoadLevel();
+			GameplayController.ObjectiveController.Objective.Result = ObjectiveResult.Success;
+			RunUntil(() => ScreensManager.Instance != null);
+			Assert.Empty(Object.FindObjectsOfType<ResultPVEDialog>());
+			Assert.False(DialogWait.IsShown || Env.flags.Has(EnvFlags.GameplayRunning) || Env.staticData.LastMissionCompleted);
+			Assert.Empty(Env.play.rules.gameState.PlayerData.CompletedMissions);
 		}
 
 		[Fact]
@@ -291,6 +318,8 @@ namespace Game.Tests
 			RunUntil(() => Object.FindObjectOfType<ResultPVPDialog>() != null);
 			var duel = Object.FindObjectOfType<ResultPVPDialog>();
 			Assert.True(duel.data.isRealPvp && duel.data.reward.Win);
+			// The running PvP event's AP for a first win.
+			Assert.Equal(10, duel.data.reward.AP);
 			Assert.Equal("Victory", duel.Title.nonLocalizedText);
 			UICamera.Notify(duel.transform.Find("LeaveButton").gameObject, "OnClick", null);
 			RunUntil(() => duel == null);
