@@ -89,7 +89,11 @@ public class Boot : MonoBehaviour
 				Env.videoAds = Add(new VideoAds());
 				Env.videoAds.StartUp();
 				Add(new AutoRestarter()).StartUp();
-				Env.cgs = new GameServerClient(Env.play.reference);
+				// The server outlives a restart of the client, and keeps its player.
+				if (Env.cgs == null)
+					Env.cgs = new GameServerClient(Env.play.reference);
+				else
+					Env.cgs.Reconnect(Env.play.reference);
 				Env.cgs.SendCmd_getState(new Cmd_getState.Request.Parameters(), StartSession);
 			}
 		};
@@ -101,6 +105,9 @@ public class Boot : MonoBehaviour
 	/// </summary>
 	private void StartSession(Cmd_getState.Response response)
 	{
+		// Crash reports start with the server's environment, under the player's id.
+		Env.crittercism.UpdateState(Env.cgs.environment);
+		Env.crittercism.SetTelbeToUserId(response.playerId);
 		Env.serverTime.Sync(response.serverTime);
 		Env.flags.Set(EnvFlags.HasValidServerTime);
 

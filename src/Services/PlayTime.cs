@@ -142,7 +142,7 @@ namespace Services
 			{
 				// On resume the reference point moves forward, so the time spent paused is not
 				// added to play time.
-				_lastRealtimeSinceStartup = Env.realTime.SinceStartup;
+				_lastRealtimeSinceStartup = Time.realtimeSinceStartup;
 			}
 		}
 

@@ -28,7 +28,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		private static readonly TimeSpan SubscriptionPeriod = TimeSpan.FromDays(30);
 
-		private readonly IReference _reference;
+		private IReference _reference;
 		private readonly ICoroutineRunner _coroutines;
 		private readonly HashSet<string> _receipts = new HashSet<string>();
 		private DateTime _now;
@@ -64,7 +64,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// A new player's state from the catalogue's GameStateRef "initial": its currencies, level,
+		/// A new player's state from the catalogue's GameStateRef "initial": its currencies, level, energy,
 		/// weapons, body skins and base unit set as held items (the player weapons, the first skin
 		/// and the base unit set also equipped), weapon upgrades on their weapons (an id that is no UpgradeRef is held as an item, as a bought one is), consumables as
 		/// counts, completed missions and tutorial step.
@@ -75,6 +75,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			var state = new GameState { version = GameStateVersioning.VERSION_6_0_0 };
 			state.PlayerData.Level = Math.Max(1, initial.level);
 			state.PlayerData.LevelPercent = initial.level_percent / 100f;
+			state.PlayerData.EnergyBars = initial.pvp_energy;
 			foreach (var currency in initial.currencies)
 				state.currencies[currency.currencyId] = currency.amount;
 
@@ -110,6 +111,24 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		#region Session
+
+		/// <summary>
+		/// The environment that the server runs: crash reports on, under the stand-in's app id.
+		/// </summary>
+		public readonly DCPGetEnvironment.Result environment = new DCPGetEnvironment.Result
+		{
+			environmentState = { envId = "standin", crittercismEnabled = true, crittercismAppId = "standin-app" },
+		};
+
+		/// <summary>
+		/// The client restarted on the catalogue given: the server keeps its player and its records
+		/// and answers by that catalogue from now on.
+		/// </summary>
+		public void Reconnect(IReference reference)
+		{
+			_reference = reference;
+			rules = new PlayRules(reference, new StoreRules(), state);
+		}
 
 		/// <summary>
 		/// A copy of the server's state for the session's start.

@@ -39,6 +39,14 @@ namespace UnityEngine
 
 		public static float frameDuration = 1f / 30f;
 		public static void Pause(bool paused) => SendToAll("OnApplicationPause", paused);
+
+		// The application in the background for the seconds given: paused, the clock runs on with no frame, then resumed.
+		public static void Background(float seconds)
+		{
+			Pause(true);
+			Time.realtimeSinceStartup += seconds;
+			Pause(false);
+		}
 		public static void AddScene(string name, Type rootComponent) => scenes.Add(new KeyValuePair<string, Type>(name, rootComponent));
 
 		// A scene whose root also gets the objects that the content adds, before the root component wakes (the scene's own objects).

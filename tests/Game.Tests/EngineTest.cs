@@ -24,6 +24,8 @@ namespace Game.Tests
 			Directory.CreateDirectory(persistentDir);
 			Application.persistentDataPath = persistentDir;
 			Application.dataPath = Path.Combine(AppContext.BaseDirectory, "Data");
+			// A new player: the server, which outlives the game's restarts, starts afresh.
+			Env.cgs = null;
 		}
 
 		protected void BootGame()

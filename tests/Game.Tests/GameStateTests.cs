@@ -42,6 +42,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Session_A502SaveThatTheServerHoldsReachesTheClientWithItsRepeatableMissions()
+		{
+			var completedAt = new DateTime(2016, 5, 1, 12, 0, 0, DateTimeKind.Utc);
+			Env.cgs.rules.gameState = SavedState(GameStateVersioning.VERSION_5_0_2,
+				new CompletedMissionData { Id = "mission_harbor_arrival" },
+				new CompletedRepeatableMissionData { Id = "mission_harbor_docks", CompletionTime = completedAt });
+
+			Engine.RunFrames(2);
+			var data = Env.play.rules.gameState.PlayerData;
+			Assert.Equal(new[] { "mission_harbor_arrival" }, data.CompletedMissions);
+			Assert.Equal(completedAt, data.CompletedRepeatableMissions["mission_harbor_docks"]);
+		}
+
+		[Fact]
 		public void ConvertToNewest_MovesA500SavesUpgradesOntoTheirTemplatesAndRenamesTheirTimers()
 		{
 			var state = SavedState(GameStateVersioning.VERSION_5_0_0);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Zenmetor.Localization;
@@ -24,6 +25,14 @@ namespace Game.Tests
 			Assert.Equal("Unlocks at level 12", Strings.GetStringFormat("LID_LOCK_LEVEL", 12));
 			Assert.Equal("Unlocks at level {0}", Strings.GetStringFormat("LID_LOCK_LEVEL"));
 			Assert.Equal("03:07", Strings.GetStringFormat("{0:00}:{1:00}", 3, 7));
+		}
+
+		[Fact]
+		public void EachIdOfTheShippedCatalogueHasItsText()
+		{
+			string catalogue = File.ReadAllText(Path.Combine(Application.dataPath, "Config/Data/XML/CK3/reference.bin.lz4"));
+			var ids = System.Text.RegularExpressions.Regex.Matches(catalogue, "LID_[A-Z0-9_]+").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value);
+			Assert.Empty(ids.Where(id => Strings.GetString(id) == id));
 		}
 
 		[Fact]

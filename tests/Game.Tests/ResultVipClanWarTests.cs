@@ -303,19 +303,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void WinHexCell_ShowsTheEmptyViewWithItsNumberUntilAMemberFillsTheCell()
+		public void WinHexCell_ShowsItsNumberInTheEmptyViewAndInTheRankLayerOfTheMemberWhoFillsIt()
 		{
 			var cell = Utils.LoadAndInstantiate("GUI/ClanWars/Prefabs/WinHexCellVisualStatus").GetComponent<WinHexCellVisualStatus>();
 			cell.InitCoord(new Coord(0, 0));
 			cell.SetMember(null);
 			Assert.True(cell.empty.activeSelf && !cell.nonEmpty.activeSelf);
-			Assert.Same(cell.empty.GetComponentInChildren<LabelLocalization>(), cell.cellNumberLabel);
-			cell.SetMember(null);
-			Assert.Equal("A1", Text(cell.cellNumberLabel));
+			Assert.Equal("A1", Text(cell.empty.GetComponentInChildren<LabelLocalization>()));
 
 			cell.SetMember(new ClanMemberState { rank = ClanMemberState.Rank.Officer });
 			Assert.True(cell.nonEmpty.activeSelf && !cell.empty.activeSelf);
 			Assert.Equal(cell.transform, cell.rankLayers.currentLayer.transform.parent);
+			Assert.Equal("A1", Text(cell.rankLayers.currentLayer.cellName));
 		}
 	}
 }

@@ -24,6 +24,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PlayTime_ATimeInTheBackgroundIsNoPlayTime()
+		{
+			BootGame();
+			Engine.RunFrames(20);
+			Engine.Background(100f);
+			Engine.RunFrames(20);
+			Assert.Equal(2, Env.playTime.GetTimeInGame());
+		}
+
+		[Fact]
 		public void PlayTime_IgnoresTheTimeScaleStackBeforeTheGameStarts()
 		{
 			BootGame();

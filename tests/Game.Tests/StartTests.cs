@@ -44,6 +44,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Boot_StartsCrashReportsWithTheServersEnvironmentUnderThePlayersId()
+		{
+			Zenmetor.Crittercism.Crittercism.Reset();
+			BootGame();
+			Engine.RunFrames(2);
+			Assert.Equal(Env.cgs.environment.environmentState.crittercismAppId, Env.crittercism.GetAppId());
+			Assert.Equal(zenmetor.Telbeto.Telbeto.Instance.playerInfo.playerId, Zenmetor.Crittercism.Crittercism.username);
+			Assert.Contains("crittercism_inited", Zenmetor.Crittercism.Crittercism.breadcrumbs);
+		}
+
+		[Fact]
 		public void Boot_ShutsTheServicesDownWhenDestroyed()
 		{
 			BootGame();

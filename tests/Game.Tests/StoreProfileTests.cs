@@ -49,9 +49,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Screens_SetUpTheTopBarWithTheirTitleAndTheWayBack()
+		{
+			var board = CreateTopBoard();
+			ScreensManager.Instance.SwitchTo<StoreScreen>(s => StoreScreen.SetupAsDefault("category_robots"));
+			Assert.Equal("Store", board.Title.nonLocalizedText);
+			Assert.False(board.BackButton.activeSelf);
+
+			DialogTests.Tap(board, "SettingsButton");
+			Assert.Equal("Settings", board.Title.nonLocalizedText);
+			DialogTests.Tap(board, "BackButton");
+			Assert.IsType<StoreScreen>(ScreensManager.Instance.GetCurrentScreen());
+			Assert.Equal("Store", board.Title.nonLocalizedText);
+			Assert.False(board.BackButton.activeSelf);
+		}
+
+		[Fact]
 		public void TopBoard_ShowsCurrenciesLevelAndEnergyAndFollowsTheirMessages()
 		{
 			var board = CreateTopBoard();
+			// A new player's energy is full.
+			Assert.Equal("Full", board.EnergyTimer.Label.nonLocalizedText);
 			Assert.Equal(2000L.ToString("n0"), board.SoftCurrencyLabel.nonLocalizedText);
 			Assert.Equal("20", board.HardCurrencyLabel.nonLocalizedText);
 			Assert.Equal("Level 1", board.LvlLabel.nonLocalizedText);

@@ -81,7 +81,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Tutorial_CheatCompletionRecordsItsStepAndTheReplyRestartsTheTutorial()
+		public void Tutorial_CheatCompletionRecordsItsStepAndTheReplyRestartsTheGameWithTheSamePlayer()
 		{
 			var tutorial = Env.tutorial;
 			Cmd_setTutorialStep sent = null;
@@ -100,9 +100,16 @@ namespace Game.Tests
 			Assert.Equal(TutorialData.Step.Cheat_All, Env.play.rules.gameState.TutorialData.step);
 			Assert.Equal(typeof(TutorialStep_ThirdMission), tutorial.CurrentStepType);
 
-			// Only the reply restarts the tutorial (the game then restarts too).
+			// Only the reply restarts the tutorial; the game then restarts, and the server keeps
+			// its player, whose tutorial is done.
+			var boot = Object.FindObjectOfType<Boot>();
+			var server = Env.cgs;
 			Engine.RunFrames(2);
 			Assert.Equal(typeof(TutorialStep_FirstMission), typeOnReply);
+			RunUntil(() => boot == null && Env.flags.Has(EnvFlags.GameStarted));
+			Assert.Same(server, Env.cgs);
+			Assert.Equal(TutorialData.Step.Cheat_All, Env.play.rules.gameState.TutorialData.step);
+			Assert.Null(Env.tutorial);
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Zenmetor.ContractKiller3
@@ -23,6 +24,12 @@ namespace Zenmetor.ContractKiller3
 		private MonoBehaviour _currentScreen;
 
 		/// <summary>
+		/// The ways back: each shows again a screen that was left, the last one left on top.
+		/// </summary>
+		private readonly Stack<Action> _backs = new Stack<Action>();
+		private Action _showCurrent;
+
+		/// <summary>
 		/// False while a switch runs, or while the screens are locked.
 		/// </summary>
 		public bool IsSwitchEnabled { get; set; }
@@ -34,10 +41,20 @@ namespace Zenmetor.ContractKiller3
 
 		/// <summary>
 		/// Puts the screen of the type (its prefab under GUI/Menu/Prefabs, named after it) in
-		/// place of the current one; onBefore gets it before it starts and onAfter after.
+		/// place of the current one; onBefore gets it before it starts and onAfter after. The top
+		/// bar then leads back to the screen left, under the title "LID_" and the type's name in
+		/// capitals, e.g. LID_STORESCREEN.
 		/// </summary>
 		public void SwitchTo<T>(Action<T> onBefore = null, Action<T> onAfter = null) where T : MonoBehaviour
 		{
+			if (_showCurrent != null)
+				_backs.Push(_showCurrent);
+			Show(onBefore, onAfter);
+		}
+
+		private void Show<T>(Action<T> onBefore, Action<T> onAfter) where T : MonoBehaviour
+		{
+			_showCurrent = () => Show(onBefore, onAfter);
 			IsSwitchEnabled = false;
 			if (_currentScreen != null)
 				Destroy(_currentScreen.gameObject);
@@ -49,9 +66,15 @@ namespace Zenmetor.ContractKiller3
 			if (onBefore != null)
 				onBefore(screen);
 			go.SetActive(true);
+			GetComponentInChildren<TopBoard>().Init(_backs.Count == 0 ? (Action)null : Back, "LID_" + typeof(T).Name.ToUpperInvariant());
 			IsSwitchEnabled = true;
 			if (onAfter != null)
 				onAfter(screen);
+		}
+
+		private void Back()
+		{
+			_backs.Pop()();
 		}
 
 		public static bool Exists()

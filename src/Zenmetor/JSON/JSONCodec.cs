@@ -24,11 +24,13 @@ namespace Zenmetor.JSON
 
 		/// <summary>
 		/// Encodes <paramref name="obj"/> as JSON; prettyPrint adds "\n" line breaks and two-space indentation.
+		/// An object whose class differs from its member's, item's or value's declared type leads with a
+		/// "__type" member, its class's full name, which Decode reads.
 		/// </summary>
 		public static string Encode(object obj, bool prettyPrint)
 		{
 			StringBuilder sb = new StringBuilder();
-			WriteValue(sb, obj, prettyPrint, 0);
+			WriteValue(sb, obj, obj == null ? null : obj.GetType(), prettyPrint, 0);
 			return sb.ToString();
 		}
 
@@ -53,7 +55,7 @@ namespace Zenmetor.JSON
 			}
 		}
 
-		private static void WriteValue(StringBuilder sb, object value, bool pretty, int depth)
+		private static void WriteValue(StringBuilder sb, object value, Type declared, bool pretty, int depth)
 		{
 			if (depth > MaxDepth)
 			{
@@ -94,28 +96,42 @@ namespace Zenmetor.JSON
 			else if (value is IDictionary)
 			{
 				IDictionary dictionary = (IDictionary)value;
-				IEnumerable<KeyValuePair<string, object>> entries = dictionary.Keys.Cast<object>()
-					.Select(k => new KeyValuePair<string, object>(KeyText(k), dictionary[k]));
+				Type itemType = ItemType(value.GetType(), typeof(IDictionary<,>), 1);
+				IEnumerable<(string Key, object Value, Type Declared)> entries = dictionary.Keys.Cast<object>()
+					.Select(k => (KeyText(k), dictionary[k], itemType));
 				WriteContainer(sb, entries.OrderBy(e => e.Key, StringComparer.Ordinal), false, pretty, depth);
 			}
 			else if (value is IEnumerable)
 			{
-				WriteContainer(sb, ((IEnumerable)value).Cast<object>().Select(v => new KeyValuePair<string, object>(null, v)), true, pretty, depth);
+				Type itemType = ItemType(value.GetType(), typeof(IEnumerable<>), 0);
+				WriteContainer(sb, ((IEnumerable)value).Cast<object>().Select(v => ((string)null, v, itemType)), true, pretty, depth);
 			}
 			else
 			{
-				IEnumerable<KeyValuePair<string, object>> members = GetMembers(value.GetType())
+				IEnumerable<(string Key, object Value, Type Declared)> members = GetMembers(value.GetType())
 					.Where(m => m is FieldInfo || ((PropertyInfo)m).GetGetMethod() != null)
-					.Select(m => new KeyValuePair<string, object>(m.Name, m is FieldInfo ? ((FieldInfo)m).GetValue(value) : ((PropertyInfo)m).GetValue(value, null)));
+					.Select(m => m is FieldInfo ? (m.Name, ((FieldInfo)m).GetValue(value), ((FieldInfo)m).FieldType)
+						: (m.Name, ((PropertyInfo)m).GetValue(value, null), ((PropertyInfo)m).PropertyType));
+				if (value.GetType() != declared)
+				{
+					members = new[] { (TypeMember, (object)value.GetType().FullName, typeof(string)) }.Concat(members);
+				}
 				WriteContainer(sb, members, false, pretty, depth);
 			}
 		}
 
-		private static void WriteContainer(StringBuilder sb, IEnumerable<KeyValuePair<string, object>> entries, bool isArray, bool pretty, int depth)
+		// The declared type of a collection's items (the generic definition's argument at index), or object.
+		private static Type ItemType(Type type, Type definition, int index)
+		{
+			Type generic = FindGeneric(type, definition);
+			return generic == null ? typeof(object) : generic.GetGenericArguments()[index];
+		}
+
+		private static void WriteContainer(StringBuilder sb, IEnumerable<(string Key, object Value, Type Declared)> entries, bool isArray, bool pretty, int depth)
 		{
 			sb.Append(isArray ? '[' : '{');
 			bool empty = true;
-			foreach (KeyValuePair<string, object> entry in entries)
+			foreach ((string Key, object Value, Type Declared) entry in entries)
 			{
 				sb.Append(empty ? string.Empty : ",");
 				NewLine(sb, pretty, depth + 1);
@@ -123,7 +139,7 @@ namespace Zenmetor.JSON
 				{
 					sb.Append(Quote(entry.Key)).Append(pretty ? ": " : ":");
 				}
-				WriteValue(sb, entry.Value, pretty, depth + 1);
+				WriteValue(sb, entry.Value, entry.Declared, pretty, depth + 1);
 				empty = false;
 			}
 			if (!empty)

@@ -20,6 +20,7 @@ namespace Zenmetor.ContractKiller3.ClanWars.Visual
 		{
 			_coord = coords;
 			UpdateRankLayer();
+			UpdateCellNumber();
 		}
 
 		/// <summary>
@@ -29,22 +30,33 @@ namespace Zenmetor.ContractKiller3.ClanWars.Visual
 		{
 			_member = member;
 			UpdateRankLayer();
+			UpdateCellNumber();
 		}
 
 		/// <summary>
-		/// Shows the cell's number and the member's rank layer; true when a member fills the cell.
+		/// Shows the member's rank layer, whose label then takes the cell's number; true when a
+		/// member fills the cell.
 		/// </summary>
 		protected virtual bool UpdateRankLayer()
 		{
-			if (cellNumberLabel != null)
-				cellNumberLabel.nonLocalizedText = CellGuiUtils.ToReadableName(_coord);
 			if (_member == null)
 			{
 				rankLayers.Hide();
 				return false;
 			}
 			rankLayers.Show(_member.rank, transform);
+			if (rankLayers.currentLayer != null)
+				cellNumberLabel = rankLayers.currentLayer.cellName;
 			return true;
+		}
+
+		/// <summary>
+		/// The cell's number, in the label of the view that the cell shows.
+		/// </summary>
+		private void UpdateCellNumber()
+		{
+			if (cellNumberLabel != null)
+				cellNumberLabel.nonLocalizedText = CellGuiUtils.ToReadableName(_coord);
 		}
 	}
 }
