@@ -1,3 +1,5 @@
+using Zenmetor.ContractKiller3.Game.Server;
+
 namespace Services
 {
 	/// <summary>
@@ -36,6 +38,20 @@ namespace Services
 		public void ExecuteOperation(Operation operation)
 		{
 			operation.Execute();
+		}
+
+		/// <summary>
+		/// Raised as each command to the game's server is queued, before it is answered.
+		/// </summary>
+		public event System.Action<Cmd> CmdQueued;
+
+		/// <summary>
+		/// The game's server client queues here each command it sends.
+		/// </summary>
+		public void QueueCmd(Cmd cmd)
+		{
+			if (CmdQueued != null)
+				CmdQueued(cmd);
 		}
 
 		/// <summary>

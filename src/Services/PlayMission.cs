@@ -178,14 +178,12 @@ namespace Services
 		}
 
 		/// <summary>
-		/// Gives the player the IAP's store item, as the server has given it on validation, and
-		/// tells the subscribers.
+		/// Gives the player the IAP's store item and reward pack, as the server has given them on
+		/// validation, and tells the subscribers.
 		/// </summary>
 		public void AddPurchaisedIAP(IAPRef iap)
 		{
-			var storeItem = reference.Find<StoreItemRef>(iap.Get_store_item_id());
-			if (storeItem != null && storeItem.item != null)
-				rules.AddStoreItem(storeItem, true, false, EventSource.Store, null);
+			rules.AddPurchasedIAP(iap);
 			GameMessenger.Get<MessageIAPPurchaised>().Send();
 		}
 

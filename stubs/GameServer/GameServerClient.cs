@@ -144,7 +144,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		public Cmd_buySupportDroneWeapon SendCmd_buySupportDroneWeapon(Cmd_buySupportDroneWeapon.Request.Parameters parameters, Action<Cmd_buySupportDroneWeapon.Response> callback)
 		{
-			return Send(new Cmd_buySupportDroneWeapon(), parameters, callback, p => Buy(p, new Cmd_buySupportDroneWeapon.Response()));
+			return Send(new Cmd_buySupportDroneWeapon(), parameters, callback, p => Buy(p, new Cmd_buySupportDroneWeapon.Response(),
+				storeItem => rules.AddBoughtSupportDroneWeapon(storeItem, false, EventSource.Store)));
 		}
 
 		public Cmd_buyBaseUnitSet SendCmd_buyBaseUnitSet(Cmd_buyBaseUnitSet.Request.Parameters parameters, Action<Cmd_buyBaseUnitSet.Response> callback)
@@ -157,23 +158,25 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			return Send(new Cmd_buyCountable(), parameters, callback, p => Buy(p, new Cmd_buyCountable.Response()));
 		}
 
-		/// <summary>
-		/// Not applied: the server has no early-unlock rule yet.
-		/// </summary>
 		public Cmd_buyRegionUnlock SendCmd_buyRegionUnlock(Cmd_buyRegionUnlock.Request.Parameters parameters, Action<Cmd_buyRegionUnlock.Response> callback)
 		{
-			return Send(new Cmd_buyRegionUnlock(), parameters, callback, p => new Cmd_buyRegionUnlock.Response { itemId = p.itemId });
+			return Send(new Cmd_buyRegionUnlock(), parameters, callback, p => Buy(p, new Cmd_buyRegionUnlock.Response { itemId = p.itemId }, rules.BuyEarlyUnlock));
+		}
+
+		private TResponse Buy<TResponse>(BuyParameters p, TResponse response)
+		{
+			return Buy(p, response, storeItem => rules.AddStoreItem(storeItem, false, false, EventSource.Store, null));
 		}
 
 		/// <summary>
-		/// Takes the price the client paid and gives the store item; an item already held, and
-		/// not one that may be added again, is refused.
+		/// Takes the price the client paid and gives the store item by the rule given; an item
+		/// already held, and not one that may be added again, is refused.
 		/// </summary>
-		private TResponse Buy<TResponse>(BuyParameters p, TResponse response)
+		private TResponse Buy<TResponse>(BuyParameters p, TResponse response, Func<StoreItemRef, bool> add)
 		{
 			var storeItem = FindStoreItem(p.itemId);
 			ConsumeCurrency(storeItem, p.currencyType, p.currencyAmount, p.withConversion);
-			if (!rules.AddStoreItem(storeItem, false, false, EventSource.Store, null))
+			if (!add(storeItem))
 				throw new InvalidOperationException("Already held: " + (string)storeItem.item.id);
 			return response;
 		}
@@ -225,11 +228,17 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// Not applied: the server has no robot rules yet.
+		/// Only a robot the player has may be equipped; the robot rules send out every robot held,
+		/// so the slot changes nothing.
 		/// </summary>
 		public Cmd_equipRobot SendCmd_equipRobot(EquipRobotCmdParams parameters, Action<EquipRobotCmdResponse> callback)
 		{
-			return Send(new Cmd_equipRobot(), parameters, callback, p => new EquipRobotCmdResponse { robotId = p.robotId, slotId = p.slotId });
+			return Send(new Cmd_equipRobot(), parameters, callback, p =>
+			{
+				if (!rules.GetRobotRules().GetEquippedRobotsLevels().ContainsKey(p.robotId))
+					throw new InvalidOperationException("No robot " + p.robotId);
+				return new EquipRobotCmdResponse { robotId = p.robotId, slotId = p.slotId };
+			});
 		}
 
 		#endregion
@@ -473,7 +482,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// A subscription's receipt: a new one renews the product for a period from now.
+		/// A subscription's receipt: a new one renews the product for a period from now, and the
+		/// subscriptions are refreshed by the renewal as the client refreshes them.
 		/// </summary>
 		public Cmd_IAPValidateGSS SendCmd_IAPValidateGSS(Cmd_IAPValidateGSS.Request.Parameters parameters, string productId, Action<GSSIAPResponse> callback)
 		{
@@ -488,22 +498,23 @@ namespace Zenmetor.ContractKiller3.Game.Server
 					purchaseTime = _now,
 					expiryTime = _now + SubscriptionPeriod,
 				});
+				if (response.shouldFinalize)
+					rules.RefreshSubs(response.newRenewalsForProduct, _now);
 				return response;
 			});
 		}
 
 		/// <summary>
-		/// True for a receipt not seen before, whose IAP's store item the server then gives; false
-		/// for one seen before.
+		/// True for a receipt not seen before, whose IAP the server then gives as the rules do (its
+		/// store item and reward pack); false for one seen before.
 		/// </summary>
 		private bool ValidateReceipt(string receipt, string productId)
 		{
 			if (!_receipts.Add(productId + "\n" + receipt))
 				return false;
 			var iap = _reference.GetAll<IAPRef>().Find(i => i.Get_product_id() == productId);
-			var storeItem = iap == null ? null : _reference.Find<StoreItemRef>(iap.Get_store_item_id());
-			if (storeItem != null && storeItem.item != null)
-				rules.AddStoreItem(storeItem, true, false, EventSource.Store, null);
+			if (iap != null)
+				rules.AddPurchasedIAP(iap);
 			return true;
 		}
 
@@ -537,6 +548,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 				cmd.OnResponse += callback;
 			if (CmdSent != null)
 				CmdSent(cmd);
+			if (Env.netflow != null)
+				Env.netflow.QueueCmd(cmd);
 			_coroutines.StartCoroutine(AnswerLater(() =>
 			{
 				_now = DateTime.UtcNow;

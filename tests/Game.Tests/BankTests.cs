@@ -160,12 +160,35 @@ namespace Game.Tests
 			DialogTests.Tap(dialog.Groups[0], "BuyButton");
 			Engine.RunFrames(40);
 			Assert.True(dialog == null);
-			Assert.Equal(before + 550, HC());
 			var after = Object.FindObjectOfType<IAPPurchaseRewardDialog>();
 			Assert.True(after.Groups[1].gameObject.activeSelf && !after.Groups[0].gameObject.activeSelf);
 			Assert.Equal(3, Shown<IAPPurchaseRewardPlate>(after.Grid).Count);
 			DialogTests.Tap(after.Groups[1], "OKButton");
 			Assert.True(after == null);
+			// The pack and its reward, as the dialogs showed them, here and on the server; a payer
+			// no longer sees the reward badge or the pack hidden from payers.
+			foreach (var state in new[] { Env.play.rules.gameState, Env.cgs.state })
+			{
+				Assert.Equal(before + 550 + 100, state.currencies["hc"]);
+				Assert.Equal(4, state.Inventory.GetCount("energy_refill_small"));
+				Assert.Equal(1, state.PlayerData.IAPsPurchased);
+			}
+			var bankPlates = Shown<BankPlate>(bank.Grid);
+			Assert.Equal(new[] { "$4.99", "$0.99", "Free" }, bankPlates.Select(p => Text(p.PriceLabel)));
+			Assert.False(bankPlates[0].RewardBadge.activeSelf);
+		}
+
+		[Fact]
+		public void Bank_DraggingThePacksMovesTheDots()
+		{
+			var bank = OpenBank();
+			var plate = Shown<BankPlate>(bank.Grid)[0].gameObject;
+			System.Func<IEnumerable<bool>> marked = () => bank.DotsControl.Dots.Select(d => ((BankDot)d).Marked.gameObject.activeSelf);
+			Assert.Equal(new[] { true, false, false, false, false }, marked());
+			UICamera.Notify(plate, "OnPress", true);
+			UICamera.currentTouch.delta = new Vector2(-10000f, 0f);
+			UICamera.Notify(plate, "OnDrag", UICamera.currentTouch.delta);
+			Assert.All(marked(), Assert.True);
 		}
 
 		[Fact]
@@ -226,6 +249,8 @@ namespace Game.Tests
 			Assert.False(DialogWait.IsShown);
 			Assert.Equal(new[] { "com.zenmetor.ck3.vip_yearly" }, Billing.requested);
 			Assert.Equal(before + 150, HC());
+			foreach (var state in new[] { Env.play.rules.gameState, Env.cgs.state })
+				Assert.Equal("com.zenmetor.ck3.vip_yearly", state.subscriptions.Single().productId);
 		}
 
 		[Fact]
@@ -243,7 +268,9 @@ namespace Game.Tests
 			Billing.paid = true;
 			DialogTests.Tap(plates[0], "BuyButton");
 			Engine.RunFrames(40);
-			Assert.True(Env.play.rules.gameState.Inventory.HasItem("pack_endless_unlock_1"));
+			// The pack gives its store items (the M4) here and on the server.
+			foreach (var state in new[] { Env.play.rules.gameState, Env.cgs.state })
+				Assert.True(state.Inventory.HasItem("pack_endless_unlock_1") && state.Inventory.HasItem("weapon_assault_m4"));
 			Assert.True(bank == null);
 			var again = EndlessModeBankDialog.Create();
 			Engine.RunFrame();

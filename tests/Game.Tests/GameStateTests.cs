@@ -129,7 +129,16 @@ namespace Game.Tests
 			Cmd sent = null;
 			Env.cgs.CmdSent += cmd => sent = cmd;
 			Zenmetor.ContractKiller3.Game.ClientRobotRules.Equip("robot_guardian", "slot_1");
-			Assert.Equal("robot_guardian", ((Zenmetor.ContractKiller3.PlayerAccounts.Cmd_equipRobot)sent).parameters.robotId);
+			var equip = (Zenmetor.ContractKiller3.PlayerAccounts.Cmd_equipRobot)sent;
+			Assert.Equal("robot_guardian", equip.parameters.robotId);
+			// The server equips only a robot the player has.
+			RunUntil(() => equip.response != null);
+			Assert.False(equip.response.IsOK);
+			Env.cgs.state.Inventory.robots["robot_guardian"] = 0;
+			Zenmetor.ContractKiller3.Game.ClientRobotRules.Equip("robot_guardian", "slot_1");
+			equip = (Zenmetor.ContractKiller3.PlayerAccounts.Cmd_equipRobot)sent;
+			RunUntil(() => equip.response != null);
+			Assert.True(equip.response.IsOK);
 		}
 
 		[Fact]

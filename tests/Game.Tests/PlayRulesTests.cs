@@ -120,6 +120,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AddStoreItem_APackGivesItsStoreItemsOnce_AndARobotIsOwnedThenGathersParts()
+		{
+			var pack = Env.play.reference.Get<StoreItemRef>("pack_endless_unlock_1");
+			Assert.True(_rules.AddStoreItem(pack, true, true, EventSource.Store, null));
+			Assert.Equal(new[] { "pack_endless_unlock_1", "weapon_assault_02", "weapon_assault_m4" }, _rules.gameState.Inventory.items);
+			Assert.False(_rules.AddStoreItem(pack, true, true, EventSource.Store, null));
+			Assert.Equal(3, _rules.gameState.Inventory.items.Count);
+
+			var robot = Env.play.reference.Get<StoreItemRef>("store_robot_guardian");
+			for (int i = 0; i < 3; i++)
+				_rules.AddStoreItem(robot, false, true, EventSource.Store, null);
+			Assert.Equal("robot_evolve_guardian_1", (string)_rules.GetRobotRules().GetCurEvolveRef("robot_guardian").id);
+			Assert.Equal(2, _rules.gameState.Inventory.GetCount("robot_guardian"));
+			Assert.DoesNotContain("robot_guardian", _rules.gameState.Inventory.items);
+		}
+
+		[Fact]
+		public void RefreshSubs_HoldsAProductOnlyWhileARenewalHasNotExpired()
+		{
+			var now = DateTime.UtcNow;
+			Func<string, DateTime, SubscriptionRenewal> renewal = (product, expiry) => new SubscriptionRenewal { productId = product, expiryTime = expiry };
+			_rules.RefreshSubs(new List<SubscriptionRenewal> { renewal("monthly", now.AddDays(-1)), renewal("yearly", now.AddDays(1)) }, now);
+			Assert.Equal(new[] { "yearly" }, _rules.gameState.subscriptions.ConvertAll(s => s.productId));
+			_rules.RefreshSubs(new List<SubscriptionRenewal> { renewal("yearly", now.AddDays(-2)) }, now);
+			Assert.Empty(_rules.gameState.subscriptions);
+		}
+
+		[Fact]
 		public void Traps_AreOwnedAtLevelOneAndEvolveWithTheCopiesTheirStepAsks()
 		{
 			var trap = Env.play.reference.Get<TrapRef>("trap_mine_shock");

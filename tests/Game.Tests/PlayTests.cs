@@ -35,9 +35,11 @@ namespace Game.Tests
 		[Fact]
 		public void Fuse_TakesAPriceByLevelAndRaisesTheDroneWeaponHereAndOnTheServer()
 		{
-			foreach (var rules in new PlayRules[] { Env.play.rules, Env.cgs.rules })
-				for (int i = 0; i < 3; i++)
-					rules.gameState.Inventory.AddSupportDroneWeapon("sdw_minigun_01");
+			State.currencies["sc"] = Env.cgs.state.currencies["sc"] = 5000;
+			for (int i = 0; i < 3; i++)
+				Env.play.BuyWeapon(StoreItem("store_sdw_minigun_01"), "sc", 800, false);
+			RunUntil(() => _sent.OfType<Cmd_buySupportDroneWeapon>().All(c => c.response != null));
+			Assert.All(_sent.OfType<Cmd_buySupportDroneWeapon>(), c => Assert.True(c.response.IsOK));
 			long sc = Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc");
 			var copies = new List<FuseItemData> { new FuseItemData { itemId = "sdw_minigun_01", inventoryIndex = 1 }, new FuseItemData { itemId = "sdw_minigun_01", inventoryIndex = 2 } };
 			Assert.Equal(2, Env.play.FuseToItem(Env.play.reference.Get<EntityRef>("sdw_minigun_01"), 0, copies, "sc", false));
@@ -46,6 +48,20 @@ namespace Game.Tests
 			RunUntil(() => _sent.OfType<Cmd_fuseItem>().Any(c => c.response != null));
 			Assert.Equal(2, Env.cgs.rules.gameState.Inventory.supportDroneWeapons.Single().Level);
 			Assert.Equal(sc - 1500, Env.cgs.rules.GetCurrencyRules().GetCurrencyAmount("sc"));
+		}
+
+		[Fact]
+		public void BuyRegionUnlock_TakesThePriceAndGivesTheItemHereAndOnTheServer()
+		{
+			Env.play.BuyRegionUnlock(StoreItem("store_skin_agent_stealth"), "sc", 1500, false);
+			var buy = _sent.OfType<Cmd_buyRegionUnlock>().Single();
+			RunUntil(() => buy.response != null);
+			Assert.True(buy.response.IsOK);
+			foreach (var state in new[] { State, Env.cgs.state })
+			{
+				Assert.Equal(500, state.currencies["sc"]);
+				Assert.True(state.Inventory.HasItem("skin_agent_stealth"));
+			}
 		}
 
 		[Fact]

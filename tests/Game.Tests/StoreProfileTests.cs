@@ -327,18 +327,19 @@ namespace Game.Tests
 			Assert.False(robo.powerBlock.activeSelf || craft.gameObject.activeSelf || buy.gameObject.activeSelf);
 			Assert.Equal("Find more parts in missions", robo.redirectLabel.nonLocalizedText);
 
-			foreach (var state in new[] { Env.play.rules.gameState, Env.cgs.rules.gameState })
-			{
-				state.Inventory.robots["robot_guardian"] = 0;
-				state.Inventory.AddCount("robot_guardian", 2);
-				state.currencies["nanocrystals"] = 700;
-			}
+			foreach (var rules in new[] { Env.play.rules, Env.cgs.rules })
+				for (int i = 0; i < 3; i++)
+					rules.AddStoreItem(Env.play.reference.Get<StoreItemRef>("store_robot_guardian"), false, true, EventSource.Store, null);
 			var inventory = Env.play.rules.gameState.Inventory;
 			robo.Refresh();
 			Assert.True(buy.gameObject.activeSelf && craft.gameObject.activeSelf && robo.powerBlock.activeSelf);
 			Assert.False(robo.redirectButton.activeSelf || robo.lockedBlock.activeSelf);
 			Assert.Equal(new[] { "500", "20", "2/2" }, new[] { buy.MainPrice.nonLocalizedText, buy.SecondaryPrice.nonLocalizedText, craft.Count.nonLocalizedText });
 
+			// Too few nanocrystals, which hard currency cannot make up: nothing happens.
+			DialogTests.Tap(buy, "MainButton");
+			Assert.Equal(0, inventory.GetRobotLevel("robot_guardian"));
+			Env.play.rules.gameState.currencies["nanocrystals"] = Env.cgs.rules.gameState.currencies["nanocrystals"] = 700;
 			DialogTests.Tap(buy, "MainButton");
 			RunUntil(() => refreshes > 0);
 			Assert.Equal(1, inventory.GetRobotLevel("robot_guardian"));
@@ -357,6 +358,26 @@ namespace Game.Tests
 			Assert.Equal("You have 2 robots", robo.youHaveNRobotsMsg.nonLocalizedText);
 		}
 	
+		[Fact]
+		public void StoreBuyButton_AfterATapWithTooLittleOpenedTheBank_BuysOnceThePlayerHasTheMoney()
+		{
+			var skin = Utils.LoadAndInstantiate("GUI/Menu/Prefabs/StoreScreenContentSkin").GetComponent<StoreScreenContentSkin>();
+			skin.Init(Env.play.reference.Get<StoreItemRef>("store_skin_agent_stealth"), StoreScreenContentAbstract.Status.Default, () => { }, null);
+			skin.Activate();
+			var states = new[] { Env.play.rules.gameState, Env.cgs.state };
+			foreach (var state in states)
+				state.currencies["sc"] = state.currencies["hc"] = 0;
+			var button = skin.GetComponentsInChildren<StoreBuyButton>()[0].gameObject;
+			UICamera.Notify(button, "OnClick", null);
+			DialogTests.Tap(Object.FindObjectOfType<BankDialog>(), "CloseButton");
+			foreach (var state in states)
+				state.currencies["sc"] = 1500;
+			UICamera.Notify(button, "OnClick", null);
+			RunUntil(() => Env.cgs.state.Inventory.HasBodySkin("skin_agent_stealth"));
+			Assert.All(states, state => Assert.Equal(0, state.currencies["sc"]));
+			Assert.True(Env.play.rules.gameState.Inventory.HasBodySkin("skin_agent_stealth"));
+		}
+
 		[Fact]
 		public void StoreSkin_BuysEquipsLocksCraftsAndUnloadsTheLeftSkinsPack()
 		{

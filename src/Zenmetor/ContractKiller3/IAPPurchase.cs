@@ -8,8 +8,8 @@ namespace Zenmetor.ContractKiller3
 	/// <summary>
 	/// Buying an IAP from the app store through Env.iaps (opening its store session first when it
 	/// is not open): paid goes on to OnSucceed, with the receipt's validation request passed to
-	/// OnValidationQueued as it is sent; cancelled to OnCanceled; a failed purchase, or a store
-	/// session that does not open (-1), to OnTransactionFailed.
+	/// OnValidationQueued as it is queued (NetFlow.CmdQueued); cancelled to OnCanceled; a failed
+	/// purchase, or a store session that does not open (-1), to OnTransactionFailed.
 	/// </summary>
 	public class IAPPurchase : NetFlow.Operation
 	{
@@ -33,22 +33,22 @@ namespace Zenmetor.ContractKiller3
 			{
 				if (cmd is Cmd_validateIAP || cmd is Cmd_IAPValidateGVS || cmd is Cmd_IAPValidateGSS)
 				{
-					Env.cgs.CmdSent -= queued;
+					Env.netflow.CmdQueued -= queued;
 					LangUtils.InvokeEvent(OnValidationQueued, cmd);
 				}
 			};
-			Env.cgs.CmdSent += queued;
+			Env.netflow.CmdQueued += queued;
 
 			Action buy = () => Env.iaps.BuyIAP(_iap,
 				() => LangUtils.InvokeEvent(OnSucceed),
 				() =>
 				{
-					Env.cgs.CmdSent -= queued;
+					Env.netflow.CmdQueued -= queued;
 					LangUtils.InvokeEvent(OnCanceled);
 				},
 				(errorCode, errorMessage) =>
 				{
-					Env.cgs.CmdSent -= queued;
+					Env.netflow.CmdQueued -= queued;
 					LangUtils.InvokeEvent(OnTransactionFailed, errorCode);
 				});
 
@@ -60,7 +60,7 @@ namespace Zenmetor.ContractKiller3
 			{
 				Env.iaps.BeginIAPs(buy, () =>
 				{
-					Env.cgs.CmdSent -= queued;
+					Env.netflow.CmdQueued -= queued;
 					LangUtils.InvokeEvent(OnTransactionFailed, -1);
 				});
 			}

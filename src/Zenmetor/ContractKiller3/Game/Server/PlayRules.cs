@@ -79,10 +79,13 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		/// <summary>
 		/// What an amount of one currency costs in another at the tier's ratios, rounded up: with
-		/// ratios sc 1 and hc 80, 160 sc cost 2 hc and 161 sc cost 3.
+		/// ratios sc 1 and hc 80, 160 sc cost 2 hc and 161 sc cost 3. A currency with no ratio at
+		/// the tier cannot be converted, and asking throws.
 		/// </summary>
 		public long GetConvertedValue(string currencyId, TierCoefficientsRef coeffs, string convertibleCurrencyId, long amount)
 		{
+			if (!CanConvert(coeffs, currencyId, convertibleCurrencyId))
+				throw new InvalidOperationException(string.Format("Tier {0} cannot convert {1} to {2}", coeffs.tier_for_formula, currencyId, convertibleCurrencyId));
 			return (long)Math.Ceiling(amount * (double)GetRatio(coeffs, currencyId) / GetRatio(coeffs, convertibleCurrencyId));
 		}
 
@@ -142,12 +145,22 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			return 0;
 		}
 
+		/// <summary>
+		/// The currency's ratio at the tier; zero, which cannot be converted, for a currency with
+		/// none there.
+		/// </summary>
 		private static float GetRatio(TierCoefficientsRef coeffs, string currencyId)
 		{
 			var ratio = coeffs.inflationCoefficients.Find(r => r.currencyId == currencyId);
-			if (ratio == null)
-				throw new InvalidOperationException(string.Format("Tier {0} has no ratio for {1}", coeffs.tier_for_formula, currencyId));
-			return ratio.ratio;
+			return ratio == null ? 0f : ratio.ratio;
+		}
+
+		/// <summary>
+		/// Whether both currencies have a ratio at the tier.
+		/// </summary>
+		private static bool CanConvert(TierCoefficientsRef coeffs, string currencyId, string convertibleCurrencyId)
+		{
+			return GetRatio(coeffs, currencyId) > 0 && GetRatio(coeffs, convertibleCurrencyId) > 0;
 		}
 
 		#endregion
@@ -272,10 +285,10 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		/// <summary>
 		/// Gives the player what the store item holds: a currency's amount to its balance, a
-		/// countable's amount to its count, traps as AddTrap takes them, any other item to the
-		/// inventory. An item already held
-		/// is not added again, unless it is one that may always be added; the result says whether
-		/// anything was added.
+		/// countable's amount to its count, traps and robots as AddTrap and AddRobot take them, any
+		/// other item to the inventory, and with a pack, each of its store items too. An item
+		/// already held is not added again, unless it is one that may always be added; the result
+		/// says whether anything was added.
 		/// </summary>
 		public virtual bool AddStoreItem(StoreItemRef storeItem, bool fromIap, bool withAnalytic, EventSource eventSource, string sourceOverride)
 		{
@@ -289,6 +302,10 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			{
 				AddTrap((TrapRef)item, Math.Max(1, storeItem.Get_amount()));
 			}
+			else if (item is RobotRef)
+			{
+				AddRobot((RobotRef)item, Math.Max(1, storeItem.Get_amount()));
+			}
 			else if (item is ICountableRef)
 			{
 				inventory.AddCount(item.id, Math.Max(1, storeItem.Get_amount()));
@@ -296,12 +313,30 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			else if (!inventory.HasItem(item.id) || item is IAlwaysAddableRef)
 			{
 				inventory.items.Add(item.id);
+				if (item is ItemPackRef)
+					foreach (var packed in ((ItemPackRef)item).storeItems)
+						AddStoreItem(packed, fromIap, withAnalytic, eventSource, sourceOverride);
 			}
 			else
 			{
 				return false;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// A paid IAP gives its store item and, with it, its reward pack when it has one
+		/// (GetIAPRewardRef); the player has paid once more.
+		/// </summary>
+		public void AddPurchasedIAP(IAPRef iap)
+		{
+			var storeItem = reference.Find<StoreItemRef>(iap.Get_store_item_id());
+			if (storeItem != null && storeItem.item != null)
+				AddStoreItem(storeItem, true, false, EventSource.Store, null);
+			var reward = GetIAPRewardRef(iap);
+			if (reward != null)
+				AddStoreItem(reference.Get<StoreItemRef>(reward.pack_id), true, false, EventSource.Store, null);
+			gameState.PlayerData.IAPsPurchased++;
 		}
 
 		/// <summary>
@@ -320,7 +355,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		/// <summary>
 		/// Whether the player can pay the price: from the balance, or with conversion from the
-		/// conversion currency at the coefficients' ratios.
+		/// conversion currency at the coefficients' ratios (a currency with no ratio cannot be).
 		/// </summary>
 		public bool CanBuyItem(string storeItemId, string itemId, string upgradableItemId, string currencyId, long price, bool withConversion, DateTime now, TierCoefficientsRef coeffs)
 		{
@@ -328,7 +363,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			if (lack == 0)
 				return true;
 			string convertibleId = _currencyRules.GetDefaultConversionCurrency();
-			return withConversion && currencyId != convertibleId && HasEnoughCurrency(convertibleId, GetConvertedValue(currencyId, coeffs, convertibleId, lack));
+			return withConversion && currencyId != convertibleId && CanConvert(coeffs, currencyId, convertibleId)
+				&& HasEnoughCurrency(convertibleId, GetConvertedValue(currencyId, coeffs, convertibleId, lack));
 		}
 
 		public bool AddBoughtWeapon(StoreItemRef storeItem, bool withAnalytic, EventSource eventSource)
@@ -337,12 +373,13 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// Every copy bought is kept, each at its own inventory index.
+		/// Every copy bought is kept, each at its own inventory index, so one is always added.
 		/// </summary>
 		public bool AddBoughtSupportDroneWeapon(StoreItemRef storeItem, bool withAnalytic, EventSource eventSource)
 		{
 			gameState.Inventory.AddSupportDroneWeapon(storeItem.item.id);
-			return AddStoreItem(storeItem, false, withAnalytic, eventSource, null);
+			AddStoreItem(storeItem, false, withAnalytic, eventSource, null);
+			return true;
 		}
 
 		public bool AddBoughtBodySkin(StoreItemRef storeItem, bool withAnalytic, EventSource eventSource)
@@ -581,13 +618,16 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// Each renewed product's subscription is held from now on.
+		/// Each renewed product's subscription is held while one of its renewals has not expired
+		/// by now; one whose renewals have all expired is held no longer.
 		/// </summary>
 		public void RefreshSubs(List<SubscriptionRenewal> renewals, DateTime now)
 		{
 			foreach (var renewal in renewals)
+				gameState.subscriptions.RemoveAll(s => s.productId == renewal.productId);
+			foreach (var renewal in renewals)
 			{
-				if (!gameState.subscriptions.Exists(s => s.productId == renewal.productId))
+				if (renewal.expiryTime > now && !gameState.subscriptions.Exists(s => s.productId == renewal.productId))
 					gameState.subscriptions.Add(new SubscriptionState { productId = renewal.productId });
 			}
 		}
@@ -825,6 +865,20 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 			gameState.Inventory.AddCount(trapRef.id, -evolveRef.Get_itemsCount());
 			gameState.trapLevels[trapRef.id] = GetTrapLevel(trapRef) + 1;
+		}
+
+		/// <summary>
+		/// The first copy of a robot makes the player its owner, not evolved (the robots the robot
+		/// rules read); later copies are held as its parts.
+		/// </summary>
+		private void AddRobot(RobotRef robotRef, int count)
+		{
+			if (!gameState.Inventory.robots.ContainsKey(robotRef.id))
+			{
+				gameState.Inventory.robots[robotRef.id] = 0;
+				count--;
+			}
+			gameState.Inventory.AddCount(robotRef.id, count);
 		}
 
 		/// <summary>
