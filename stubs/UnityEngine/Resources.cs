@@ -83,7 +83,8 @@ namespace UnityEngine
 		}
 
 		// The layout file Resources/<path>.prefab under the data folder, if there is one: a line "Child/Grandchild: Type Type member=value"
-		// finds or makes the object ("." is the prefab's root), adds the scripts it lacks and sets the last one's member. A value for an
+		// finds or makes the object ("." is the prefab's root), adds the scripts it lacks and sets the last one's member (before any
+		// script, the object's own: its tag or layer). A value for an
 		// event list (a button's onClick) names a method of the prefab's script. A value for an object, or a list of objects, names them by path under the root, comma-separated. Values hold no spaces; # starts a comment line.
 		static void ApplyLayout(GameObject go, Component main, string path)
 		{
@@ -124,13 +125,13 @@ namespace UnityEngine
 					}
 					else
 					{
-						SetMember(target, token.Substring(0, eq), token.Substring(eq + 1), main, file);
+						SetMember(target ?? (object)t.gameObject, token.Substring(0, eq), token.Substring(eq + 1), main, file);
 					}
 				}
 			}
 		}
 
-		static void SetMember(Component target, string member, string text, Component main, string file)
+		static void SetMember(object target, string member, string text, Component main, string file)
 		{
 			if (member.Contains('.'))
 			{

@@ -67,7 +67,7 @@ namespace Game.Tests
 			return weapon;
 		}
 
-		private static Destructible Target(Vector3 position, float shield)
+		internal static Destructible Target(Vector3 position, float shield)
 		{
 			var go = new GameObject("target");
 			go.transform.position = position;
@@ -100,7 +100,6 @@ namespace Game.Tests
 			Assert.NotNull(weapon.GetComponent<PlayerWeaponTransparencyController>());
 			var scope = weapon.HudScope.GetComponent<ShootingScopeBehaviour>();
 			Assert.Equal(FireType.burst, scope.fireType);
-			Assert.Equal(1.5f, scope.startDelay);
 
 			weapon.SetShootingState(true);
 			Assert.False(scope.shooting);
@@ -311,7 +310,11 @@ namespace Game.Tests
 			Engine.RunFrame();
 			Assert.False(indicator.gameObject.activeSelf);
 
-			GameMessenger.Get<MessagePlayerWeaponChangeStarted>().Send(Arm<ChargingPlayerWeapon>(M4(false)));
+			Env.play.rules.gameState.Inventory.items.Add("weapon_sniper_dragunov");
+			var dragunov = Arm<ChargingPlayerWeapon>(Env.player.GetWeapon("weapon_sniper_dragunov"));
+			// The scope waits for the charges to fill: 3 at 2 a second.
+			Assert.Equal(1.5f, dragunov.HudScope.GetComponent<ShootingScopeBehaviour>().startDelay);
+			GameMessenger.Get<MessagePlayerWeaponChangeStarted>().Send(dragunov);
 			var dots = indicator.ProgressControl.Dots.Cast<WeaponChargePiece>().ToList();
 			Assert.Equal(3, dots.Count);
 			Assert.Equal(35f, indicator.ProgressControl.Offset);
@@ -444,6 +447,159 @@ namespace Game.Tests
 			public void StartSleep() { } public void StartDeath() { StartIdle(); }
 			public void Activate() { } public void StartTurning() { } public void EndTurning() { } public void SpinUp() { }
 			public void StartSteadySpin() { } public void StopSteadySpin() { } public void SpinDown() { } public void Die() { }
+		}
+	}
+
+	/// <summary>
+	/// The player's weapon and the HUD in a mission that the loader has built from the booted game.
+	/// </summary>
+	public class PlayerWeaponHudLevelTests : EngineTest
+	{
+		private PlayerController _player;
+		private HUDController _hud;
+
+		public PlayerWeaponHudLevelTests()
+		{
+			BootGameWithAllScenes();
+			RunUntil(() => ScreensManager.Instance != null);
+		}
+
+		/// <summary>
+		/// The first mission, loaded with the weapons given equipped before the tutorial's M4 and
+		/// with the base's health upgrade; gives the weapon in hand.
+		/// </summary>
+		private PlayerWeapon Load(params string[] weaponIds)
+		{
+			var inventory = Env.play.rules.gameState.Inventory;
+			Env.play.rules.SetTutorialStep(TutorialData.Step.After_Mission_001_WithAssault);
+			inventory.items.AddRange(weaponIds);
+			inventory.equippedWeapons.InsertRange(0, weaponIds);
+			inventory.ChangeUpgrade("baseunits_starter", UpgradeType.base_parameter_player_health, "upgrade_base_health_1");
+			PrototypeGame.Mission = new Mission { Ref = Env.play.reference.Get<MissionRef>("mission_harbor_arrival") };
+			LevelLoader.Load();
+			RunUntil(() => GameplayController.Present && !LoadingScreen.IsShown);
+			_player = GameplayController.PlayerController;
+			_hud = _player.GetComponentInChildren<HUDController>();
+			return Held;
+		}
+
+		private PlayerWeapon Held
+		{
+			get { return ((PlayerUnit)_player.Protagonist).weaponBehaviour.weapon; }
+		}
+
+		private GameObject Part(string path)
+		{
+			return _hud.transform.Find(path).gameObject;
+		}
+
+		private void Fire(bool pressed)
+		{
+			UICamera.Notify(Part("Fire"), "OnPress", pressed);
+		}
+
+		[Fact]
+		public void Mission_HasTheHUDAndItsUICamera_ThePlayersViewIsTheMainCamera_TheBaseGivesTheHealth()
+		{
+			var m4 = Load();
+
+			Assert.Equal("weapon_assault_m4", m4.name);
+			Assert.Same(_player.PlayerCameraController.Camera, Camera.main);
+			Assert.Same(_hud.HUDCamera, HUDController.PlatesUICamera);
+			Assert.Contains(_hud.HUDCamera.GetComponent<UICamera>(), UICamera.list);
+			Assert.Equal(100f, _player.Protagonist.destructible.health);
+			Assert.True(Part("Zoom").activeSelf);
+			Assert.False(Part("Switch").activeSelf);
+			Assert.False(Part("Charge").activeSelf);
+		}
+
+		[Fact]
+		public void FireControl_ShootsAtTheWeaponsRateWhileHeld_DamagesWhatIsInTheAim_StopsOnRelease_OverheatsIfHeld()
+		{
+			var ak = Load("weapon_assault_ak");
+			var target = PlayerWeaponHudTests.Target(new Vector3(0, 0, 10), 0);
+			Fire(true);
+			Assert.Equal(29, ak.ammo);
+			Assert.True(target.health < 10000f);
+			// 8 rounds a second: a shot every third frame of 0.05 s.
+			Engine.RunFrames(6);
+			Assert.Equal(27, ak.ammo);
+			Assert.Equal(0.3f, ak.currentHeatTime, 2);
+			Fire(false);
+			Engine.RunFrames(6);
+			Assert.Equal(27, ak.ammo);
+			Assert.Equal(0f, ak.currentHeatTime, 2);
+
+			Fire(true);
+			Engine.RunFrames(60);
+			Assert.True(ak.IsOverheated());
+			Assert.Equal(10, ak.ammo);
+		}
+
+		[Fact]
+		public void EmptyClip_Reloads()
+		{
+			var m4 = Load();
+			Fire(true);
+			RunUntil(() => m4.ammo == 0);
+			Assert.True(m4.reloading);
+			Engine.RunFrames(41);
+			Assert.Equal(30, m4.ammo);
+			Assert.Equal(1, ((SoundEffect)SoundManager.Instance.GetEffect("m4_reload")).playCount);
+		}
+
+		[Fact]
+		public void Drag_TurnsTheViewThatTheShotsFollow()
+		{
+			var m4 = Load();
+			var ahead = PlayerWeaponHudTests.Target(new Vector3(0, 0, 10), 0);
+			var right = PlayerWeaponHudTests.Target(new Vector3(10, 0, 0), 0);
+			UICamera.Notify(_hud.gameObject, "OnDrag", new Vector2(900, 0));
+			Fire(true);
+			Fire(false);
+			Assert.Equal(10000f, ahead.health);
+			Assert.True(right.health < 10000f);
+		}
+
+		[Fact]
+		public void ZoomButton_ZoomsIntoTheWeaponsScopeAndBack()
+		{
+			var m4 = Load();
+			var camera = _player.PlayerCameraController.Camera;
+			UICamera.Notify(Part("Zoom"), "OnClick", null);
+			Assert.Equal(30f, camera.fieldOfView);
+			Assert.True(m4.zoomMode);
+			Assert.Equal(0.01f, m4.dispersion);
+			Assert.True(m4.HudScope.activeSelf);
+			UICamera.Notify(Part("Zoom"), "OnClick", null);
+			Assert.Equal(60f, camera.fieldOfView);
+			Assert.False(m4.zoomMode || m4.HudScope.activeSelf);
+		}
+
+		[Fact]
+		public void EachCatalogueWeapon_IsArmedAndSwitchedTo_TheChargingOneChargesBeforeItShoots()
+		{
+			Load("weapon_sniper_dragunov", "weapon_assault_gold", "weapon_assault_ak");
+			Assert.True(Part("Switch").activeSelf);
+			var held = new List<string> { Held.name };
+			for (int i = 0; i < 3; i++)
+			{
+				UICamera.Notify(Part("Switch"), "OnClick", null);
+				held.Add(Held.name);
+			}
+			Assert.Equal(Env.play.reference.GetAll<PlayerWeaponRef>().Select(w => (string)w.id).OrderBy(id => id), held.OrderBy(id => id));
+
+			UICamera.Notify(Part("Switch"), "OnClick", null);
+			var dragunov = Assert.IsType<ChargingPlayerWeapon>(Held);
+			Fire(true);
+			// 2 charges a second, 3 to fill.
+			Engine.RunFrames(15);
+			Assert.Equal("1", Part("Charge/Count").GetComponent<UILabel>().text);
+			Assert.Equal(5, dragunov.ammo);
+			Engine.RunFrames(20);
+			Assert.Equal(4, dragunov.ammo);
+			Fire(false);
+			Assert.False(Part("Charge").activeSelf);
 		}
 	}
 }

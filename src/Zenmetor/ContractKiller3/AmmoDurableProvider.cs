@@ -26,5 +26,13 @@ namespace Zenmetor.ContractKiller3
 			if (!_noClip && ammo > 0)
 				ammo--;
 		}
+
+		/// <summary>
+		/// A full clip again.
+		/// </summary>
+		public void Reload()
+		{
+			ammo = capacity;
+		}
 	}
 }

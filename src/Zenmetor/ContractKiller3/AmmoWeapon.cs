@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using Zenmetor.Destructible;
 using Zenmetor.SoundManager;
@@ -49,6 +50,11 @@ namespace Zenmetor.ContractKiller3
 			get { return _ammoProvider.capacity; }
 		}
 
+		/// <summary>
+		/// Whether the clip is being filled again.
+		/// </summary>
+		public bool reloading { get; private set; }
+
 		protected virtual void Awake()
 		{
 		}
@@ -91,6 +97,19 @@ namespace Zenmetor.ContractKiller3
 		protected void InitReloadSound(string id)
 		{
 			_reloadSound = Zenmetor.SoundManager.SoundManager.Instance.GetEffect(id);
+		}
+
+		/// <summary>
+		/// Fills the clip again: the reload sound plays, and the rounds are back once reloadTime
+		/// has passed.
+		/// </summary>
+		public IEnumerator Reload()
+		{
+			reloading = true;
+			_reloadSound.Play();
+			yield return new WaitForSeconds(reloadTime);
+			_ammoProvider.Reload();
+			reloading = false;
 		}
 
 		public virtual bool CheckShotAbility()
