@@ -49,7 +49,7 @@ public static class Program
 
 	/// <summary>
 	/// A room scene of the shipped missions, blank: its root, the player's start and finish
-	/// nodes, and each node set with its specialists' variant.
+	/// nodes, and each node set with its specialists' variant, each set with its turrets.
 	/// </summary>
 	private static void AddRoom(string room, params string[] nodeSets)
 	{
@@ -63,9 +63,29 @@ public static class Program
 			}
 			foreach (string nodeSet in nodeSets)
 			{
-				new GameObject(nodeSet, typeof(Zenmetor.ContractKiller3.UnitNodesSet)).transform.SetParent(root.transform, false);
-				new GameObject(nodeSet + "_robot", typeof(Zenmetor.ContractKiller3.UnitNodesSet)).transform.SetParent(root.transform, false);
+				AddNodeSet(root, nodeSet);
+				AddNodeSet(root, nodeSet + "_robot");
 			}
 		});
+	}
+
+	/// <summary>
+	/// A node set whose spawn action puts a minigun turret and a rocket turret on spawn nodes
+	/// ahead of the Start node, in the player's view.
+	/// </summary>
+	private static void AddNodeSet(GameObject root, string name)
+	{
+		var set = new GameObject(name, typeof(Zenmetor.ContractKiller3.UnitNodesSet));
+		set.transform.SetParent(root.transform, false);
+		var spawn = new GameObject("spawn_sentry_guns").AddComponent<Zenmetor.ContractKiller3.SS.Action_Spawn>();
+		spawn.transform.SetParent(set.transform, false);
+		foreach (var gun in new[] { new { id = "sentry_minigun", x = -4f }, new { id = "sentry_rocket", x = 4f } })
+		{
+			var node = new GameObject(gun.id, typeof(Zenmetor.ContractKiller3.SentryGunSpawnParameters)).GetComponent<Zenmetor.ContractKiller3.EnemySpawnNode>();
+			node.transform.SetParent(spawn.transform, false);
+			node.transform.localPosition = new Vector3(gun.x, 0f, 12f);
+			spawn.spawnNodes.Add(node);
+			spawn.enemyTypes.Add(gun.id);
+		}
 	}
 }

@@ -1,5 +1,6 @@
 // Part of the Unity engine stand-in: rays and ray casts against the enabled box colliders of active objects (boxes
-// aligned with the world axes: rotation is not taken into account), the nearest hit first.
+// aligned with the world axes: rotation is not taken into account), the nearest hit first; as in Unity, a ray that starts inside a box
+// does not hit it.
 using System;
 
 namespace UnityEngine
@@ -37,7 +38,7 @@ namespace UnityEngine
 				float near = 0f, far = best;
 				if (!Slab(ray.origin.x, ray.direction.x, center.x - half.x, center.x + half.x, ref near, ref far)
 				    || !Slab(ray.origin.y, ray.direction.y, center.y - half.y, center.y + half.y, ref near, ref far)
-				    || !Slab(ray.origin.z, ray.direction.z, center.z - half.z, center.z + half.z, ref near, ref far)) continue;
+				    || !Slab(ray.origin.z, ray.direction.z, center.z - half.z, center.z + half.z, ref near, ref far) || near <= 0f) continue;
 				best = near;
 				hitInfo = new RaycastHit { collider = box, point = ray.GetPoint(near), distance = near };
 			}

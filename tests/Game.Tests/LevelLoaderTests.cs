@@ -130,9 +130,10 @@ namespace Game.Tests
 			Assert.All(rooms, r =>
 			{
 				Assert.True(r.IsUnique);
-				Assert.False(r.gameObject.activeSelf);
 				Assert.Equal("navmesh_harbor", r.NavigationPivot.NavMesh);
 			});
+			// The loader leaves the rooms inactive; the play starts in the first.
+			Assert.Equal(new[] { true, false }, rooms.Select(r => r.gameObject.activeSelf));
 			Assert.Same(rooms[0], rooms[1].PreviousRoom);
 			var link = Assert.Single(Node(rooms[0], PlayerNode.NodeType.Finish).Links);
 			Assert.Same(Node(rooms[1], PlayerNode.NodeType.Start), link.LinkedNode);

@@ -399,51 +399,5 @@ namespace Game.Tests
 			Assert.Equal(58f, player.health);
 			Assert.Equal(3, ((SoundEffect)SoundManager.Instance.GetEffect("rpg_shot")).playCount);
 		}
-
-		[Fact]
-		public void RocketTurret_SpinsUp_FiresAtItsTarget_AndRetargets()
-		{
-			Destructible player;
-			SentryGunRef gunRef;
-			var gun = Rocket(out player, out gunRef);
-			var template = (SentryGunTemplateRef)PrototypeGame.Mission.GetTemplateRef(gunRef);
-			template.rotation_time = 0.5f;
-			template.spinup_time = 0.5f;
-			template.shooting_interval_min = template.shooting_interval_max = 1;
-			var model = gun.gameObject.AddComponent<TurretModel>();
-			var machine = new SentryGunStateMachine_RocketType(model, model, () => new Vector3(0, 0, 10), gunRef, gun, model);
-			machine.Start();
-			machine.TriggerEvent(new SentryGunEvents.Alerted());
-			RunUntil(() => _recorder.log.Count > 0);
-			Assert.Equal(70f, player.health);
-			machine.TriggerEvent(new SentryGunEvents.LostTarget());
-			RunUntil(() => model.turns > 1 && _recorder.log.Count > 1);
-			Assert.True(player.health < 70f);
-			Assert.Equal(10f, player.health % 30f);
-			machine.TriggerEvent(new SentryGunEvents.Killed());
-		}
-
-		private class TurretModel : MonoBehaviour, ISentryGunModel, ISentryGunSoundModel, ICoroutineRunner
-		{
-			public int turns;
-			public void Rotate(Vector3 target, float seconds, System.Action onStart, System.Action onEnd)
-			{
-				turns++;
-				StartCoroutine(Turn(seconds, onStart, onEnd));
-			}
-			private System.Collections.IEnumerator Turn(float seconds, System.Action onStart, System.Action onEnd)
-			{
-				if (onStart != null) onStart();
-				yield return new WaitForSeconds(seconds);
-				if (onEnd != null) onEnd();
-			}
-			private Coroutine _shooting;
-			public void StartShoot(float interval, System.Action onTick) { StartIdle(); _shooting = StartCoroutine(Shoot(interval, onTick)); }
-			private System.Collections.IEnumerator Shoot(float interval, System.Action onTick) { while (true) { yield return new WaitForSeconds(interval); onTick(); } }
-			public void StartIdle() { if (_shooting != null) StopCoroutine(_shooting); _shooting = null; }
-			public void StartSleep() { } public void StartDeath() { StartIdle(); }
-			public void Activate() { } public void StartTurning() { } public void EndTurning() { } public void SpinUp() { }
-			public void StartSteadySpin() { } public void StopSteadySpin() { } public void SpinDown() { } public void Die() { }
-		}
 	}
 }

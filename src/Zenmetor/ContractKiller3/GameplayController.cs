@@ -40,7 +40,8 @@ namespace Zenmetor.ContractKiller3
 		private void Awake()
 		{
 			PlayerController = playerController;
-			ObjectiveController = new ObjectiveController { Objective = new Objective() };
+			Model.MissionRef mission = PrototypeGame.Mission == null ? null : PrototypeGame.Mission.Ref;
+			ObjectiveController = new ObjectiveController { Objective = mission != null && mission.objective == Model.ObjectiveType.KillAll ? new ObjectiveKillAll() : new Objective() };
 			GameMessenger.Get<LevelLoadedMessage>().Subscribe(this);
 		}
 

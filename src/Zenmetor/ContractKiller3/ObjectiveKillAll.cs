@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
@@ -6,6 +8,30 @@ namespace Zenmetor.ContractKiller3
 	public class ObjectiveKillAll : Objective
 	{
 		public int EnemiesKilled { get; set; }
+
+		/// <summary>
+		/// Follows the play: while the objective runs, each enemy destroyed counts as killed and
+		/// the last one makes it a Success; the player destroyed makes it a Failure.
+		/// </summary>
+		public void Follow(ICollection<Zenmetor.Destructible.Destructible> enemies, Zenmetor.Destructible.Destructible player)
+		{
+			foreach (var enemy in enemies)
+			{
+				enemy.Destroyed += destroyed =>
+				{
+					if (Result != ObjectiveResult.None)
+						return;
+					EnemiesKilled++;
+					if (EnemiesKilled == enemies.Count)
+						Result = ObjectiveResult.Success;
+				};
+			}
+			player.Destroyed += destroyed =>
+			{
+				if (Result == ObjectiveResult.None)
+					Result = ObjectiveResult.Failure;
+			};
+		}
 	}
 
 	/// <summary>

@@ -21,6 +21,8 @@ namespace Zenmetor.ContractKiller3
 				GameObject protagonist = Utils.LoadAndInstantiate(PROTAGONIST_PREFAB_PATH);
 				protagonist.PlaceUnder(transform);
 				Protagonist = protagonist.GetComponent<Unit>();
+				// The body that the enemies' rockets hit.
+				protagonist.AddComponent<BoxCollider>();
 				GameObject camera = Utils.LoadAndInstantiate(CAMERA_PREFAB_PATH);
 				camera.PlaceUnder(transform);
 				PlayerCameraController = camera.GetComponent<PlayerCameraController>();

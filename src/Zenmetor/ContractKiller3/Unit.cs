@@ -1,12 +1,9 @@
-using UnityEngine;
-
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
-	/// A unit in a mission: an enemy or a turret.
+	/// A unit in a mission: an enemy or a turret, an actor with its destructible.
 	/// </summary>
-	public class Unit : MonoBehaviour
+	public class Unit : Zenmetor.Actor.DestructibleActor
 	{
-		public Zenmetor.Destructible.Destructible destructible;
 	}
 }

@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Zenmetor.ContractKiller3.Model;
+using Zenmetor.ContractKiller3.SentryGun;
 using Zenmetor.StringInterning;
 
 namespace Zenmetor.ContractKiller3
@@ -12,6 +14,7 @@ namespace Zenmetor.ContractKiller3
 	public class Room : MonoBehaviour
 	{
 		public SS.Action_Spawn[] allSpawnActions = new SS.Action_Spawn[0];
+		public readonly List<SentryGunUnit> SentryGuns = new List<SentryGunUnit>();
 
 		public UnitNodes Nodes { get; private set; }
 		public RoomWaveSetRef WaveSet { get; private set; }
@@ -30,7 +33,9 @@ namespace Zenmetor.ContractKiller3
 		}
 
 		/// <summary>
-		/// Takes the room's nodes and the spawn actions of the wave set's node set.
+		/// Takes the room's nodes and the spawn actions of the wave set's node set, and makes a
+		/// turret at each of their spawn nodes with sentry-gun parameters: the sentry gun that the
+		/// action names for the node.
 		/// </summary>
 		public void Setup(RoomWaveSetRef waveSet)
 		{
@@ -38,6 +43,15 @@ namespace Zenmetor.ContractKiller3
 			Nodes = new UnitNodes(GetComponentsInChildren<UnitNode>());
 			UnitNodesSet nodeSet = GetComponentsInChildren<UnitNodesSet>().FirstOrDefault(s => s.name == waveSet.NodeSet);
 			allSpawnActions = nodeSet == null ? new SS.Action_Spawn[0] : nodeSet.GetComponentsInChildren<SS.Action_Spawn>();
+			string navMesh = Env.play.reference.Get<RoomRef>(name).nav_mesh;
+			foreach (SS.Action_Spawn action in allSpawnActions)
+			{
+				for (int i = 0; i < action.spawnNodes.Count; i++)
+				{
+					if (action.spawnNodes[i].GetComponent<SentryGunSpawnParameters>() != null)
+						SentryGuns.Add(SentryGunUnit.Create(Env.play.reference.Get<SentryGunRef>(action.enemyTypes[i]), action.spawnNodes[i], navMesh));
+				}
+			}
 		}
 
 		public void Init(bool isUnique)
