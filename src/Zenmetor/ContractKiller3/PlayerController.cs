@@ -39,6 +39,8 @@ namespace Zenmetor.ContractKiller3
 				protagonist.PlaceUnder(transform);
 				Protagonist = protagonist.GetComponent<Unit>();
 				Protagonist.destructible.health = Env.play.GetEquippedBaseDescriptor().player_health;
+				// The body that the enemies' rockets hit.
+				protagonist.AddComponent<BoxCollider>();
 				GameObject camera = Utils.LoadAndInstantiate(CAMERA_PREFAB_PATH);
 				camera.PlaceUnder(transform);
 				PlayerCameraController = camera.GetComponent<PlayerCameraController>();
