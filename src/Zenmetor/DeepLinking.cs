@@ -1,16 +1,13 @@
 namespace Zenmetor
 {
 	/// <summary>
-	/// The link that the game was opened with, as the platform hands it over; Clear forgets it
-	/// once it has been taken.
+	/// The platform's side of the link that the game was opened with; Clear tells it that the link
+	/// has been taken. The link itself reaches the game as Env.deepLinkURL.
 	/// </summary>
 	public static class DeepLinking
 	{
-		public static string url;
-
 		public static void Clear()
 		{
-			url = null;
 		}
 	}
 }

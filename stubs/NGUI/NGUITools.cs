@@ -59,24 +59,11 @@ public static class NGUITools
 		Object.Destroy(obj);
 	}
 
-	// Shifts the depth of every panel below a panel object (1), else of every widget below the object (2); 0 when nothing was shifted.
-	public static int AdjustDepth(GameObject go, int adjustment)
+	// Moves every widget at or below the object up or down the drawing order by the adjustment.
+	public static void AdjustDepth(GameObject go, int adjustment)
 	{
-		if (go == null) return 0;
-		if (go.GetComponent<UIPanel>() != null)
-		{
-			foreach (UIPanel p in go.GetComponentsInChildren<UIPanel>(true))
-			{
-				p.depth += adjustment;
-			}
-			return 1;
-		}
-		UIWidget[] widgets = go.GetComponentsInChildren<UIWidget>(true);
-		foreach (UIWidget w in widgets)
-		{
-			w.depth += adjustment;
-		}
-		return widgets.Length > 0 ? 2 : 0;
+		if (go == null) return;
+		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true)) w.depth += adjustment;
 	}
 
 	public static T AddMissingComponent<T>(this GameObject go) where T : Component
@@ -88,16 +75,9 @@ public static class NGUITools
 
 public static class NGUIMath
 {
-	// 0..1 from the left and from the bottom: TopLeft (0, 1), Center (0.5, 0.5), BottomRight (1, 0).
-	public static Vector2 GetPivotOffset(UIWidget.Pivot pv)
-	{
-		Vector2 v = Vector2.zero;
-		if (pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Bottom) v.x = 0.5f;
-		else if (pv == UIWidget.Pivot.TopRight || pv == UIWidget.Pivot.Right || pv == UIWidget.Pivot.BottomRight) v.x = 1f;
-		if (pv == UIWidget.Pivot.Left || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Right) v.y = 0.5f;
-		else if (pv == UIWidget.Pivot.TopLeft || pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.TopRight) v.y = 1f;
-		return v;
-	}
+	// 0..1 from the left and from the bottom: the pivots run in rows of three from the top left,
+	// so TopLeft is (0, 1), Center (0.5, 0.5) and BottomRight (1, 0).
+	public static Vector2 GetPivotOffset(UIWidget.Pivot pv) => new Vector2((int)pv % 3 * 0.5f, 1f - (int)pv / 3 * 0.5f);
 }
 
 public static class NGUIText

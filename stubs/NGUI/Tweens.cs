@@ -15,33 +15,27 @@ public abstract class UITweener : MonoBehaviour
 
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
-	public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
+	// Reshapes the eased progress when set; none leaves it as it is.
+	public AnimationCurve animationCurve;
 	public bool ignoreTimeScale;
 	public float duration = 1f;
-	float mFactor;
+	float progress;
 
+	// Moves on by the frame's share of the duration (all of it when there is no duration) and stops at the end.
 	protected virtual void Update()
 	{
-		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-		mFactor += (duration > 0f ? 1f / duration : 1000f) * delta;
-		if (duration <= 0f || mFactor >= 1f)
-		{
-			mFactor = Mathf.Clamp01(mFactor);
-			Sample(mFactor, true);
-			enabled = false;
-		}
-		else
-		{
-			Sample(mFactor, false);
-		}
+		progress = duration > 0f ? progress + (ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime) / duration : 1f;
+		bool done = progress >= 1f;
+		Sample(progress, done);
+		if (done) enabled = false;
 	}
 
-	// Applies the method's easing, then the curve, and hands the result to the subclass.
+	// EaseOut slows toward the end (quadratic); then the curve, and the result goes to the subclass.
 	public void Sample(float factor, bool isFinished)
 	{
-		float val = Mathf.Clamp01(factor);
-		if (method == Method.EaseOut) val = Mathf.Sin(0.5f * Mathf.PI * val);
-		OnUpdate(animationCurve != null ? animationCurve.Evaluate(val) : val, isFinished);
+		float t = Mathf.Clamp01(factor);
+		if (method == Method.EaseOut) t = t * (2f - t);
+		OnUpdate(animationCurve != null ? animationCurve.Evaluate(t) : t, isFinished);
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
@@ -50,7 +44,7 @@ public abstract class UITweener : MonoBehaviour
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
 		T comp = go.AddMissingComponent<T>();
-		comp.mFactor = 0f;
+		comp.progress = 0f;
 		comp.duration = duration;
 		comp.enabled = true;
 		return comp;

@@ -27,27 +27,27 @@ public class UIWidget : UIRect
 		TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight
 	}
 
-	[SerializeField] int mWidth = 100;
-	[SerializeField] int mHeight = 100;
-	[SerializeField] int mDepth;
-	[SerializeField] Color mColor = Color.white;
-	[SerializeField] Pivot mPivot = Pivot.Center;
-	UIPanel mPanel;
+	[SerializeField] int widthInPixels = 100;
+	[SerializeField] int heightInPixels = 100;
+	[SerializeField] int drawOrder;
+	[SerializeField] Color tint = Color.white;
+	[SerializeField] Pivot anchorPoint = Pivot.Center;
+	UIPanel owningPanel;
 
-	public int width { get { return mWidth; } set { mWidth = Mathf.Max(0, value); } }
-	public int height { get { return mHeight; } set { mHeight = Mathf.Max(0, value); } }
-	public int depth { get { return mDepth; } set { mDepth = value; } }
-	public Color color { get { return mColor; } set { mColor = value; } }
-	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
-	public override float alpha { get { return mColor.a; } set { mColor.a = Mathf.Clamp01(value); } }
+	public int width { get { return widthInPixels; } set { widthInPixels = Mathf.Max(0, value); } }
+	public int height { get { return heightInPixels; } set { heightInPixels = Mathf.Max(0, value); } }
+	public int depth { get { return drawOrder; } set { drawOrder = value; } }
+	public Color color { get { return tint; } set { tint = value; } }
+	public Pivot pivot { get { return anchorPoint; } set { anchorPoint = value; } }
+	public override float alpha { get { return tint.a; } set { tint.a = Mathf.Clamp01(value); } }
 
 	// The nearest panel at or above the widget; null when there is none.
 	public UIPanel panel
 	{
 		get
 		{
-			if (mPanel == null) mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
-			return mPanel;
+			if (owningPanel == null) owningPanel = NGUITools.FindInParents<UIPanel>(gameObject);
+			return owningPanel;
 		}
 	}
 
@@ -56,14 +56,14 @@ public class UIWidget : UIRect
 	{
 		get
 		{
-			Vector2 offset = NGUIMath.GetPivotOffset(mPivot);
-			float x0 = -offset.x * mWidth, y0 = -offset.y * mHeight, x1 = x0 + mWidth, y1 = y0 + mHeight;
+			Vector2 offset = NGUIMath.GetPivotOffset(anchorPoint);
+			float x0 = -offset.x * widthInPixels, y0 = -offset.y * heightInPixels, x1 = x0 + widthInPixels, y1 = y0 + heightInPixels;
 			Transform t = transform;
 			return new[] { t.TransformPoint(new Vector3(x0, y0)), t.TransformPoint(new Vector3(x0, y1)), t.TransformPoint(new Vector3(x1, y1)), t.TransformPoint(new Vector3(x1, y0)) };
 		}
 	}
 
-	public override void ParentHasChanged() => mPanel = null;
+	public override void ParentHasChanged() => owningPanel = null;
 	// Nothing is drawn, so there is nothing to rebuild.
 	public virtual void MarkAsChanged()
 	{

@@ -28,8 +28,6 @@ namespace UnityEngine
 		public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
 		public static Color operator +(Color x, Color y) => (Vector4)x + (Vector4)y;
 		public static Color operator -(Color x, Color y) => (Vector4)x - (Vector4)y;
-		public static bool operator ==(Color x, Color y) => (Vector4)x == (Vector4)y;
-		public static bool operator !=(Color x, Color y) => !(x == y);
 		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
 		public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 		public override bool Equals(object other) => other is Color c && ((Vector4)this).Equals((Vector4)c);

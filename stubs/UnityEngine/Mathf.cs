@@ -10,7 +10,6 @@ namespace UnityEngine
 		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
@@ -22,7 +21,6 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
 		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
-		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static float Sin(float f) => (float)Math.Sin(f);
@@ -31,13 +29,16 @@ namespace UnityEngine
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
-		public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
 
+		// Whether two floats differ by no more than rounding: a hundred-thousandth of the larger,
+		// or of 1 near zero.
+		public static bool Approximately(float a, float b) => Math.Abs(a - b) <= 1E-05f * Math.Max(1f, Math.Max(Math.Abs(a), Math.Abs(b)));
+
+		// The shortest turn from one angle to another, in (-180, 180].
 		public static float DeltaAngle(float current, float target)
 		{
-			float d = Repeat(target - current, 360f);
-			return d > 180f ? d - 360f : d;
+			float d = (target - current) % 360f;
+			return d > 180f ? d - 360f : (d <= -180f ? d + 360f : d);
 		}
 	}
 

@@ -20,24 +20,22 @@ namespace UnityEngine
 
 		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
+		// The angles that Euler turns back into this rotation, each in [0, 360), read off where the
+		// rotation takes the forward, right and up axes; when forward ends up straight up or down,
+		// the turn around z is 0 and the right axis gives the turn around y.
 		public Vector3 eulerAngles
 		{
 			get
 			{
-				float m12 = 2f * (y * z - w * x);
-				float ex, ey, ez;
-				if (Math.Abs(m12) < 0.999999f)
+				Vector3 f = this * Vector3.forward, r = this * Vector3.right;
+				float level = f.x * f.x + f.z * f.z, ex = (float)Math.Atan2(-f.y, Math.Sqrt(level)), ey, ez = 0f;
+				if (level > 1E-08f)
 				{
-					ex = (float)Math.Asin(-m12);
-					ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-					ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
+					ey = (float)Math.Atan2(f.x, f.z);
+					ez = (float)Math.Atan2(r.y, (this * Vector3.up).y);
 				}
 				else
-				{
-					ex = m12 < 0f ? (float)Math.PI / 2f : -(float)Math.PI / 2f;
-					ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
-					ez = 0f;
-				}
+					ey = (float)Math.Atan2(-r.z, r.x);
 				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
 			}
 			set { this = Euler(value); }
@@ -119,10 +117,6 @@ namespace UnityEngine
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-		public override bool Equals(object other) => other is Quaternion && this == (Quaternion)other;
-		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 	}
 }

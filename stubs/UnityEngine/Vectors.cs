@@ -30,8 +30,6 @@ namespace UnityEngine
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 		public static Vector2 operator *(float d, Vector2 a) => a * d;
 		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public override bool Equals(object other) => other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
@@ -72,8 +70,6 @@ namespace UnityEngine
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator *(float d, Vector3 a) => a * d;
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 		public override bool Equals(object other) => other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
@@ -108,8 +104,6 @@ namespace UnityEngine
 		public static Vector4 operator *(Vector4 a, float d) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
 		public static Vector4 operator *(float d, Vector4 a) => a * d;
 		public static Vector4 operator /(Vector4 a, float d) => new Vector4(a.x / d, a.y / d, a.z / d, a.w / d);
-		public static bool operator ==(Vector4 a, Vector4 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-		public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
 		public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
 		public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
 		public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0f, 0f);

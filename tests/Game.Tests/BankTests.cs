@@ -13,7 +13,6 @@ namespace Game.Tests
 	{
 		public BankTests()
 		{
-			Billing.Reset();
 			BootGame();
 			Engine.RunFrames(2);
 		}

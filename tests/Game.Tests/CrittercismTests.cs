@@ -71,9 +71,12 @@ namespace Game.Tests
 			int workerThread = 0;
 			var func = new ThreadFunc<int>(() => { workerThread = Thread.CurrentThread.ManagedThreadId; return 7; });
 			var failing = new ThreadOperation(() => { throw new ArgumentException("bad"); });
+			var finishedOn = new System.Collections.Generic.List<int>();
+			func.finished += () => finishedOn.Add(Thread.CurrentThread.ManagedThreadId);
+			failing.finished += () => finishedOn.Add(Thread.CurrentThread.ManagedThreadId);
 			RunUntil(() => func.isFinished && failing.isFinished);
 
-			Assert.True(func.isFinished, "func not finished");
+			Assert.Equal(new[] { mainThread, mainThread }, finishedOn);
 			Assert.Null(func.exception);
 			Assert.Equal(7, func.result);
 			Assert.NotEqual(mainThread, workerThread);

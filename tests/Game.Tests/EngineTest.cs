@@ -19,6 +19,7 @@ namespace Game.Tests
 		{
 			Engine.Reset();
 			AAds_Wrapper.Reset();
+			Zenmetor.IAP.Billing.Reset();
 			Engine.frameDuration = 0.05f;
 			persistentDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(persistentDir);

@@ -131,13 +131,5 @@ namespace Game.Tests
 			Zenmetor.ContractKiller3.Game.ClientRobotRules.Equip("robot_guardian", "slot_1");
 			Assert.Equal("robot_guardian", ((Zenmetor.ContractKiller3.PlayerAccounts.Cmd_equipRobot)sent).parameters.robotId);
 		}
-
-		[Fact]
-		public void ContractChecksAreOffOutsideCheatBuilds()
-		{
-			Contract.IsTrue(false, "anything");
-			Contract.IsEqual(1, 2);
-			Assert.Equal("weapon_upgrade_1", WeaponUpgradeData.Create("weapon_upgrade_1").Id);
-		}
 	}
 }

@@ -19,7 +19,6 @@ namespace Game.Tests
 
 		public IAPTests()
 		{
-			Billing.Reset();
 			Upsight.Reset();
 			Env.androidreceipt.Clear();
 			BootGame();
@@ -78,6 +77,18 @@ namespace Game.Tests
 			Engine.RunFrames(40);
 			Assert.Equal(before + 1, Bundles());
 			Assert.Single(Validations());
+		}
+
+		[Fact]
+		public void PurchaseIAP_PaidSubscription_IsValidatedAsASubscriptionAndActiveOnBothSides()
+		{
+			Billing.paid = true;
+			var vip = Env.play.reference.Get<SubscriptionRef>("subscription_vip_monthly");
+			Env.play.PurchaseIAP(Iap("iap_vip_monthly"), false, null);
+			Engine.RunFrames(40);
+			Assert.IsType<Cmd_IAPValidateGSS>(Validations().Single());
+			Assert.True(Env.play.IsSubscriptionActive(vip));
+			Assert.Empty(Billing.unconfirmed);
 		}
 
 		[Fact]

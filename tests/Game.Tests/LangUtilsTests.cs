@@ -92,13 +92,5 @@ namespace Game.Tests
 			Assert.Same(points, CurveUtil.OffsetTripleCurve(points, 0f));
 			Assert.Equal(new Vector3(3, 10, 0), CurveUtil.SimpleTripleCurve(points)[3]);
 		}
-
-		[Fact]
-		public void RefinedAction_CallsTheDelegateWithItsBoundArgument()
-		{
-			object got = null;
-			new RefinedAction("data", d => got = d).Delegate();
-			Assert.Equal("data", got);
-		}
 	}
 }

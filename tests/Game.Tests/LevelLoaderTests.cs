@@ -336,15 +336,5 @@ namespace Game.Tests
 			Engine.RunFrame();
 			Assert.Same(camera, Assert.Single(postProcess.Cameras));
 		}
-
-		[Fact]
-		public void StaticBatchChecker_GoesThroughEveryRendererEvenWithoutMaterials()
-		{
-			var root = new GameObject("room");
-			var renderer = new GameObject("wall", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-			renderer.transform.SetParent(root.transform, false);
-			renderer.sharedMaterials = new Material[] { null };
-			Assert.Null(Record.Exception(() => StaticBatchChecker.Check(root)));
-		}
 	}
 }

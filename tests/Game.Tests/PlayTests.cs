@@ -77,6 +77,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BuyWeapon_ThatTheServersRulesRefuse_IsAnsweredErrorAndLeavesTheServersState()
+		{
+			// The server already holds the weapon: it takes the price, refuses the item and puts the price back.
+			State.currencies["sc"] = Env.cgs.state.currencies["sc"] = 5000;
+			Env.cgs.state.Inventory.items.Add("weapon_assault_m4");
+			Env.play.BuyWeapon(StoreItem("store_weapon_assault_m4"), "sc", 5000, false);
+			Engine.RunFrames(3);
+
+			Assert.Equal(GameServerClient.ERROR, ((Cmd_buyWeapon)_sent.Single()).response.result);
+			Assert.Equal(5000, Env.cgs.state.currencies["sc"]);
+			Assert.Single(Env.cgs.state.Inventory.items.FindAll(i => i == "weapon_assault_m4"));
+		}
+
+		[Fact]
 		public void EvolveTrap_UsesTheCopiesRaisesTheLevelAndSendsTheEvolve()
 		{
 			State.trapLevels["trap_mine_shock"] = 1;

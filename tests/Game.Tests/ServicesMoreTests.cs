@@ -263,9 +263,7 @@ namespace Game.Tests
 			Start();
 			Env.ShutdownTutorial();
 			DialogTests.LoadMenu();
-			Zenmetor.DeepLinking.url = "ck3://open?screen=weapon&select=store_weapon_assault_m4";
-			var store = Link<StoreScreen>(Zenmetor.DeepLinking.url);
-			Assert.Null(Zenmetor.DeepLinking.url);
+			var store = Link<StoreScreen>("ck3://open?screen=weapon&select=store_weapon_assault_m4");
 			Assert.Equal("category_assault_rifles", StoreScreen.displaySettings.categoryId);
 			Assert.Equal("weapon_assault_m4", store.selectedItem.Get_item_id());
 			Assert.Equal("DEEP_LINK weapon store_weapon_assault_m4", Env.gameAnalytics.events.Last());

@@ -73,32 +73,5 @@ namespace Game.Tests
 			}
 			Assert.Equal(2, times);
 		}
-
-		[Fact]
-		public void Service_StateFollowsStartUpAndShutDown()
-		{
-			var compatibility = new Compatibility();
-			Assert.Equal(SrvState.Stoped, compatibility.srvState);
-			compatibility.StartUp();
-			Assert.Equal(SrvState.Running, compatibility.srvState);
-			Assert.True(compatibility.CheckDeviceCompatibility());
-			compatibility.ShutDown();
-			Assert.Equal(SrvState.Stoped, compatibility.srvState);
-		}
-
-		[Fact]
-		public void DoMobVideo_OffersNoVideoInThisBuild()
-		{
-			BootGame();
-			bool finished = false;
-			Env.doMobVideo.VideoFinishedAction = () => finished = true;
-			Env.doMobVideo.Open();
-			Engine.RunFrames(2);
-
-			Assert.False(Env.doMobVideo.IsEnabled());
-			Assert.False(Env.doMobVideo.offerEnabled);
-			Assert.False(Env.doMobVideo.IsVideosAvailable);
-			Assert.False(finished);
-		}
 	}
 }

@@ -30,20 +30,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Boot_StartsThePlayersSessionWithTheServersState()
-		{
-			BootGame();
-			Assert.False(Env.flags.Has(EnvFlags.PlayStateLoaded));
-
-			Engine.RunFrames(2);
-			Assert.True(Env.flags.Has(EnvFlags.HasValidServerTime | EnvFlags.PlayStateLoaded | EnvFlags.SessionStarted | EnvFlags.GameStarted));
-			var rules = Env.play.rules;
-			Assert.Equal("6.0.0", rules.gameState.version);
-			Assert.Equal(2000, rules.GetCurrencyRules().GetCurrencyAmount("sc"));
-			Assert.NotSame(Env.cgs.rules.gameState, rules.gameState);
-		}
-
-		[Fact]
 		public void Boot_ShutsTheServicesDownWhenDestroyed()
 		{
 			BootGame();

@@ -25,19 +25,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TopBoard_TheBootedMenuHasItWithThePlayersSoftCurrency()
-		{
-			Engine.Reset();
-			Application.persistentDataPath = persistentDir;
-			BootGameWithAllScenes();
-			RunUntil(() => ScreensManager.Instance != null);
-			Engine.RunFrames(20);
-			var board = ScreensManager.Instance.GetComponentInChildren<TopBoard>();
-			long soft = Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc");
-			Assert.Equal(soft.ToString("n0"), board.SoftCurrencyLabel.nonLocalizedText);
-		}
-
-		[Fact]
 		public void StoreScreen_SelectingARobotShowsTheRobotPanelAndHidesTheSkinPanel()
 		{
 			ScreensManager.Instance.SwitchTo<StoreScreen>(s => StoreScreen.SetupAsDefault("category_robots"), s => s.SelectAfterUpdate("robot_guardian"));

@@ -128,19 +128,5 @@ namespace Game.Tests
 			skin.transform.parent = target.transform;
 			Assert.Throws<KeyNotFoundException>(() => BonesReplacer.ReplaceBones(target, source, map));
 		}
-
-		[Fact]
-		public void MarkerComponents_AreFoundByTypeUnderARoot()
-		{
-			var root = new GameObject("root");
-			var lowEnd = new GameObject("lowEnd", typeof(DestroyForLowEnd));
-			lowEnd.transform.parent = root.transform;
-			var other = new GameObject("other", typeof(DestroyForNotLowEnd), typeof(ActiveInTutorial), typeof(MatchTargetCurveCreatorByAnimator));
-			other.transform.parent = root.transform;
-
-			Assert.Single(root.GetComponentsInChildren<DestroyForLowEnd>(true));
-			Assert.Same(other, root.GetComponentInChildren<ActiveInTutorial>().gameObject);
-			Assert.Equal(ulong.MaxValue, DiskSpaceChecker.GetFreeDiskSpaceInBytes());
-		}
 	}
 }

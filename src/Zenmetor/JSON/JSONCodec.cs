@@ -18,7 +18,6 @@ namespace Zenmetor.JSON
 	public static class JSONCodec
 	{
 		private const string TypeMember = "__type";
-		private const int MaxDepth = 128;
 		private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 		private static readonly ConcurrentDictionary<Type, MemberInfo[]> MemberCache = new ConcurrentDictionary<Type, MemberInfo[]>();
 
@@ -55,10 +54,6 @@ namespace Zenmetor.JSON
 
 		private static void WriteValue(StringBuilder sb, object value, bool pretty, int depth)
 		{
-			if (depth > MaxDepth)
-			{
-				throw new InvalidOperationException("JSONCodec.Encode: the object graph is too deep (a cycle?).");
-			}
 			if (value == null)
 			{
 				sb.Append("null");

@@ -85,12 +85,6 @@ namespace Zenmetor.IAP
 			return result;
 		}
 
-		public static void Purchase(string productId, Action<bool> onDone)
-		{
-			Debug.Log("Billing: Purchase " + productId + (paid ? " paid" : " unpaid"));
-			onDone(paid);
-		}
-
 		/// <summary>
 		/// The store's answer to a purchase request: a receipt when paid, otherwise cancelled.
 		/// </summary>
@@ -160,8 +154,6 @@ namespace Zenmetor.IAP
 		}
 
 		private List<IIAPProduct> _validated;
-		public bool processing;
-		public readonly List<string> finalized = new List<string>();
 
 		public event Action<bool> onProductsValidated;
 		public event Action<string, int> onProductsValidationFailed;
@@ -209,14 +201,13 @@ namespace Zenmetor.IAP
 			return _validated == null ? 0 : _validated.Count;
 		}
 
+		// The store answers each request at once (Billing.Request), so there is no queue to start or stop.
 		public void StartProcessing()
 		{
-			processing = true;
 		}
 
 		public void StopProcessing()
 		{
-			processing = false;
 		}
 
 		public void RestoreCompletedTransactions(string userHash)
@@ -225,9 +216,9 @@ namespace Zenmetor.IAP
 			Billing.Replay();
 		}
 
+		// A receipt is consumed by its Confirm; the store keeps nothing else of a transaction.
 		public void FinalizeTransaction(string transactionId)
 		{
-			finalized.Add(transactionId);
 		}
 	}
 }
@@ -260,7 +251,6 @@ namespace Zenmetor.Plugins.AInAppPurchase
 		public ItemType Type { get; private set; }
 		public string Token { get; private set; }
 		public string Data { get; private set; }
-		public bool confirmed;
 
 		public Receipt(string sku, ItemType type, string token, string data)
 		{
@@ -275,7 +265,6 @@ namespace Zenmetor.Plugins.AInAppPurchase
 		/// </summary>
 		public void Confirm()
 		{
-			confirmed = true;
 			Zenmetor.IAP.Billing.unconfirmed.Remove(this);
 			Debug.Log("AInAppPurchase: Confirm " + Sku);
 		}

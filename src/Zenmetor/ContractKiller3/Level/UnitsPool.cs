@@ -15,14 +15,6 @@ namespace Zenmetor.ContractKiller3
 		public string NavMesh { get; private set; }
 		public InternedString ChapterId { get; private set; }
 
-		/// <summary>
-		/// The unit types cached, each once, in the order first asked for.
-		/// </summary>
-		public IList<string> CachedTypes
-		{
-			get { return _cachedTypes.AsReadOnly(); }
-		}
-
 		public void Init(string navMesh, InternedString chapterId, bool differentAppearances, IReference reference, Dictionary<InternedString, EnemyAppearanceRef> appearanceOverrides)
 		{
 			NavMesh = navMesh;
