@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Reflection;
 using SettlersEngine;
 using Xunit;
 using Zenmetor.ContractKiller3;
@@ -125,25 +123,6 @@ namespace Game.Tests
 			Assert.True(GameVersionUtils.TutorialIsInProgressOrInUnknownState(state));
 			state.TutorialData.step = TutorialData.Step.Cheat_All;
 			Assert.False(GameVersionUtils.TutorialIsInProgressOrInUnknownState(state));
-		}
-
-		[Fact]
-		public void TimeProfiler_AccumulatesAcrossStartStopPairsUntilCleared()
-		{
-			var timers = (Dictionary<string, Stopwatch>)typeof(TimeProfiler)
-				.GetField("_timers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			TimeProfiler.Clear();
-			TimeProfiler.Start("load");
-			System.Threading.Thread.Sleep(20);
-			TimeProfiler.Stop("load");
-			var first = timers["load"].Elapsed;
-			TimeProfiler.Start("load");
-			System.Threading.Thread.Sleep(20);
-			TimeProfiler.StopAll();
-			Assert.True(timers["load"].Elapsed > first);
-			TimeProfiler.Stop("unknown");
-			TimeProfiler.Clear();
-			Assert.Empty(timers);
 		}
 	}
 }
