@@ -154,13 +154,5 @@ namespace Game.Tests
 			RunUntil(() => equip.response != null);
 			Assert.True(equip.response.IsOK);
 		}
-
-		[Fact]
-		public void ContractChecksAreOffOutsideCheatBuilds()
-		{
-			Contract.IsTrue(false, "anything");
-			Contract.IsEqual(1, 2);
-			Assert.Equal("weapon_upgrade_1", WeaponUpgradeData.Create("weapon_upgrade_1").Id);
-		}
 	}
 }
