@@ -4,15 +4,15 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
-	[SerializeField] float mAlpha = 1f;
-	[SerializeField] int mDepth;
+	[SerializeField] float opacity = 1f;
+	[SerializeField] int drawOrder;
 
 	public bool widgetsAreStatic;
 	// Clip centre (x, y) and size (z, w) in the panel's local space; zero when it does not clip.
 	public Vector4 baseClipRegion;
 
-	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
-	public int depth { get { return mDepth; } set { mDepth = value; } }
+	public override float alpha { get { return opacity; } set { opacity = Mathf.Clamp01(value); } }
+	public int depth { get { return drawOrder; } set { drawOrder = value; } }
 	// There are no draw calls to rebuild.
 	public void Refresh()
 	{

@@ -11,7 +11,7 @@ public class UIScrollView : MonoBehaviour
 	public Movement movement = Movement.Horizontal;
 	public UIProgressBar horizontalScrollBar;
 	public UIProgressBar verticalScrollBar;
-	UIPanel mPanel;
+	UIPanel clipPanel;
 	Vector3 mStart;
 	bool mHasStart;
 	bool mPressed;
@@ -21,8 +21,8 @@ public class UIScrollView : MonoBehaviour
 	{
 		get
 		{
-			if (mPanel == null) mPanel = gameObject.AddMissingComponent<UIPanel>();
-			return mPanel;
+			if (clipPanel == null) clipPanel = gameObject.AddMissingComponent<UIPanel>();
+			return clipPanel;
 		}
 	}
 
