@@ -66,7 +66,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// <summary>
 		/// A new player's state from the catalogue's GameStateRef "initial": its currencies, level, energy,
 		/// weapons, body skins and base unit set as held items (the player weapons, the first skin
-		/// and the base unit set also equipped), weapon upgrades on their weapons (an id that is no UpgradeRef is held as an item, as a bought one is), consumables as
+		/// and the base unit set also equipped), the upgrades on their items, weapons or the base (an id that is no UpgradeRef is held as an item, as a bought one is), consumables as
 		/// counts, completed missions and tutorial step.
 		/// </summary>
 		public static GameState CreateInitialState(IReference reference)

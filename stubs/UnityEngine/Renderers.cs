@@ -53,14 +53,21 @@ namespace UnityEngine
 		public Vector3 size { get; set; } = Vector3.one;
 	}
 
-	// Screen and world coordinates are one space here; the viewport is the screen scaled to 0..1.
+	// A point in the world goes to the screen through the camera's perspective view (z: its depth
+	// along the view); the rest takes screen and world coordinates as one space, and the viewport
+	// as the screen scaled to 0..1.
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public static Camera main => allCameras.FirstOrDefault(c => c.tag == "MainCamera");
 		public static Camera[] allCameras => FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-		public Vector3 WorldToScreenPoint(Vector3 p) => p;
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+			float pixels = Screen.height / 2f / (float)Math.Tan(fieldOfView * Math.PI / 360) / v.z;
+			return new Vector3(Screen.width / 2f + v.x * pixels, Screen.height / 2f + v.y * pixels, v.z);
+		}
 		public Vector3 ScreenToWorldPoint(Vector3 p) => p;
 		public Vector3 WorldToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
 	}

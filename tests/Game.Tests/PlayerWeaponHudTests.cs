@@ -280,18 +280,18 @@ namespace Game.Tests
 			view.Camera = Camera.main;
 			GameplayController.PlayerController.PlayerCameraController = view;
 			var plate = new GameObject("plate").AddComponent<Plate>();
-			plate.point = new Vector3(18, 0, 24);
+			plate.point = new Vector3(0, 0, 30);
 			Engine.RunFrame();
-			Assert.Equal(new Vector3(18, 0, 0), plate.transform.position);
+			Assert.Equal(new Vector3(640, 360, 0), plate.transform.position);
 			Assert.Equal(0.75f, plate.transform.localScale.x, 3);
 
 			Camera.main.fieldOfView = 40;
 			Engine.RunFrame();
 			Assert.Equal(1.125f, plate.transform.localScale.x, 3);
-			plate.point = new Vector3(18, 0, -24);
+			plate.point = new Vector3(0, 0, -30);
 			Engine.RunFrame();
 			Assert.Equal(Vector3.zero, plate.transform.localScale);
-			plate.point = new Vector3(18, 0, 24);
+			plate.point = new Vector3(0, 0, 30);
 			Engine.RunFrame();
 			plate.point = null;
 			Engine.RunFrame();

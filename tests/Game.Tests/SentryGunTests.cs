@@ -3,9 +3,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Zenmetor.ContractKiller3;
+using Zenmetor.ContractKiller3.Game.Server;
+using Zenmetor.ContractKiller3.HUD;
 using Zenmetor.ContractKiller3.Model;
 using Zenmetor.ContractKiller3.SentryGun;
-using Zenmetor.Destructible;
 using Zenmetor.SoundManager;
 
 namespace Game.Tests
@@ -13,12 +14,14 @@ namespace Game.Tests
 	public class SentryGunTests : EngineTest
 	{
 		/// <summary>
-		/// mission_harbor_arrival loaded from the menu, as the loader builds it.
+		/// mission_harbor_arrival loaded from the menu, as the loader builds it, for a player at
+		/// the tutorial's step.
 		/// </summary>
-		private void LoadHarborArrival()
+		private void LoadHarborArrival(TutorialData.Step step)
 		{
 			BootGameWithAllScenes();
 			RunUntil(() => ScreensManager.Instance != null);
+			Env.play.rules.SetTutorialStep(step);
 			Env.play.rules.gameState.LastPlayedMissionID = "mission_harbor_arrival";
 			PrototypeGame.Mission = new Mission { Ref = Env.play.reference.Get<MissionRef>("mission_harbor_arrival") };
 			LevelLoader.Load();
@@ -42,35 +45,53 @@ namespace Game.Tests
 			return UnityEngine.Object.FindObjectOfType<ResultPVEDialog>();
 		}
 
-		[Fact]
-		public void KillAll_ThePlayersShotsDestroyTheTurretsRoomByRoom_AndTheResultCountsTheKills()
+		private static void BackToTheMenu()
 		{
-			LoadHarborArrival();
+			RunUntil(() => ScreensManager.Instance != null);
+			Assert.Equal("Menu", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void KillAll_ThePlayerAimsAndFiresThroughTheHUDRoomByRoom_TheResultCountsTheKills_ThenTheMenu()
+		{
+			// The tutorial's M4 after the first mission.
+			LoadHarborArrival(TutorialData.Step.After_Mission_001_WithAssault);
 			var rooms = Level.Instance.Rooms;
-			Transform player = GameplayController.PlayerController.Protagonist.transform;
+			PlayerController player = GameplayController.PlayerController;
+			var hud = player.GetComponentInChildren<HUDController>();
+			GameObject fire = hud.transform.Find("Fire").gameObject;
+			Transform view = player.PlayerCameraController.Camera.transform;
+			Engine.RunFrame();
+			PlayerWeapon m4 = ((PlayerUnit)player.Protagonist).weaponBehaviour.weapon;
 			Assert.All(rooms, r => Assert.Equal(new[] { "sentry_minigun", "sentry_rocket" }, r.SentryGuns.Select(g => (string)g.Ref.id)));
 			Assert.All(rooms.SelectMany(r => r.SentryGuns), g => Assert.NotNull(g.transform.parent.GetComponent<SentryGunSpawnParameters>()));
 
 			foreach (Room room in rooms)
 			{
 				Assert.Same(room, Level.Instance.CurrentRoom);
-				Assert.Equal(room.Nodes.Get(new NodePlayerTypeSpecification(PlayerNode.NodeType.Start)).transform.position, player.position);
+				Assert.Equal(room.Nodes.Get(new NodePlayerTypeSpecification(PlayerNode.NodeType.Start)).transform.position, player.Protagonist.transform.position);
+				Engine.RunFrame();
+				// The awake turrets' plates show on the HUD.
+				Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<UnitPlate>().Count(p => p.transform.parent == HUDController.PlatesUICamera.transform && p.transform.localScale.x > 0));
 				foreach (SentryGunUnit gun in room.SentryGuns)
 				{
-					// The player's aim at the turret from the Start node, and the damage call the
-					// player's weapon makes on what its shot hits (an M4 pellet).
-					RaycastHit hit;
+					// A drag across the HUD turns the view onto the turret.
+					Vector3 to = gun.transform.position - view.position;
+					UICamera.Notify(hud.gameObject, "OnDrag", new Vector2(10 * Mathf.Rad2Deg * (Mathf.Atan2(to.x, to.z) - Mathf.Atan2(view.forward.x, view.forward.z)), 0));
+					// The fire control held until the turret falls or the M4 cannot shoot (an empty
+					// clip reloading, overheated); let go and pressed again once it can.
 					while (!gun.destructible.IsDestroyed)
 					{
-						Assert.True(Physics.Raycast(player.position, gun.transform.position - player.position, out hit, 100f));
-						var hitable = hit.collider.GetComponent<Hitable>();
-						Assert.Same(gun.destructible, hitable.destructible);
-						hitable.destructible.ReceiveDamage(this, new ProjectileDamageDescription(20, 1, 0.5f, 1, false, false, hit.point - player.position, hit.point, 1, null), hitable);
+						UICamera.Notify(fire, "OnPress", true);
+						RunUntil(() => gun.destructible.IsDestroyed || !m4.CheckShotAbility());
+						UICamera.Notify(fire, "OnPress", false);
+						RunUntil(() => m4.CheckShotAbility());
 					}
 				}
 			}
 			Assert.Equal(ObjectiveResult.Success, Objective.Result);
 			Assert.Equal(4, Objective.EnemiesKilled);
+			Assert.True(player.Protagonist.destructible.health > 0);
 			// The last turret dies in its sparks, shown one by one.
 			Engine.RunFrames(30);
 			Assert.Equal(2, rooms[1].SentryGuns[1].GetComponentsInChildren<ParticleSystem>().Length);
@@ -81,15 +102,18 @@ namespace Game.Tests
 			UICamera.Notify(dialog.ClaimButton, "OnClick", null);
 			Engine.RunFrame();
 			DialogTests.Tap(UnityEngine.Object.FindObjectOfType<MissionRewardDialog>(), "ClaimButton");
+			BackToTheMenu();
 			Assert.Contains("mission_harbor_arrival", Env.play.rules.gameState.PlayerData.CompletedMissions);
 		}
 
 		[Fact]
-		public void KillAll_TheTurretsWakeTurnAndFireUntilThePlayerIsDestroyed_AndTheMissionIsLost()
+		public void KillAll_TheTurretsWakeTurnAndFireUntilThePlayersBaseHealthIsGone_AndTheMissionIsLost()
 		{
-			LoadHarborArrival();
+			LoadHarborArrival(TutorialData.Step.None);
 			var rooms = Level.Instance.Rooms;
 			Transform player = GameplayController.PlayerController.Protagonist.transform;
+			// A new player's starter base gives its first level of health.
+			Assert.Equal(50f, GameplayController.PlayerController.Protagonist.destructible.health);
 			Assert.Equal(new[] { true, false }, rooms.Select(r => r.gameObject.activeSelf));
 
 			RunUntil(() => Objective.Result != ObjectiveResult.None);
@@ -106,6 +130,9 @@ namespace Game.Tests
 			Assert.Equal(shots, Played("sentry_minigun_shot") + Played("sentry_rocket_shot"));
 			Assert.Equal("Defeat", dialog.Title.label.text);
 			Assert.Equal("0", dialog.ValueKilled.label.text);
+			UICamera.Notify(dialog.ClaimButton, "OnClick", null);
+			BackToTheMenu();
+			Assert.Empty(Env.play.rules.gameState.PlayerData.CompletedMissions);
 		}
 	}
 }
