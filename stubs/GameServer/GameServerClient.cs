@@ -33,11 +33,6 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		private readonly HashSet<string> _receipts = new HashSet<string>();
 		private DateTime _now;
 
-		/// <summary>
-		/// Raised as each command is sent, before it is answered.
-		/// </summary>
-		public event Action<Cmd> CmdSent;
-
 		public PlayRules rules { get; private set; }
 
 		public GameState state
@@ -325,18 +320,13 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		/// <summary>
 		/// The duel's end goes through the duel rules on the server's state. Its reward holds the
-		/// outcome and the AP of the running PvP event (the one the rules score the event's rewards
-		/// on): a loss gives its ap_lose, a win its ap_win at the run of wins before it (the last
-		/// one past the list's end); without an event, none.
+		/// outcome and the AP that the rules give for it in the running PvP event.
 		/// </summary>
 		public Cmd_finishDuel SendCmd_finishDuel(Cmd_finishDuel.Request.Parameters parameters, Action<Cmd_finishDuel.Response> callback)
 		{
 			return Send(new Cmd_finishDuel(), parameters, callback, p =>
 			{
-				var pvpEvent = _reference.GetAll<PVPEventRef>().Find(e => e.eventType == EventType.PVPEvent);
-				var reward = new RewardData { Win = p.win };
-				if (pvpEvent != null)
-					reward.AP = p.win ? pvpEvent.ap_win[Math.Min(state.consecutiveWinsRegularPVP, pvpEvent.ap_win.Count - 1)] : pvpEvent.ap_lose;
+				var reward = new RewardData { Win = p.win, AP = rules.GetDuelAP(p.win) };
 				rules.FinishDuel(reward, false, _now, null);
 				return new Cmd_finishDuel.Response { reward = reward, mailId = "mail-" + Guid.NewGuid().ToString("N") };
 			});
@@ -570,10 +560,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			cmd.parameters = parameters;
 			if (callback != null)
 				cmd.OnResponse += callback;
-			if (CmdSent != null)
-				CmdSent(cmd);
-			if (Env.netflow != null)
-				Env.netflow.QueueCmd(cmd);
+			Env.netflow.QueueCmd(cmd);
 			_coroutines.StartCoroutine(AnswerLater(() =>
 			{
 				_now = DateTime.UtcNow;

@@ -141,7 +141,7 @@ namespace Game.Tests
 			Assert.Equal("robot_evolve_guardian_3", (string)Zenmetor.ContractKiller3.Game.ClientRobotRules.GetMaxEvolveRef(guardian).id);
 
 			Cmd sent = null;
-			Env.cgs.CmdSent += cmd => sent = cmd;
+			Env.netflow.CmdQueued += cmd => sent = cmd;
 			Zenmetor.ContractKiller3.Game.ClientRobotRules.Equip("robot_guardian", "slot_1");
 			var equip = (Zenmetor.ContractKiller3.PlayerAccounts.Cmd_equipRobot)sent;
 			Assert.Equal("robot_guardian", equip.parameters.robotId);

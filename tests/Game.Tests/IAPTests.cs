@@ -23,7 +23,7 @@ namespace Game.Tests
 			Env.androidreceipt.Clear();
 			BootGame();
 			Engine.RunFrames(2);
-			Env.cgs.CmdSent += _sent.Add;
+			Env.netflow.CmdQueued += _sent.Add;
 		}
 
 		private static IAPRef Iap(string id) { return Env.play.reference.Get<IAPRef>(id); }

@@ -19,7 +19,7 @@ namespace Game.Tests
 		{
 			BootGame();
 			Engine.RunFrames(2);
-			Env.cgs.CmdSent += _sent.Add;
+			Env.netflow.CmdQueued += _sent.Add;
 		}
 
 		private static GameState State

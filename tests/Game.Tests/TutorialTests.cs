@@ -86,7 +86,7 @@ namespace Game.Tests
 			var tutorial = Env.tutorial;
 			Cmd_setTutorialStep sent = null;
 			System.Type typeOnReply = null;
-			Env.cgs.CmdSent += c =>
+			Env.netflow.CmdQueued += c =>
 			{
 				sent = c as Cmd_setTutorialStep ?? sent;
 				if (sent == c)
@@ -116,7 +116,7 @@ namespace Game.Tests
 		public void PlayTutorial_StepAppliesItsLocalEffectsAndSendsTheStep()
 		{
 			Cmd_setTutorialStep sent = null;
-			Env.cgs.CmdSent += c => sent = c as Cmd_setTutorialStep ?? sent;
+			Env.netflow.CmdQueued += c => sent = c as Cmd_setTutorialStep ?? sent;
 			Upsight.Reset();
 
 			PlayTutorial.SetStep(Env.play.rules, TutorialData.Step.After_Mission_001_WithAssault, true);

@@ -796,10 +796,27 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		private List<PVPEventRewardRef> GetEventScoreReward(EventType eventType, int oldScore, int newScore)
 		{
 			var result = new List<PVPEventRewardRef>();
-			var pvpEvent = reference.GetAll<PVPEventRef>().Find(e => e.eventType == eventType);
+			var pvpEvent = GetEvent(eventType);
 			if (pvpEvent != null)
 				result.AddRange(pvpEvent.rewards.FindAll(r => r.score > oldScore && r.score <= newScore));
 			return result;
+		}
+
+		/// <summary>
+		/// The AP a duel's end gives in the running PvP event: a loss its ap_lose, a win its ap_win
+		/// at the run of wins before it (the last one past the list's end); without an event, none.
+		/// </summary>
+		public int GetDuelAP(bool win)
+		{
+			var pvpEvent = GetEvent(EventType.PVPEvent);
+			if (pvpEvent == null)
+				return 0;
+			return win ? pvpEvent.ap_win[Math.Min(gameState.consecutiveWinsRegularPVP, pvpEvent.ap_win.Count - 1)] : pvpEvent.ap_lose;
+		}
+
+		private PVPEventRef GetEvent(EventType eventType)
+		{
+			return reference.GetAll<PVPEventRef>().Find(e => e.eventType == eventType);
 		}
 
 		/// <summary>
