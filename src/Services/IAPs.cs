@@ -334,6 +334,21 @@ namespace Services
 		    ValidateProducts();
 		}
 
+		/// <summary>
+		/// Removes the handlers that StartUp added, so that a service shut down by a restart no
+		/// longer hears the store beside the one that replaces it.
+		/// </summary>
+		public override void ShutDown()
+		{
+			AInAppPurchase.ReceiptReceived -= OnReceiptReceived;
+			AInAppPurchase.PurchaseFailed -= OnPurchaseFailed;
+			AInAppPurchase.PurchaseCancelled -= OnPurchaseCancelled;
+			AInAppPurchase.StoreItemsReceived -= OnStoreItemsReceived;
+            IAP.onProductsValidated -= Handle_IAPProductsValidationResult;
+            IAP.onProductsValidationFailed -= Handle_IAPProductsValidationFailed;
+			base.ShutDown();
+		}
+
         void ValidateProducts()
 		{		    
 		    // A new validation starts only from NONE or FAILED. Calls while one is running or

@@ -1,6 +1,11 @@
+using System.Collections.Generic;
+using System.Linq;
 using Services;
 using UnityEngine;
 using Xunit;
+using Zenmetor.ContractKiller3;
+using Zenmetor.ContractKiller3.Game.Server;
+using Zenmetor.IAP;
 
 namespace Game.Tests
 {
@@ -51,6 +56,29 @@ namespace Game.Tests
 			Engine.RunFrame();
 			Assert.Equal(SrvState.Stoped, playTime.srvState);
 			Assert.False(Env.flags.Has(EnvFlags.EnvRunning));
+		}
+
+		[Fact]
+		public void Restart_APackPaidForInTheNextRunIsValidatedOnceAndNotResent()
+		{
+			BootGameWithAllScenes();
+			RunUntil(() => ScreensManager.Instance != null);
+			// A buy, not paid for, opens the store to this run's services.
+			DialogTests.Tap(Object.FindObjectOfType<TopBoard>(), "BankButton");
+			DialogTests.Tap(Object.FindObjectOfType<BankDialog>().Grid.GetChildList()[2], "BuyButton");
+			Engine.RunFrames(40);
+			Env.Restart();
+			RunUntil(() => ScreensManager.Instance != null);
+			var sent = new List<Cmd>();
+			Env.netflow.CmdQueued += sent.Add;
+			Billing.paid = true;
+			long hc = Env.play.rules.GetCurrencyRules().GetCurrencyAmount("hc");
+			DialogTests.Tap(Object.FindObjectOfType<TopBoard>(), "BankButton");
+			DialogTests.Tap(Object.FindObjectOfType<BankDialog>().Grid.GetChildList()[2], "BuyButton");
+			Engine.RunFrames(700);
+			Assert.Single(sent.OfType<Cmd_IAPValidateGVS>());
+			Assert.Equal(hc + 100, Env.play.rules.GetCurrencyRules().GetCurrencyAmount("hc"));
+			Assert.Equal(hc + 100, Env.cgs.state.currencies["hc"]);
 		}
 	}
 }
