@@ -256,9 +256,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Mission_FromTheMenuEndsWithItsResultThenGoesBackToTheMenuWithTheNewBalances()
+		public void Mission_FromTheMenuEndsWithItsResultThenGoesBackToTheMenuWithNoWayBackAndTheNewBalances()
 		{
 			Assert.Equal("Menu", Application.loadedLevelName);
+			Assert.False(Object.FindObjectOfType<TopBoard>().BackButton.activeSelf);
 			NewMission("mission_harbor_arrival");
 			LoadLevel();
 			Assert.True(GameplayController.isGameplayActive);
@@ -287,6 +288,7 @@ namespace Game.Tests
 			Engine.RunFrames(20);
 			Assert.False(GameplayController.Present || LoadingScreen.IsShown);
 			Assert.Equal(2500L.ToString("n0"), Object.FindObjectOfType<TopBoard>().SoftCurrencyLabel.nonLocalizedText);
+			Assert.False(Object.FindObjectOfType<TopBoard>().BackButton.activeSelf);
 		}
 
 		[Fact]

@@ -82,10 +82,14 @@ namespace Zenmetor.ContractKiller3
 			return _instance != null;
 		}
 
+		/// <summary>
+		/// The menu opens with no screen: its top bar, set up, has no title and no way back.
+		/// </summary>
 		private void Awake()
 		{
 			_instance = this;
 			IsSwitchEnabled = true;
+			GetComponentInChildren<TopBoard>().Init(null, null);
 		}
 
 		/// <summary>
