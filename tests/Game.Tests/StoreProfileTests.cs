@@ -364,7 +364,7 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void StoreBuyButton_AfterATapWithTooLittleOpenedTheBank_BuysOnceThePlayerHasTheMoney()
+		public void StoreBuyButton_AfterATapWithTooLittleOpenedTheBankOrOfflineTheNetworkError_BuysOnceThePlayerHasTheMoney()
 		{
 			var skin = Utils.LoadAndInstantiate("GUI/Menu/Prefabs/StoreScreenContentSkin").GetComponent<StoreScreenContentSkin>();
 			skin.Init(Env.play.reference.Get<StoreItemRef>("store_skin_agent_stealth"), StoreScreenContentAbstract.Status.Default, () => { }, null);
@@ -375,6 +375,16 @@ namespace Game.Tests
 			var button = skin.GetComponentsInChildren<StoreBuyButton>()[0].gameObject;
 			UICamera.Notify(button, "OnClick", null);
 			DialogTests.Tap(Object.FindObjectOfType<BankDialog>(), "CloseButton");
+			Application.internetReachability = NetworkReachability.NotReachable;
+			try
+			{
+				UICamera.Notify(button, "OnClick", null);
+			}
+			finally
+			{
+				Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			}
+			DialogTests.Tap(Env.networkWatchdog.dialog.OkGroup.transform, "ButtonOK");
 			foreach (var state in states)
 				state.currencies["sc"] = 1500;
 			UICamera.Notify(button, "OnClick", null);

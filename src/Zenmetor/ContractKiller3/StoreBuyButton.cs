@@ -6,7 +6,8 @@ namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
 	/// A buy button showing a price (in the currency it is given). A tap hands the currency and price to the
-	/// buy action and disables the button until SetEnabledForBuying; a tap that opened the bank leaves it enabled.
+	/// buy action and disables the button until SetEnabledForBuying; a tap that bought nothing (it opened the bank or
+	/// the network error) leaves it enabled.
 	/// </summary>
 	public class StoreBuyButton : MonoBehaviour
 	{
@@ -46,9 +47,9 @@ namespace Zenmetor.ContractKiller3
 
 			_enabledForBuying = false;
 			_onBuy(_currency, _price);
-			// A tap with too little currency opens the bank instead of buying: the button works
-			// again for when the player has the money.
-			if (FindObjectOfType<BankDialog>() != null)
+			// A tap with too little currency opens the bank instead of buying, or offline the network
+			// error: the button works again for when the player has the money.
+			if (FindObjectOfType<BankDialog>() != null || Env.networkWatchdog.dialog != null)
 				SetEnabledForBuying();
 		}
 	}
