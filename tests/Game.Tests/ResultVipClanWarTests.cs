@@ -316,5 +316,18 @@ namespace Game.Tests
 			Assert.Equal(cell.transform, cell.rankLayers.currentLayer.transform.parent);
 			Assert.Equal("A1", Text(cell.rankLayers.currentLayer.cellName));
 		}
+
+		[Fact]
+		public void AttackerHexCell_ShowsItsNumberInItsOwnLabelOnceItsMemberLeaves()
+		{
+			var cell = Utils.LoadAndInstantiate("GUI/ClanWars/Prefabs/AttackerHexCellVisualStatus").GetComponent<AttackerHexCellVisualStatus>();
+			cell.rankLayers.memberPrefab = "GUI/ClanWars/Prefabs/RankLayerMember";
+			var own = cell.cellNumberLabel;
+			cell.InitCoord(new Coord(7, 0));
+			cell.SetMember(new ClanMemberState { rank = ClanMemberState.Rank.Member });
+			cell.SetMember(null);
+			cell.InitCoord(new Coord(1, 3));
+			Assert.Equal("B4", Text(own));
+		}
 	}
 }

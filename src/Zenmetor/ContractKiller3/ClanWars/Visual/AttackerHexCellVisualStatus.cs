@@ -34,8 +34,7 @@ namespace Zenmetor.ContractKiller3.ClanWars.Visual
 		}
 
 		/// <summary>
-		/// Shows the member's rank layer, whose label then takes the cell's number; true when a
-		/// member fills the cell.
+		/// Shows the member's rank layer; true when a member fills the cell.
 		/// </summary>
 		protected virtual bool UpdateRankLayer()
 		{
@@ -45,18 +44,18 @@ namespace Zenmetor.ContractKiller3.ClanWars.Visual
 				return false;
 			}
 			rankLayers.Show(_member.rank, transform);
-			if (rankLayers.currentLayer != null)
-				cellNumberLabel = rankLayers.currentLayer.cellName;
 			return true;
 		}
 
 		/// <summary>
-		/// The cell's number, in the label of the view that the cell shows.
+		/// The cell's number, in the label of the view that the cell shows: the member's rank
+		/// layer, or with none the cell's own label.
 		/// </summary>
 		private void UpdateCellNumber()
 		{
-			if (cellNumberLabel != null)
-				cellNumberLabel.nonLocalizedText = CellGuiUtils.ToReadableName(_coord);
+			LabelLocalization label = rankLayers.currentLayer != null ? rankLayers.currentLayer.cellName : cellNumberLabel;
+			if (label != null)
+				label.nonLocalizedText = CellGuiUtils.ToReadableName(_coord);
 		}
 	}
 }
