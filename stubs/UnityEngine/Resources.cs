@@ -84,7 +84,7 @@ namespace UnityEngine
 
 		// The layout file Resources/<path>.prefab under the data folder, if there is one: a line "Child/Grandchild: Type Type member=value"
 		// finds or makes the object ("." is the prefab's root), adds the scripts it lacks and sets the last one's member (before any
-		// script, the object's own: its tag or layer). A value for an
+		// script, the object's own: its tag, layer or active). A value for an
 		// event list (a button's onClick) names a method of the prefab's script. A value for an object, or a list of objects, names them by path under the root, comma-separated. Values hold no spaces; # starts a comment line.
 		static void ApplyLayout(GameObject go, Component main, string path)
 		{

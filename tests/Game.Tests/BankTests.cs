@@ -46,6 +46,7 @@ namespace Game.Tests
 			Assert.Equal("25% off", Text(large.SaleText));
 			Assert.Equal("50% more free", Text(large.BonusLabel));
 			Assert.False(plates[2].MostPopular.activeSelf || plates[2].SaleBadge.activeSelf || plates[2].BonusLabel.gameObject.activeSelf || plates[2].RewardBadge.activeSelf);
+			Assert.False(plates[3].RewardBadge.activeSelf);
 			Assert.False(bank.LoadPart.activeSelf || bank.RetryPart.activeSelf);
 			Assert.True(bank.subsSwitchGO.activeSelf);
 			Assert.Equal(5, bank.DotsControl.Dots.Count());
