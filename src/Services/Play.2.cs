@@ -26,6 +26,11 @@ namespace Services {
 			rules.SetEliteModeTutorialState( newState );
 			Env.cgs.SendCmd_setEliteModeTutorialState( new Cmd_setEliteModeTutorialState.Request.Parameters() { state=newState }, ( Cmd_setEliteModeTutorialState.Response response ) => { } );
 		}
+
+		public void IncentivizedRateMe() {
+			rules.IncentivizedRateMe();
+			Env.cgs.SendCmd_incentivizedRateMe( new Cmd_incentivizedRateMe.Request.Parameters(), null );
+		}
 		
 		
 		/// <summary>

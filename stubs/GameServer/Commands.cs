@@ -136,6 +136,14 @@ namespace Zenmetor.ContractKiller3.Game.Server
 	}
 
 	/// <summary>
+	/// The player rated the game: the rate-me prize, once.
+	/// </summary>
+	public class Cmd_incentivizedRateMe : Cmd<Cmd_incentivizedRateMe.Request.Parameters, CmdResponse>
+	{
+		public class Request { public class Parameters { } }
+	}
+
+	/// <summary>
 	/// Wears the item held at the inventory index.
 	/// </summary>
 	public class Cmd_equipItem : Cmd<Cmd_equipItem.Request.Parameters, CmdResponse>

@@ -126,14 +126,18 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		}
 
 		/// <summary>
-		/// A copy of the server's state for the session's start.
+		/// A copy of the server's state for the session's start, whose last request is this one.
 		/// </summary>
 		public Cmd_getState SendCmd_getState(Cmd_getState.Request.Parameters parameters, Action<Cmd_getState.Response> callback)
 		{
-			return Send(new Cmd_getState(), parameters, callback, p => new Cmd_getState.Response
+			return Send(new Cmd_getState(), parameters, callback, p =>
 			{
-				playerId = Telbeto.Instance.playerInfo.playerId,
-				gameState = JSONCodec.Decode<GameState>(JSONCodec.Encode(state, false), null),
+				state.lastRequestTime = _now;
+				return new Cmd_getState.Response
+				{
+					playerId = Telbeto.Instance.playerInfo.playerId,
+					gameState = JSONCodec.Decode<GameState>(JSONCodec.Encode(state, false), null),
+				};
 			});
 		}
 
@@ -277,6 +281,15 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			});
 		}
 
+		public Cmd_incentivizedRateMe SendCmd_incentivizedRateMe(Cmd_incentivizedRateMe.Request.Parameters parameters, Action<CmdResponse> callback)
+		{
+			return Send(new Cmd_incentivizedRateMe(), parameters, callback, p =>
+			{
+				rules.IncentivizedRateMe();
+				return new CmdResponse();
+			});
+		}
+
 		public Cmd_equipItem SendCmd_equipItem(Cmd_equipItem.Request.Parameters parameters, Action<CmdResponse> callback)
 		{
 			return Send(new Cmd_equipItem(), parameters, callback, p =>
@@ -320,12 +333,15 @@ namespace Zenmetor.ContractKiller3.Game.Server
 
 		/// <summary>
 		/// The duel's end goes through the duel rules on the server's state. Its reward holds the
-		/// outcome and the AP that the rules give for it in the running PvP event.
+		/// outcome and the AP that the rules give for it in the running PvP event. A duel is a
+		/// challenge that the client started: it counts as one of the day's, as the client counts it.
 		/// </summary>
 		public Cmd_finishDuel SendCmd_finishDuel(Cmd_finishDuel.Request.Parameters parameters, Action<Cmd_finishDuel.Response> callback)
 		{
 			return Send(new Cmd_finishDuel(), parameters, callback, p =>
 			{
+				rules.UpdateChallengesDay(_now, _now);
+				state.PlayerData.ChallengesTodayCount++;
 				var reward = new RewardData { Win = p.win, AP = rules.GetDuelAP(p.win) };
 				rules.FinishDuel(reward, false, _now, null);
 				return new Cmd_finishDuel.Response { reward = reward, mailId = "mail-" + Guid.NewGuid().ToString("N") };
@@ -338,7 +354,9 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		public readonly List<zenmetor.Telbeto.MailMessage> mail = new List<zenmetor.Telbeto.MailMessage>();
 
 		/// <summary>
-		/// Hands over the waiting mail, giving its video rewards to the server's state.
+		/// Hands over the waiting mail, giving its video rewards to the server's state: a double
+		/// reward offer's video doubles the reward of the mission last played, the one whose
+		/// result offered it.
 		/// </summary>
 		public Cmd_getMail SendCmd_getMail(Cmd_getMail.Request.Parameters parameters, Action<Cmd_getMail.Response> callback)
 		{
@@ -346,7 +364,13 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			{
 				var response = new Cmd_getMail.Response { mail = new List<zenmetor.Telbeto.MailMessage>(mail) };
 				mail.Clear();
-				response.mail.ForEach(m => rules.GiveUpsightReward(m.product, m.quantity, DateTime.UtcNow));
+				foreach (var m in response.mail)
+				{
+					if (_reference.Find<CVAMissionDoubleRewardRef>(m.product) != null)
+						rules.GiveCVADoubleMissionReward(state.LastPlayedMissionID);
+					else
+						rules.GiveUpsightReward(m.product, m.quantity, DateTime.UtcNow);
+				}
 				return response;
 			});
 		}
@@ -578,7 +602,6 @@ namespace Zenmetor.ContractKiller3.Game.Server
 					response = new TResponse { result = ERROR };
 				}
 				response.serverTime = _now;
-				state.lastRequestTime = _now;
 				Telbeto.Instance.HeartBeat();
 				cmd.Answer(response);
 			}));

@@ -334,6 +334,12 @@ namespace Game.Tests
 			Assert.Equal("15", bot.VictoryPoints.nonLocalizedText);
 			Assert.Same(duel.data.opponentStats, bot.data.opponentStats);
 			Assert.Empty(Object.FindObjectsOfType<ResultPVEDialog>());
+
+			// The duel was the day's first challenge on the server too: a restart keeps it counted.
+			var boot = Object.FindObjectOfType<Boot>();
+			Env.Restart();
+			RunUntil(() => boot == null && Env.flags.Has(EnvFlags.GameStarted));
+			Assert.Equal(1, Env.play.rules.gameState.PlayerData.ChallengesTodayCount);
 		}
 
 		[Fact]

@@ -48,6 +48,8 @@ namespace Game.Tests
 			RunUntil(() => _sent.OfType<Cmd_fuseItem>().Any(c => c.response != null));
 			Assert.Equal(2, Env.cgs.rules.gameState.Inventory.supportDroneWeapons.Single().Level);
 			Assert.Equal(sc - 1500, Env.cgs.rules.GetCurrencyRules().GetCurrencyAmount("sc"));
+			// Nothing else tells the two states apart, the last request's time included.
+			Assert.True(StateComparator.CompareStates(State, Env.cgs.state));
 		}
 
 		[Fact]

@@ -135,15 +135,23 @@ namespace Game.Tests
 			DialogTests.Tap(watched, "CVADoubleRewardButtons/WatchButton");
 			Assert.True(AAds_Wrapper.buttonCVAPressed);
 			Assert.Equal(MISSION, Env.play.doubleRewardCVAMissionId);
-			// The video's mail doubles the mission's currencies.
-			long sc = Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc");
-			GameMessenger.Get<MessageMailReceived>().Send(new[] { new zenmetor.Telbeto.MailMessage { subject = "CVAOffer", product = "cva_double_reward", quantity = 1 } });
-			Assert.Equal(sc + 500, Env.play.rules.GetCurrencyRules().GetCurrencyAmount("sc"));
+			// The video's mail, which the server hands over as the game comes back from it, doubles
+			// the mission's currencies here and on the server.
+			var doubled = new Dictionary<string, long>(State.currencies);
+			doubled["sc"] += 500;
+			doubled["hc"] += 5;
+			Env.cgs.mail.Add(new zenmetor.Telbeto.MailMessage { subject = "CVAOffer", product = "cva_double_reward", quantity = 1 });
+			Engine.Background(30f);
+			RunUntil(() => State.currencies["sc"] == doubled["sc"]);
 			DialogTests.Tap(watched, "CVADoubleRewardButtons/LeaveButton");
 			DialogTests.Tap(Open<MissionRewardDialog>().Single(), "ClaimButton");
 			Engine.RunFrames(3);
 			Assert.True(watched == null);
 			Assert.DoesNotContain("Clear_CVA_AD", Env.gameAnalytics.events);
+			var boot = Object.FindObjectOfType<Boot>();
+			Env.Restart();
+			RunUntil(() => boot == null && Env.flags.Has(EnvFlags.GameStarted));
+			Assert.Equal(doubled, State.currencies);
 		}
 
 		[Fact]

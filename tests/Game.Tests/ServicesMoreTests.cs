@@ -114,7 +114,8 @@ namespace Game.Tests
 		[Fact]
 		public void RateMe_ShowsItsDialogOnceOnlyAfterATriggerMissionCompleted()
 		{
-			Start();
+			BootGameWithAllScenes();
+			RunUntil(() => ScreensManager.Instance != null);
 			var state = Env.play.rules.gameState;
 			state.LastPlayedMissionID = "mission_harbor_arrival";
 			Env.rateMe.TryToShow();
@@ -136,11 +137,15 @@ namespace Game.Tests
 			Assert.True(dialog == null && state.RatedOrDenied);
 			Assert.Equal(hc + 10, Env.play.rules.GetCurrencyRules().GetCurrencyAmount("hc"));
 
-			// Shown once, also in a later run.
+			// A later run's state, from the server, holds the rating and its prize.
 			var boot = UnityEngine.Object.FindObjectOfType<Boot>();
 			Env.Restart();
 			Restarted(boot);
+			Assert.True(Env.play.rules.gameState.RatedOrDenied);
+			Assert.Equal(hc + 10, Env.play.rules.GetCurrencyRules().GetCurrencyAmount("hc"));
+			// Shown once, also in a later run.
 			Assert.True(Env.staticData.RateMeShowed && Env.staticData.LastMissionCompleted);
+			Env.play.rules.gameState.RatedOrDenied = false;
 			Env.play.rules.gameState.LastPlayedMissionID = "mission_harbor_docks";
 			Env.rateMe.TryToShow();
 			Assert.Null(UnityEngine.Object.FindObjectOfType<RateMeDialog>());

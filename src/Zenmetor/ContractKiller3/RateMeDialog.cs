@@ -17,7 +17,7 @@ namespace Zenmetor.ContractKiller3
 
 		public void OnRateTapped()
 		{
-			Env.play.rules.IncentivizedRateMe();
+			Env.play.IncentivizedRateMe();
 			Destroy();
 		}
 
