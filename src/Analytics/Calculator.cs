@@ -29,18 +29,12 @@ namespace Analytics
 		}
 
 		/// <summary>
-		/// The player's weapon of the type: the first of that type they hold, since the state keeps
-		/// no equipped slot yet; null when they hold none.
+		/// The player's equipped weapon of the type; null when none is.
 		/// </summary>
 		public static PlayerWeaponDescriptor GetWeapon(WeaponType type)
 		{
-			foreach (var itemId in Env.play.rules.gameState.Inventory.items)
-			{
-				var weapon = Env.play.reference.Find<PlayerWeaponRef>(itemId);
-				if (weapon != null && weapon.Get_type() == type)
-					return Env.player.GetWeapon(itemId);
-			}
-			return null;
+			var weapon = Env.play.rules.GetEquippedWeaponByType(type);
+			return weapon == null ? null : Env.player.GetWeapon(weapon.id);
 		}
 
 		public static long HardCurrencyBalance()

@@ -10,8 +10,8 @@ namespace Services
 {
 	/// <summary>
 	/// Play's part for what Play.cs, Play.2.cs and Play.3.cs call and do not hold: the store-item
-	/// cache, the tier coefficients of a price, the mission and duel finishers with the session's
-	/// mission results, and the end of an IAP purchase.
+	/// cache, the tier coefficients of a price, the mission's start, the mission and duel finishers
+	/// with the session's mission results, and the end of an IAP purchase.
 	/// </summary>
 	public partial class Play : Service
 	{
@@ -100,6 +100,16 @@ namespace Services
 					OnFinishRefused();
 				}
 			});
+		}
+
+		/// <summary>
+		/// Starts the mission: it becomes the active and the last played one, and its level loads.
+		/// </summary>
+		public void StartMission(string missionId)
+		{
+			rules.gameState.ActiveMissionID = rules.gameState.LastPlayedMissionID = missionId;
+			PrototypeGame.Mission = new Mission { Ref = reference.Get<MissionRef>(missionId) };
+			LevelLoader.Load();
 		}
 
 		/// <summary>

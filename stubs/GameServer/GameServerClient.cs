@@ -62,7 +62,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// A new player's state from the catalogue's GameStateRef "initial": its currencies, level, energy,
 		/// weapons, body skins and base unit set as held items (the player weapons, the first skin
 		/// and the base unit set also equipped), the upgrades on their items, weapons or the base (an id that is no UpgradeRef is held as an item, as a bought one is), consumables as
-		/// counts, completed missions and tutorial step.
+		/// counts, completed missions and tutorial step; its xp is experience on top of the level,
+		/// its supply_count the supply's vault currency.
 		/// </summary>
 		public static GameState CreateInitialState(IReference reference)
 		{
@@ -73,6 +74,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			state.PlayerData.EnergyBars = initial.pvp_energy;
 			foreach (var currency in initial.currencies)
 				state.currencies[currency.currencyId] = currency.amount;
+			state.currencies[CurrencyRules.THIRD_CURRENCY] = initial.supply_count;
 
 			var inventory = state.Inventory;
 			inventory.items.AddRange(initial.GetWeapons());
@@ -102,6 +104,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 			TutorialData.Step step;
 			if (Enum.TryParse(initial.tutorial_step, true, out step))
 				state.TutorialData.step = step;
+			new PlayRules(reference, new StoreRules(), state).AddExperience(initial.xp);
 			return state;
 		}
 

@@ -84,6 +84,7 @@ namespace Game.Tests
 		public void PVPMissionFinish_ReportsPowersAndForfeit()
 		{
 			GiveM4WithDamage2();
+			Env.play.rules.SetTutorialStep(TutorialData.Step.After_Mission_001_WithAssault);
 			PrototypeGame.Mission = new Mission
 			{
 				Ref = Env.play.reference.Get<MissionRef>("mission_harbor_arrival"),
@@ -103,10 +104,11 @@ namespace Game.Tests
 			var finish = Upsight.events.Single();
 			Assert.Equal("pvp.failed", finish.name);
 			Assert.Equal("mission_harbor_arrival", (string)(InternedString)finish.properties["mission"]);
-			// The mission's first wave set wants an assault rifle (the M4: 100, and 20 from its
-			// damage upgrade) and a sniper rifle, which the player has none of.
+			// The mission's first wave set wants an assault rifle and a sniper rifle: the equipped
+			// ones, the M4 (100, and 20 from its damage upgrade) in the first assault rifle's place
+			// and the initial sniper rifle.
 			Assert.Equal(120L, finish.properties["pri_weapon_power"]);
-			Assert.Equal(0L, finish.properties["sec_weapon_power"]);
+			Assert.Equal(90L, finish.properties["sec_weapon_power"]);
 			Assert.Equal(300L, finish.properties["pri_weapon_power_enemy"]);
 			Assert.Equal(0L, finish.properties["drone_power_enemy"]);
 			Assert.Equal(true, finish.properties["forfeit"]);

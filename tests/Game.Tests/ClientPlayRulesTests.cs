@@ -62,7 +62,8 @@ namespace Game.Tests
 			_rules.AddHCBySubs(3, DateTime.UtcNow);
 			_rules.OnPushNotificationsButtonPressed(2);
 			_rules.FinishDuel(new RewardData { Win = true, ThirdCurrencyVault = 4, ThirdCurrencySupply = 1 }, false, DateTime.UtcNow, null);
-			Assert.Equal(new[] { 25L, 5L }, new[] { Amount("hc"), Amount("tc") });
+			// The vault holds a new player's supply of 5 and the duel's 5.
+			Assert.Equal(new[] { 25L, 10L }, new[] { Amount("hc"), Amount("tc") });
 			Assert.Equal("economy.gold.earn:3 economy.gold.earn:2 economy.diamonds.earn:5", Reported());
 			Assert.Equal("pvp_mission", Upsight.events.First(e => e.name == "economy.diamonds.earn").properties["type"]);
 		}

@@ -47,6 +47,18 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// A new player, booted as the start does, starts the mission from the menu; it runs once
+		/// the loader has built it.
+		/// </summary>
+		protected void StartMissionFromTheMenu(string missionId)
+		{
+			BootGameWithAllScenes();
+			RunUntil(() => Zenmetor.ContractKiller3.ScreensManager.Instance != null);
+			Env.play.StartMission(missionId);
+			RunUntil(() => Zenmetor.ContractKiller3.GameplayController.Present && !Zenmetor.ContractKiller3.LoadingScreen.IsShown);
+		}
+
+		/// <summary>
 		/// Runs frames until the condition holds, for work that a worker thread finishes; the test
 		/// fails when it does not hold within ten seconds.
 		/// </summary>

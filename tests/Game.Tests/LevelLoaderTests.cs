@@ -29,15 +29,26 @@ namespace Game.Tests
 			GameMessenger.Get<LevelLoadedMessage>().Subscribe(_loaded);
 		}
 
+		/// <summary>
+		/// The mission as the level's parts read it, for the rules that need no level.
+		/// </summary>
 		private static Mission NewMission(string missionId)
 		{
 			Env.play.rules.gameState.LastPlayedMissionID = missionId;
 			return PrototypeGame.Mission = new Mission { Ref = Env.play.reference.Get<MissionRef>(missionId) };
 		}
 
-		private void LoadLevel()
+		/// <summary>
+		/// The mission started from the menu; its level loads in the frames that follow.
+		/// </summary>
+		private static Mission Start(string missionId)
 		{
-			LevelLoader.Load();
+			Env.play.StartMission(missionId);
+			return PrototypeGame.Mission;
+		}
+
+		private void Loaded()
+		{
 			RunUntil(() => _loaded.count == 1);
 		}
 
@@ -49,8 +60,7 @@ namespace Game.Tests
 		[Fact]
 		public void Load_ShowsTheLoadingScreenThenLoadsTheLoaderScene()
 		{
-			NewMission("mission_harbor_arrival");
-			LevelLoader.Load();
+			Start("mission_harbor_arrival");
 			Assert.True(LoadingScreen.IsShown);
 			Assert.Equal("Menu", Application.loadedLevelName);
 
@@ -77,8 +87,8 @@ namespace Game.Tests
 			GameMessenger.Get<MessagePlayerWeaponChangeStarted>().Subscribe(recorder);
 			// Mission 1's tutorial step equips the catalogue's M4.
 			Env.play.rules.SetTutorialStep(Zenmetor.ContractKiller3.Game.Server.TutorialData.Step.After_Mission_001_WithAssault);
-			NewMission("mission_harbor_arrival");
-			LoadLevel();
+			Start("mission_harbor_arrival");
+			Loaded();
 
 			var unit = Assert.IsType<PlayerUnit>(GameplayController.PlayerController.Protagonist);
 			var weapon = unit.weaponBehaviour.weapon;
@@ -96,8 +106,8 @@ namespace Game.Tests
 		public void LoadMenu_GoesBackToTheMenuAndReleasesTheLevelsPacks()
 		{
 			Assert.Equal("Menu", Application.loadedLevelName);
-			NewMission("mission_harbor_arrival");
-			LoadLevel();
+			Start("mission_harbor_arrival");
+			Loaded();
 			// The mission's pack, the pack holding its room scenes and that pack's base pack.
 			Assert.Equal(new[] { "pack_chapter_harbor", "pack_mission_harbor_arrival", "pack_rooms_harbor" },
 				Env.dlc.dlc.LoadedPacks.Select(p => (string)p).OrderBy(p => p));
@@ -121,8 +131,8 @@ namespace Game.Tests
 		[Fact]
 		public void Level_IsBuiltFromTheMissionsRoomWaveSetsInTheirOrder()
 		{
-			NewMission("mission_harbor_arrival");
-			LoadLevel();
+			Start("mission_harbor_arrival");
+			Loaded();
 
 			var rooms = Level.Instance.Rooms;
 			Assert.Equal(new[] { "room_harbor_dock", "room_harbor_warehouse" }, rooms.Select(r => r.name));
@@ -151,11 +161,11 @@ namespace Game.Tests
 		[Fact]
 		public void Level_EndlessWithATicketDropsTheUniqueRoomsAndKeepsTheNavMesh()
 		{
-			var mission = NewMission("mission_harbor_arrival");
+			var mission = Start("mission_harbor_arrival");
 			mission.IsEndless = true;
 			mission.ticket = new TicketRef();
 			mission.Ref.unique_rooms_count = 1;
-			LoadLevel();
+			Loaded();
 
 			var room = Assert.Single(Level.Instance.Rooms);
 			Assert.Equal("room_harbor_warehouse", room.name);
@@ -167,10 +177,10 @@ namespace Game.Tests
 		[Fact]
 		public void Level_ARoomListedTwiceGetsItsSpecialistsNodeSetInEachCopy()
 		{
-			var mission = NewMission("mission_harbor_docks");
+			var mission = Start("mission_harbor_docks");
 			mission.Ref.room_wave_sets.Add(Env.play.reference.Get<RoomWaveSetRef>("waveset_harbor_dock_assault"));
 			mission.enemySpecialists.Add("robot_guardian", new DefensiveUnitRef());
-			LoadLevel();
+			Loaded();
 
 			Assert.Equal(2, Level.Instance.Rooms.Count);
 			Assert.All(Level.Instance.Rooms, r => Assert.Equal(new[] { "dock_nodes_a", "dock_nodes_b", "dock_nodes_b_robot" },
@@ -180,8 +190,7 @@ namespace Game.Tests
 		[Fact]
 		public void Level_FinishesOnlyOnceBothLoadedMessagesHaveArrivedInEitherOrder()
 		{
-			NewMission("mission_harbor_arrival");
-			LevelLoader.Load();
+			Start("mission_harbor_arrival");
 			RunUntil(() => Object.FindObjectOfType<LevelLoader>() != null);
 			var loader = Object.FindObjectOfType<LevelLoader>();
 			Engine.RunFrame();
@@ -259,8 +268,8 @@ namespace Game.Tests
 		public void Mission_FromTheMenuEndsWithItsResultThenGoesBackToTheMenuWithTheNewBalances()
 		{
 			Assert.Equal("Menu", Application.loadedLevelName);
-			NewMission("mission_harbor_arrival");
-			LoadLevel();
+			Start("mission_harbor_arrival");
+			Loaded();
 			Assert.True(GameplayController.isGameplayActive);
 			Engine.RunFrame();
 			Assert.NotNull(Env.contextualTutorial.GetActiveTutorial());
@@ -292,9 +301,11 @@ namespace Game.Tests
 		[Fact]
 		public void Mission_WhoseEndTheServerRefusesGivesNothingAndGoesBackToTheMenu()
 		{
-			// No mission was played before, so the server knows none by the id the end is sent with.
+			// A level loaded without the mission's start: the server knows no mission by the id the
+			// end is sent with.
 			PrototypeGame.Mission = new Mission { Ref = Env.play.reference.Get<MissionRef>("mission_harbor_arrival") };
-			LoadLevel();
+			LevelLoader.Load();
+			Loaded();
 			GameplayController.ObjectiveController.Objective.Result = ObjectiveResult.Success;
 			RunUntil(() => ScreensManager.Instance != null);
 			Assert.Empty(Object.FindObjectsOfType<ResultPVEDialog>());

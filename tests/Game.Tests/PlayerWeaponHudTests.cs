@@ -419,8 +419,8 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The first mission, loaded with the weapons given equipped before the tutorial's M4 and
-		/// with the base's health upgrade; gives the weapon in hand.
+		/// The first mission, started with the weapons given equipped before the tutorial's M4 and
+		/// the initial sniper rifle, and with the base's health upgrade; gives the weapon in hand.
 		/// </summary>
 		private PlayerWeapon Load(params string[] weaponIds)
 		{
@@ -429,8 +429,7 @@ namespace Game.Tests
 			inventory.items.AddRange(weaponIds);
 			inventory.equippedWeapons.InsertRange(0, weaponIds);
 			inventory.ChangeUpgrade("baseunits_starter", UpgradeType.base_parameter_player_health, "upgrade_base_health_1");
-			PrototypeGame.Mission = new Mission { Ref = Env.play.reference.Get<MissionRef>("mission_harbor_arrival") };
-			LevelLoader.Load();
+			Env.play.StartMission("mission_harbor_arrival");
 			RunUntil(() => GameplayController.Present && !LoadingScreen.IsShown);
 			_player = GameplayController.PlayerController;
 			_hud = _player.GetComponentInChildren<HUDController>();
@@ -463,7 +462,6 @@ namespace Game.Tests
 			Assert.Contains(_hud.HUDCamera.GetComponent<UICamera>(), UICamera.list);
 			Assert.Equal(100f, _player.Protagonist.destructible.health);
 			Assert.True(Part("Zoom").activeSelf);
-			Assert.False(Part("Switch").activeSelf);
 			Assert.False(Part("Charge").activeSelf);
 		}
 
@@ -533,10 +531,10 @@ namespace Game.Tests
 		[Fact]
 		public void EachCatalogueWeapon_IsArmedAndSwitchedTo_TheChargingOneChargesBeforeItShoots()
 		{
-			Load("weapon_sniper_dragunov", "weapon_assault_gold", "weapon_assault_ak");
+			Load("weapon_sniper_dragunov", "weapon_assault_gold", "weapon_assault_ak", "weapon_assault_02");
 			Assert.True(Part("Switch").activeSelf);
 			var held = new List<string> { Held.name };
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < 5; i++)
 			{
 				UICamera.Notify(Part("Switch"), "OnClick", null);
 				held.Add(Held.name);

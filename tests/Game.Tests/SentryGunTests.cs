@@ -3,9 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Zenmetor.ContractKiller3;
-using Zenmetor.ContractKiller3.Game.Server;
 using Zenmetor.ContractKiller3.HUD;
-using Zenmetor.ContractKiller3.Model;
 using Zenmetor.ContractKiller3.SentryGun;
 using Zenmetor.SoundManager;
 
@@ -13,21 +11,6 @@ namespace Game.Tests
 {
 	public class SentryGunTests : EngineTest
 	{
-		/// <summary>
-		/// mission_harbor_arrival loaded from the menu, as the loader builds it, for a player at
-		/// the tutorial's step.
-		/// </summary>
-		private void LoadHarborArrival(TutorialData.Step step)
-		{
-			BootGameWithAllScenes();
-			RunUntil(() => ScreensManager.Instance != null);
-			Env.play.rules.SetTutorialStep(step);
-			Env.play.rules.gameState.LastPlayedMissionID = "mission_harbor_arrival";
-			PrototypeGame.Mission = new Mission { Ref = Env.play.reference.Get<MissionRef>("mission_harbor_arrival") };
-			LevelLoader.Load();
-			RunUntil(() => GameplayController.Present && !LoadingScreen.IsShown);
-		}
-
 		private static ObjectiveKillAll Objective
 		{
 			get { return (ObjectiveKillAll)GameplayController.ObjectiveController.Objective; }
@@ -52,17 +35,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void KillAll_ThePlayerAimsAndFiresThroughTheHUDRoomByRoom_TheResultCountsTheKills_ThenTheMenu()
+		public void KillAll_ANewPlayerStartsMissionOneArmedWithBothInitialWeapons_AimsAndFiresThroughTheHUDRoomByRoom_WinsTheM4_ThenTheMenu()
 		{
-			// The tutorial's M4 after the first mission.
-			LoadHarborArrival(TutorialData.Step.After_Mission_001_WithAssault);
+			Upsight.Reset();
+			StartMissionFromTheMenu("mission_harbor_arrival");
+			Assert.Equal("mission_harbor_arrival", Env.play.rules.gameState.ActiveMissionID);
 			var rooms = Level.Instance.Rooms;
 			PlayerController player = GameplayController.PlayerController;
 			var hud = player.GetComponentInChildren<HUDController>();
 			GameObject fire = hud.transform.Find("Fire").gameObject;
 			Transform view = player.PlayerCameraController.Camera.transform;
 			Engine.RunFrame();
-			PlayerWeapon m4 = ((PlayerUnit)player.Protagonist).weaponBehaviour.weapon;
+			// The assault rifle in hand, its scope and barrel on it (80, and 10 each); the switch
+			// button takes the sniper rifle and back.
+			PlayerWeapon rifle = ((PlayerUnit)player.Protagonist).weaponBehaviour.weapon;
+			Assert.Equal("weapon_assault_02", rifle.name);
+			Assert.Equal(100L, Env.play.GetPower(Env.player.GetWeapon("weapon_assault_02")));
+			UICamera.Notify(hud.transform.Find("Switch").gameObject, "OnClick", null);
+			Assert.Equal("weapon_sniper_01", ((PlayerUnit)player.Protagonist).weaponBehaviour.weapon.name);
+			UICamera.Notify(hud.transform.Find("Switch").gameObject, "OnClick", null);
+			Assert.Same(rifle, ((PlayerUnit)player.Protagonist).weaponBehaviour.weapon);
 			Assert.All(rooms, r => Assert.Equal(new[] { "sentry_minigun", "sentry_rocket" }, r.SentryGuns.Select(g => (string)g.Ref.id)));
 			Assert.All(rooms.SelectMany(r => r.SentryGuns), g => Assert.NotNull(g.transform.parent.GetComponent<SentryGunSpawnParameters>()));
 
@@ -78,14 +70,14 @@ namespace Game.Tests
 					// A drag across the HUD turns the view onto the turret.
 					Vector3 to = gun.transform.position - view.position;
 					UICamera.Notify(hud.gameObject, "OnDrag", new Vector2(10 * Mathf.Rad2Deg * (Mathf.Atan2(to.x, to.z) - Mathf.Atan2(view.forward.x, view.forward.z)), 0));
-					// The fire control held until the turret falls or the M4 cannot shoot (an empty
+					// The fire control held until the turret falls or the rifle cannot shoot (an empty
 					// clip reloading, overheated); let go and pressed again once it can.
 					while (!gun.destructible.IsDestroyed)
 					{
 						UICamera.Notify(fire, "OnPress", true);
-						RunUntil(() => gun.destructible.IsDestroyed || !m4.CheckShotAbility());
+						RunUntil(() => gun.destructible.IsDestroyed || !rifle.CheckShotAbility());
 						UICamera.Notify(fire, "OnPress", false);
-						RunUntil(() => m4.CheckShotAbility());
+						RunUntil(() => rifle.CheckShotAbility());
 					}
 				}
 			}
@@ -104,12 +96,19 @@ namespace Game.Tests
 			DialogTests.Tap(UnityEngine.Object.FindObjectOfType<MissionRewardDialog>(), "ClaimButton");
 			BackToTheMenu();
 			Assert.Contains("mission_harbor_arrival", Env.play.rules.gameState.PlayerData.CompletedMissions);
+			// The mission's income counts as the mission's; the tutorial then gives the M4 in the
+			// assault rifle's place, on both sides.
+			Assert.Equal("mission", Upsight.events.Single(e => e.name == "economy.cash.earn").properties["type"]);
+			Assert.Null(Env.play.rules.gameState.ActiveMissionID);
+			RunUntil(() => Env.cgs.state.Inventory.equippedWeapons.Contains("weapon_assault_m4"));
+			Assert.Equal(new[] { "weapon_assault_m4", "weapon_sniper_01" }, Env.play.rules.gameState.Inventory.equippedWeapons);
+			Assert.Equal(new[] { "weapon_assault_m4", "weapon_sniper_01" }, Env.cgs.state.Inventory.equippedWeapons);
 		}
 
 		[Fact]
 		public void KillAll_TheTurretsWakeTurnAndFireUntilThePlayersBaseHealthIsGone_AndTheMissionIsLost()
 		{
-			LoadHarborArrival(TutorialData.Step.None);
+			StartMissionFromTheMenu("mission_harbor_arrival");
 			var rooms = Level.Instance.Rooms;
 			Transform player = GameplayController.PlayerController.Protagonist.transform;
 			// A new player's starter base gives its first level of health.
@@ -133,6 +132,50 @@ namespace Game.Tests
 			UICamera.Notify(dialog.ClaimButton, "OnClick", null);
 			BackToTheMenu();
 			Assert.Empty(Env.play.rules.gameState.PlayerData.CompletedMissions);
+		}
+
+		/// <summary>
+		/// The turrets fire until the player falls: the mission, whatever its objective, is lost.
+		/// </summary>
+		private static ResultPVEDialog Lost()
+		{
+			RunUntil(() => GameplayController.ObjectiveController.Objective.Result != ObjectiveResult.None);
+			Assert.Equal(ObjectiveResult.Failure, GameplayController.ObjectiveController.Objective.Result);
+			Assert.True(GameplayController.PlayerController.Protagonist.destructible.health <= 0);
+			var dialog = ResultDialog();
+			Assert.Equal("Defeat", dialog.Title.label.text);
+			return dialog;
+		}
+
+		[Fact]
+		public void PlantBomb_TheTurretsKillThePlayer_TheMissionIsLost_ThenTheMenu()
+		{
+			StartMissionFromTheMenu("mission_harbor_docks");
+			var dialog = Lost();
+			Assert.Equal("Only 0 bombs planted", dialog.ObjectiveLabel.label.text);
+			UICamera.Notify(dialog.ClaimButton, "OnClick", null);
+			BackToTheMenu();
+		}
+
+		[Fact]
+		public void Trial_ItsWinAndItsLossNameTheBossInTheirDialogs_ThenTheMenu()
+		{
+			StartMissionFromTheMenu("mission_trial_sniper");
+			// The project's rooms hold no boss: the objective gets the success a headshot on him gives.
+			GameplayController.ObjectiveController.Objective.Result = ObjectiveResult.Success;
+			var dialog = ResultDialog();
+			Assert.Equal("Victory", dialog.Title.label.text);
+			Assert.Equal("Dock Sniper", dialog.Name.label.text);
+			Assert.Equal("Dock Sniper eliminated with a headshot", dialog.ObjectiveLabel.label.text);
+			UICamera.Notify(dialog.ClaimButton, "OnClick", null);
+			BackToTheMenu();
+
+			Env.play.StartMission("mission_trial_sniper");
+			RunUntil(() => GameplayController.Present && !LoadingScreen.IsShown);
+			dialog = Lost();
+			Assert.Equal("Dock Sniper escaped", dialog.ObjectiveLabel.label.text);
+			UICamera.Notify(dialog.ClaimButton, "OnClick", null);
+			BackToTheMenu();
 		}
 	}
 }

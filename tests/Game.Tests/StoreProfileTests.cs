@@ -188,15 +188,10 @@ namespace Game.Tests
 		[Fact]
 		public void PlayerProfile_LocalPlayerShowsTheServersStatsAsTheLocalProfileHasThem()
 		{
-			var m4 = Env.play.reference.Get<StoreItemRef>("store_weapon_assault_m4");
-			foreach (var rules in new[] { Env.play.rules, Env.cgs.rules })
-			{
-				rules.AddStoreItem(m4, false, false, EventSource.Game, null);
-				rules.gameState.Inventory.equippedWeapons.Add("weapon_assault_m4");
-			}
 			var dialog = Opened(PlayerProfileDialog.Create(Telbeto.Instance.playerInfo));
 			var local = new UserProfileDataLocal();
-			Assert.Single(local.GetEquippedWeaponsIds());
+			// A new player's initial weapons.
+			Assert.Equal(new[] { "weapon_assault_02", "weapon_sniper_01" }, local.GetEquippedWeaponsIds());
 			Assert.Equal("Agent", dialog.PlayerName.nonLocalizedText);
 			Assert.Equal("1", dialog.PlayerLevelValue.nonLocalizedText);
 			Assert.False(dialog.ClanStatsPanel.activeSelf);
@@ -307,7 +302,8 @@ namespace Game.Tests
 			var dialog = Opened(PlayerProfileDialog.CreateWalledGardenBotProfile(bot));
 			Assert.Equal(Env.play.GetPVPWalledGardenBotName(bot), dialog.PlayerName.nonLocalizedText);
 			Assert.Equal(bot.level.ToString(), dialog.PlayerLevelValue.nonLocalizedText);
-			Assert.Equal("weapon_assault_m4", dialog.WeaponsPanel.GetComponentsInChildren<BaseWeaponPlate>().Single().name);
+			// The initial weapons, and the tutorial's M4.
+			Assert.Equal(new[] { "weapon_assault_02", "weapon_sniper_01", "weapon_assault_m4" }, dialog.WeaponsPanel.GetComponentsInChildren<BaseWeaponPlate>().Select(p => p.name));
 			Assert.Equal(UIUtil.ToShortString(bot.power), dialog.BasePowerLabel.nonLocalizedText);
 			Assert.False(dialog.ChallengeButton.activeSelf);
 

@@ -128,7 +128,7 @@ namespace Game.Tests
 			Assert.Contains("ECO__ITEM_SOURCE store_weapon_assault_m4 Tutorial", Env.gameAnalytics.events);
 			Assert.Equal(TutorialData.Step.After_Mission_001_WithAssault, sent.parameters.step);
 			Engine.RunFrames(2);
-			Assert.Equal(new[] { "weapon_assault_m4" }, Env.cgs.state.Inventory.GetEquippedWeaponIds());
+			Assert.Equal(new[] { "weapon_assault_m4", "weapon_sniper_01" }, Env.cgs.state.Inventory.GetEquippedWeaponIds());
 
 			// The upgrade is only logged, not applied.
 			PlayTutorial.SetStep(Env.play.rules, TutorialData.Step.After_Mission_003_WithUpgrade, false);
@@ -145,6 +145,8 @@ namespace Game.Tests
 		{
 			var hints = Env.contextualTutorial;
 			Env.ShutdownTutorial();
+			// No sniper rifle held, so no zoom hint.
+			Env.play.rules.gameState.Inventory.items.Remove("weapon_sniper_01");
 			var hud = StartHUD();
 			var player = new GameObject("player").AddComponent<PlayerController>();
 			player.Protagonist = player.gameObject.AddComponent<Unit>();

@@ -11,9 +11,9 @@ namespace Zenmetor.ContractKiller3
 
 		/// <summary>
 		/// Follows the play: while the objective runs, each enemy destroyed counts as killed and
-		/// the last one makes it a Success; the player destroyed makes it a Failure.
+		/// the last one makes it a Success.
 		/// </summary>
-		public void Follow(ICollection<Zenmetor.Destructible.Destructible> enemies, Zenmetor.Destructible.Destructible player)
+		public void Follow(ICollection<Zenmetor.Destructible.Destructible> enemies)
 		{
 			foreach (var enemy in enemies)
 			{
@@ -26,11 +26,6 @@ namespace Zenmetor.ContractKiller3
 						Result = ObjectiveResult.Success;
 				};
 			}
-			player.Destroyed += destroyed =>
-			{
-				if (Result == ObjectiveResult.None)
-					Result = ObjectiveResult.Failure;
-			};
 		}
 	}
 

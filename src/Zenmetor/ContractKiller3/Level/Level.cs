@@ -44,14 +44,20 @@ namespace Zenmetor.ContractKiller3
 		}
 
 		/// <summary>
-		/// A kill-all objective follows the level's turrets and the player; the play starts in the
-		/// first room.
+		/// A kill-all objective follows the level's turrets; the player destroyed while the
+		/// objective runs makes it a Failure, whatever its kind. The play starts in the first room.
 		/// </summary>
 		public void OnLevelLoaded()
 		{
-			var killAll = GameplayController.ObjectiveController.Objective as ObjectiveKillAll;
+			var objective = GameplayController.ObjectiveController.Objective;
+			var killAll = objective as ObjectiveKillAll;
 			if (killAll != null)
-				killAll.Follow(Rooms.SelectMany(r => r.SentryGuns).Select(g => g.destructible).ToList(), GameplayController.PlayerController.Protagonist.destructible);
+				killAll.Follow(Rooms.SelectMany(r => r.SentryGuns).Select(g => g.destructible).ToList());
+			GameplayController.PlayerController.Protagonist.destructible.Destroyed += destroyed =>
+			{
+				if (objective.Result == ObjectiveResult.None)
+					objective.Result = ObjectiveResult.Failure;
+			};
 			foreach (Room room in Rooms)
 			{
 				foreach (SentryGunUnit gun in room.SentryGuns)

@@ -5,7 +5,7 @@ namespace Zenmetor.ContractKiller3.Model
 	/// <summary>
 	/// A weapon upgrade as a store item sells it; it keeps every store item that sells it.
 	/// </summary>
-	public class WeaponUpgradeEntityRef : EntityRef
+	public class WeaponUpgradeEntityRef : WeaponUpgradeRef
 	{
 		public List<StoreItemRef> upgradeStoreItems { get; private set; }
 

@@ -262,7 +262,7 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		/// The player's level becomes the highest whose experience the new total reaches, and the
 		/// percent the progress toward the level after it.
 		/// </summary>
-		private void AddExperience(int xp)
+		public void AddExperience(int xp)
 		{
 			var data = gameState.PlayerData;
 			int exp = GetPlayerExpNew(data.Level, data.LevelPercent) + xp;
@@ -547,7 +547,8 @@ namespace Zenmetor.ContractKiller3.Game.Server
 		#region Progress
 
 		/// <summary>
-		/// Reaching After_Mission_001_WithAssault gives the tutorial's assault weapon and equips it.
+		/// Reaching After_Mission_001_WithAssault gives the tutorial's assault weapon and equips it,
+		/// in the place of the assault weapon equipped.
 		/// </summary>
 		public void SetTutorialStep(TutorialData.Step step)
 		{
@@ -560,8 +561,9 @@ namespace Zenmetor.ContractKiller3.Game.Server
 				inventory.items.Add(weaponId);
 			var equipped = GetEquippedWeaponByType(WeaponType.Assault);
 			if (equipped != null)
-				inventory.equippedWeapons.Remove(equipped.id);
-			inventory.equippedWeapons.Add(weaponId);
+				inventory.equippedWeapons[inventory.equippedWeapons.IndexOf(equipped.id)] = weaponId;
+			else
+				inventory.equippedWeapons.Add(weaponId);
 		}
 
 		/// <summary>
