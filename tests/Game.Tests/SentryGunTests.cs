@@ -40,6 +40,7 @@ namespace Game.Tests
 			Upsight.Reset();
 			StartMissionFromTheMenu("mission_harbor_arrival");
 			Assert.Equal("mission_harbor_arrival", Env.play.rules.gameState.ActiveMissionID);
+			Assert.Equal(new[] { "weapon_assault_02", "weapon_sniper_01" }, Env.cgs.state.Inventory.equippedWeapons);
 			var rooms = Level.Instance.Rooms;
 			PlayerController player = GameplayController.PlayerController;
 			var hud = player.GetComponentInChildren<HUDController>();
