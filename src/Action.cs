@@ -171,6 +171,9 @@ public class ActionAny : GameAction
 		
 		foreach (GameAction action in actions)
 		{
+			// An action that finished at its start has ended this one: the rest are not started.
+			if (actionState != ActionState.Started)
+				break;
 			action.OnFinish += ActionDone;
 			action.Start();
 		}
@@ -434,7 +437,12 @@ public class ActionLoop : GameAction
             return;
         }
         ActionWait1Frame action = new ActionWait1Frame();
-        action.OnFinish += obj => StartAction();
+        // A loop ended during the wait starts no new round.
+        action.OnFinish += obj =>
+        {
+            if (actionState == ActionState.Started)
+                StartAction();
+        };
         action.Start();
     }
 

@@ -37,9 +37,8 @@ public class FreeAdvertiseButton : MonoBehaviour
             if (!advertiseObject.activeSelf)
                 advertiseObject.SetActive(true);
 
-            // The label is redrawn only when the parameter changes. A new useCross value with the
-            // same parameter is ignored, because it is cached together with the parameter.
-            if (!parameter.Equals(_parameter))
+            // The label is redrawn only when the parameter or the cross setting changes.
+            if (!parameter.Equals(_parameter) || useCross != _cachedUseCross)
             {
                 _parameter = parameter;
                 _cachedUseCross = useCross;

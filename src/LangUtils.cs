@@ -47,9 +47,8 @@ public static class LangUtils
 
 	public static T GetRandomElement<T>(List<T> list)
 	{
-		// Random.value can return 1.0, which gives index list.Count and an out-of-range exception.
 		// An empty list always throws.
-		return list[Mathf.FloorToInt(UnityEngine.Random.value * list.Count)];
+		return list[UnityEngine.Random.Range(0, list.Count)];
 	}
 
 	/// <summary>

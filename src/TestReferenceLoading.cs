@@ -88,9 +88,9 @@ public class TestReferenceLoading : MonoBehaviour
 			
 			StartCoroutine(LoadCoroutine());
 		}
-		catch (Exception)
+		catch (Exception ex)
 		{
-
+			_onComplete.InvokeEvent(ex);
 		}
 	}
 
@@ -102,14 +102,16 @@ public class TestReferenceLoading : MonoBehaviour
 	{
 		Stream stream = File.OpenRead(filename);
 
-		if (LZ4Header.ReadFromStream(stream) != null)
+		var header = LZ4Header.ReadFromStream(stream);
+
+		// Reading the header advances the file, so it is rewound before it is wrapped or handed to
+		// the caller.
+		stream.Position = 0;
+
+		if (header != null)
 		{
 			stream = new DecompressionStream(stream); // заворачиваем в декомпрессор
 		}
-
-		// Reading the header advances the stream, so it is rewound before the caller reads from
-		// it.
-		stream.Position = 0;
 
 		return stream;
 	}

@@ -528,11 +528,12 @@ namespace Services
         }
 		
         /// <summary>
-        /// Returns the first transaction with exactly this product id, or null if none is active.
+        /// Returns the first transaction with this product id in any letter case (the store answers
+        /// with the lower-cased id it was asked for), or null if none is active.
         /// </summary>
         Transaction FindActiveTransactionForProduct(String productId)
 		{
-			Transaction transaction = activeTransactions.FirstOrDefault(t => t.productId == productId);
+			Transaction transaction = activeTransactions.FirstOrDefault(t => string.Equals(t.productId, productId, StringComparison.OrdinalIgnoreCase));
 			return transaction;
 		}
         #endregion
@@ -555,10 +556,12 @@ namespace Services
 		public void BuyIAP(IAPRef iap, Action onIAPComplete, Action onIAPCanceled, Action<int, string> onIAPTransactionFailed)
 		{
             // Only one purchase sequence runs at a time. Starting a new purchase ends the waiting
-            // of the previous one.
+            // of the previous one and drops its transaction, so that the store's answer reaches
+            // the new one.
             if (buyIAPOperationSequence != null)
             {
                 buyIAPOperationSequence.Terminate();
+                activeTransactions.Clear();
             }
 
 		    // Purchases require an OPENED state, which is reached only through a successful

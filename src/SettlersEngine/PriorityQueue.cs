@@ -113,20 +113,24 @@ namespace SettlersEngine
         }
 
         /// <summary>
-        /// Swaps the item with neighbouring list slots, not heap parents or children. count is read
-        /// once, since nothing is added or removed here.
+        /// Sifts the item up past larger parents at (i-1)/2, then down past the smaller of its
+        /// children at 2i+1 and 2i+2. count is read once, since nothing is added or removed here.
         /// </summary>
         public void Update(T item)
         {
-            int count = InnerList.Count;
-            while (item.Index - 1 >= 0 && OnCompare(item.Index - 1, item.Index) > 0)
+            int count = InnerList.Count, child;
+            while (item.Index > 0 && OnCompare((item.Index - 1) / 2, item.Index) > 0)
             {
-                SwitchElements(item.Index - 1, item.Index);
+                SwitchElements((item.Index - 1) / 2, item.Index);
             }
 
-            while (item.Index + 1 < count && OnCompare(item.Index + 1, item.Index) < 0)
+            while ((child = 2 * item.Index + 1) < count)
             {
-                SwitchElements(item.Index + 1, item.Index);
+                if (child + 1 < count && OnCompare(child + 1, child) < 0)
+                    child++;
+                if (OnCompare(child, item.Index) >= 0)
+                    break;
+                SwitchElements(child, item.Index);
             }
         }
 

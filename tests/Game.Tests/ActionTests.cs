@@ -48,6 +48,9 @@ namespace Game.Tests
 			winner.FireSignal();
 			Assert.Equal(ActionState.Finished, any.actionState);
 			Assert.Equal(ActionState.Terminated, loser.actionState);
+			var late = new ActionSignal();
+			new ActionAny(new ActionCall(null), late).Start();
+			Assert.NotEqual(ActionState.Started, late.actionState);
 
 			var running = new ActionSignal();
 			var terminated = new ActionAccord(running);
@@ -142,6 +145,13 @@ namespace Game.Tests
 			Assert.Equal(ActionState.Finished, loop.actionState);
 			Engine.RunFrames(2);
 			Assert.Equal(2, rounds.Count);
+
+			// Ended during the wait after a round, it starts no other.
+			loop.Start();
+			rounds[2].FireSignal();
+			loop.Terminate();
+			Engine.RunFrames(2);
+			Assert.Equal(3, rounds.Count);
 		}
 	}
 }

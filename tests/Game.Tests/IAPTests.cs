@@ -77,6 +77,13 @@ namespace Game.Tests
 			Engine.RunFrames(40);
 			Assert.Equal(before + 1, Bundles());
 			Assert.Single(Validations());
+
+			// Bought again while the first try still waits, the store's answer completes the second.
+			bool again = false;
+			Env.iaps.BuyIAP(Iap("iap_energy_bundle"), null, null, null);
+			Env.iaps.BuyIAP(Iap("iap_energy_bundle"), () => again = true, null, null);
+			Engine.RunFrames(40);
+			Assert.True(again);
 		}
 
 		[Fact]

@@ -54,6 +54,14 @@ namespace Game.Tests
 			queue.Update(b);
 			Assert.Equal(0, b.Index);
 			Assert.Same(b, queue.Pop());
+
+			// A leaf deeper in the heap moves past its parents, not its list neighbours.
+			queue.Pop();
+			var nodes = new[] { 1, 5, 2, 6, 7, 3, 4 }.Select(c => new Node { Cost = c }).ToList();
+			nodes.ForEach(n => queue.Push(n));
+			nodes[4].Cost = 3;
+			queue.Update(nodes[4]);
+			Assert.Equal(new[] { 1, 2, 3, 3, 4, 5, 6 }, Enumerable.Range(0, nodes.Count).Select(i => queue.Pop().Cost));
 		}
 
 		[Fact]
@@ -69,6 +77,7 @@ namespace Game.Tests
 			Assert.True(((InternedString)"axe").CompareTo(a) < 0);
 			Assert.True(InternedString.IsNullOrEmpty(InternedString.Empty));
 			Assert.True(InternedString.Null.IsNull());
+			Assert.True(InternedString.Null.CompareTo(a) < 0);
 
 			var bypass = new InternedString { _value = new string("gun".ToCharArray()) };
 			Assert.False(a == bypass);

@@ -55,9 +55,8 @@ namespace Zenmetor.StringInterning
 		{
 			if (this == other)
 				return 0;
-			// A null _value on this side throws here; a null on the other side sorts after a
-			// non-null value.
-			return _value.CompareTo(other._value);
+			// A null _value sorts before any other.
+			return string.Compare(_value, other._value);
 		}
 
 		//We maybe want to override this, but we are after a good faith comparison here (so each lookup isn't a string comparison on our end)

@@ -65,11 +65,12 @@ namespace Zenmetor.ContractKiller3.Model
 		}
 
 		/// <summary>
-		/// The IAP sold on the platform under the product id, or null.
+		/// The IAP sold on the platform under the product id in any letter case (the store's SKUs
+		/// are lower case), or null.
 		/// </summary>
 		public static IAPRef FindIAPRefByPlatform(IReference reference, string productId, PlatformType platform)
 		{
-			return reference.GetAll<IAPRef>().Find(iap => iap.product_id == productId && IsIAPAvailableForPlatform(iap, platform));
+			return reference.GetAll<IAPRef>().Find(iap => string.Equals(iap.product_id, productId, System.StringComparison.OrdinalIgnoreCase) && IsIAPAvailableForPlatform(iap, platform));
 		}
 
 		public static bool IsIAPAvailableForPlatform(IAPRef iap, PlatformType platform)
