@@ -136,6 +136,13 @@ namespace Game.Tests
 			Assert.Null(TierCoefficientsRef.GetAllSorted());
 			first.CacheReference(_reference);
 			Assert.Same(Get<TierCoefficientsRef>("tier_coeff_2"), TierCoefficientsRef.GetAllSorted()[1]);
+
+			// A remote override of the list is the one read.
+			Env.play.AssignReference(new MemoryStream(Encoding.UTF8.GetBytes(@"{ ""overrides"": { ""t"": { ""convertedList"": ""[{\""currencyId\"":\""hc\"",\""ratio\"":90}]"" } },
+				""records"": { ""TierCoefficientsRef"": [ { ""id"": ""t"", ""convertedList"": ""[]"" } ] } }")));
+			Env.play.CacheAllReferences();
+			Env.play.RefreshAllReferences();
+			Assert.Equal(90f, Env.play.reference.Get<TierCoefficientsRef>("t").inflationCoefficients.Single().ratio);
 		}
 
 		[Fact]

@@ -85,6 +85,17 @@ namespace Game.Tests
 			Assert.Contains("thread_func_started", CrashReports.breadcrumbs);
 			Assert.Contains("thread_func_finished_with_result", CrashReports.breadcrumbs);
 			Assert.Contains("thread_operation_finished_with_exception", CrashReports.breadcrumbs);
+
+			// Cancelled while its worker runs, it ends at once as cancelled, and once.
+			var gate = new ManualResetEventSlim();
+			var cancelled = new ThreadFunc<int>(() => { gate.Wait(2000); return 7; });
+			cancelled.Cancel();
+			Engine.RunFrames(2);
+			Assert.IsType<OperationCanceledException>(cancelled.exception);
+			gate.Set();
+			Thread.Sleep(100);
+			Engine.RunFrames(2);
+			Assert.Single(CrashReports.breadcrumbs, b => b == "thread_func_finished_with_result");
 		}
 	}
 }

@@ -375,6 +375,7 @@ namespace Game.Tests
 			}).ToList();
 			units.Sort(new UnitDistanceComparer(Vector3.zero));
 			Assert.Equal(new[] { 5f, -3f, 1f }, units.Select(u => u.transform.position.x));
+			Assert.Equal(0, new UnitDistanceComparer(Vector3.zero).Compare(units[0], units[0]));
 		}
 
 		[Fact]

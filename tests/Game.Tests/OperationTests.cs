@@ -101,6 +101,14 @@ namespace Game.Tests
 			var failing = new Future<int>(() => { throw new ArgumentException("bad"); });
 			RunUntil(() => failing.IsDone);
 			Assert.Throws<ArgumentException>(() => failing.Value);
+
+			// Read once the worker has ended, before the main thread hears of it, Value does not wait.
+			var ended = new ManualResetEventSlim();
+			var quick = new Future<int>(() => { ended.Set(); return 7; });
+			ended.Wait();
+			Thread.Sleep(100);
+			Assert.False(quick.IsDone);
+			Assert.True(System.Threading.Tasks.Task.Run(() => quick.Value).Wait(2000));
 		}
 
 		[Fact]

@@ -106,6 +106,10 @@ namespace Game.Tests
 			weapon.OnViewChangeFinished(ViewType.FirstPersonZooming);
 			weapon.SetShootingState(true);
 			Assert.True(scope.shooting);
+
+			// A new descriptor's scope takes the old one's place among the handlers.
+			weapon.SetDescriptor(M4(false));
+			Assert.Single(weapon.SetShooting.GetInvocationList());
 		}
 
 		[Fact]
@@ -269,7 +273,9 @@ namespace Game.Tests
 		private class Plate : WorldPlate
 		{
 			public Vector3? point;
+			public bool visible;
 			protected override Vector3? GetWorldPosition() { return point; }
+			protected override void OnLateUpdate(bool visible) { this.visible = visible; }
 		}
 
 		[Fact]
@@ -284,6 +290,7 @@ namespace Game.Tests
 			Engine.RunFrame();
 			Assert.Equal(new Vector3(640, 360, 0), plate.transform.position);
 			Assert.Equal(0.75f, plate.transform.localScale.x, 3);
+			Assert.True(plate.visible);
 
 			Camera.main.fieldOfView = 40;
 			Engine.RunFrame();
@@ -291,6 +298,7 @@ namespace Game.Tests
 			plate.point = new Vector3(0, 0, -30);
 			Engine.RunFrame();
 			Assert.Equal(Vector3.zero, plate.transform.localScale);
+			Assert.False(plate.visible);
 			plate.point = new Vector3(0, 0, 30);
 			Engine.RunFrame();
 			plate.point = null;
@@ -318,6 +326,8 @@ namespace Game.Tests
 			var dots = indicator.ProgressControl.Dots.Cast<WeaponChargePiece>().ToList();
 			Assert.Equal(3, dots.Count);
 			Assert.Equal(35f, indicator.ProgressControl.Offset);
+			Assert.Equal(new[] { 24, 30 }, new[] { dots[2].Marked.width, dots[2].Unmarked.width });
+			dots[2].SetWidth(30);
 			Assert.Equal(new[] { 24, 30 }, new[] { dots[2].Marked.width, dots[2].Unmarked.width });
 
 			GameMessenger.Get<MessageWeaponCharging>().Send(0.7f);

@@ -35,6 +35,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Sparks_WithNoMountPoint_EndInTheirTime()
+		{
+			var sparks = new GameObject("turret").AddComponent<SentryGunSparks>();
+			Engine.RunFrame();
+			bool ended = false;
+			sparks.EnableEffects(0.2f, () => ended = true);
+			Engine.RunFrames(6);
+			Assert.True(ended);
+		}
+
+		[Fact]
 		public void KillAll_ANewPlayerStartsMissionOneArmedWithBothInitialWeapons_AimsAndFiresThroughTheHUDRoomByRoom_WinsTheM4_ThenTheMenu()
 		{
 			Upsight.Reset();

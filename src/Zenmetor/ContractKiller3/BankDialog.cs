@@ -208,6 +208,7 @@ namespace Zenmetor.ContractKiller3
 			UpdateHC(Env.play.rules.GetCurrencyRules().GetCurrencyAmount(hCCurrency.id));
 			GameMessenger.Get<CurrencyAmountChangedMessage>().Subscribe(this);
 			GameMessenger.Get<MessageIAPPurchaised>().Subscribe(this);
+			GameMessenger.Get<MessageRewardEventsChanged>().Subscribe(this);
 
 			// Get-more starts disabled, so UpdateButtonsActivity never enables it unless the flag
 			// is set elsewhere.

@@ -351,12 +351,13 @@ namespace Zenmetor.ContractKiller3
 						DialogWait.HideModal();
 						return;
 					}
-					// The auto resolver is turned off for the request; on a Success reply it is
-					// turned back on, while the error replies only show a warning.
+					// The auto resolver is turned off for the request and back on at any reply; the
+					// error replies show a warning.
 					Env.netflow.DisableAutoResolver();
 					Env.clan.KickFromClan(_playerInfo.playerId, (status) =>
 					{
 						DialogWait.HideModal();
+						Env.netflow.EnableAutoResolver();
 						switch (status)
 						{
 							case RemoveFromClanCmdResponse.Status.InvalidAccessLevel: {
@@ -378,7 +379,6 @@ namespace Zenmetor.ContractKiller3
 							case RemoveFromClanCmdResponse.Status.Success: {
 								Env.gameAnalytics.clanAnalytics.MemberKickedOut();
 								GameMessenger.Get<MessageClanChanged>().Send();
-								Env.netflow.EnableAutoResolver();
 								_refreshOutMemberList.InvokeEvent();
 								Destroy();
 								break;

@@ -22,6 +22,10 @@ namespace Zenmetor.ContractKiller3
         public Action ShotOccured;
         public Action<bool> SetShooting;
 
+        // The scope's handlers, removed when a later descriptor replaces the scope.
+        private Action _scopeShotOccured;
+        private Action<bool> _scopeSetShooting;
+
         protected float _lastUpdateTime;
 
         protected float _damageValue;
@@ -227,23 +231,26 @@ namespace Zenmetor.ContractKiller3
             HudScope.SetActive(false);
 
             var scopeShooting = HudScope.GetComponent<ShootingScopeBehaviour>();
+            ShotOccured -= _scopeShotOccured;
+            SetShooting -= _scopeSetShooting;
             if (scopeShooting != null)
             {
                 // The scope's start delay is the longer of the descriptor delay and the time to
                 // fill all charges. For example, max_charges 5 at 2 charges per second gives 2.5
                 // s. A zero charge rate falls back to 0 so there is no division by zero.
                 scopeShooting.Init(descriptor.fire_type, fireRate, Mathf.Max(descriptor.delay_before_start_shooting, descriptor.charges_per_second > 0f ? descriptor.max_charges/descriptor.charges_per_second : 0f));
-                // These handlers are added each time SetDescriptor runs and are never removed.
-                // Calling it again adds another subscription, and the earlier ones still point at
-                // the scope from the previous call, which has already been destroyed.
-                ShotOccured += () =>
+                // These handlers are kept so that a later SetDescriptor, which destroys this scope,
+                // removes them above.
+                _scopeShotOccured = () =>
                 {
                     scopeShooting.ShotOccured(zoomMode);
                 };
-                SetShooting += isShooting =>
+                _scopeSetShooting = isShooting =>
                 {
                     scopeShooting.SetShooting(isShooting, zoomMode);
                 };
+                ShotOccured += _scopeShotOccured;
+                SetShooting += _scopeSetShooting;
             }
             have_scope = descriptor.have_scope;
                 
@@ -519,9 +526,8 @@ namespace Zenmetor.ContractKiller3
                 if (zoomMode)
                 {
                     // In zoom mode the visual origin is the point at the screen centre on the near
-                    // plane instead of the gun model. The negative Y value is passed to
-                    // ScreenToWorldPoint exactly as written.
-                    Vector3 mousePos = new Vector3(Screen.width * 0.5f, -Screen.height * 0.5f, Camera.main.nearClipPlane);
+                    // plane instead of the gun model.
+                    Vector3 mousePos = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, Camera.main.nearClipPlane);
                     var worldpos = Camera.main.ScreenToWorldPoint(mousePos);
                     return worldpos;
                 }

@@ -38,7 +38,7 @@ namespace Zenmetor.ContractKiller3
             }
             // When the scroll view has been disabled mid-drag, tracking is reset so later events
             // from this touch are ignored.
-            if (!scrollView.enabled)
+            if (scrollView && !scrollView.enabled)
             {
                 _touchId = -1;
                 _isPressed = false;

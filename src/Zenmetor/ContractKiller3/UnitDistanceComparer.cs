@@ -20,11 +20,11 @@ namespace Zenmetor.ContractKiller3
 			Vector3 d2 = y.transform.position - _basePosition;
 
 			// Nearer units return 1, so they sort after farther ones, giving a farthest-first
-			// order. Equal distances return -1 both ways, which is inconsistent for List.Sort.
+			// order. Equal distances return 0.
 			if(d1.sqrMagnitude < d2.sqrMagnitude)
 				return 1;
 			
-			return -1;
+			return d1.sqrMagnitude > d2.sqrMagnitude ? -1 : 0;
 		}
 		#endregion
     }

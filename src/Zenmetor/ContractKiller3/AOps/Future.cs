@@ -30,6 +30,12 @@ namespace Zenmetor.ContractKiller3.AOps
         private ManualResetEvent _mre;
 
         /// <summary>
+        /// Set by the worker once the function has returned or thrown, before it looks for a
+        /// waiter to wake.
+        /// </summary>
+        private volatile bool _ended;
+
+        /// <summary>
         /// To be invoked once value is calculated.
         /// </summary>
         private Action _finished;
@@ -76,15 +82,15 @@ namespace Zenmetor.ContractKiller3.AOps
         {
             get
             {
-                // Blocks the caller until the worker signals. An exception thrown by the function
-                // is rethrown on every read.
+                // Blocks the caller until the worker signals, unless the worker has already ended
+                // (it may then still be setting the event, which is left to it). An exception
+                // thrown by the function is rethrown on every read.
                 if (!IsDone)
                 {
                     _mre = new ManualResetEvent(false);
                     System.Threading.Thread.MemoryBarrier();
-                    if (IsDone)
+                    if (_ended)
                     {
-                        _mre.Close();
                         _mre = null;
                     }
                     else
@@ -109,8 +115,13 @@ namespace Zenmetor.ContractKiller3.AOps
             }
 
             // Dispose also raises finished on the main thread, so subscribers are told even when
-            // the work is abandoned.
-            Env.callbackPump.CallOnMainThread(() => LangUtils.InvokeEvent(_finished));
+            // the work is abandoned: once, as cancelled, without waiting for the worker, whose own
+            // end then finds nobody left to tell.
+            var finished = _finished;
+            _finished = null;
+            _except = new OperationCanceledException();
+            IsDone = true;
+            Env.callbackPump.CallOnMainThread(() => LangUtils.InvokeEvent(finished));
         }
 
         /// <summary>
@@ -129,8 +140,9 @@ namespace Zenmetor.ContractKiller3.AOps
             }
             finally
             {
-                // The barrier publishes _value or _except before the wait event is set and before
-                // IsDone is marked.
+                // The barrier publishes _value or _except, and _ended, before the wait event is
+                // looked for and set and before IsDone is marked.
+                _ended = true;
                 System.Threading.Thread.MemoryBarrier();
                 if (_mre != null) _mre.Set();
 

@@ -45,11 +45,11 @@ namespace Zenmetor.ContractKiller3.HUD
 		{
 			var camera = HUDController.PlatesUICamera;
 			var worldPos = GetWorldPosition();
+			bool visible = false;
 			if (worldPos != null)
 			{
 				// Retrieve the final screen position for the plate
 				float dist;
-				bool visible;
 				var screenPos = Utils.TransformCoordFromMainCameraSpace(camera, worldPos.Value, out dist, out visible);
 
 				var fov = GameplayController.PlayerController.PlayerCameraController.Camera.fieldOfView;
@@ -65,7 +65,7 @@ namespace Zenmetor.ContractKiller3.HUD
 				transform.localScale = Vector3.zero;
 			}
 
-			OnLateUpdate(true);
+			OnLateUpdate(visible);
 		}
 
 		private void OnDestroy()

@@ -31,9 +31,7 @@ namespace Zenmetor.ContractKiller3.Model
 
 		public void Refresh()
 		{
-			// Parses the raw field, not GetConvertedList, so an override of convertedList is not
-			// applied here.
-			inflationCoefficients = RefUtils.ReadAll<CurrencyConversionRatio>(convertedList);
+			inflationCoefficients = RefUtils.ReadAll<CurrencyConversionRatio>(GetConvertedList());
 		}
 
 		/// <summary>

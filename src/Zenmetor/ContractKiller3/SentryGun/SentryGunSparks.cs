@@ -66,8 +66,8 @@ public class SentryGunSparks : MonoBehaviour
         float startTime = Time.time;
         float startCount = 0;
         // The gaps spread the reveals across the whole time, e.g. time 2 with 4 effects gives one
-        // every 0.5 seconds.
-        float interval = time/(_effectInstances.Count - startCount);
+        // every 0.5 seconds; with none, the one gap is the whole time.
+        float interval = time/Mathf.Max(_effectInstances.Count - startCount, 1);
         int i = 0;
 
         for (i = 0; i < startCount; ++i)
