@@ -48,6 +48,7 @@ namespace Game.Tests
 			winner.FireSignal();
 			Assert.Equal(ActionState.Finished, any.actionState);
 			Assert.Equal(ActionState.Terminated, loser.actionState);
+
 			var late = new ActionSignal();
 			new ActionAny(new ActionCall(null), late).Start();
 			Assert.NotEqual(ActionState.Started, late.actionState);
