@@ -399,7 +399,9 @@ namespace Zenmetor.ContractKiller3
                 }
             }
             #endregion
-            var comp = gameObject.AddComponent<PlayerWeaponTransparencyController>();
+            var comp = gameObject.GetComponent<PlayerWeaponTransparencyController>();
+            if (comp == null)
+                comp = gameObject.AddComponent<PlayerWeaponTransparencyController>();
             comp.Init();
         }
         private void AssingSilencer(string prefabPath)

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Collections.Generic;
 using Zenmetor.ContractKiller3.Model;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -26,6 +27,7 @@ namespace Zenmetor.ContractKiller3
         /// Suffixes for powers of 1000, starting at 1000^1; index is the exponent minus one.
         /// </summary>
         public static readonly string[] ShortExpNames = {"K", "M", "B", "T", "Qd", "Qn", "Sx", "Sp"};
+        private static readonly Dictionary<KeyValuePair<PlayerWeaponEffectRef, Color>, Material> StoreIconMaterials = new Dictionary<KeyValuePair<PlayerWeaponEffectRef, Color>, Material>();
 
         public static float ScreenAspect()
         {
@@ -254,12 +256,19 @@ namespace Zenmetor.ContractKiller3
         {
             if (!string.IsNullOrEmpty(effect.storeIconShader))
             {
-                // One new material per call, shared by every UITexture of this icon.
-                Material effectMaterial = new Material(Shader.Find(effect.storeIconShader));
-                effectMaterial.SetColor("_EffectColor", color);
-                foreach (var keyValuePair in effect.siShaderFloatParametersAndValues)
+                // One material per effect and colour, made on first use and shared by every
+                // UITexture of the icons that use it.
+                var materialKey = new KeyValuePair<PlayerWeaponEffectRef, Color>(effect, color);
+                Material effectMaterial;
+                if (!StoreIconMaterials.TryGetValue(materialKey, out effectMaterial))
                 {
-                    effectMaterial.SetFloat(keyValuePair.Key, keyValuePair.Value);
+                    effectMaterial = new Material(Shader.Find(effect.storeIconShader));
+                    effectMaterial.SetColor("_EffectColor", color);
+                    foreach (var keyValuePair in effect.siShaderFloatParametersAndValues)
+                    {
+                        effectMaterial.SetFloat(keyValuePair.Key, keyValuePair.Value);
+                    }
+                    StoreIconMaterials.Add(materialKey, effectMaterial);
                 }
                 UITexture[] textures = icon.GetComponentsInChildren<UITexture>(true);
 

@@ -169,8 +169,9 @@ namespace Zenmetor.ContractKiller3.Model
             {
                 CacheCommonData();
             }
-            catch
+            catch (Exception e)
             {
+                Debug.LogException(e);
             } 
         }
 
