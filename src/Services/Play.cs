@@ -248,8 +248,7 @@ namespace Services
             var traps = reference.GetAll<TrapRef>();
             foreach (var trapRef in traps)
             {
-                var evolving = HasTrapEvolving(trapRef);
-                if (evolving)
+                if (HasTrapEvolving(trapRef))
                     return true;
             }
             return false;

@@ -97,7 +97,7 @@ namespace Services {
 				EntityRef entity = null;
 				// A weapon is skipped when its id is absent from the reference dictionary or maps
 				// to an entity that is not a SupportDroneWeaponRef.
-				if( refDict.TryGetValue( new InternedString( (string)weaponData.Id ), out entity ) && ( weapon = entity as SupportDroneWeaponRef ) != null ) {
+				if( refDict.TryGetValue( new InternedString( weaponData.Id ), out entity ) && ( weapon = entity as SupportDroneWeaponRef ) != null ) {
 				} else {
 					// ignore unknown weapon
 					continue;
