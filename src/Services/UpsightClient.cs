@@ -55,8 +55,7 @@ namespace Services
 		{
 			base.StartUp();
 			_wasInited = false;
-			bool boolOrDefault = RefUtils.GetBoolOrDefault(Env.play.reference, "isUpsightEnabled", true);
-			if (!boolOrDefault)
+			if (!RefUtils.GetBoolOrDefault(Env.play.reference, "isUpsightEnabled", true))
 			{
 				return;
 			}
@@ -122,8 +121,7 @@ namespace Services
 
 		public string GetIdsInfo()
 		{
-			string result = string.Empty;
-			return result;
+			return string.Empty;
 		}
 
 		private bool IsAvailableForAction()
@@ -142,22 +140,22 @@ namespace Services
 			GameMessenger.Get<MessageEnergyChanged>().Subscribe(this);
 			GameMessenger.Get<MessageCountableAmountChanged>().Subscribe(this);
 			GameMessenger.Get<MessageFBLoginStateChanged>().Subscribe(this);
-			string @string = RefUtils.GetString(Env.play.reference, "upsight_rv_store_milestone");
-			string string2 = RefUtils.GetString(Env.play.reference, "upsight_mopub_milestone");
-			string string3 = RefUtils.GetString(Env.play.reference, "upsight_mission_complete_milestone");
-			string string4 = RefUtils.GetString(Env.play.reference, "upsight_main_menu_milestone");
-			string string5 = RefUtils.GetString(Env.play.reference, "upsight_level_up_milestone");
-			_milestoneNames.Add(Milestone.STORE, @string);
-			_milestoneNames.Add(Milestone.MOPUB, string2);
-			_milestoneNames.Add(Milestone.LEVEL_UP, string5);
-			_milestoneNames.Add(Milestone.MAIN_MENU, string4);
-			_milestoneNames.Add(Milestone.MISSION_COMPLETE, string3);
+			string storeMilestone = RefUtils.GetString(Env.play.reference, "upsight_rv_store_milestone");
+			string mopubMilestone = RefUtils.GetString(Env.play.reference, "upsight_mopub_milestone");
+			string missionCompleteMilestone = RefUtils.GetString(Env.play.reference, "upsight_mission_complete_milestone");
+			string mainMenuMilestone = RefUtils.GetString(Env.play.reference, "upsight_main_menu_milestone");
+			string levelUpMilestone = RefUtils.GetString(Env.play.reference, "upsight_level_up_milestone");
+			_milestoneNames.Add(Milestone.STORE, storeMilestone);
+			_milestoneNames.Add(Milestone.MOPUB, mopubMilestone);
+			_milestoneNames.Add(Milestone.LEVEL_UP, levelUpMilestone);
+			_milestoneNames.Add(Milestone.MAIN_MENU, mainMenuMilestone);
+			_milestoneNames.Add(Milestone.MISSION_COMPLETE, missionCompleteMilestone);
 			// Offers with a null or empty milestone are dropped. The store milestone is appended
 			// afterwards and may appear twice if an offer uses the same name.
-			_allRewardedVideoMilestones = (from of in ((IReference)Env.play.reference).GetAll<CVAOfferRef>()
+			_allRewardedVideoMilestones = (from of in Env.play.reference.GetAll<CVAOfferRef>()
 				where !string.IsNullOrEmpty(of.upsightMilestone)
 				select of.upsightMilestone).ToList();
-			_allRewardedVideoMilestones.Add(@string);
+			_allRewardedVideoMilestones.Add(storeMilestone);
 			RecordMilestone(Milestone.STORE);
 			RecordMilestone(Milestone.MAIN_MENU);
 		}
