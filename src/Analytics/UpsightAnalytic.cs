@@ -63,8 +63,7 @@ namespace Analytics
 		// for debugging purpose;
 		public string GetDebugInfo()
 		{
-			string str = "Upsight user attributes:";
-			return str;
+			return "Upsight user attributes:";
 		}
 		
 		#endregion
@@ -426,8 +425,7 @@ namespace Analytics
 
 		public void ECONOMY__CONSUME_CURRENCY(CurrencyRef currency, long amount, bool withConversion, TierCoefficientsRef coeffsRef,  string itemId, bool instantUpgrade = false)
 		{
-			string currencyId = currency.id;
-			ECONOMY__CONSUME_CURRENCY(currencyId, amount, withConversion, coeffsRef, itemId, instantUpgrade);
+			ECONOMY__CONSUME_CURRENCY(currency.id, amount, withConversion, coeffsRef, itemId, instantUpgrade);
 		}
 
 		public void ECONOMY__CONSUME_CURRENCY(string currencyId, long amount, bool withConversion, TierCoefficientsRef coeffs,  string itemId, bool instantUpgrade = false)
