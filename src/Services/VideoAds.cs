@@ -108,8 +108,7 @@ namespace Services
 			{
 				// 864000000000 ticks equal one day, so this stores whole days since the epoch of
 				// DateTime.
-				int value = (int)(Env.serverTime.UtcNow.Ticks / 864000000000L);
-				PlayerPrefs.SetInt("last_lat_asking", value);
+				PlayerPrefs.SetInt("last_lat_asking", (int)(Env.serverTime.UtcNow.Ticks / TimeSpan.TicksPerDay));
 			}
 			StandardDialog.CreateOK(Strings.GetString("LID_PLEASE_TURN_OFF_LAT_TITLE"), Strings.GetString("LID_PLEASE_TURN_OFF_LAT_TEXT"), null);
 		}
