@@ -191,7 +191,7 @@ namespace Services
             // The category is set before switching, and the weapon is selected once the store has
             // updated.
             ScreensManager.Instance.SwitchTo<StoreScreen>( s => 
-                { StoreScreen.SetupAsDefault( (string)category.id ); },
+                { StoreScreen.SetupAsDefault( category.id ); },
                 s => { s.SelectAfterUpdate( weaponRef.id ); } );
         }
 
@@ -242,11 +242,11 @@ namespace Services
                 {
                     if ( craft )
                     {
-                        StoreScreen.SetupAsCraft( (string)category.id );
+                        StoreScreen.SetupAsCraft( category.id );
                     }
                     else
                     {
-                        StoreScreen.SetupAsDefault( (string)category.id );
+                        StoreScreen.SetupAsDefault( category.id );
                     }
                 } );
         }
@@ -291,7 +291,7 @@ namespace Services
             {
                 return false;
             }
-            ScreensManager.Instance.SwitchTo<StoreScreen>( (StoreScreen s) => { StoreScreen.SetupAsDefault( (string)category.id ); },
+            ScreensManager.Instance.SwitchTo<StoreScreen>( (StoreScreen s) => { StoreScreen.SetupAsDefault( category.id ); },
                                                          (StoreScreen s) => { s.SelectStoreItemAfterUpdate( storeItemId ); } );
             return true;
         }
@@ -302,7 +302,7 @@ namespace Services
             CategoryRef category = Env.play.reference.Find<CategoryRef>( CATEGORY_DEALS );
             if ( category != null )
             {
-                ScreensManager.Instance.SwitchTo<StoreScreen>( (StoreScreen s) => { StoreScreen.SetupAsDefault( (string)category.id ); } );
+                ScreensManager.Instance.SwitchTo<StoreScreen>( (StoreScreen s) => { StoreScreen.SetupAsDefault( category.id ); } );
             }
         }
 
