@@ -59,15 +59,14 @@ namespace Services
         /// </summary>
         private List<Object> Load()
         {
-            List<Object> pair = new List<Object>();
+            List<Object> objects = new List<Object>();
 
             foreach ( KeyValuePair<System.Type, string> item in _unloadedInGamePlayAssets )
             {
-                Object obj = Resources.Load( item.Value, item.Key );
-                pair.Add( obj );
+                objects.Add( Resources.Load( item.Value, item.Key ) );
             }
 
-            return pair;
+            return objects;
         }
 
         public class Logger : LoggerSingleton<Logger>
