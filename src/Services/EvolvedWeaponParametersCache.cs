@@ -88,12 +88,12 @@ namespace Services {
 				_maxTiers[type] = maxTierWeapon.stars;
 				for (int i = 0; i < _cachedUpgradesTypes.Length; i++) {
 					UpgradeType k = _cachedUpgradesTypes[i];
-					double val = 0;
-					float tmp = maxTierWeapon.GetBaseRobotParameterValue(k, true);
+					double storedValue = 0;
+					float maxTierValue = maxTierWeapon.GetBaseRobotParameterValue(k, true);
 
 					// Only raises stored values, keeping the highest seen.
-					if (!upgrades.TryGetValue(k, out val) || val < tmp) {
-						upgrades[k] = tmp;
+					if (!upgrades.TryGetValue(k, out storedValue) || storedValue < maxTierValue) {
+						upgrades[k] = maxTierValue;
 					}
 				}
 
