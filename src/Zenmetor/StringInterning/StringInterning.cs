@@ -100,9 +100,9 @@ namespace Zenmetor.StringInterning
 			return new InternedString(str);
 		}
 		
-		public string Substring(int startIndex, int Length)
+		public string Substring(int startIndex, int length)
 		{
-			return _value.Substring(startIndex, Length);
+			return _value.Substring(startIndex, length);
 		}
 		
 		public string Substring(int startIndex)
