@@ -172,17 +172,17 @@ public static class LangUtils
 	/// </summary>
 	public static Dictionary<string, V> UnPackDictionaryFromString<V>(string data, Func<string, V> valueCaster)
 	{
-		Dictionary<string, V> tmp = new Dictionary<string, V>();
+		Dictionary<string, V> result = new Dictionary<string, V>();
 		if (string.IsNullOrEmpty(data))
-			return tmp;
+			return result;
 		
 		foreach (var el in data.Split(','))
 		{
-			var keys = el.Split(':');
-			tmp.Add(keys[0], valueCaster(keys[1]));
+			var pair = el.Split(':');
+			result.Add(pair[0], valueCaster(pair[1]));
 		}
 
-		return tmp;
+		return result;
 	}
 
 	public static bool IsStringContains(string[] list, string str)
@@ -203,12 +203,12 @@ public static class LangUtils
 		StringBuilder result = new StringBuilder();
 
 		// "max_ammo count" gives "MAC". Empty pieces from repeated separators are skipped.
-		var firstChars = s.Split(' ', '_');
-		foreach (var s1 in firstChars)
+		var words = s.Split(' ', '_');
+		foreach (var word in words)
 		{
-			if (s1.Length > 0)
+			if (word.Length > 0)
 			{
-				result.Append(s1[0]);
+				result.Append(word[0]);
 			}
 		}
 
