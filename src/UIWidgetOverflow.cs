@@ -50,12 +50,12 @@ public class UIWidgetOverflow : UIWidget
 		float parentWidth = transform.lossyScale.x * width;
 		float parentHeight = transform.lossyScale.y * height;
 
-		float tempWidth = widget.transform.lossyScale.x * widget.width;
-		float tempHeight = widget.transform.lossyScale.y * widget.height;
+		float widgetWidth = widget.transform.lossyScale.x * widget.width;
+		float widgetHeight = widget.transform.lossyScale.y * widget.height;
 
 		// Ratio of this widget's size to the target's size, e.g. 200 / 400 gives 0.5.
-		widthCoeff = parentWidth / tempWidth;
-		heightCoeff = parentHeight / tempHeight;
+		widthCoeff = parentWidth / widgetWidth;
+		heightCoeff = parentHeight / widgetHeight;
 
 		switch (overflow)
         {
