@@ -55,7 +55,7 @@ public static class Utils
 
 	public static GameObject Instantiate(GameObject original)
 	{
-		return (GameObject)Object.Instantiate(original);
+		return Object.Instantiate(original);
 	}
 
 	/// <summary>
