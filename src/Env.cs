@@ -52,13 +52,13 @@ public static partial class Env
 	/// <summary>
 	/// Set to close the open bank, or to fill it again; the bank clears each once it acts on it.
 	/// </summary>
-	public static bool isBankOpen;
+	public static bool closeBank;
 	public static bool refreshBank;
 
 	/// <summary>
 	/// Set when the player leaves for the offer wall.
 	/// </summary>
-	public static bool isOfferWallClosed;
+	public static bool isOfferWallOpened;
 
 	public static bool Online
 	{

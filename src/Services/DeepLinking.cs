@@ -308,7 +308,7 @@ namespace Services
 
         private static void OnOpenOfferWall( string offerWall )
         {
-            Env.isOfferWallClosed = true;
+            Env.isOfferWallOpened = true;
             AAds_Wrapper.Instance.LaunchFreeCredits();
         }
 

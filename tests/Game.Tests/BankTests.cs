@@ -198,7 +198,7 @@ namespace Game.Tests
 			Assert.False(bank.WatchVideoButton.gameObject.activeSelf || bank.GetMoreButton.gameObject.activeSelf);
 			bank.OnWhatchVideoTapped();
 			bank.OnGetMoreTapped();
-			Assert.True(Env.isOfferWallClosed);
+			Assert.True(Env.isOfferWallOpened);
 			DialogTests.Tap(Shown<BankPlate>(bank.Grid)[3], "BuyButton");
 			Assert.Equal(new[] { "showDirectFreeVideos", "LaunchFreeCredits", "SponsorPay.LaunchOfferWall" }, AAds_Wrapper.requests);
 			Assert.Empty(Billing.requested);
@@ -218,10 +218,10 @@ namespace Game.Tests
 			Assert.Equal(1, Env.playhaven.bankCloses);
 			Assert.Contains("NAV__NAVIGATION bank", Env.gameAnalytics.events);
 			var second = OpenBank();
-			Env.isBankOpen = true;
+			Env.closeBank = true;
 			Engine.RunFrame();
 			Assert.True(second == null);
-			Assert.False(Env.isBankOpen);
+			Assert.False(Env.closeBank);
 		}
 
 		[Fact]

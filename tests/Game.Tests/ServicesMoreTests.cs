@@ -294,9 +294,9 @@ namespace Game.Tests
 			Assert.Same(pvp, Link<PVPLandingScreen>("x?screen=shop&select=a"));
 			Assert.Equal("DEEP_LINK shop a", Env.gameAnalytics.events.Last());
 
-			Env.isOfferWallClosed = false;
+			Env.isOfferWallOpened = false;
 			Link<PVPLandingScreen>("x?screen=offerwall");
-			Assert.True(Env.isOfferWallClosed);
+			Assert.True(Env.isOfferWallOpened);
 			Assert.Equal("LaunchFreeCredits", AAds_Wrapper.requests.Last());
 			Link<PVPLandingScreen>("x?screen=bank");
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<BankDialog>());

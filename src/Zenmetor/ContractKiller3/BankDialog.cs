@@ -165,7 +165,7 @@ namespace Zenmetor.ContractKiller3
 
 		public void OnGetMoreTapped()
 		{
-            Env.isOfferWallClosed = true;
+            Env.isOfferWallOpened = true;
 
 			AAds_Wrapper.Instance.LaunchFreeCredits();
 		}
@@ -242,10 +242,10 @@ namespace Zenmetor.ContractKiller3
 
             // Global flags let other code close or refill the bank; each is cleared after handling
             // so it acts once.
-            if (Env.isBankOpen == true)
+            if (Env.closeBank == true)
             {
                 OnClosePressed(); 
-                Env.isBankOpen = false;
+                Env.closeBank = false;
             }
 
             if (Env.refreshBank == true) 
