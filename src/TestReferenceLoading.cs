@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Collections;
-using System.Diagnostics;
 using System.Text;
 using UnityEngine;
 using Compression;
@@ -118,11 +117,6 @@ public class TestReferenceLoading : MonoBehaviour
 	
 	public IEnumerator LoadCoroutine()
 	{
-		var watch = new Stopwatch();
-		watch.Start();
-
-		Reference reference = null;
-		
 		// Assign, then cache, then refresh run strictly in that order; each step starts only after
 		// the previous one.
 		var op =

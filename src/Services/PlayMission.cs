@@ -9,9 +9,9 @@ using Zenmetor.StringInterning;
 namespace Services
 {
 	/// <summary>
-	/// Play's part for what Play.cs, PlayFinishersAndIAP.cs and PlaySubscriptions.cs call and do not hold: the store-item
-	/// cache, the tier coefficients of a price, the mission's start, the mission and duel finishers
-	/// with the session's mission results, and the end of an IAP purchase.
+	/// Play's part for what Play.cs, PlayFinishersAndIAP.cs and PlaySubscriptions.cs call and do not
+	/// hold: the store-item cache, the tier coefficients of a price, the mission's start, the mission
+	/// and duel finishers with the session's mission results, and the end of an IAP purchase.
 	/// </summary>
 	public partial class Play : Service
 	{

@@ -106,8 +106,7 @@ namespace Services
 		{
 			if (!ignoreGrace)
 			{
-				// 864000000000 ticks equal one day, so this stores whole days since the epoch of
-				// DateTime.
+				// This stores whole days since the epoch of DateTime.
 				PlayerPrefs.SetInt("last_lat_asking", (int)(Env.serverTime.UtcNow.Ticks / TimeSpan.TicksPerDay));
 			}
 			StandardDialog.CreateOK(Strings.GetString("LID_PLEASE_TURN_OFF_LAT_TITLE"), Strings.GetString("LID_PLEASE_TURN_OFF_LAT_TEXT"), null);
