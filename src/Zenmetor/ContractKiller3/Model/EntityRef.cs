@@ -19,9 +19,8 @@ namespace Zenmetor.ContractKiller3.Model
 
     public virtual int CompareTo(EntityRef another)
     {
-      var other = another as EntityRef;
       // A null or non-EntityRef argument compares as equal (0) rather than throwing.
-      return other == null ? 0 : id.CompareTo(other.id);
+      return another == null ? 0 : id.CompareTo(another.id);
     }
 
     public virtual int CompareTo(object other)
