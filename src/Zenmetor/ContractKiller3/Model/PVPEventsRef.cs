@@ -146,13 +146,11 @@ namespace Zenmetor.ContractKiller3.Model
             // current values.
             if (!InternedString.IsNullOrEmpty(facebook_win_story_id))
             {
-                var facebookWinStory = ireference.Find<FacebookShareRef>(facebook_win_story_id);
-                this.facebookWinStory = facebookWinStory;
+                facebookWinStory = ireference.Find<FacebookShareRef>(facebook_win_story_id);
             }
             if (!InternedString.IsNullOrEmpty(facebook_win_streak_story_id))
             {
-                var facebookWinStreakStory = ireference.Find<FacebookShareRef>(facebook_win_streak_story_id);
-                this.facebookWinStreakStory = facebookWinStreakStory;
+                facebookWinStreakStory = ireference.Find<FacebookShareRef>(facebook_win_streak_story_id);
             }
         }
     }
