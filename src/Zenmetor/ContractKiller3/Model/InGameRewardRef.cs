@@ -41,8 +41,7 @@ namespace Zenmetor.ContractKiller3.Model
                 var storeItemsDict = reference.GetRefDict<StoreItemRef>();
                 foreach (var eachId in store_item_ids)
                 {
-                    EntityRef itemRef = storeItemsDict[eachId];
-                    store_items.Add((StoreItemRef) itemRef);
+                    store_items.Add((StoreItemRef) storeItemsDict[eachId]);
                 }
             }
             else
@@ -79,13 +78,13 @@ namespace Zenmetor.ContractKiller3.Model
         /// </summary>
         public void Refresh()
         {
-            var q = reference
+            var drops = reference
                                             .GetAll<DropRef>()
                                             .FindAll(d => d.Get_enabled()
                                                   && d.Get_dropGroup() == drop_group
                                                   && (!InternedString.IsNullOrEmpty(d.Get_storeItemId())
-                                                    && (((string)d.Get_storeItemId()).ToLower() != new string("none".ToLower().ToCharArray()))));
-            storeItems = q.ConvertAll<InternedString>(d => d.Get_storeItemId());
+                                                    && (d.Get_storeItemId().ToLower() != "none")));
+            storeItems = drops.ConvertAll<InternedString>(d => d.Get_storeItemId());
         }
     }
 }
