@@ -133,9 +133,9 @@ namespace Zenmetor.ContractKiller3.Model
             {
                 if ((boss_mind_ids == null) || (boss_mind_ids.Count == 0))
                 {
-                    var l = new List<InternedString>();
-                    l.Add(DEFAULT_BOSS_MIND);
-                    return l;
+                    var defaultMinds = new List<InternedString>();
+                    defaultMinds.Add(DEFAULT_BOSS_MIND);
+                    return defaultMinds;
                 }
                 return boss_mind_ids;
             }
