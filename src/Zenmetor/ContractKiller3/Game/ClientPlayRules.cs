@@ -165,19 +165,19 @@ namespace Zenmetor.ContractKiller3.Game
             }
             else if ( offer is CVAOfferRef )
             {
-                var offer2 = offer as CVAOfferRef;
-                Env.play.UpdateCVAOfferRewardData( offer2 );
+                var cvaOffer = offer as CVAOfferRef;
+                Env.play.UpdateCVAOfferRewardData( cvaOffer );
                 base.GiveUpsightReward( product, quantity, Env.serverTime.UtcNow );
 
-                Env.gameAnalytics.AD__AD_CONVERSION( offer2, "UPSIGHT" );
+                Env.gameAnalytics.AD__AD_CONVERSION( cvaOffer, "UPSIGHT" );
 
-                if( offer2 is CVAFreeItemsRef ){
-                    Env.play.ShowFreeItemsCVARewardDialog( offer2, null );
+                if( cvaOffer is CVAFreeItemsRef ){
+                    Env.play.ShowFreeItemsCVARewardDialog( cvaOffer, null );
                 }
-                else if( !string.IsNullOrEmpty( offer2.rewardItemId ) ){
+                else if( !string.IsNullOrEmpty( cvaOffer.rewardItemId ) ){
                     PlayNotInGameplay( () =>
                     {
-                        CVAOfferDialog.Create( offer2, CVAOfferDialog.DialogType.REWARD, null );
+                        CVAOfferDialog.Create( cvaOffer, CVAOfferDialog.DialogType.REWARD, null );
                     } );
                 }
             }
