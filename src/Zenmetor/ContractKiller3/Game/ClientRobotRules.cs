@@ -26,7 +26,7 @@ namespace Zenmetor.ContractKiller3.Game
                 return null;
             }
             // Level plus one is the index of the next evolve, e.g. level 2 reads robotEvolves[3].
-            int nextLevel = _gameState.Inventory.GetRobotLevel( (string) robotRef.id ) + 1;
+            int nextLevel = _gameState.Inventory.GetRobotLevel( robotRef.id ) + 1;
 
             // At or past the last index there is no next evolve, so null is returned.
             if( nextLevel >= robotRef.robotEvolves.Count ){
@@ -44,9 +44,7 @@ namespace Zenmetor.ContractKiller3.Game
             }
 
             // The last entry is the maximum evolve.
-            int nextLevel = robotRef.robotEvolves.Count - 1;
-
-            return robotRef.robotEvolves[ nextLevel ];
+            return robotRef.robotEvolves[ robotRef.robotEvolves.Count - 1 ];
         }
 
         public static void Equip( string robotId, string slotId )
