@@ -24,7 +24,7 @@ public class SentryGunSparks : MonoBehaviour
             // bound, so every index is valid, but an empty EffectPrototypes array makes the index
             // out of range.
             GameObject selectedPrototype = EffectPrototypes[UnityEngine.Random.Range(0, EffectPrototypes.Length)];
-            GameObject effectInstance = Instantiate(selectedPrototype) as GameObject;
+            GameObject effectInstance = Instantiate(selectedPrototype);
             effectInstance.transform.parent = mountPoints[i];
             effectInstance.transform.localPosition = Vector3.zero;
             effectInstance.transform.localRotation = Quaternion.identity;
