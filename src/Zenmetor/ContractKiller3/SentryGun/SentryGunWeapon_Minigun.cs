@@ -17,21 +17,21 @@ namespace Zenmetor.ContractKiller3.SentryGun
 
         public override void Init(Model.SentryGunRef sentryGunRef, SentryGunInitialData initialData)
         {
-            Model.SentryGunTemplateRef iref = PrototypeGame.Mission.GetTemplateRef(sentryGunRef) as Model.SentryGunTemplateRef;
+            Model.SentryGunTemplateRef templateRef = PrototypeGame.Mission.GetTemplateRef(sentryGunRef) as Model.SentryGunTemplateRef;
             
-            shotInterval = Utils.GetShotInterval((float)iref.fire_rate);
+            shotInterval = Utils.GetShotInterval((float)templateRef.fire_rate);
             reloadTime = 0;
             dispersion = 0;
             silenced = false;
             // Hit sparks follow the current quality setting.
             playHitEffectProbability = Env.qualitySettings.Quality.currentQuality.envHitEffectPlayProbability;
             
-            _damage = new DamageDescription(initialData.Damage, 1, 0, 1, initialData.DamageThroughCover, iref.is_stun, false, null);
+            _damage = new DamageDescription(initialData.Damage, 1, 0, 1, initialData.DamageThroughCover, templateRef.is_stun, false, null);
             // Ammo capped at Int32.MaxValue, so the gun in practice never runs dry.
             _ammoProvider = new AmmoDurableProvider(Int32.MaxValue, false);
 
-            InitSound(iref.shoot_sound_id);
-            InitReloadSound(iref.reload_sound_id);
+            InitSound(templateRef.shoot_sound_id);
+            InitReloadSound(templateRef.reload_sound_id);
         }
 
         public override void MakeShot(Vector3 dir, float damageMultiplier)
