@@ -61,15 +61,13 @@ namespace Zenmetor.ContractKiller3
                 // weights.
                 if (targetBone == null) continue;
                 // A bone name missing from bonesHash throws KeyNotFoundException.
-                var sourceBone = bonesHash[targetBone.name];
-                sharedBones[i] = sourceBone;
+                sharedBones[i] = bonesHash[targetBone.name];
 
             }
             targetSkin.bones = sharedBones;
 
             // Throws unless bonesHash holds a bone with the root name.
-            var newRootBone = bonesHash[rootBoneName];
-            targetSkin.rootBone = newRootBone;  
+            targetSkin.rootBone = bonesHash[rootBoneName];
         }
     }
 }

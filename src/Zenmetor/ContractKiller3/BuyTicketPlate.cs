@@ -42,8 +42,7 @@ public class BuyTicketPlate : MonoBehaviour
     {
         BuyTicketPlate retVal = Utils.LoadAndInstantiate(PREFAB_PATH).GetComponent<BuyTicketPlate>();
 
-        Texture buttonTexture = Utils.Load(string.Format(ICON_BASE_PATH, (int) type)) as Texture;
-        retVal.ticketIcon.mainTexture = buttonTexture;
+        retVal.ticketIcon.mainTexture = Utils.Load(string.Format(ICON_BASE_PATH, (int) type)) as Texture;
         StoreBuyButton buyButton = retVal.buyButton.GetComponentInChildren<StoreBuyButton>();
         retVal._buyButton = buyButton;
         retVal._ticket = ticket;

@@ -35,8 +35,7 @@ namespace Zenmetor.ContractKiller3
             if (_instance == null)
             {
                 var go = new GameObject("FrameTimeAdjuster");
-                var adjuster = go.AddComponent<FrameTimeAdjuster>();
-                _instance = adjuster;
+                _instance = go.AddComponent<FrameTimeAdjuster>();
             }
             return _instance;
         }
