@@ -56,8 +56,7 @@ namespace Zenmetor.ContractKiller3
 
         public static void LoadMusic()
         {
-            string musicPath = Env.play.reference.GetString("emotion_music_prefab_path");
-            Utils.LoadAndInstantiate(musicPath);
+            Utils.LoadAndInstantiate(Env.play.reference.GetString("emotion_music_prefab_path"));
         }
 
         protected void Start()
@@ -333,7 +332,6 @@ namespace Zenmetor.ContractKiller3
             // by common classes. Each action takes at most one override.
             foreach (DefensiveUnitRef enemy in enemies.OrderBy((e) => allEnemiesClasses.Count((c) => c == PrototypeGame.Mission.GetTemplateRef(e).enemyClass)))
             {
-                bool found = false;
                 StringInterning.InternedString eClass = PrototypeGame.Mission.GetTemplateRef(enemy).enemyClass;
                 foreach (SS.Action_Spawn action in actionsWithEnemyClasses)
                 {
@@ -342,7 +340,6 @@ namespace Zenmetor.ContractKiller3
                     {
                         action.OverrideEnemy(enemy.id, index);
                         actionsWithEnemyClasses.Remove(action);
-                        found = true;
                         break;
                     }
                 }
@@ -509,7 +506,6 @@ namespace Zenmetor.ContractKiller3
             string postfix = Env.play.reference.GetStringOrDefault("specialists_set_postfix", "_robot");
 
             List<Room> unvisitedRooms = new List<Room>(Level.Instance.Rooms);
-            Room prevRoom = null;
             for (int i = 0; i < waveSets.Count; i++)
             {
                 RoomWaveSetRef roomID = waveSets[i];
@@ -637,8 +633,7 @@ namespace Zenmetor.ContractKiller3
         {
             foreach (var room in Level.Instance.Rooms)
             {
-                NavigationPivot pivot = Navigation.GetPivotForRoom(room.name);
-                room.SetNavigationPivot(pivot);
+                room.SetNavigationPivot(Navigation.GetPivotForRoom(room.name));
             }
         }
 
