@@ -154,7 +154,7 @@ namespace Zenmetor.ContractKiller3
 
             lid = descriptor.lid;
             float fireRate = descriptor.fire_rate;
-            float defaultFireRate = ((PlayerWeaponRef)descriptor.Ref).Get_fire_rate();
+            float defaultFireRate = descriptor.Ref.Get_fire_rate();
             // Ratio of the upgraded fire rate to the reference fire rate. For example, 12 against
             // a default of 10 gives 1.2. A reference rate of zero makes the float division produce
             // infinity or NaN, not an exception.
@@ -529,9 +529,8 @@ namespace Zenmetor.ContractKiller3
                 {
                     // In zoom mode the visual origin is the point at the screen centre on the near
                     // plane instead of the gun model.
-                    Vector3 mousePos = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, Camera.main.nearClipPlane);
-                    var worldpos = Camera.main.ScreenToWorldPoint(mousePos);
-                    return worldpos;
+                    Vector3 screenCenter = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, Camera.main.nearClipPlane);
+                    return Camera.main.ScreenToWorldPoint(screenCenter);
                 }
 
 
