@@ -344,7 +344,7 @@ namespace Zenmetor.ContractKiller3
 			{
 				// This runs when the confirmation is accepted. The war check is repeated here
 				// because the war state may have changed while the dialog was open.
-				Action noAction = () => {
+				Action kickAction = () => {
 					if (!Env.clan.warRules.IsWarFinished(Env.serverTime.UtcNow))
 					{
 						ClanUIWarningsFlow.ShowWarningDialog(ClanUIWarningsFlow.WARNING_TYPES.CLANWAR_NOT_ENDED);
@@ -392,7 +392,7 @@ namespace Zenmetor.ContractKiller3
 				DialogWait.ShowModal();
 				ClanUIWarningsFlow.ShowNotificationDialog(ClanUIWarningsFlow.NOTIFICATION_TYPES.YOU_REALY_WANT_KICK_PLAYER_WITH_NICK,
 					_playerInfo.nickName,
-					noAction,
+					kickAction,
 					() => DialogWait.HideModal());
 			}
 			else
@@ -550,8 +550,7 @@ namespace Zenmetor.ContractKiller3
 		private string GetRestLeaveClanTime(DateTime lockTimeByLeaveClan)
 		{
 			TimeSpan restTime = lockTimeByLeaveClan - Env.serverTime.UtcNow;
-			string time = Strings.GetStringFormat("{0:00}:{1:00}", (int)restTime.TotalHours, restTime.Minutes);
-			return time;
+			return Strings.GetStringFormat("{0:00}:{1:00}", (int)restTime.TotalHours, restTime.Minutes);
 		}
 
 		/// <summary>
