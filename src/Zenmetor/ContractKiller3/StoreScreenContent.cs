@@ -9,7 +9,7 @@ using Zenmetor.StringInterning;
 namespace Zenmetor.ContractKiller3
 {
 	/// <summary>
-	/// A store panel for an item the player buys, equips or crafts (cse, the current store item).
+	/// A store panel for an item the player buys, equips or crafts (currentStoreItem).
 	/// It builds a buy button for each of the item's prices, offers a redirect to where the
 	/// item's parts are found, and calls the panel's own steps on refresh, activation and the
 	/// button taps (OnEquip, OnCraft).
@@ -18,7 +18,7 @@ namespace Zenmetor.ContractKiller3
 	{
 		private const string BUY_BUTTON_PATH = "GUI/Menu/Prefabs/StoreBuyButton";
 
-		protected StoreItemRef cse;
+		protected StoreItemRef currentStoreItem;
 		protected readonly List<StoreBuyButton> _buyButtons = new List<StoreBuyButton>();
 
 		/// <summary>
@@ -44,7 +44,7 @@ namespace Zenmetor.ContractKiller3
 		public override void Init(StoreItemRef item, Status status, Action onRefreshInvoked, Action<StoreItemRef> onReopenInvoked)
 		{
 			Clear(item);
-			cse = item;
+			currentStoreItem = item;
 			_onRefreshInvoked = onRefreshInvoked;
 		}
 
@@ -139,9 +139,9 @@ namespace Zenmetor.ContractKiller3
 		protected void GenerateBuyButtons()
 		{
 			HideBuyButtons();
-			AddBuyButton(cse.GetMainPriceCurrency(), cse.GetMainPrice());
-			if (!string.IsNullOrEmpty(cse.GetSecondaryPriceCurrency()))
-				AddBuyButton(cse.GetSecondaryPriceCurrency(), cse.GetSecondaryPrice());
+			AddBuyButton(currentStoreItem.GetMainPriceCurrency(), currentStoreItem.GetMainPrice());
+			if (!string.IsNullOrEmpty(currentStoreItem.GetSecondaryPriceCurrency()))
+				AddBuyButton(currentStoreItem.GetSecondaryPriceCurrency(), currentStoreItem.GetSecondaryPrice());
 		}
 
 		private void AddBuyButton(string currency, long price)
@@ -187,7 +187,7 @@ namespace Zenmetor.ContractKiller3
 		/// </summary>
 		protected bool IsBundleContentAvailable()
 		{
-			var packRef = cse.item as IPackRef;
+			var packRef = currentStoreItem.item as IPackRef;
 			var packs = new List<InternedString>();
 			if (packRef != null && !InternedString.IsNullOrEmpty(packRef.pack_id))
 				packs.Add(packRef.pack_id);

@@ -90,8 +90,8 @@ namespace Zenmetor.ContractKiller3
             GameMessenger.Get<MessageLocalWatchdogItemExpired>().Subscribe(this);
 
 
-            var playerBodySkinRef = cse.item as PlayerBodySkinRef;
-            ItemName.nonLocalizedText = Env.play.GetLocalizedName(cse);
+            var playerBodySkinRef = currentStoreItem.item as PlayerBodySkinRef;
+            ItemName.nonLocalizedText = Env.play.GetLocalizedName(currentStoreItem);
 
             IconContainer.DestroyChildren();
 
@@ -123,12 +123,12 @@ namespace Zenmetor.ContractKiller3
         {
             base.Clear(nextItem);
 
-            if (cse == null)
+            if (currentStoreItem == null)
             {
                 return;
             }
 
-            var playerBodySkinRef = cse.item as PlayerBodySkinRef;
+            var playerBodySkinRef = currentStoreItem.item as PlayerBodySkinRef;
             if (playerBodySkinRef == null)
             {
                 return;
@@ -165,7 +165,7 @@ namespace Zenmetor.ContractKiller3
 
         protected override void OnBuy(string currency, long price)
         {
-            Env.play.TryToBuy(cse, currency, price, true, Buy);
+            Env.play.TryToBuy(currentStoreItem, currency, price, true, Buy);
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace Zenmetor.ContractKiller3
 
         private void UpdateCraftParts()
         {
-            _craftProgressPlate.Init(cse);
+            _craftProgressPlate.Init(currentStoreItem);
         }
 
         /// <summary>
@@ -202,16 +202,16 @@ namespace Zenmetor.ContractKiller3
         /// </summary>
         private void UpdateButtons()
         {
-            var bodySkinItemId = cse.item.id;
+            var bodySkinItemId = currentStoreItem.item.id;
 
             InventoryData inventory = Env.play.rules.gameState.Inventory;
             bool isOwned = inventory.HasBodySkin(bodySkinItemId);
             bool isEquipped = string.Equals(inventory.GetEquippedBodySkin(), bodySkinItemId);
 
-            bool isCraftable = Env.store.CanBeCrafted(cse);
+            bool isCraftable = Env.store.CanBeCrafted(currentStoreItem);
             // Ingredients are only checked for craftable skins, so abilityEnough implies
             // isCraftable.
-            bool abilityEnough = isCraftable && Env.store.IsEnoughIngredients(cse.craftRecipe);
+            bool abilityEnough = isCraftable && Env.store.IsEnoughIngredients(currentStoreItem.craftRecipe);
 
             _redirect = null;
             bool showRedirect = false;
@@ -220,10 +220,10 @@ namespace Zenmetor.ContractKiller3
             // still has the final say.
             if (!isOwned && !abilityEnough)
             {
-                if (isCraftable || cse.Get_redirect_enabled())
+                if (isCraftable || currentStoreItem.Get_redirect_enabled())
                 {
                     string labelText;
-                    showRedirect = GetRedirectInfo(cse, out labelText, out _redirect);
+                    showRedirect = GetRedirectInfo(currentStoreItem, out labelText, out _redirect);
                     RedirectButtonLabel.nonLocalizedText = labelText;
                 }
             }
@@ -241,8 +241,8 @@ namespace Zenmetor.ContractKiller3
                 InfoLabel.nonLocalizedText = string.Empty;
             }
 
-            int unlockLevel = Services.Play.GetUnlockLevel(cse);
-            int unlockClanLevel = Services.Play.GetUnlockClanLevel(cse);
+            int unlockLevel = Services.Play.GetUnlockLevel(currentStoreItem);
+            int unlockClanLevel = Services.Play.GetUnlockClanLevel(currentStoreItem);
             
             // The player's level must be at least unlockLevel. For example, unlockLevel 10 against
             // level 9 locks the skin.
@@ -324,7 +324,7 @@ namespace Zenmetor.ContractKiller3
 
         private void EquipIfPossible()
         {
-            EquipIfPossible(cse.item.id, cse.inventoryIndex);
+            EquipIfPossible(currentStoreItem.item.id, currentStoreItem.inventoryIndex);
         }
 
         /// <summary>
@@ -346,12 +346,12 @@ namespace Zenmetor.ContractKiller3
         /// </summary>
         protected override void OnCraftPressed()
         {
-            if (cse.craftRecipe == null || Env.store.IsEnoughIngredients(cse.craftRecipe) == false)
+            if (currentStoreItem.craftRecipe == null || Env.store.IsEnoughIngredients(currentStoreItem.craftRecipe) == false)
             {
                 return;
             }
 
-            var category = cse;
+            var category = currentStoreItem;
             var categoryId = category.Get_category_id();
             if (category.item is PlayerWeaponRef)
             {
@@ -360,7 +360,7 @@ namespace Zenmetor.ContractKiller3
                 categoryId = Env.play.GetStoreCategoryForWeaponType(weaponRef.Get_type()).id;
             }
 
-            Env.play.CraftItem(cse);
+            Env.play.CraftItem(currentStoreItem);
 
             // go to store and highlight
             if (ScreensManager.Instance.GetCurrentScreen() is StoreScreen &&
@@ -393,7 +393,7 @@ namespace Zenmetor.ContractKiller3
         /// </summary>
         public void OnLocalWatchdogItemExpired(string itemId)
         {
-            if (cse != null && string.Equals(cse.Get_locked_by_chapter(), itemId))
+            if (currentStoreItem != null && string.Equals(currentStoreItem.Get_locked_by_chapter(), itemId))
             {
                 Refresh();
             }
