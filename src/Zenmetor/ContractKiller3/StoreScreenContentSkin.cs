@@ -351,12 +351,12 @@ namespace Zenmetor.ContractKiller3
                 return;
             }
 
-            var category = currentStoreItem;
-            var categoryId = category.Get_category_id();
-            if (category.item is PlayerWeaponRef)
+            var storeItem = currentStoreItem;
+            var categoryId = storeItem.Get_category_id();
+            if (storeItem.item is PlayerWeaponRef)
             {
                 // for craft we need real category for weapons (not Parts category)
-                var weaponRef = category.item as PlayerWeaponRef;
+                var weaponRef = storeItem.item as PlayerWeaponRef;
                 categoryId = Env.play.GetStoreCategoryForWeaponType(weaponRef.Get_type()).id;
             }
 
@@ -366,13 +366,13 @@ namespace Zenmetor.ContractKiller3
             if (ScreensManager.Instance.GetCurrentScreen() is StoreScreen &&
                 StoreScreen.displaySettings.categoryId == categoryId)
             {
-                (ScreensManager.Instance.GetCurrentScreen() as StoreScreen).SelectAfterUpdate(category.item.id);
+                (ScreensManager.Instance.GetCurrentScreen() as StoreScreen).SelectAfterUpdate(storeItem.item.id);
             }
             else
             {
                 ScreensManager.Instance.SwitchTo<StoreScreen>(
                     s => StoreScreen.SetupAsDefault(categoryId),
-                    s => s.SelectAfterUpdate(category.item.id));
+                    s => s.SelectAfterUpdate(storeItem.item.id));
             }
         }
 
