@@ -170,12 +170,12 @@ namespace Zenmetor.ContractKiller3
 				// set.
 				if (GameObject.Find("ButtonYes") && GameObject.Find("ButtonNo") && GameObject.Find("StandardDialog(Clone)"))
 				{
-					StandardDialog tmpdialog = GameObject.Find("StandardDialog(Clone)").GetComponent<StandardDialog>();
+					StandardDialog dialog = GameObject.Find("StandardDialog(Clone)").GetComponent<StandardDialog>();
 
 					// Only the exit-prompt dialog gets its button texts reapplied. It is
 					// recognised by comparing its shown title with the localized exit title, with
 					// "Exit Game" as the fallback argument.
-					if (tmpdialog.Title.label.text.Equals(AJavaTools.UI.GetString("exit_prompt_title", new string[] { "Exit Game" })))
+					if (dialog.Title.label.text.Equals(AJavaTools.UI.GetString("exit_prompt_title", new string[] { "Exit Game" })))
 					{
 						var yesButton = GameObject.Find("ButtonYes").GetComponentInChildren<UILabel>();
 						if (yesButton != null) {
