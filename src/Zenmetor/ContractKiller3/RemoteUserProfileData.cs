@@ -43,7 +43,7 @@ namespace Zenmetor.ContractKiller3
 		{
 		    // equippedWeaponIds, weaponPowers and weaponTechPowers are parallel lists indexed by
 		    // i. A shorter power list throws, and a duplicate weapon id makes Add throw.
-		    _equippedWeapons = new Dictionary<string, WeaponInstanceData> ((int) response.equippedWeaponIds.Count);
+		    _equippedWeapons = new Dictionary<string, WeaponInstanceData> (response.equippedWeaponIds.Count);
 			for (var i = 0; i < response.equippedWeaponIds.Count; i++) {
 				var weaponId = response.equippedWeaponIds [i];
 				// The sign of the tech power carries the evolved flag. For example, 40 gives

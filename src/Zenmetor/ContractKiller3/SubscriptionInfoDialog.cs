@@ -47,7 +47,7 @@ namespace Zenmetor.ContractKiller3
 		public void FillInfo(IAPRef iap, bool trySelectActive)
 		{
 			// The subscription reference is looked up by the IAP's store item id.
-			var mainSub = ((IReference)Env.play.reference).Get<SubscriptionRef>(iap.Get_store_item_id());
+			var mainSub = Env.play.reference.Get<SubscriptionRef>(iap.Get_store_item_id());
 			
 			titleLabel.nonLocalizedText = Zenmetor.Localization.Strings.GetString(iap.lid_iap_name);
 			FillBenefits(mainSub);
