@@ -68,7 +68,7 @@ public class TopBoard : MonoBehaviour, CurrencyAmountChangedMessage.ISubscriber,
 
     private DoRarely _hsDoRarely = new DoRarely();
 
-    private Dictionary<string, LabelLocalization> _labelToCurrency;
+    private Dictionary<string, LabelLocalization> _currencyToLabel;
 
     private bool _activated;
 
@@ -82,19 +82,19 @@ public class TopBoard : MonoBehaviour, CurrencyAmountChangedMessage.ISubscriber,
     /// </summary>
     private void InitCurrencies()
     {
-        if (_labelToCurrency != null)
+        if (_currencyToLabel != null)
             return;
 
         CurrencyRules rules = Env.play.rules.GetCurrencyRules();
-        _labelToCurrency = new  Dictionary<string, LabelLocalization>();
-        _labelToCurrency[rules.GetSCCurrency().id] = SoftCurrencyLabel;
-        _labelToCurrency[rules.GetTCCurrency().id] = ThirdCurrencyLabel;
-        _labelToCurrency[rules.GetHCCurrency().id] = HardCurrencyLabel;
-        _labelToCurrency[rules.GetFCCurrency().id] = FourthCurrencyLabel;
-        _labelToCurrency[rules.GetRobotokensCurrency().id] = RobotokensLabel;
+        _currencyToLabel = new  Dictionary<string, LabelLocalization>();
+        _currencyToLabel[rules.GetSCCurrency().id] = SoftCurrencyLabel;
+        _currencyToLabel[rules.GetTCCurrency().id] = ThirdCurrencyLabel;
+        _currencyToLabel[rules.GetHCCurrency().id] = HardCurrencyLabel;
+        _currencyToLabel[rules.GetFCCurrency().id] = FourthCurrencyLabel;
+        _currencyToLabel[rules.GetRobotokensCurrency().id] = RobotokensLabel;
 
-        _labelToCurrency[rules.GetNanocrystals().id] = NanocrystalsLabel;
-        _labelToCurrency[rules.GetNanomaterials().id] = NanomaterialsLabel;
+        _currencyToLabel[rules.GetNanocrystals().id] = NanocrystalsLabel;
+        _currencyToLabel[rules.GetNanomaterials().id] = NanomaterialsLabel;
     }
 
     /// <summary>
@@ -286,7 +286,7 @@ public class TopBoard : MonoBehaviour, CurrencyAmountChangedMessage.ISubscriber,
     public void OnCurrencyAmountChanged(string currency, long amount)
     {
         LabelLocalization label;
-        if (!_labelToCurrency.TryGetValue(currency, out label))
+        if (!_currencyToLabel.TryGetValue(currency, out label))
             return;
 
         UpdateCurrencyLabel(currency, label, amount);
@@ -356,7 +356,7 @@ public class TopBoard : MonoBehaviour, CurrencyAmountChangedMessage.ISubscriber,
         if (rootWidget == null || iconRoot == null)
             return;
 
-        CurrencyRef c =  ((IReference)Env.play.reference).Get<CurrencyRef>(iconRoot.currencyId);
+        CurrencyRef c =  Env.play.reference.Get<CurrencyRef>(iconRoot.currencyId);
         if (c == null)
             return;
 
@@ -375,7 +375,7 @@ public class TopBoard : MonoBehaviour, CurrencyAmountChangedMessage.ISubscriber,
     private void UpdateCurrencies()
     {
         InitCurrencies();
-        foreach(KeyValuePair<string, LabelLocalization> kvp in _labelToCurrency)
+        foreach(KeyValuePair<string, LabelLocalization> kvp in _currencyToLabel)
         {
             UpdateCurrencyLabel(kvp.Key, kvp.Value);
         }
@@ -433,8 +433,8 @@ public class TopBoard : MonoBehaviour, CurrencyAmountChangedMessage.ISubscriber,
     private void UpdateEnergy(int amount)
     {
         // Only the full state writes the label; below max, the timer messages supply the text.
-        bool energyMore3Left = amount >= Env.play.rules.GetMaxEnergy();
-        if (energyMore3Left)
+        bool energyFull = amount >= Env.play.rules.GetMaxEnergy();
+        if (energyFull)
         {
             EnergyTimer.Label.nonLocalizedText = Localization.Strings.GetString("LID_FULL");
         }
