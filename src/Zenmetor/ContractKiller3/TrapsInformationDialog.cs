@@ -26,11 +26,10 @@ namespace Zenmetor.ContractKiller3
 			string contentPath = Model.RefUtils.GetString(Env.play.reference, DEFAULT_CONTENT_PATH_ID);
 
 			// Load it and put it under the model
-			string path = contentPath;
 			// When no path is set, the dialog still opens, with an empty scroll view.
-			if (!string.IsNullOrEmpty(path))
+			if (!string.IsNullOrEmpty(contentPath))
 			{
-				var content = Utils.LoadAndInstantiate(path);
+				var content = Utils.LoadAndInstantiate(contentPath);
 				TrapsInformationDialogContent dialogContent = content.GetComponent<TrapsInformationDialogContent>();
 				// The loaded content re-parents itself under the scroll view inside Init.
 				dialogContent.Init(dialog.ScrollView);
