@@ -165,13 +165,13 @@ namespace Zenmetor.ContractKiller3
 		{
 			pivot = UpdateCenterPivot(pivot, arrowViewportPosX);
 			
-			Vector2 temp = NGUIMath.GetPivotOffset(pivot);
-			temp.x -= 0.5f;
-			temp.y -= 0.5f;
+			Vector2 offset = NGUIMath.GetPivotOffset(pivot);
+			offset.x -= 0.5f;
+			offset.y -= 0.5f;
 			
 			// Points the arrow from the pivot offset toward the widget centre. For TopRight the
 			// offset becomes (0.5, 0.5), so atan2(-0.5, -0.5) is -135°, minus 90° gives -225°.
-			return Mathf.Atan2(-temp.y, -temp.x) * Mathf.Rad2Deg - ARROW_INITIAL_ANGLE;
+			return Mathf.Atan2(-offset.y, -offset.x) * Mathf.Rad2Deg - ARROW_INITIAL_ANGLE;
 		}
 		
 		private static UICamera GetMainUICamera()

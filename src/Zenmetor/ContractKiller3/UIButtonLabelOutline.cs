@@ -33,10 +33,10 @@ namespace Zenmetor.ContractKiller3
 					var color = target.color;
 					color.a = 0.2f;
 					
-					var tween2 = TweenLabelOutline.Begin(target.gameObject, 0.35f / speedFactor, new Vector2(outlineX, 0f), color);
-					tween2.animationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
-					tween2.style = UITweener.Style.Once;
-					tween2.method = UITweener.Method.EaseOut;
+					var outlineTween = TweenLabelOutline.Begin(target.gameObject, 0.35f / speedFactor, new Vector2(outlineX, 0f), color);
+					outlineTween.animationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+					outlineTween.style = UITweener.Style.Once;
+					outlineTween.method = UITweener.Method.EaseOut;
 				}
 			}
 		}

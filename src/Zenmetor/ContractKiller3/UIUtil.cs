@@ -549,9 +549,9 @@ namespace Zenmetor.ContractKiller3
         {
             if (obj == null) return "<null>";
             string type = obj.GetType().ToString();
-            int period = type.LastIndexOf('/');
+            int lastSlash = type.LastIndexOf('/');
             // Keeps only the part after the last '/'.
-            if (period > 0) type = type.Substring(period + 1);
+            if (lastSlash > 0) type = type.Substring(lastSlash + 1);
             return string.IsNullOrEmpty(method) ? type : (type + '/' + method);
         }
 
@@ -564,8 +564,8 @@ namespace Zenmetor.ContractKiller3
             T[] comps = go.GetComponents<T>();
             if (method == null && comps.Length > 0)
             {
-                T middle = comps[0];
-                method = middle.GetType().GetMethod(funcName, BindingFlags.Instance |
+                T first = comps[0];
+                method = first.GetType().GetMethod(funcName, BindingFlags.Instance |
                                                               BindingFlags.Public | BindingFlags.NonPublic);
             }
 

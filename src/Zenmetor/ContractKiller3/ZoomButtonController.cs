@@ -20,12 +20,12 @@ namespace Zenmetor.ContractKiller3
 		/// </summary>
 		public void OnPlayerWeaponChangeStarted(PlayerWeapon newWeapon)
 		{
-			bool b = newWeapon != null && newWeapon.have_scope;
+			bool visible = newWeapon != null && newWeapon.have_scope;
 			if (TutorialProps.InProgress)
 			{
-				b = b && GetComponent<TutorialElement>().Visible;
+				visible = visible && GetComponent<TutorialElement>().Visible;
 			}
-			gameObject.SetActive(b);
+			gameObject.SetActive(visible);
 		}
 	}
 }
