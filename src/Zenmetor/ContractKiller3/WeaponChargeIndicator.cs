@@ -69,7 +69,7 @@ namespace Zenmetor.ContractKiller3
 				// The width left after the gaps is shared between the pieces. Example: BarWidth
 				// 100, Spacing 5, 3 charges gives (100-10)/3 = 30; the guard stops a division by
 				// zero.
-				var pieceWidth = Mathf.FloorToInt((float) ((BarWidth - (_maxCharges - 1) * Spacing) / (_maxCharges <= 0 ? 1 : _maxCharges)));
+				var pieceWidth = Mathf.FloorToInt((BarWidth - (_maxCharges - 1) * Spacing) / (_maxCharges <= 0 ? 1 : _maxCharges));
 
 				ProgressControl.Offset = Spacing + pieceWidth;
 				ProgressControl.Create(_maxCharges);
