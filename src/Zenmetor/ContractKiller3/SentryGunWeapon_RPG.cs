@@ -27,18 +27,18 @@ namespace Zenmetor.ContractKiller3
 
         public override void Init(Model.SentryGunRef sentryGunRef, SentryGun.SentryGunInitialData initialData)
         {
-            Model.SentryGunTemplateRef iref = PrototypeGame.Mission.GetTemplateRef(sentryGunRef) as Model.SentryGunTemplateRef;
+            Model.SentryGunTemplateRef templateRef = PrototypeGame.Mission.GetTemplateRef(sentryGunRef) as Model.SentryGunTemplateRef;
 
-            shotInterval = Utils.GetShotInterval((float)iref.fire_rate);
+            shotInterval = Utils.GetShotInterval((float)templateRef.fire_rate);
             reloadTime = 0;
             dispersion = 0;
             silenced = false;
             playHitEffectProbability = 1;
 
-            _fullDamageRadius = iref.full_dmg_radius;
-            _reducedDamageRadius = iref.reduced_dmg_radius;
+            _fullDamageRadius = templateRef.full_dmg_radius;
+            _reducedDamageRadius = templateRef.reduced_dmg_radius;
 
-            _damage = new DamageDescription(initialData.Damage, 1, 0, 1, initialData.DamageThroughCover, iref.is_stun, false, null);
+            _damage = new DamageDescription(initialData.Damage, 1, 0, 1, initialData.DamageThroughCover, templateRef.is_stun, false, null);
             // The reduced hit uses DamageReduced for its cover damage too, and is never a stun.
             _reducedDamage = new DamageDescription(initialData.DamageReduced, 1, 0, 1, initialData.DamageReduced, false, false, null);
 
@@ -46,8 +46,8 @@ namespace Zenmetor.ContractKiller3
 
             _explosionEffect = Zenmetor.SoundManager.SoundManager.Instance.GetEffect(_explosionSoundId);
 
-            InitSound(iref.shoot_sound_id);
-            InitReloadSound(iref.reload_sound_id);
+            InitSound(templateRef.shoot_sound_id);
+            InitReloadSound(templateRef.reload_sound_id);
             // prepare projectile prefab preloading
             Utils.Load(_projectilePrefab);
         }

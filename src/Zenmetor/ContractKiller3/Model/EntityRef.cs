@@ -19,7 +19,7 @@ namespace Zenmetor.ContractKiller3.Model
 
     public virtual int CompareTo(EntityRef another)
     {
-      // A null or non-EntityRef argument compares as equal (0) rather than throwing.
+      // A null argument compares as equal (0) rather than throwing.
       return another == null ? 0 : id.CompareTo(another.id);
     }
 
